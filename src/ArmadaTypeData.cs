@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+
+public class ArmadaTypeData
+{
+	public readonly ArmadaType Type;
+
+    /// <summary>
+    /// Filled once by Initialize; the entry for None has no images.
+    /// </summary>
+    public static ArmadaTypeData[] Lookup = new ArmadaTypeData[(int)ArmadaType.Length];
+	private static bool HasInitialized = false;
+	public static void Initialize()
+	{
+        if (HasInitialized)
+            return;
+        HasInitialized = true;
+
+		for ( ArmadaType i = ArmadaType.None; i < ArmadaType.Length; i++ )
+			Lookup[(int)i] = new ArmadaTypeData(i);
+	}
+
+    /// <summary>
+    /// A race is null here when it has no image file; the None slot holds the race-neutral image.
+    /// </summary>
+    public readonly ZenmevelEnumIndexedArray_RaceType<GameImage> ImagesByRace = new ZenmevelEnumIndexedArray_RaceType<GameImage>(RaceType.Length);
+    
+    public ArmadaTypeData(ArmadaType Type)
+    {
+		this.Type = Type;
+
+		bool proceed = true;
+		bool shouldAutogenerateIconAndName = true;
+        switch (this.Type)
+        {
+            case ArmadaType.None:
+            case ArmadaType.Length:
+                proceed = false;
+                break;
+        }
+
+        if (proceed)
+		{
+			if ( shouldAutogenerateIconAndName )
+			{
+                string baseName = "Ships/MetaMap/Armada_" + this.Type;
+                // Tries the plain name for None, then a race suffix per race. Example:
+                // "Ships/MetaMap/Armada_Scout_" plus the race name.
+                for (RaceType raceType = RaceType.None; raceType < RaceType.Length; raceType++)
+                {
+                    string potentialImageName = baseName;
+                    if (raceType != RaceType.None)
+                        potentialImageName += "_" + raceType.ToString();
+                    const string DIR = "Images/";
+                    const string EXT = ".png";
+
+                    string fullFilePath = Configuration.CurrentDirectory + DIR + potentialImageName + EXT;
+                    // Checks the disk first so a race without custom art is skipped instead of
+                    // failing to load.
+                    if (!File.Exists(fullFilePath))
+                        continue;
+
+                    ImagesByRace[raceType] = Game.Instance.LoadImage(potentialImageName, 48, CompressionType.OptionalCompressed, UnityEngine.TextureWrapMode.Clamp);
+                }
+            }
+		}
+	}
+}

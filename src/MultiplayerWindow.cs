@@ -1,0 +1,59 @@
+using ZenmevelTypes;
+
+/// <summary>
+/// Menu that opens direct connect or LAN search, or goes back to the main menu. It hides itself
+/// before showing the next window.
+/// </summary>
+public class MultiplayerWindow : AbstractZenmevelWindow {
+#region Fields
+    public static MultiplayerWindow Instance = new MultiplayerWindow();
+#endregion
+#region Ctors
+    private MultiplayerWindow() {
+        AllowsDragging = false;
+    }
+#endregion
+#region Subclass
+    protected override void SubclassReinitializeForNewGame() {
+    }
+    protected override void SubclassInit() {
+        ToolbarText = Language.Current.GetValue("MainMen_btnMultiPlayer");
+        const int MainButtonWidth = 300;
+        const int MainButtonHeight = 60;
+        AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("MainMen_btnMultiPlayerServerDirectConnect"), BitmapFontType.ZektonWhiteBold,
+            (bool WasRightClick) => {
+                // Trial mode blocks both multiplayer paths with a popup, and this window stays
+                // open.
+                if (Game.Instance.IsTrialModeEffective) {
+                    Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
+                    return;
+                }
+                ShouldBeDrawnNextGUIFrame = false;
+                DirectConnectWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+            });
+        AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("MainMen_btnMultiPlayerServerOnLAN"), BitmapFontType.ZektonWhiteBold,
+            (bool WasRightClick) => {
+                if (Game.Instance.IsTrialModeEffective) {
+                    Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
+                    return;
+                }
+                ShouldBeDrawnNextGUIFrame = false;
+                FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+            });
+
+        // Cancel always returns to the main menu, not to whichever window opened this one.
+        AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("Cancel"), BitmapFontType.ZektonWhiteBold,
+            (bool WasRightClick) => {
+                ShouldBeDrawnNextGUIFrame = false;
+                MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+            });
+
+
+        SetFromControls();
+    }
+    protected override bool SubclassPreRender() {
+        CenterWindow();
+        return true;
+    }
+#endregion
+}

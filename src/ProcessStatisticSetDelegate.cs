@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives one statistic set for processing and returns nothing.
+/// </summary>
+public delegate void ProcessStatisticSetDelegate(StatisticSet Stats);

@@ -1,0 +1,13 @@
+/// <summary>
+/// Small is 0 and is the default. Length is 6; new scales belong before it.
+/// </summary>
+public enum ShipScale
+{
+    Small,
+    Medium,
+    Large,
+    Giant,
+    Unique,
+    Boss,
+    Length
+}
