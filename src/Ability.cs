@@ -197,7 +197,7 @@ public static class Ability
                           World.Instance.PlayerMustFight_Contract = relatedContract;
                           World.Instance.PlayerMustFight_Contract.DoDispatchStartLogic();
                           World.Instance.SimulationSpeedSetByPlayer = 1f;
-                        } else if (relatedContract.TypeData.RequiresOutsourcingType != NodeRestrictionType.None)
+                        } else if (relatedContract.TypeData.RequiresOutsourcingType != MetaMapNodeType.None)
                         {
                             // This picks the first node that the player owns, that has the
                             // required type, and that is not already running an outsourced

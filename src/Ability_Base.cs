@@ -660,7 +660,7 @@ public class QueuedAbilityUse
               }
               if ( shouldWaitOnServer )
                 this.IsWaitingOnResponseFromServer = true;
-              NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.C_QueuedAbilityUse_ProcessOnServerEchoToClients, tempBuffer.ToString() );
+              NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_RequestAbilityUse, tempBuffer.ToString() );
             }
             finally
             {

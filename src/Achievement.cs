@@ -607,7 +607,7 @@ public class Achievement
         bool attemptedFP_AFA = false;
 
         //loop through the individual contract types
-        for ( ContractType cont = ContractType.SurpriseAttackFleet; cont < ContractType.MaxValue; cont++ )
+        for ( ContractType cont = ContractType.SurpriseAttackFleet; cont < ContractType.Length; cont++ )
         {
             // Types with zero attempts are skipped, so their category data is never read.
             if ( World.Instance.InGameStatistics.ContractsAttemptedByType[ cont ] <= 0 )
@@ -652,10 +652,10 @@ public class Achievement
             Achievement.ImmediatelyMarkComplete( AchievementType.NoUnlockingAblities );
 
         #region alliances
-        // Skips Federation and walks every other alliance type below MaxValue. TheBetrayed needs
+        // Skips Federation and walks every other alliance type below Length. TheBetrayed needs
         // at least two race pairs ever formed. The other listed alliances need one. Alliances
         // missing from the inner switch grant nothing.
-        for ( AllianceType alliance = AllianceType.Federation + 1; alliance < AllianceType.MaxValue; alliance++ )
+        for ( AllianceType alliance = AllianceType.Federation + 1; alliance < AllianceType.Length; alliance++ )
         {
             if ( alliance == AllianceType.Federation )
                 continue;

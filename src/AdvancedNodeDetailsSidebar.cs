@@ -1,9 +1,5 @@
 using System;
-using Zenmevel.Universal;
-using Zenmevel.Types;
 using System.Collections.Generic;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.Core;
 using UnityEngine;
 public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
 {
@@ -312,7 +308,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
             this.Helper_DoStockpileItemTypeRow(node, StockpileItemType.UncolonizedMoons);
             // Every resource from Cesium up to, but not including, _Max is checked. Only moons
             // colonized for that resource add a row.
-            for (PlanetRawResourceType curType = PlanetRawResourceType.Cesium; curType < PlanetRawResourceType._Max; curType++)
+            for (PlanetRawResourceType curType = PlanetRawResourceType.Cesium; curType < PlanetRawResourceType.Length; curType++)
             {
                 int colonizedAmount = node.ColonizedMoonsForResources[curType];
                 if (colonizedAmount > 0)
@@ -373,7 +369,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
 
     private void Section_RCIData(MetaMapNode node, bool areDetailedStatsEnabled)
     {
-        for (RCIBarType curBarType = RCIBarType.Economic; curBarType < RCIBarType._Max; curBarType++)
+        for (RCIBarType curBarType = RCIBarType.Economic; curBarType < RCIBarType.Length; curBarType++)
         {
             // The literal value picks the named range label shown next to the number.
             float amount = node.GetRCIImpact(curBarType, RCIImpact.DisplayOnly_LiteralValue);
@@ -482,14 +478,14 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
             Helper_AddRow(Language.Current.GetValue("AdvancedDetails_DeathRate_Max"), deathRateMax, "m", Language.Current.GetValue("AdvancedDetailsTooltip_DeathRate_Max") + "\n" + deathRateMaxTooltip);
         }
 
-        for (RaceType curRace = RaceType.Acutian; curRace < RaceType._AfterLast; curRace++)
+        for (RaceType curRace = RaceType.Acutian; curRace < RaceType.Length; curRace++)
         {
             ZenmevelEnumIndexedArray_MinorityPopulationType<int> arrayToSearch = node.MinorityPopulation[curRace];
             // Races with no minority array are skipped. Minority types with zero population add no
             // row.
             if (arrayToSearch == null)
                 continue;
-            for (MinorityPopulationType curType = MinorityPopulationType.Expatriate; curType < MinorityPopulationType._AfterLast; curType++)
+            for (MinorityPopulationType curType = MinorityPopulationType.Expatriate; curType < MinorityPopulationType.Length; curType++)
             {
                 int minorityAmount = arrayToSearch[curType];
                 if (minorityAmount == 0)
@@ -504,7 +500,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
         Helper_DoStockpileItemTypeRow(node, StockpileItemType.AntiFederationDemonstrators);
         Helper_DoStockpileItemTypeRow(node, StockpileItemType.AntiFederationInsurgents);
 
-        for (RaceType curRace = RaceType.Acutian; curRace < RaceType._AfterLast; curRace++)
+        for (RaceType curRace = RaceType.Acutian; curRace < RaceType.Length; curRace++)
         {
             int probesAmount = node.SpyProbesByRace[curRace];
             // Races with zero or negative probe counts add no row.
@@ -516,7 +512,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
 
     private void Section_BudgetData(MetaMapNode node, bool areDetailedStatsEnabled)
     {
-        for (PlanetaryBudgetCategory curType = PlanetaryBudgetCategory.ArmadaImprovement; curType < PlanetaryBudgetCategory._Max; curType++)
+        for (PlanetaryBudgetCategory curType = PlanetaryBudgetCategory.ArmadaImprovement; curType < PlanetaryBudgetCategory.Length; curType++)
         {
             // Each category's label and tooltip come from keys built from the enum name.
             Helper_AddRow(Language.Current.GetValue("PlanetaryBudgetCategory_Name_" + curType.ToString()), (node.GetEffectiveBudgetPercentage(curType) * 100).ToString("0.##") + "%", Language.Current.GetValue("BudgetLineItem") + Language.Current.GetValue("PlanetaryBudgetCategory_Name_" + curType.ToString()) + "\n" + Language.Current.GetValue("PlanetaryBudgetCategory_Tooltip_" + curType.ToString()), false);
@@ -561,7 +557,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
     {
         // Each resource gets generation and stores rows. Trade route rows appear only when the
         // count in that direction is above zero.
-        for (PlanetRawResourceType curResource = PlanetRawResourceType.Cesium; curResource < PlanetRawResourceType._Max; curResource = curResource + 1)
+        for (PlanetRawResourceType curResource = PlanetRawResourceType.Cesium; curResource < PlanetRawResourceType.Length; curResource = curResource + 1)
         {
             this.Helper_AddRow(string.Format(Language.Current.GetValue("PlanetaryInventoryField_ResourceGenerationPermonth"), curResource.GetData().Name), "+" + node.GetMonthlyDirectResourceIncome(curResource).ToString("#,##0"), Language.Current.GetValue("PlanetInventoryTooltip_ResourceGenerationPermonth") + "\n\n" + curResource.GetData().Name + "\n" + curResource.GetData().Description, false);
             this.Helper_AddRow(string.Format(Language.Current.GetValue("PlanetaryInventoryField_ResourceStores"), curResource.GetData().Name), node.GetStoredResourceAmount(curResource).ToString("#,##0"), Language.Current.GetValue("PlanetInventoryTooltip_ResourceStores") + "\n\n" + curResource.GetData().Name + "\n" + curResource.GetData().Description, false);

@@ -1,10 +1,6 @@
 using System;
 using UnityEngine;
 
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.Visualization;
 
 /// <summary>
 /// Popup that lists bleats newest first, either for one alien or, when no alien is set, every bleat
@@ -115,7 +111,7 @@ public class AlienBleatsWindow : AbstractZenmevelWindow
                 if( this.RelatedAlien != null && this.RelatedAlien != racialBleat.Author )
                     continue;
 
-                RaceData author = racialBleat.Author.Race.GetData();
+                RaceTypeData author = racialBleat.Author.Race.GetData();
                 image = author.Portrait;
             }
             else

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.Visualization;
 
 /// <summary>
 /// Popup that lists every alien in a grid, filterable by race through one tab button per

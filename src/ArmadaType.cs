@@ -18,6 +18,13 @@ public enum ArmadaType : int
 
     TransportAntero,
     Titan,
+    Normal,
+    Pirate,
+    AFA,
+    Assassin,
+    OutpostConstructorEscort,
+    FreighterEscort,
+    Skirmisher,
     /// <summary>
     /// Must stay last; it sizes the lookup array.
     /// </summary>

@@ -24,10 +24,33 @@ public class ArmadaTypeData
     /// A race is null here when it has no image file; the None slot holds the race-neutral image.
     /// </summary>
     public readonly ZenmevelEnumIndexedArray_RaceType<GameImage> ImagesByRace = new ZenmevelEnumIndexedArray_RaceType<GameImage>(RaceType.Length);
+
+    /// <summary>
+    /// The most power an armada of this type can bring to a fight. Escorts, scouts and transports
+    /// are not fighting forces and have none.
+    /// </summary>
+    public readonly float MyForceStrength;
     
     public ArmadaTypeData(ArmadaType Type)
     {
 		this.Type = Type;
+
+        switch (this.Type)
+        {
+            case ArmadaType.None:
+            case ArmadaType.Length:
+            case ArmadaType.Scout:
+            case ArmadaType.TransportArgosy:
+            case ArmadaType.TransportAnteroMini:
+            case ArmadaType.TransportAntero:
+            case ArmadaType.FreighterEscort:
+            case ArmadaType.OutpostConstructorEscort:
+                MyForceStrength = 0f;
+                break;
+            default:
+                MyForceStrength = 100f; //the power ceiling that Armada.AddPower keeps every armada under
+                break;
+        }
 
 		bool proceed = true;
 		bool shouldAutogenerateIconAndName = true;

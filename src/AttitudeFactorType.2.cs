@@ -107,11 +107,17 @@ public enum AttitudeFactorType : int {
     Technocracy = 99,
     WarinessFromTechnocracy = 100,
     LosingTechRace = 101,
+    HasBetrayedUs = 102,
+    WeAreDppressingOurOwnPeople = 103,
+    AndorDecency = 104,
+    SkylaxianDecency = 105,
+    AndorsAreSafeAndProsperous = 106,
+    TargetToPeltiansAndTheirFriends = 107,
     /// <summary>
     /// Length must stay last. It sizes Lookup and bounds every loop over this enum, so new values
     /// go above it and existing numbers stay unchanged.
     /// </summary>
-    Length = 102,
+    Length = 108,
 }
 
 /// <summary>
@@ -243,6 +249,12 @@ public class AttitudeFactorTypeData {
             case AttitudeFactorType.Technocracy: IsNegative = true; break;
             case AttitudeFactorType.WarinessFromTechnocracy: IsNegative = true; break;
             case AttitudeFactorType.LosingTechRace: IsNegative = true; break;
+            case AttitudeFactorType.HasBetrayedUs: IsNegative = true; break;
+            case AttitudeFactorType.WeAreDppressingOurOwnPeople: IsNegative = true; break;
+            case AttitudeFactorType.AndorDecency: IsNegative = false; break;
+            case AttitudeFactorType.SkylaxianDecency: IsNegative = false; break;
+            case AttitudeFactorType.AndorsAreSafeAndProsperous: IsNegative = false; break;
+            case AttitudeFactorType.TargetToPeltiansAndTheirFriends: IsNegative = true; break;
         }
         if ( CreateLocalizableTexts ) {
             Name = Language.Current.GetValue( "AttitudeFactorType_Name_" + this.Type );

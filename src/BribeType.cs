@@ -2,6 +2,38 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// None is 0 and Length sizes BribeTypeData.Lookup; the bribe loops start at
+/// RoboticPersonalAssistant.
+/// </summary>
+public enum BribeType
+{
+    None,
+    RoboticPersonalAssistant,
+    BookOfCael,
+    WoodValleyVenisonSteak,
+    ChaliceOfRikhas,
+    DaggerOfArgheg,
+    ShieldOfArgheg,
+    RawAspMeat,
+    NytakMireTeak,
+    CircletOfViGrelciol,
+    BourForestCocoa,
+    RiskelCastlePaleAle,
+    UncsannableHandheldPhaser,
+    SorulDarkChocolate,
+    OorulGoat,
+    GiantMarmot,
+    DornaFamilyPortrait,
+    ElpoStraplessGown,
+    KE43Rover,
+    KE43Yacht,
+    VacationHome,
+    Kitchen,
+    HydralTopHat,
+    Length
+}
+
 public static class BribeTypeExtensionMethods {
   /// <summary>
   /// Lookup is only filled by BribeTypeData.Initialize, so this must not be called before

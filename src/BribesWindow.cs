@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using Zenmevel.Universal.Internal;
 
 /// <summary>
 /// Singleton window that lists the gift items the player holds which have a positive effect on one
@@ -107,10 +105,10 @@ public class BribesWindow : AbstractZenmevelWindow
     this.TargetNameLabel.SetText(string.Format(Language.Current.GetValue("BribesWindow_Target"), (object) this.RelatedAlien.Name));
     this.UsableBribeItems.ClearItems();
     List<BribeType> bribeTypeList = new List<BribeType>();
-    // Walks the enum range from RoboticPersonalAssistant up to but not including Capsule; a type
+    // Walks the enum range from RoboticPersonalAssistant up to but not including Length; a type
     // is listed only if the player owns at least one and it has positive effectiveness for this
     // race.
-    for (BribeType index = BribeType.RoboticPersonalAssistant; index < BribeType.Capsule; ++index)
+    for (BribeType index = BribeType.RoboticPersonalAssistant; index < BribeType.Length; ++index)
     {
       if (World.Instance.PlayerBribeItems[index] > 0 && index.GetData().Effectiveness[this.RelatedAlien.Race] > 0)
         bribeTypeList.Add(index);

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -79,7 +78,7 @@ public partial class CombatEncounter
         float year = Configuration.GetYearsForSolarMonths(World.Instance.SolarMonths);
 
         ZenmevelRandomDrawBag<ShipType> seedingBag = new ZenmevelRandomDrawBag<ShipType>();
-        for (ShipType i = ShipType.SpyProbe_Acutian; i < ShipType.EndOfShipTypes; i++)
+        for (ShipType i = ShipType.SpyProbe_Acutian; i < ShipType.Length; i++)
         {
             if (i.GetData().MayBeCenterpiece)
                 continue;
@@ -234,10 +233,10 @@ public partial class CombatEncounter
 
             // The population and stockpile checks read RelatedContract.ParentNode, so they need a
             // contract with a parent node.
-            if (goodieType.AllowedSeedingPopulationRequirement_Type != PlanetPopulationType.None && result.RelatedContract.ParentNode.Population[goodieType.AllowedSeedingPopulationRequirement_Type] < goodieType.AllowedSeedingPopulationRequirement_Quantity)
+            if (goodieType.AllowedSeedingPopulationRequirement_Type != ProfessionType.None && result.RelatedContract.ParentNode.Population[goodieType.AllowedSeedingPopulationRequirement_Type] < goodieType.AllowedSeedingPopulationRequirement_Quantity)
                 continue;
 
-            if (goodieType.AllowedSeedingStockpileRequirement_Type != ProductType.None && result.RelatedContract.ParentNode.Stockpile[goodieType.AllowedSeedingStockpileRequirement_Type] < goodieType.AllowedSeedingStockpileRequirement_Quantity)
+            if (goodieType.AllowedSeedingStockpileRequirement_Type != StockpileItemType.None && result.RelatedContract.ParentNode.Stockpile[goodieType.AllowedSeedingStockpileRequirement_Type] < goodieType.AllowedSeedingStockpileRequirement_Quantity)
                 continue;
 
             if (goodieType.Type == ShipType.RadialScanner && result.GetRacesEligibleForRadialScannerPirateSpawn().Count <= 0)
@@ -477,7 +476,7 @@ public partial class CombatEncounter
                     {
                         float year = Configuration.GetYearsForSolarMonths(World.Instance.SolarMonths);
 
-                        for (ShipType i = ShipType.SpyProbe_Acutian; i < ShipType.EndOfShipTypes; i++)
+                        for (ShipType i = ShipType.SpyProbe_Acutian; i < ShipType.Length; i++)
                         {
                             if (!i.GetData().IsFlagshipType)
                                 continue;
@@ -632,7 +631,7 @@ public partial class CombatEncounter
 
             //populate the bag for the squadrons
             ZenmevelRandomDrawBag<ShipType> seedingBag = new ZenmevelRandomDrawBag<ShipType>();
-            for (ShipType i = ShipType.SpyProbe_Acutian; i < ShipType.EndOfShipTypes; i++)
+            for (ShipType i = ShipType.SpyProbe_Acutian; i < ShipType.Length; i++)
             {
                 if (i.GetData().MayBeCenterpiece)
                     continue;

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
-using Zenmevel.Universal;
 using System.Xml.Serialization;
 using System.IO;
-using Zenmevel.Universal.IonicZip.Zip;
-using Zenmevel.Universal.IonicZip;
 using UnityEngine;
 
 public partial class CombatEncounter
@@ -13,7 +10,7 @@ public partial class CombatEncounter
     {
         // Does nothing once the combat has a conclusion or while the simulation is paused, so no
         // timer, spawn or AI state moves in either case.
-        if ( GetCombatConclusion() != CombatConclusion.Undecided || World.Instance.IsSimulationPaused )
+        if ( GetCombatConclusion() != ContractConclusionType.NotConcluded || World.Instance.IsSimulationPaused )
             return;
 
         CalculateShowingAndHidingOfExcessFlagships( false, false );
@@ -42,7 +39,7 @@ public partial class CombatEncounter
                 flock.ProcessIntoPerFrameFlockCounts( EffectiveDeltaTime );
             } );
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("ModifiersForThisFrame");
             // Rebuilds each side's held modifiers from scratch every frame, so a modifier lasts
             // only as long as a granting ship stays on that side.
@@ -64,10 +61,10 @@ public partial class CombatEncounter
                     side.ModifiersForThisFrame.Add(ship.Design.TypeData.GrantsThisModifierWhileHeld);
                 });
             });
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ModifiersForThisFrame");
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoShipSecondLogic");
             //do new-turn logic
             TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn -= EffectiveDeltaTime;
@@ -271,10 +268,10 @@ public partial class CombatEncounter
                     }
                 }
             }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoShipSecondLogic");
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoShipStepLogic (ships)");
             // Ship step logic runs every frame and after the turn-boundary block, so ships already
             // see this turn's cleared orders and expired modifiers.
@@ -282,9 +279,9 @@ public partial class CombatEncounter
             {
                 ship.DoShipStepLogic( EffectiveDeltaTime );
             } );
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoShipStepLogic (ships)");
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoShipStepLogic (spawners)");
             // Spawners are stepped separately from DoForShips.
             DoForSides(delegate(CombatSide side)
@@ -294,9 +291,9 @@ public partial class CombatEncounter
                     spawner.DoShipStepLogic(EffectiveDeltaTime);
                 });
             });
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoShipStepLogic (spawners)");
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoShotStepLogic");
             // A shot that reports it is finished has its removal logic run before it is removed
             // from the list.
@@ -310,10 +307,10 @@ public partial class CombatEncounter
                     Shots.RemoveAt( i-- );
                 }
             }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoShotStepLogic");
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoDebrisStepLogic");
             for ( int i = 0; i < DebrisObjects.Count; i++ )
                 if ( DebrisObjects[i].DoDebrisStepLogic( EffectiveDeltaTime ) == true )
@@ -324,7 +321,7 @@ public partial class CombatEncounter
                     existing.DoOnRemovalLogic();
                     DebrisObjects.RemoveAt( i-- );
                 }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoDebrisStepLogic");
 
             // The ability explosion grows from the player ship over 1.8 seconds. For the first
@@ -349,14 +346,14 @@ public partial class CombatEncounter
                     Shot shot = Shots[i];
                     // Shots fired by systems tied to a flagship ability are exempt, so the blast
                     // does not cancel ability shots.
-                    if ( shot.Origin != null && shot.Origin.ParentShip != null && shot.Origin.TypeData.FlagshipAbilityType != ShipSystemType.None ) //make heat blast not kill shots of heat blast distress etc
+                    if ( shot.Origin != null && shot.Origin.ParentShip != null && shot.Origin.TypeData.FlagshipAbilityType != PlayerFlagshipAbilityType.None ) //make heat blast not kill shots of heat blast distress etc
                         continue;
                     if ( Mat.ApproxDistanceBetweenPointsFast( shot.WorldLocation, PlayerShip.WorldLocation, radiusInt ) < radiusInt )
                         shot.TimeAlive += 100000; //make the shot's logic trigger detonation logic at the end of the frame
                 }
             }
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for space junk spawning");
             // A countdown above zero ticks and spawns one cluster when it crosses zero. Once it is
             // at or below zero, it is rearmed only while natural junk is under the severity cap.
@@ -403,11 +400,11 @@ public partial class CombatEncounter
                             jData.MaxSpawnInterval);
                 }
             }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for space junk spawning");
 
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for ice chunk junk spawning");
             if (IceChunkLevel > 0)
             {
@@ -444,10 +441,10 @@ public partial class CombatEncounter
                 if (SecondsUntilNextIceChunkSpawn <= 0)
                     SecondsUntilNextIceChunkSpawn = 5;
             }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for ice chunk junk spawning");
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for troop transport dropoff during smuggle-in-resistance missions");
             // See if any troop transports dropped off at the dropzone
             if (Scenario == ScenarioType.SmuggleInResistanceFighters )
@@ -507,10 +504,10 @@ public partial class CombatEncounter
                     });
                 }
             }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for troop transport dropoff during smuggle-in-resistance missions");
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for the player ship docking with stuff");
             //check for player hitting space stuff
             if ( PlayerShip != null )
@@ -705,10 +702,10 @@ public partial class CombatEncounter
                     PlayerShip.CurrentRedockingCountdownThreshold = 0;
                 }
             }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for the player ship docking with stuff");
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for drop off at dropzone during smuggling mission");
             switch ( Scenario )
             {
@@ -740,7 +737,7 @@ public partial class CombatEncounter
                     }
                     break;
             }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for drop off at dropzone during smuggling mission");
 
             //make cowardly fleets kill themselves off
@@ -763,16 +760,16 @@ public partial class CombatEncounter
                 ship.RecordLossAgainstArmadaIfAny();
             } );
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("CheckForRemovedOrDestroyedObjects");
             // Removals flagged above, from deliveries, kills and cowardly exits, take effect here,
             // before the AI balancing counts flocks.
             for ( int i = 0; i < Sides.Count; i++ )
                 Sides[ i ].CheckForRemovedOrDestroyedObjects();
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("CheckForRemovedOrDestroyedObjects");
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("calculate AIRestrainingAttackersThisFrame");
             // Every non-player, non-suppressed side with at least six eligible friendly flagships
             // aims to have half of them on attack.
@@ -782,7 +779,7 @@ public partial class CombatEncounter
                     return;
                 side.AIStillRestrainingAttackers = false;
             });
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("calculate AIRestrainingAttackersThisFrame");
 
             DoForSides( delegate( CombatSide side )
@@ -1175,7 +1172,7 @@ public partial class CombatEncounter
                         numberOfSquadronsGoingAfterPlayer++;
                     } );
                 }
-                if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+                if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     World.ProfilingStopwatchSet.StartRecordingAgainstSample("ship AI (friendly to player)");
                 // AI orders are re-evaluated only after all behavior changes above, so each flock
                 // plans with this frame's final behavior.
@@ -1183,10 +1180,10 @@ public partial class CombatEncounter
                 {
                     flock.ReevaluateAIOrders();
                 });
-                if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+                if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ship AI (friendly to player)");
 
-                if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+                if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     World.ProfilingStopwatchSet.StartRecordingAgainstSample("ship AI(enemy to player)");
                 GetPlayerSide().DoForFlocksThatAreHostileToMe(delegate (Flock flock)
                 {
@@ -1194,10 +1191,10 @@ public partial class CombatEncounter
                 });
             }
             
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ship AI(enemy to player)");
 
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("update constellation ship ID lists to not include now-gone ships");
             //update constellation ship ID lists
             for ( int i = 0; i < Constellations.Count; i++ )
@@ -1216,7 +1213,7 @@ public partial class CombatEncounter
                         constellation.AssignedFlagshipIDs.RemoveAt( k-- );
                 }
             }
-            if (World.DoProfilingLevel >= ProfilingLevel.Triage)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("update constellation ship ID lists to not include now-gone ships");
         }
     }

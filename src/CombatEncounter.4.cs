@@ -5,7 +5,7 @@ public partial class CombatEncounter
 	#region Overall High Level
 	private bool ShipConditionMatchSuccess(ShipType TypeToMatch, bool mustBeCaptured, bool mustFindOne)
 	{
-		if (TypeToMatch != ShipType.Null)
+		if (TypeToMatch != ShipType.None)
 		{
 			bool foundOne = false;
 			// The ship walk cannot stop early, so the flag makes later ships a no-op once a match

@@ -362,7 +362,7 @@ public partial class CombatEncounter
                                         continue;
                                     if ( system.TypeData.OnlyTargetsNearestFlagship && !this.Tooltip_Ship.Design.TypeData.IsFlagshipType )
                                         continue;
-                                    if ( system.TypeData.GetReasonInvalidForCombatScenario( this, null ) != CombatScrapState.Active )
+                                    if ( system.TypeData.GetReasonInvalidForCombatScenario( this, null ) != AbilityUseResultType.Unknown )
                                         continue;
                                     // Abilities that need a damaged target are left out while this
                                     // ship has lost no hull.

@@ -631,7 +631,7 @@ public partial class CombatEncounter
                 ShipType parsed = (ShipType)System.Enum.Parse(typeof(ShipType), line);
                 // Enum.Parse also accepts numeric text, so out-of-range numbers get past the
                 // parse. This range check drops them.
-                if (parsed <= ShipType.None || parsed >= ShipType.MAX) continue;//should never be true, but seems suspicious the parse won't fail for >= length of type
+                if (parsed <= ShipType.None || parsed >= ShipType.Length) continue;//should never be true, but seems suspicious the parse won't fail for >= length of type
                 
                 Expansion exp = parsed.GetData().RelatedExpansion;
                 // Ship types whose expansion is not enabled are left out of this list.
@@ -701,7 +701,7 @@ public partial class CombatEncounter
             {
                 ShipSystemType parsed = (ShipSystemType)System.Enum.Parse(typeof(ShipSystemType), pieces[0]);
                 // This continue moves on to the next line, not out of the try.
-                if (parsed <= ShipSystemType.None || parsed >= ShipSystemType.MAX) continue;//should never be true, but seems suspicious the parse won't fail for >= length of type
+                if (parsed <= ShipSystemType.None || parsed >= ShipSystemType.Length) continue;//should never be true, but seems suspicious the parse won't fail for >= length of type
                 shipSystemType = parsed;
             }
             catch (System.Exception e)
@@ -777,7 +777,7 @@ public partial class CombatEncounter
             try
             {
                 ShipType parsed = (ShipType)System.Enum.Parse(typeof(ShipType), pieces[0]);
-                if (parsed <= ShipType.None || parsed >= ShipType.MAX) continue;//should never be true, but seems suspicious the parse won't fail for >= length of type
+                if (parsed <= ShipType.None || parsed >= ShipType.Length) continue;//should never be true, but seems suspicious the parse won't fail for >= length of type
                 shipSystemType = parsed;
             }
             catch (System.Exception e)

@@ -173,15 +173,6 @@ public partial class CombatEncounter
 
     #region tooltipUpdates
 
-    public enum TooltipMode
-    {
-        None,
-        ShipSelectedForSquadron,
-        Ship,
-        Squadron,
-        Shot,
-        Debris,
-    }
     /// <summary>
     /// Only the Tooltip_ field matching this mode is meaningful; the others may still hold stale
     /// references.

@@ -556,7 +556,7 @@ public partial class CombatEncounter
                 // Only flagship blips rotate to the ship's heading. The 90-degree offset lines the
                 // sprite art up with angle zero.
                 float angle = layer == DrawLayer.Combat_MinimapBlipsFlagshipBySeries ? (float)Mat.SafeAngleAddDegrees(90, (double)Mat.RadiansToDegrees(flagship.CurrentAngleRadians)) : 0;
-                R.DrawImage(image, finalX, finalY, useHSV ? ShaderType.Shader_AfterEffects_HSV : ShaderType.Normal, angle, 0, DrawFrom.CenterScreen, layer);
+                R.DrawImage(image, finalX, finalY, useHSV ? ShaderType.HSV : ShaderType.Normal, angle, 0, DrawFrom.CenterScreen, layer);
             });
 
             Game.Instance.RenderCombatObjectivesHeaderBar(R);
@@ -565,7 +565,7 @@ public partial class CombatEncounter
             // the range-circle key is held.
             if (Game.Instance.ShipBeingHoveredOver != null && Game.Instance.ShipBeingHoveredOver != PlayerShip)
                 Game.Instance.ShipBeingHoveredOver.RenderAttackRange(R);
-            if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Show_Range_Circles_Combat] != 0)
+            if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowRanges_UKB1] != 0)
             {
                 if (Game.Instance.ShipBeingHoveredOver != null && Game.Instance.ShipBeingHoveredOver == PlayerShip)
                     Game.Instance.ShipBeingHoveredOver.RenderAttackRange(R);

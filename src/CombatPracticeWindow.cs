@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Singleton window where the player picks up to ten ship types with counts from 0 to 200 to fight
@@ -41,7 +40,7 @@ public class CombatPracticeWindow : AbstractZenmevelWindow
       ShipTypeData data = shipType.GetData();
       // A ship type is offered only if it can move, is allowed in practice, is not player-only or
       // a powerup, has a non-empty name, and belongs to no expansion or an enabled one.
-      if ((double) data.MinSpeedMultiplier > 0.0 && !data.IsInvalidForCombatPractice && (!data.CanOnlyBePlayerShip && !data.IsPowerup) && (!(data.Name == "") && data.Name != null) && (data.RelatedExpansion == ExpansionType.None || World.Instance.GetIsExpansionEnabled(data.RelatedExpansion)))
+      if ((double) data.MinSpeedMultiplier > 0.0 && !data.IsInvalidForCombatPractice && (!data.CanOnlyBePlayerShip && !data.IsPowerup) && (!(data.Name == "") && data.Name != null) && (data.RelatedExpansion == Expansion.None || World.Instance.GetIsExpansionEnabled(data.RelatedExpansion)))
         shipTypeList.Add(shipType);
     }
     shipTypeList.Sort((Comparison<ShipType>) ((Left, Right) => Left.GetData().Name.CompareTo(Right.GetData().Name)));

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.Universal.Internal;
 
 /// <summary>
 /// Small singleton window showing a slider for the player's requested combat speed during live

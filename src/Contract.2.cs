@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Zenmevel.Universal;
 
 /* Instance of a Contract */
 public partial class Contract
@@ -377,7 +376,7 @@ public partial class Contract
 			// RelatedFirstRace and RelatedSecondRace are overwritten while each pairing is priced
 			// and restored after the loop, because GetCreditCost reads them from the instance.
 			RaceType oldFirstTarget = RelatedFirstRace;
-			for ( RaceType firstRace = RaceType.Acutian; firstRace < RaceType.COUNT; firstRace++)
+			for ( RaceType firstRace = RaceType.Acutian; firstRace < RaceType.Length; firstRace++)
 			{
 				// A non-empty list from the display check means the race is not valid for
 				// selection, so it is skipped.
@@ -389,7 +388,7 @@ public partial class Contract
 				if ( TypeData.RequiresSecondRaceSelection )
 				{
 					RaceType oldSecondTarget = RelatedSecondRace;
-					for ( RaceType secondRace = RaceType.Acutian; secondRace < RaceType.COUNT; secondRace++ )
+					for ( RaceType secondRace = RaceType.Acutian; secondRace < RaceType.Length; secondRace++ )
 					{
 						if ( !TypeData.GetIsSecondRaceSelectionValidForDisplay( ParentNode,
 							secondRace.GetData(),
@@ -663,7 +662,7 @@ public partial class Contract
 			{
 				retString.Add( "\n" ).Add( Language.Current.GetValue( "ContractIndustryHeader" ) );
 				bool first = true;
-				for ( AcutianIndustryType industry = AcutianIndustryType.Transportation; industry < AcutianIndustryType.COUNT; industry++ )
+				for ( AcutianIndustryType industry = AcutianIndustryType.Transportation; industry < AcutianIndustryType.Length; industry++ )
 				{
 					if ( TypeData.AcutianBaseCreditCosts[industry] <= 0 )
 						continue;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Zenmevel.Universal;
 using UnityEngine;
 
 public partial class Contract
@@ -187,7 +186,7 @@ public partial class Contract
     {
         // Any status other than InProgress stops the day before any effect, payment or month tick
         // is applied.
-        if ( DispatchCheckForTermination() != DispatchStatus.InProgress )
+        if ( DispatchCheckForTermination() != ContractConclusionType.NotConcluded )
             return;
 
         bool ShouldEndASAP = false;

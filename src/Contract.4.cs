@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 using UnityEngine;
 public partial class Contract {
   public void DoDispatchStartLogic() {
@@ -214,7 +213,7 @@ public partial class Contract {
   /// A client race that is set overrides the owner of the parent node.
   /// </summary>
   public RaceType GetClientOrParentNodeRace() {
-    if ( ClientRace != RaceType.Unset )
+    if ( ClientRace != RaceType.None )
       return ClientRace;
     return ParentNode.Owner.Type;
   }

@@ -288,7 +288,7 @@ public partial class ContractTypeData {
 					List<AcutianIndustryType> possibleOnes = new List<AcutianIndustryType>();
 					// Every industry from Transportation up to NumOfTypes is checked. Only
 					// industries with a nonzero base credit cost are listed as suitable.
-					for ( AcutianIndustryType ind = AcutianIndustryType.Transportation; ind < AcutianIndustryType.NumOfTypes; ind++ ) {
+					for ( AcutianIndustryType ind = AcutianIndustryType.Transportation; ind < AcutianIndustryType.Length; ind++ ) {
 						if ( AcutianBaseCreditCosts[ind] == 0 )
 							continue;
 						possibleOnes.Add( ind );

@@ -20,7 +20,7 @@ public partial class ContractTypeData {
     /// <param name="types"></param>
     private void SetRaceRequiredToExclude(params RaceType[] types) {
         //so, this will check if it is not in this permit list passed in, then add it if it's not in RequiresRace
-        for ( RaceType type = RaceType.Acutian; type < RaceType.MAX; type++ ) {
+        for ( RaceType type = RaceType.Acutian; type < RaceType.Length; type++ ) {
             // Every race from Acutian up to MAX that is not on the permit list is added to
             // RequiresRace. Duplicates are skipped, so the method can be called more than once.
             if ( !ZenmevelArrayMethods.Contains( types, type ) ) {
@@ -31,6 +31,10 @@ public partial class ContractTypeData {
         }
     }
 
+    /// <summary>
+    /// When not empty, these replace the scenario's allegiance rules in this contract's combats.
+    /// </summary>
+    public readonly List<AllegianceRule> AllegianceRules_OverridesScenarioRules = new List<AllegianceRule>();
     public void AddAllegianceRule( AllegianceRuleGroup Source, AllegianceRuleGroup Target, AllegianceRuleResult Result ) {
         AllegianceRule rule = new AllegianceRule( Source, Target, Result );
 
@@ -42,7 +46,7 @@ public partial class ContractTypeData {
         HasInitialized = true;
 
         ContractTypeData data;
-        for ( ContractType type = ContractType.None; type < ContractType.MAX; type++ ) {
+        for ( ContractType type = ContractType.None; type < ContractType.Length; type++ ) {
             data = new ContractTypeData( type );
             Lookup[(int)type] = data;
             // Lookup holds an entry for None as well, but Sorted leaves None out so it is never
@@ -135,7 +139,7 @@ public partial class ContractTypeData {
         switch ( Node.Owner.Type ) {
             #region skylx
             case RaceType.Skylaxian:
-                for ( PoliticalIssueType i = PoliticalIssueType.ProWar; i < PoliticalIssueType.MAX; i++ ) {
+                for ( PoliticalIssueType i = PoliticalIssueType.ProWar; i < PoliticalIssueType.Length; i++ ) {
                     if ( CreditCostDecreasesWithIssueSupport[i] ) {
                         // GetPercentFavorFor is used as a 0..1 fraction here. For example, a base
                         // of 1000 with 30% favor becomes 1000 * 0.7 = 700 for a decreasing issue,
@@ -157,7 +161,7 @@ public partial class ContractTypeData {
 
             #region evuck
             case RaceType.Evuck:
-                for ( EvuckCouncilMemberDisposition i = EvuckCouncilMemberDisposition.Warmonger; i < EvuckCouncilMemberDisposition.MAX; i++ ) {
+                for ( EvuckCouncilMemberDisposition i = EvuckCouncilMemberDisposition.Warmonger; i < EvuckCouncilMemberDisposition.Length; i++ ) {
                     // Zero entries are skipped so they add no log noise. Each disposition adds its
                     // per-member amount times the number of council members currently holding it,
                     // and a negative amount lowers the price.
@@ -272,7 +276,7 @@ public partial class ContractTypeData {
                 raceData.DoForArmadas( delegate( Armada armada ) {
                     if ( armada.Owner.Type == RaceType.Thoraxian &&
                         armada.HasRaiderShips() ) {
-                        raiderCount += armada.GetCountOfShipsWithRole( ShipRoleType.Raider );
+                        raiderCount += armada.GetCountOfShipsWithRole( ShipPriorityType.Raiding );
                     }
                 } );
                 // The price scales with the number of raider ships. Zero raiders gives 0 here, and

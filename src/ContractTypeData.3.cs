@@ -389,7 +389,7 @@ public partial class ContractTypeData
 
             // This walks the enum from its first listed value up to, but not including, Count.
             // Values placed before the start value or after Count are never tried.
-            for(DiseaseType TestType = DiseaseType.MaggotPox; TestType < DiseaseType.Count; TestType++)
+            for(DiseaseType TestType = DiseaseType.MaggotPox; TestType < DiseaseType.Length; TestType++)
             {
                 if (!GetIsDiseaseSelectionValidForDisplay(Node, TestType.GetData()))
                     continue;
@@ -404,7 +404,7 @@ public partial class ContractTypeData
         {
             bool foundOne = false;
 
-            for (EvidenceType TestType = EvidenceType.EvidenceOfBetrayal; TestType < EvidenceType.Count; TestType++)
+            for (EvidenceType TestType = EvidenceType.EvidenceOfBetrayal; TestType < EvidenceType.Length; TestType++)
             {
                 if (!GetIsEvidenceSelectionValidForDisplay(Node, TestType.GetData()))
                     continue;
@@ -419,7 +419,7 @@ public partial class ContractTypeData
         {
             bool foundOne = false;
 
-            for (PlanetRawResourceType TestType = PlanetRawResourceType.Cesium; TestType < PlanetRawResourceType.Count; TestType++)
+            for (PlanetRawResourceType TestType = PlanetRawResourceType.Cesium; TestType < PlanetRawResourceType.Length; TestType++)
             {
                 if (!GetIsResourceSelectionValidForDisplay(Node, TestType.GetData()))
                     continue;
@@ -447,7 +447,7 @@ public partial class ContractTypeData
         if (RequiresNodeTypeSelection)
         {
             bool foundOne = false;
-            for (MetaMapNodeType TestType = MetaMapNodeType.HomeFleet; TestType < MetaMapNodeType.Count; TestType++)
+            for (MetaMapNodeType TestType = MetaMapNodeType.HomeFleet; TestType < MetaMapNodeType.Length; TestType++)
             {
                 if (!GetIsNodeTypeSelectionValidForDisplay(Node, TestType.GetData()))
                     continue;
@@ -461,7 +461,7 @@ public partial class ContractTypeData
         if (RequiresBuildingTypeSelection)
         {
             bool foundOne = false;
-            for (NodeBuildingType TestType = NodeBuildingType.SolarShield; TestType < NodeBuildingType.Count; TestType++)
+            for (NodeBuildingType TestType = NodeBuildingType.SolarShield; TestType < NodeBuildingType.Length; TestType++)
             {
                 if (!GetIsBuildingTypeSelectionValidForDisplay(Node, TestType.GetData()))
                     continue;
@@ -1051,10 +1051,10 @@ public partial class ContractTypeData
                 break;
             case ContractType.Skylaxian_PrioritizeTheEnvironment:
                 {
-                    // This is None when no stopper exists. Any other value is added as the reason
+                    // This is Unknown when no stopper exists. Any other value is added as the reason
                     // itself.
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.None)
+                    if (reason != AbilityUseResultType.Unknown)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.Environmental && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1063,7 +1063,7 @@ public partial class ContractTypeData
             case ContractType.Skylaxian_Industrialize:
                 {
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.None)
+                    if (reason != AbilityUseResultType.Unknown)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.Economic && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1072,7 +1072,7 @@ public partial class ContractTypeData
             case ContractType.Skylaxian_InvestInMedicine:
                 {
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.None)
+                    if (reason != AbilityUseResultType.Unknown)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.Medical && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1081,7 +1081,7 @@ public partial class ContractTypeData
             case ContractType.Skylaxian_CrackDownOnCrime:
                 {
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.None)
+                    if (reason != AbilityUseResultType.Unknown)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.PublicOrder && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1090,7 +1090,7 @@ public partial class ContractTypeData
             case ContractType.Skylaxian_HugeTaxBreaks:
                 {
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if(reason != AbilityUseResultType.None)
+                    if (reason != AbilityUseResultType.Unknown)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.Economic && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1100,7 +1100,7 @@ public partial class ContractTypeData
             case ContractType.HireSaboteurs:
                 {
                     bool foundOne = false;
-                    for (NodeBuildingType TestType = NodeBuildingType.SolarShield; TestType < NodeBuildingType.Count; TestType++)
+                    for (NodeBuildingType TestType = NodeBuildingType.SolarShield; TestType < NodeBuildingType.Length; TestType++)
                     {
                         // A building counts only if at least one exists on the node and its type
                         // can be sabotaged.
@@ -1125,7 +1125,7 @@ public partial class ContractTypeData
             case ContractType.HireSaboteursAgainstMoonColony:
                 {
                     bool foundOne = false;
-                    for (PlanetRawResourceType TestType = PlanetRawResourceType.Cesium; TestType < PlanetRawResourceType.Count; TestType++)
+                    for (PlanetRawResourceType TestType = PlanetRawResourceType.Cesium; TestType < PlanetRawResourceType.Length; TestType++)
                     {
                         if (Node.ColonizedMoonsForResources[TestType] <= 0)
                             continue;
@@ -1315,7 +1315,7 @@ public partial class ContractTypeData
                     // for them.
                     if(!Node.GetIsPlayerOwned(true))
                     {
-                        for (PlanetRawResourceType TestType = PlanetRawResourceType.Cesium; TestType < PlanetRawResourceType.Count; TestType++)
+                        for (PlanetRawResourceType TestType = PlanetRawResourceType.Cesium; TestType < PlanetRawResourceType.Length; TestType++)
                         {
                             // Amounts below 800 of a resource are not counted.
                             if (Node.GetStoredResourceAmount(TestType) < 800)
@@ -1403,7 +1403,7 @@ public partial class ContractTypeData
                     bool foundRaider = false;
                     Node.Owner.State.DoForArmadas((armada)=>
                     {
-                        if (armada.ShipCommand != ShipCommandType.Raid)
+                        if (armada.CurrentPriority != ShipPriorityType.Raiding)
                             return;
                         foundRaider = true;
                     });
@@ -1414,7 +1414,7 @@ public partial class ContractTypeData
                 }
 
             case ContractType.BoostOutpostAndBuildingConstruction:
-                if(Node.NormalConstructionProjectType == NodeConstructionProjectType.None && Node.ExtraConstructionProjectType == NodeBuildingType.None)
+                if(Node.NormalConstructionProjectType == NodeBuildingType.None && Node.ExtraConstructionProjectType == NodeBuildingType.None)
                     WhyThisIsInvalidList.Add(AbilityUseResultType.CV_NoOngoingGeneralConstructionProject);
                 break;
 

@@ -391,7 +391,7 @@ public partial class ContractTypeData {
 					if ( planet.Owner == ParentNode.Owner ) list.Add( AbilityUseResultType.CV_UnspecifiedBlocking );
 					// Alliances are compared by enum value, and None is excluded so that two
 					// unallied races never count as sharing an alliance.
-					if ( planet.Owner.State.CurrentAlliance != FactionAllianceType.None //value-checked, rather than reference-checked
+					if ( planet.Owner.State.CurrentAlliance != AllianceType.None //value-checked, rather than reference-checked
                          && planet.Owner.State.CurrentAlliance == ParentNode.Owner.State.CurrentAlliance ) {
                         list.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
                     }
@@ -433,7 +433,7 @@ public partial class ContractTypeData {
             case ContractType.UndermineRivalEconomy:
             case ContractType.UseSpyProbesToCausePlanetaryUnrest: {
 					if ( planet.Owner == ParentNode.Owner ) list.Add( AbilityUseResultType.CV_UnspecifiedBlocking );
-					if ( planet.Owner.State.CurrentAlliance != FactionAllianceType.None //value-checked, rather than reference-checked
+					if ( planet.Owner.State.CurrentAlliance != AllianceType.None //value-checked, rather than reference-checked
                          && planet.Owner.State.CurrentAlliance == ParentNode.Owner.State.CurrentAlliance ) {
                         list.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
                     }
@@ -441,7 +441,7 @@ public partial class ContractTypeData {
                 break;
             case ContractType.LaunchPlanetcrackerAtPlanet: {
 					if ( planet.Owner == ParentNode.Owner ) list.Add( AbilityUseResultType.CV_UnspecifiedBlocking );
-					if ( planet.Owner.State.CurrentAlliance != FactionAllianceType.None //value-checked, rather than reference-checked
+					if ( planet.Owner.State.CurrentAlliance != AllianceType.None //value-checked, rather than reference-checked
                          && planet.Owner.State.CurrentAlliance == ParentNode.Owner.State.CurrentAlliance ) {
                         list.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
                     }
@@ -455,7 +455,7 @@ public partial class ContractTypeData {
                     // The scan starts at SolarShield, so building types ordered before it are
                     // never checked as kits. The loop stops at the first problem it finds, so at
                     // most one reason comes from this scan.
-                    for( NodeBuildingType t = NodeBuildingType.SolarShield; t < NodeBuildingType.EnumEndPlaceholder; t++ ) {
+                    for( NodeBuildingType t = NodeBuildingType.SolarShield; t < NodeBuildingType.Length; t++ ) {
                         NodeBuildingTypeData dataForBuilding = t.GetData();
                         if( dataForBuilding.IsTerraformingKit == false ) continue; //only care about terraforming kits
                         if( planet.Buildings[t] <= 0 ) continue; //only care about the ones we possess

@@ -23,7 +23,7 @@ public partial class ContractTypeData
 		ContractType baseType = this.BaseType;
 		// The player's own race passes this check even if it is not flagged spacefaring; every
 		// other race must be spacefaring for any contract type.
-		if (!Item.State.IsSpacefaring && Item.Type != RaceType.Player) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_NotSpacefaring);
+		if (!Item.State.IsSpacefaring && Item.Type != World.Instance.PlayerRace) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_NotSpacefaring);
 		switch (baseType)
 		{
 			case ContractType.GiftOutpost:

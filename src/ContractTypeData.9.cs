@@ -2,7 +2,7 @@
 /// Per-contract-type settings that decide whether an unavailable contract is hidden or shown with a
 /// reason in the contracts list.
 /// </summary>
-public class ContractTypeData
+public partial class ContractTypeData
 {
 	/// <summary>
 	/// The CV_TechRequiresRacialWellbeingThatIsLower case reads this; only

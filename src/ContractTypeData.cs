@@ -4,7 +4,6 @@ public partial class ContractTypeData {
     /// class. Each instance is therefore a fixed description of one contract kind, and no field can
     /// be changed after construction.
     /// </summary>
-    public readonly ContractType Type;
     public readonly ContractType BaseType;
     public readonly ContractCategory Category;
     public readonly ContractDivision Division;
@@ -115,7 +114,6 @@ public partial class ContractTypeData {
     public readonly bool IsFederationJoinExistingDeal;
     public readonly bool IsFederationCreateNewDeal;
 
-    public readonly bool ShouldShowDespiteLackOfVisibleFirstRelatedRaceOptions;
     public readonly bool TreatPlayerSideAsFirstAISideForAllegianceRulesIfParentNodeIsPlayerOwned;
     public readonly RCIBarType RelatedRCIType;
 

@@ -967,7 +967,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             PlanetRawResourceTypeData previous = ResourceDropdown.GetSelectedItem();
             ResourceDropdown.SetItems( null );
-            for ( PlanetRawResourceType prrt = PlanetRawResourceType.Cesium; prrt < PlanetRawResourceType._MAX; prrt++ )
+            for ( PlanetRawResourceType prrt = PlanetRawResourceType.Cesium; prrt < PlanetRawResourceType.Length; prrt++ )
             {
                 if ( SelectedContract.TypeData.GetIsResourceSelectionValidForDisplay(dockedNode, prrt.GetData()) == false )
                     continue;
@@ -1019,7 +1019,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             RaceTypeData previous = FirstRaceDropdown.GetSelectedItem();
             FirstRaceDropdown.SetItems( null );
-            for ( RaceType rt = RaceType.Acutian; rt < RaceType._MAX; rt++ )
+            for ( RaceType rt = RaceType.Acutian; rt < RaceType.Length; rt++ )
             {
                 List<AbilityUseResultType> results = SelectedContract.TypeData.GetIsFirstRaceSelectionValidForDisplay(dockedNode, rt.GetData(), SelectedContract.GetInfluenceRequired(SelectedContract.ClientRace));
                 if ( results.Count > 0 )
@@ -1057,7 +1057,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             AcutianIndustryType previous = AcutianIndustryDropdown.GetSelectedItem();
             AcutianIndustryDropdown.SetItems( null );
-            for ( AcutianIndustryType t = AcutianIndustryType.Transportation; t < AcutianIndustryType._MAX; t++ )
+            for ( AcutianIndustryType t = AcutianIndustryType.Transportation; t < AcutianIndustryType.Length; t++ )
             {
                 if ( SelectedContract.TypeData.GetIsIndustrySelectionValidForDisplay(dockedNode, t) == false )
                     continue;
@@ -1079,7 +1079,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             AndorPartyType previous = AndorPartyDropdown.GetSelectedItem();
             AndorPartyDropdown.SetItems( null );
-            for ( AndorPartyType party = AndorPartyType.Roboticists; party < AndorPartyType._MAX; party++ )
+            for ( AndorPartyType party = AndorPartyType.Roboticists; party < AndorPartyType.Length; party++ )
             {
                 if ( SelectedContract.TypeData.GetIsPartySelectionValidForDisplay(dockedNode, party) == false )
                     continue;
@@ -1101,7 +1101,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             DiseaseTypeData previous = DiseaseDropdown.GetSelectedItem();
             DiseaseDropdown.SetItems( null );
-            for ( DiseaseType type = DiseaseType.MaggotPox; type < DiseaseType._MAX; type++ )
+            for ( DiseaseType type = DiseaseType.MaggotPox; type < DiseaseType.Length; type++ )
             {
                 if ( SelectedContract.TypeData.GetIsDiseaseSelectionValidForDisplay(dockedNode, type.GetData()) == false )
                     continue;
@@ -1123,7 +1123,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             EvidenceTypeData previous = EvidenceDropdown.GetSelectedItem();
             EvidenceDropdown.SetItems( null );
-            for ( EvidenceType type = EvidenceType.EvidenceOfBetrayal; type < EvidenceType._MAX; type++ )
+            for ( EvidenceType type = EvidenceType.EvidenceOfBetrayal; type < EvidenceType.Length; type++ )
             {
                 if ( SelectedContract.TypeData.GetIsEvidenceSelectionValidForDisplay(dockedNode, type.GetData()) == false )
                     continue;
@@ -1543,7 +1543,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             MetaMapNodeTypeData previous = NodeTypeDropdown.GetSelectedItem();
             NodeTypeDropdown.SetItems( null );
-            for ( MetaMapNodeType nodetype = MetaMapNodeType.HomeFleet; nodetype < MetaMapNodeType._MAX; nodetype++ )
+            for ( MetaMapNodeType nodetype = MetaMapNodeType.HomeFleet; nodetype < MetaMapNodeType.Length; nodetype++ )
             {
                 if ( SelectedContract.TypeData.GetIsNodeTypeSelectionValidForDisplay(SelectedContract.ParentNode, nodetype.GetData()) == false )
                     continue;
@@ -1567,7 +1567,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             RaceTypeData previous = SecondRaceDropdown.GetSelectedItem();
             SecondRaceDropdown.SetItems( null );
-            for ( RaceType rt = RaceType.Acutian; rt < RaceType._MAX; rt++ )
+            for ( RaceType rt = RaceType.Acutian; rt < RaceType.Length; rt++ )
             {
                 if ( SelectedContract.TypeData.GetIsSecondRaceSelectionValidForDisplay(SelectedContract.ParentNode, rt.GetData(), FirstRaceDropdown.GetSelectedItem()) == false )
                     continue;

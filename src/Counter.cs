@@ -1,6 +1,3 @@
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.ExternalVis;
 
 public class Counter
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-using ZenmevelTypes = Pumpkin.Types;
 
-using MS = MapSystem;
-using ME = MapMode;
 
 
 /// <summary>

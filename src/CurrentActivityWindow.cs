@@ -1,9 +1,4 @@
 using System;
-using Zenmevel.Universal;
-using Zenmevel.HotM.External;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.Data;
-using Zenmevel.HotM.ExternalVis;
 using UnityEngine;
 
 /// <summary>
@@ -179,7 +174,7 @@ public class CurrentActivityWindow : AbstractZenmevelWindow {
 				}
 
 				//tech
-				for(TechResearchCategory category = TechResearchCategory.Normal; category < TechResearchCategory.TOTAL; category++) {
+				for(TechResearchCategory category = TechResearchCategory.Normal; category < TechResearchCategory.Length; category++) {
 					TechType tech = selfData.TechnologyCurrentlyBeingResearched[category];
 					if ( tech == TechType.None )
 						continue;

@@ -98,7 +98,7 @@ public class CustomAxisData {
 	public static void CheckStatusForKeyBind( CustomAxis Type, KeyBind Bind, int AxisNoiseCancelingIndex ) {
         // Out-of-range values are rejected before indexing Lookup, which holds one entry per
         // CustomAxis below MAX.
-        if (Type <= CustomAxis.None || Type >= CustomAxis.MAX) return;
+        if (Type <= CustomAxis.None || Type >= CustomAxis.Length) return;
         if (CustomAxisData.Lookup == null) return;
         CustomAxisData Data = CustomAxisData.Lookup[(int)Type];
         if (Data != null)
@@ -140,7 +140,7 @@ public class CustomAxisData {
     public static void Initialize()
     {
         // Starts at None so that every index below MAX, including None, gets an entry.
-        for (CustomAxis Type = CustomAxis.None; Type < CustomAxis.MAX; Type++)
+        for (CustomAxis Type = CustomAxis.None; Type < CustomAxis.Length; Type++)
         {
             CustomAxisData NewValue = new CustomAxisData(Type);
             CustomAxisData.Lookup[(int)Type] = NewValue;

@@ -42,7 +42,7 @@ public class CustomAxisInternalData {
 	
 	
 	public static void Initialize() {
-		for ( CustomAxisInternal Type = CustomAxisInternal.None; Type < CustomAxisInternal.MAX; Type++ ) {
+		for ( CustomAxisInternal Type = CustomAxisInternal.None; Type < CustomAxisInternal.Length; Type++ ) {
 			CustomAxisInternalData NewValue = new CustomAxisInternalData( Type );
 			CustomAxisInternalData.Lookup[(int)Type] = NewValue;
 		}
@@ -50,7 +50,7 @@ public class CustomAxisInternalData {
     public static void CheckAllAxes()
     {
         // Starts after None, since that entry has no axis to read.
-        for (CustomAxisInternal Type = CustomAxisInternal.Horizontal; Type < CustomAxisInternal.MAX; Type++)
+        for (CustomAxisInternal Type = CustomAxisInternal.Horizontal; Type < CustomAxisInternal.Length; Type++)
         {
             CustomAxisInternalData Data = CustomAxisInternalData.Lookup[(int)Type];
             if (Data != null)

@@ -5,9 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 //Zenmevel
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 
 public partial class Cutscene
 {

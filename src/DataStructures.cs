@@ -2,9 +2,6 @@ using UnityEngine;
 using System;
 
 
-using Zenmevel.Internals;
-using Zenmevel.Universal;
-using Zenmevel.CurvyUI;
 
 //A group of X,Y values for a point.
 public struct ZenmevelDoublePoint
@@ -80,6 +77,7 @@ public struct ZenmevelPoint
     public int Y;
 
     public static readonly ZenmevelPoint ZeroZeroPoint = ZenmevelPoint.Create( 0, 0 );
+    public static readonly ZenmevelPoint Zero = ZenmevelPoint.Create( 0, 0 );
 
     //returns a copy
     public static ZenmevelPoint Create( int X, int Y )

@@ -676,12 +676,12 @@ public class DelayedRenderer : ISpriteDrawer {
             if (dld == null) continue;
 
             DrawLayer DL = (DrawLayer)i;
-            // The immediate pass still draws SpriteDrawMeshLayerEnd itself, because only layers
+            // The immediate pass still draws the divisor layer itself, because only layers
             // past it are skipped.
-            if (UseDrawMeshNow && DL > DrawLayer.SpriteDrawMeshLayerEnd) continue;
-            // The delayed pass stops before SpriteDrawMeshLayerEnd. Since layers run in ascending
+            if (UseDrawMeshNow && DL > DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed) continue;
+            // The delayed pass stops before the divisor layer. Since layers run in ascending
             // order, break ends the whole pass, and no later layer is visited.
-            if (!UseDrawMeshNow && DL >= DrawLayer.SpriteDrawMeshLayerEnd) break; //no more left to render
+            if (!UseDrawMeshNow && DL >= DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed) break; //no more left to render
 
             if (dld.Sprite9Parts.Count > 0) {
                 // Each group below draws with its own materials, so the pass cache is cleared
@@ -696,7 +696,7 @@ public class DelayedRenderer : ISpriteDrawer {
                     // pass.
                     r.RenderUseDrawMeshNow(OuterCurrentZIndex);
                 }
-                if (DL < DrawLayer.SpriteDrawMeshLayerEnd)
+                if (DL < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed)
                     Game.Instance.DebugText = "Sprite9Parts at layer " + DL + " -- these will flicker!";
             }
 
@@ -705,7 +705,7 @@ public class DelayedRenderer : ISpriteDrawer {
                     ZenmevelVectorLineBatch Line = dld.LineBatches[j];
                     RenderVectorLineBatchViaDrawMeshNow(Line);
                 }
-                if (DL < DrawLayer.SpriteDrawMeshLayerEnd)
+                if (DL < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed)
                     Game.Instance.DebugText = "LineBatches at layer " + DL + " -- these will flicker!";
             }
 

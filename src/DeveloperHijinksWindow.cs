@@ -72,9 +72,9 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
             if (World.Instance.GetIsInNonSimulationCombat()) return;
             MetaMapNode node = World.Instance.GetHomeFleetDockedNode(false, false);
             if (node == null) return;
-            // This walks the enum from Cesium to Oganesson inclusive, so it relies on all raw
-            // resources lying contiguously between those two values.
-            for (PlanetRawResourceType resource = PlanetRawResourceType.Cesium; resource <= PlanetRawResourceType.Oganesson; resource++)
+            // This walks the enum from Cesium up to Length, so it relies on all raw
+            // resources lying contiguously after None.
+            for (PlanetRawResourceType resource = PlanetRawResourceType.Cesium; resource < PlanetRawResourceType.Length; resource++)
                 node.AddToStoredResourceAmount(resource, 100000);
         });
 
@@ -112,9 +112,8 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
         {
             BeginRow();
             List<RaceType> raceTypes = new List<RaceType>();
-            // The race list spans Acutian through ListOfIgnoredRaces inclusive, so the last enum
-            // value is offered as a choice too.
-            for (RaceType ra = RaceType.Acutian; ra <= RaceType.ListOfIgnoredRaces; ra++) raceTypes.Add(ra);
+            // The race list spans every race from Acutian up to, but not including, Length.
+            for (RaceType ra = RaceType.Acutian; ra < RaceType.Length; ra++) raceTypes.Add(ra);
             ZenmevelSingleSelectDropdown<RaceType> maxAttitudeSelect = AddSingleSelect<RaceType>(200, 26, raceTypes);
             // This selects an item up front so GetSelectedItem never returns empty when the button
             // is pressed.
@@ -135,7 +134,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
         {
             BeginRow();
             List<RaceType> raceTypes = new List<RaceType>();
-            for (RaceType ra = RaceType.Acutian; ra <= RaceType.ListOfIgnoredRaces; ra++) raceTypes.Add(ra);
+            for (RaceType ra = RaceType.Acutian; ra < RaceType.Length; ra++) raceTypes.Add(ra);
             ZenmevelSingleSelectDropdown<RaceType> maxAttitudeSelect = AddSingleSelect<RaceType>(200, 26, raceTypes);
             maxAttitudeSelect.SetSelectionToFirstItemIfCurrentlyNull();
             AddButton(250, 26, "-10 Attitude Towards Race", delegate (bool a)
@@ -152,7 +151,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
         {
             BeginRow();
             List<RaceType> raceTypes = new List<RaceType>();
-            for (RaceType ra = RaceType.Acutian; ra <= RaceType.ListOfIgnoredRaces; ra++) raceTypes.Add(ra);
+            for (RaceType ra = RaceType.Acutian; ra < RaceType.Length; ra++) raceTypes.Add(ra);
             ZenmevelSingleSelectDropdown<RaceType> switchDockedOwnerSelect = AddSingleSelect<RaceType>(200, 26, raceTypes);
             switchDockedOwnerSelect.SetSelectionToFirstItemIfCurrentlyNull();
             AddButton(250, 26, "Switch Docked Node Owner", delegate (bool a)
@@ -168,7 +167,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
             List<NodeBuildingType> ntypes = new List<NodeBuildingType>();
             // Sorting by enum name gives the dropdown alphabetical order rather than declaration
             // order.
-            for (NodeBuildingType nt = NodeBuildingType.SolarShield; nt <= NodeBuildingType.InflammatoriumEnhancement; nt++) ntypes.Add(nt);
+            for (NodeBuildingType nt = NodeBuildingType.SolarShield; nt < NodeBuildingType.Length; nt++) ntypes.Add(nt);
             ntypes.Sort(
               delegate(NodeBuildingType Left, NodeBuildingType Right)
               {
@@ -192,7 +191,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 
             BeginRow();
             List<NodeEventType> ntypes2 = new List<NodeEventType>();
-            for (NodeEventType nt = NodeEventType.PatritotismRises; nt <= NodeEventType.TradeRouteChange; nt++) ntypes2.Add(nt);
+            for (NodeEventType nt = NodeEventType.PatritotismRises; nt < NodeEventType.Length; nt++) ntypes2.Add(nt);
             ntypes2.Sort(
               delegate(NodeEventType Left, NodeEventType Right)
               {
@@ -217,7 +216,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 
             BeginRow();
             List<DiseaseType> dtypes2 = new List<DiseaseType>();
-            for (DiseaseType dt = DiseaseType.MaggotPox; dt <= DiseaseType.WebbingBridgeRot; dt++) dtypes2.Add(dt);
+            for (DiseaseType dt = DiseaseType.MaggotPox; dt < DiseaseType.Length; dt++) dtypes2.Add(dt);
             dtypes2.Sort(
               delegate(DiseaseType Left, DiseaseType Right)
               {
@@ -285,7 +284,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
             {
                 // Achievements are unlocked in enum order, one per click; once all are complete
                 // the click does nothing.
-                for (AchievementType achievement = AchievementType.OPCombatDifficulty; achievement <= AchievementType.InflammatoriumEnhancement; achievement++)
+                for (AchievementType achievement = AchievementType.OPCombatDifficulty; achievement < AchievementType.MaxValue; achievement++)
                 {
                     if (!Achievement.GetIsAlreadyComplete(achievement))
                     {
@@ -308,7 +307,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
                 ZenmevelCharacterBuffer logBuffer = new ZenmevelCharacterBuffer();
                 logBuffer.Add(selectedNode.IndividualName);
                 for (PlanetRawResourceType res = PlanetRawResourceType.Cesium;
-                     res <= PlanetRawResourceType.Oganesson; res++)
+                     res < PlanetRawResourceType.Length; res++)
                 {
                     logBuffer.Add("\n")
                         .Add(res.ToString()).Add(":")

@@ -1,5 +1,4 @@
 using System;
-using Zenmevel.Universal;
 public static class DiseaseTypeExtensionMethods {
     public static DiseaseTypeData GetData(this DiseaseType Type) {//GenerationIgnore
       // The enum value is used directly as the index into Lookup.

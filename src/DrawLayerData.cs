@@ -34,7 +34,7 @@ public class DrawLayerData : ISpriteDrawer
     {
         this.Layer = Layer;
 
-        if ( this.Layer < DrawLayer.HighestValueBeforeUnity )
+        if ( this.Layer < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
             SkipSorting = true;
         else if ( this.Layer.ToString().EndsWith( "Unsorted" ) )
             SkipSorting = true;
@@ -51,7 +51,7 @@ public class DrawLayerData : ISpriteDrawer
             SortBySeries = true;
         }
 
-        UseDrawMeshNow = this.Layer >= DrawLayer.HighestValueBeforeUnity;
+        UseDrawMeshNow = this.Layer >= DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed;
     }
 
     public DelayedRenderer GetNextFreeDelayedRenderer()

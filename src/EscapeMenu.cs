@@ -207,7 +207,7 @@ public class EscapeMenu : AbstractZenmevelWindow
         NetworkClientWrapper.Instance.ShutDown( exitToOS );
         NetworkServerWrapper.Instance.ShutDown( exitToOS );
 
-        QueuedAbilityUse qau = QueuedAbilityUse.Create( exitToOS ? AbilityType.ExitToOperatingSystem : AbilityType.ExitToMainMenu );
+        QueuedAbilityUse qau = QueuedAbilityUse.Create( exitToOS ? AbilityType.QuitGameAndExitToOS : AbilityType.QuitGame );
         // Cancelling pending abilities first makes the exit the only queued action, so nothing
         // queued earlier runs after the network has been shut down.
         Game.Instance.CancelAllQueuedAbilityUses();
@@ -225,7 +225,7 @@ public class EscapeMenu : AbstractZenmevelWindow
 
     private static bool GetShouldNotShow()
     {
-        bool shouldNotShow = Game.Instance.RunStatus == RunStatus.StartScreen || Game.Instance.CurrentMultiStageProcess != MultiStageProcess.NotApplicable;
+        bool shouldNotShow = Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None;
         return shouldNotShow;
     }
 

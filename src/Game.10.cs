@@ -232,14 +232,14 @@ public partial class Game
         {
             buffer.Add("Planet");
             buffer.Add(",").Add("Race");
-            for (RCIBarType i = RCIBarType.Economic; (int)i < (int)RCIBarType.EndOfEnum; i++)
+            for (RCIBarType i = RCIBarType.Economic; (int)i < (int)RCIBarType.Length; i++)
                 buffer.Add(",").Add(i.ToString());
 
             World.Instance.DoForPlanets((MetaMapNode node) => {
                 buffer.Add(Environment.NewLine);
                 buffer.Add(node.IndividualName);
                 buffer.Add(",").Add(node.Owner.Type.ToString());
-                for (RCIBarType i = RCIBarType.Economic; (int)i < (int)RCIBarType.EndOfEnum; i++)
+                for (RCIBarType i = RCIBarType.Economic; (int)i < (int)RCIBarType.Length; i++)
                     buffer.Add(",").Add(node.GetRCIImpact(i, RCIImpact.DisplayOnly_LiteralValue));
             });
 
@@ -251,7 +251,7 @@ public partial class Game
             buffer.Add(",").Add("Likelihood");
 
             World.Instance.DoForPlanets((MetaMapNode node) => {
-                for (NodeEventType k = NodeEventType.PatritotismRises; (int)k < (int)NodeEventType.EndOfEnum; k++)
+                for (NodeEventType k = NodeEventType.PatritotismRises; (int)k < (int)NodeEventType.Length; k++)
                 {
                     int likelihood = k.GetData().GetLikelihoodFor(node);
                     if (likelihood <= 0) continue;

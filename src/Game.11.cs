@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.HotM;
-using Zenmevel.HotM.ExternalVis;
 
 public partial class Game
 {
@@ -41,7 +38,7 @@ public partial class Game
                         {
                             ZenmevelSerializationBuffer.ReleaseTemporaryBuffer();
                         }
-                        NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.C_SendPlayerProfileNameAndGameVersion, profileName );
+                        NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReceiveCustomerID, profileName );
                         break;
                     }
                 case NetworkMessageType.C_NotifyOfRefusedLoginDueToPlayerAccountAlreadyInUse:

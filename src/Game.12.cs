@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using ZenmevelExceptionStuffHandler;
 using Lidgren.Network;
 using UnityEngine;
 

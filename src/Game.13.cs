@@ -772,7 +772,7 @@ public static readonly Game Instance = new Game();
             Instance.GameSettings.SaveToDisk();
         // The ironman autosave is written only during a game, not at the main menu, and not in
         // developer mode.
-        if (Instance.RunStatus != RunStatus.MainMenu && World.Instance.IsIronman && !Instance.IsDeveloperMode)
+        if (Instance.RunStatus != RunStatus.GameStart && World.Instance.IsIronman && !Instance.IsDeveloperMode)
             SaveGameWindow.Instance.DoSave(World.Instance.AutosaveIronmanName, false, true);
         // Steam is shut down last, after both saves.
         SteamworksController.Shutdown();

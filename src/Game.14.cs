@@ -4,15 +4,12 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using ZenmevelTypes = Pumpkin.Types;
 
 /// <summary>
 /// This is the main game class; any method relating to the game as a whole probably goes in here
 /// </summary>
 public partial class Game {
 
-            //this for avoiding flickering when a follow-up image is drawn after the standard one
-    public GameImage ButtonImageToDrawTwice;
     /// <summary>
     /// Static images are created once, when the class is first used, and shared by every rebuild of
     /// these buttons. The hover delegates compare against these same instances.

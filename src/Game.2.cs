@@ -231,7 +231,7 @@ public partial class Game {
 
         DrawDebugText();
 
-        if ((RunStatus == RunStatus.None || EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame) && !GetIsCutsceneOrNarrativeActive() && ShowMainMenuHUD)
+        if ((RunStatus == RunStatus.GameStart || EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame) && !GetIsCutsceneOrNarrativeActive() && ShowMainMenuHUD)
         {
             versionMessageBufferTop.Clear();
             versionMessageBufferBottom.Clear();
@@ -571,7 +571,7 @@ public partial class Game {
                     }
                 }
             }
-            else if (RunStatus != RunStatus.None && !MenuOverlayDimming)
+            else if (RunStatus != RunStatus.GameStart && !MenuOverlayDimming)
             {
                 ZenmevelMouseInput.Instance.UpdateWorldPointFromScreenPoint();
 
@@ -623,7 +623,7 @@ public partial class Game {
                 BackgroundAlpha = 0f;
 
             //don't do this for the menus
-            if (!MenuOverlayDimming && RunStatus != RunStatus.None)
+            if (!MenuOverlayDimming && RunStatus != RunStatus.GameStart)
             {
                 // Floating texts are drawn before the zoom transform is applied. The effects and
                 // debris after it are drawn zoomed.
@@ -640,19 +640,19 @@ public partial class Game {
                     NonSimEffect effect = NonSimEffectsBackground[i];
                     // With no current combat, all three effect lists are drawn in the same map
                     // layer.
-                    effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMap_BehindEffects : DrawLayer.MetaMap_WhiteOut);
+                    effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapParticlesBySeries : DrawLayer.MetaMap_WhiteOut);
                 }
 
                 for (int i = 0; i < NonSimEffectsPreCentral.Count; i++)
                 {
                     NonSimEffect effect = NonSimEffectsPreCentral[i];
-                    effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMap_BehindEffects : DrawLayer.Combat_EffectsPreCentral);
+                    effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapParticlesBySeries : DrawLayer.NonSimEffects_PreCentralTileLayersBySeries);
                 }
 
                 for (int i = 0; i < NonSimEffectsPreForeground.Count; i++)
                 {
                     NonSimEffect effect = NonSimEffectsPreForeground[i];
-                    effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMap_BehindEffects : DrawLayer.Combat_EffectsPreForeground);
+                    effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapParticlesBySeries : DrawLayer.NonSimEffects_PreCenterEntitiesBySeries);
                 }
 
                 // Points logged more than 2 seconds ago are dropped, which lets new floating texts

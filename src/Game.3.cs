@@ -360,7 +360,7 @@ public partial class Game
       {
         this.lastDebugTextTime = DateTime.Now;
         String toShow;
-        if (Instance.RunStatus != RunStatus.NotStarted)
+        if (Instance.RunStatus != RunStatus.GameStart)
         {
           String placeholderResult = "";
           for (Int32 i = 0; i < World.Instance.Races.Count; i++)
@@ -498,7 +498,7 @@ public partial class Game
             .Append(" Diffuse: ").Append(this.renderer.UseDiffuseOffset.ToString()).Append(",")
             .AppendLine(this.renderer.BaseUseDiffuseAlternative.ToString());
 
-          if (Instance.RunStatus != RunStatus.NotStarted)
+          if (Instance.RunStatus != RunStatus.GameStart)
           {
             result.AppendLine("------------- GAME STATE -----------------");
             result.Append("MetaMapNodeBeingHoveredOver_Tooltip: ");
@@ -651,7 +651,7 @@ public partial class Game
 
             if (World.Instance.CurrentCombat == null)
             {
-                spot = new ZenmevelPoint(1576, 640);
+                spot = ZenmevelPoint.Create(1576, 640);
                 width = 1400;
                 height = 1600;
                 forwardWidth = 700;
@@ -729,7 +729,7 @@ public partial class Game
 
     public void RecalculateViewport()
     {
-      bool isInGame = (Instance.RunStatus != RunStatus.NotStarted);
+      bool isInGame = (Instance.RunStatus != RunStatus.GameStart);
       bool isInCombat = World.Instance.CurrentCombat != null;
       // Re-centres on the player's ship or home fleet when the in-game or in-combat state changed
       // since last frame; while key bind 32 is bound to anything, this runs on every call, pinning
@@ -799,7 +799,7 @@ public partial class Game
 
       // Before a game starts, the rounded centre is not refreshed, so ViewportRectangle keeps the
       // last rounded centre and only its size follows zoom.
-      if (this.RunStatus != RunStatus.NotStarted)
+      if (this.RunStatus != RunStatus.GameStart)
       {
         float nextCenterX = this.viewportCenterXActual;
         float nextCenterY = this.viewportCenterYActual;

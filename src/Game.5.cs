@@ -113,7 +113,7 @@
                     // the generic node type name.
                     R.DrawSpriteText( dockedNode.IndividualName == "" || dockedNode.IndividualName == null ? dockedNode.TypeData.NonRaceSpecificName : dockedNode.IndividualName, infoCollumn1X + 13, infoCollumn1Y - 5, 10f, ColorMath.White, BitmapFontType.UnispaceTabHeader, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted );
 
-                    bool hasPlanet = dockedNode.PlanetTypeData != null && dockedNode.PlanetTypeData.Type != PlanetType.Invalid;
+                    bool hasPlanet = dockedNode.PlanetTypeData != null && dockedNode.PlanetTypeData.Type != PlanetType.None;
 
                     {
                         int buttonCol1Left = infoCollumn1X - 36;
@@ -140,7 +140,7 @@
                             return true;
                         }, DrawLayer.GUI_ButtonsUnsorted );
                     }
-                    if ( !( dockedNode.Owner.State.IsNotSpacefaring ) && dockedNode.Owner.Type != RaceType.Invalid && !( dockedNode.GetIsPlayerOwned( true ) ) ) {
+                    if ( !( dockedNode.Owner.State.IsNotSpacefaring ) && dockedNode.Owner.Type != RaceType.None && !( dockedNode.GetIsPlayerOwned( true ) ) ) {
                         buttonCol2Top += 34;
                         this.Helper_AddNonSystemButton( R, buttonCol2Left, buttonCol2Top, 64, 17, 126, 32, imgButtonHostileActs, ColorMath.White, delegate( ZenmevelMouseInput input ) {
                             Game.Instance.ButtonImageToDrawTwice = imgButtonHostileActs;

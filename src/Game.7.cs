@@ -316,7 +316,7 @@ Layer); //End of btn add closure.
     static string GetButtonTooltip_FastForward(bool IsForSolar) {
         return string.Format(Language.Current.GetValue("HUDTooltip_HotKey"),
             Instance.GameSettings.GetHumanReadableBindingDescription
-            (IsForSolar ? KeyBind.FastForward_SolarMap : KeyBind.FastForward_Combat_UKB4)
+            (IsForSolar ? KeyBind.FastForward_SolarMap_UKB1 : KeyBind.IncreaseSpeed_Combat_UKB2)
                 )
         + '\n' + Language.Current.GetValue((IsForSolar ? "Solar" : "HUD") + "Tooltip_FastForward");
     }

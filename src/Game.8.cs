@@ -617,7 +617,7 @@ public partial class Game {
 				}
 				else if ( this.RunStatus == RunStatus.GameStart )
 				{
-					this.currentMusicTypeData = MusicTypeData.Lookup[(int)MusicType.MainMenu];
+					this.currentMusicTypeData = MusicTypeData.Lookup[(int)MusicType.TitleTheme];
 				}
 				else
 				{

@@ -78,7 +78,7 @@ public partial class Game
             if (ConnectionStatusWindow.Instance.ShouldBeDrawnNextGUIFrame)
                 ConnectionStatusWindow.Instance.Close(true);
 
-            if (!playTimeExpired && this.RunStatus != RunStatus.None)
+            if (!playTimeExpired && this.RunStatus != RunStatus.GameStart)
             {
                 //This contains the only kind of sim processing that goes quickly. This allows players to interact so quickly that if they have a poor connection, there might be some issues with them sending actions that conflict with what the server is doing!
                 ProcessChangesFromDirectControls();
@@ -418,7 +418,7 @@ public partial class Game
                 }
                 InputBindings.ActiveInputContexts[(int)InputBindingContext.Global] = true;
                 InputBindings.ActiveInputContexts[(int)InputBindingContext.HasSomethingOtherThanGlobalContextKeyboardInput] = ZenmevelGUIManager.Instance.WindowTakingKeyboardInput != null;
-                if (Instance.RunStatus != RunStatus.None)
+                if (Instance.RunStatus != RunStatus.GameStart)
                 {
                     InputBindings.ActiveInputContexts[(int)InputBindingContext.RunningState] = true;
                     // Menu-command contexts are active only while running and when no window has
@@ -484,7 +484,7 @@ public partial class Game
                 }
             }
         }
-        if (Instance.ActiveKeyBinds[(int)KeyBind.GUI_Middle] != InputSource.None)
+        if (Instance.ActiveKeyBinds[(int)KeyBind.HoldToPanViaMouse] != InputSource.None)
         {
             // A -9999 X marks that no drag is in progress. The first frame of a middle drag only
             // records the point.
@@ -676,7 +676,7 @@ public partial class Game
                                     // With the modifier held, clicking toggles the ship in the
                                     // target list and does not commit the attack. A plain click
                                     // targets that ship alone and commits.
-                                    if ( Instance.ActiveKeyBinds[(int)KeyBind.Master_Command_DragBuildWaypoint] != InputSource.None )
+                                    if ( Instance.ActiveKeyBinds[(int)KeyBind.SelecteTargets_SelectMoreThanOne_Combat] != InputSource.None )
                                     {
                                         if ( World.Instance.CurrentCombat.NextTurn_PlayerFiringAtShips.Contains( Instance.ShipBeingHoveredOver ) )
                                             World.Instance.CurrentCombat.NextTurn_PlayerFiringAtShips.Remove( Instance.ShipBeingHoveredOver );
@@ -709,7 +709,7 @@ public partial class Game
                         World.Instance.CurrentCombat.NextTurn_TargetMovementLocations.Add( ZenmevelMouseInput.Instance.WorldPoint );
                         // With the add-waypoint key held, points keep being added. A plain click
                         // adds the final point and commits movement.
-                        if ( Instance.ActiveKeyBinds[(int)KeyBind.Master_Command_AddWaypoint] == InputSource.None )
+                        if ( Instance.ActiveKeyBinds[(int)KeyBind.AddMovementWayPoints] == InputSource.None )
                         {
                             World.Instance.CurrentCombat.NextTurn_HasSetMovement = true;
                         }

@@ -50,7 +50,6 @@ public partial class Game
 	public static GameImage imgPlayerOwnedCrest;
 	public static GameImage imgObscuraCrest;
 	public static GameImage imgObscura;
-	public static GameImage imgTechRace;
 	public static GameImage imgBarGraphPositive;
 	public static GameImage imgBarGraphNegative;
 	public static GameImage imgPlayerHalfBackground;
@@ -113,11 +112,7 @@ public partial class Game
 	public static GameImage imgButtonPeltianCollective;
 	public static GameImage imgButtonBurlustWarlords;
 	public static GameImage imgButtonInventory;
-	public static GameImage imgButtonRaceRelations;
-	public static GameImage imgButtonRacialPowerGrid;
-	public static GameImage imgButtonTechProgress;
 	public static GameImage imgButtonFederation;
-	public static GameImage imgButtonArmadaManagement;
 	public static GameImage imgButtonObserveRaceActs;
 	public static GameImage imgButtonPlanetDetails;
 	public static GameImage imgButtonOutpostDetails;
@@ -129,10 +124,7 @@ public partial class Game
 	public static GameImage imgButtonDisableArmada;
 	public static GameImage imgButtonEnableClickToAttack;
 	public static GameImage imgButtonDisableClickToAttack;
-	public static GameImage imgButtonPopulationGraphs;
-	public static GameImage imgButtonPlanetHealthGraphs;
 	public static GameImage imgButtonPlanetInventories;
-	public static GameImage imgButtonArmadaGraphs;
 	public static GameImage imgArmadaAttack;
 	public static GameImage imgArmadaDefense;
 	public static GameImage imgArmadaPowerAttack;
@@ -648,6 +640,7 @@ public partial class Game
 	public string GUIStringHeaderToDrawForTooltip = "";
 	public string GUIStringToDrawForTooltip = "";
 
+	//this for avoiding flickering when a follow-up image is drawn after the standard one
 	public IGameImage ButtonImageToDrawTwice = null;
 	public IGameImage ButtonImageToDrawTwiceExtra = null;
 	public int ButtonImageToDrawTwice_X = -1000;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 using System;
-using ZenmevelSecretHitler;
 
 /// <summary>
 /// A texture loaded by lookup name. Images sharing a lookup name share one TextureData, so the file
@@ -185,6 +184,25 @@ public class GameImage : IGameImage {
         NextID++;
         TextureLookupName = "" + id;
         AllGameImages.Add( this );
+    }
+
+    /// <summary>
+    /// The clamped image for a name under Images/, for example "TechRaceButton" for
+    /// Images/TechRaceButton.png. It does not need Game.Instance, so static fields can use it. It
+    /// shares the clamp cache with Game.LoadImage, so the same name gives the same image either
+    /// way; the texture loads on first use.
+    /// </summary>
+    public static GameImage Create( string ImageName ) {
+        string textureLookupName = "Images/" + ImageName;
+        if ( textureLookupName.Contains( "Images/Images" ) )
+            textureLookupName = textureLookupName.Replace( "Images/Images", "Images" );
+        if ( GameImagesClamp.ContainsKey( textureLookupName ) )
+            return GameImagesClamp[textureLookupName];
+
+        GameImage result = new GameImage( textureLookupName, true, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false, false );
+        result.IsHighPriorityLoad = false;
+        GameImagesClamp[textureLookupName] = result;
+        return result;
     }
     #endregion pseudoConstructors
     
@@ -507,7 +525,7 @@ public class GameImage : IGameImage {
             if (Game.Instance.GameSettings != null &&
                 Game.Instance.GameSettings.ShowImagesLoadingDuringGameplayInChatLog &&
                 !LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame &&
-                Game.Instance.RunStatus != RunStatus.StartingUp
+                Game.Instance.RunStatus != RunStatus.GameStart
                 &&
                 Filename != null
                 &&

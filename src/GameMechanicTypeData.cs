@@ -623,7 +623,7 @@ public class GameMechanicTypeData
             if( addTo.PlanetTypeData != null && addTo.PlanetTypeData.Type != PlanetType.None )
             {
                 // An unowned planet keeps the outpost music.
-                if ( addTo.Owner.Type != EmpireType.None )
+                if ( addTo.Owner.Type != RaceType.None )
                     musicType = addTo.Owner.MusicType;
                 background = "PlanetPortraits/" + addTo.PlanetTypeData.Type + (ShowPlanetCity ? "City" : "Orbit");
             }

@@ -566,7 +566,7 @@ public partial class Game
                     // queued movement point is removed.
                     if (Instance.RunStatus != RunStatus.GameStart)
                     {
-                        if (World.Instance.CurrentCombat != null && World.Instance.CurrentCombat.GetCombatConclusion() != CombatConclusion.None)
+                        if (World.Instance.CurrentCombat != null && World.Instance.CurrentCombat.GetCombatConclusion() != ContractConclusionType.NotConcluded)
                         { //this means the combat has ended, but we don't have a continue button, so escape should take us on
                             QueuedAbilityUse abilityUse = QueuedAbilityUse.Create(AbilityType.EndCombat);
                             abilityUse.RelatedBool = World.Instance.CurrentCombat.CurrentTurn <= 1;
@@ -599,7 +599,7 @@ public partial class Game
                     {
                         // The escape menu opens only when none of the Cancel combat cases above
                         // applies, so the same key never both unwinds combat and opens the menu.
-                        if (World.Instance.CurrentCombat != null && World.Instance.CurrentCombat.GetCombatConclusion() != CombatConclusion.None)
+                        if (World.Instance.CurrentCombat != null && World.Instance.CurrentCombat.GetCombatConclusion() != ContractConclusionType.NotConcluded)
                         { //this means the combat has ended, but we don't have a continue button, so escape should take us on
                             //in this case, we DON'T want to open the menu, this is escape menu, not don't-have-window menu
                         }

@@ -58,7 +58,7 @@ public class HueShiftingWindow : AbstractZenmevelWindow
         ZenmevelPoint PositionPoint = ZenmevelPoint.ZeroZeroPoint;
         PositionPoint.X = 100;
         PositionPoint.Y = 100;
-        IGameImage atlas = ShipTypeData.Lookup[(int)ShipTypeID.Arcenplex].UnlitImage;
+        IGameImage atlas = ShipTypeData.Lookup[(int)ShipType.FlagshipModelX].UnlitImage;
         float Hue = 0;
         // Text that does not parse falls back to a hue of 0, so typing a partial number never
         // throws.

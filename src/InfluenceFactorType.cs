@@ -194,6 +194,7 @@ public enum InfluenceFactorType
     DislikeOfOtherMembersOfSocietyOfGentlepersons,
     WarinessFromTechnocracy,
     TechRaceAheadOfMe,
+    BetrayalOfOurUnwrittenRules,
 
 
     /// <summary>

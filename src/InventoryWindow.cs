@@ -134,7 +134,7 @@ public class InventoryWindow : AbstractZenmevelWindow
         }
 
         //captives
-        for (RaceType type = RaceType.None; type < RaceType.COUNT; type++)
+        for (RaceType type = RaceType.None; type < RaceType.Length; type++)
         {
             // Only races with at least one held pilot get a row.
             if (World.Instance.HomeFleet.CurrentlyHeldPilotsByRace[type] <= 0)
@@ -195,7 +195,7 @@ public class InventoryWindow : AbstractZenmevelWindow
         }
 
         //evidence items
-        for (EvidenceType type = EvidenceType.EvidenceOfBetrayal; type < EvidenceType.COUNT; type++)
+        for (EvidenceType type = EvidenceType.EvidenceOfBetrayal; type < EvidenceType.Length; type++)
         {
             if (World.Instance.PlayerEvidenceItems[type] <= 0)
                 continue;
@@ -213,7 +213,7 @@ public class InventoryWindow : AbstractZenmevelWindow
         }
 
         //planet resource items
-        for (PlanetRawResourceType type = PlanetRawResourceType.Cesium; type < PlanetRawResourceType.COUNT; type++)
+        for (PlanetRawResourceType type = PlanetRawResourceType.Cesium; type < PlanetRawResourceType.Length; type++)
         {
             if (World.Instance.PlayerResourceCargo[type] <= 0)
                 continue;

@@ -29,7 +29,7 @@ public class Language {
 		if ( Game.IsUILess && !IncludeInUILess ) return;
 		
 		bool TransOnly = File.Exists(Configuration.CurrentDirectory + "Language/trans/transonly.txt");
-		for ( Expansion i = Expansion.None; i < Expansion.MAX; i++ ) {
+		for ( Expansion i = Expansion.None; i < Expansion.Length; i++ ) {
 			OpenLanguageFile( (int)i, true );
 			if ( !TransOnly ) OpenLanguageFile( (int)i, false );
 		}

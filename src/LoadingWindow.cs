@@ -165,7 +165,7 @@ public class LoadingWindow : AbstractZenmevelWindow
         int x = 20;
         // Walks every expansion from BetrayedHope up to, but not including, MAX_CHECK_RIGHTS; only
         // installed ones with a loaded logo are drawn.
-        for (Expansion expansion = Expansion.BetrayedHope; expansion < Expansion.MAX_CHECK_RIGHTS; expansion++)
+        for (Expansion expansion = Expansion.BetrayedHope; expansion < Expansion.Length; expansion++)
         {
             if (Game.Instance.GetExpansionStatus(expansion) != ExpansionsStatus.Installed)
                 continue;

@@ -96,7 +96,7 @@ public class MainMenu : AbstractZenmevelWindow
         // Enabled expansions are rebuilt from what is installed now, not carried over from an
         // earlier game.
         World.Instance.EnabledExpansions.Clear();
-        for (Expansion expansion = Expansion.BetrayedHope; expansion < Expansion.MAX_CHECK_RIGHTS; expansion++)
+        for (Expansion expansion = Expansion.BetrayedHope; expansion < Expansion.Length; expansion++)
         {
             if (Game.Instance.GetExpansionStatus(expansion) == ExpansionsStatus.Installed)
                 World.Instance.EnabledExpansions.Add(expansion);
@@ -265,9 +265,9 @@ public class MainMenu : AbstractZenmevelWindow
     /// </summary>
     public override void PerformPreGUILogic()
     {
-        // Any of these conditions hides the menu: not in the Playing state, a multi-stage process,
+        // Any of these conditions hides the menu: not at the game start, a multi-stage process,
         // items still loading, the loading screen up, or startup not yet begun.
-        bool hardblockactive = Game.Instance.RunStatus != RunStatus.Playing || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None || Game.Instance.LoadingItems > 0 || LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame || !Game.Instance.HasStartedInit;
+        bool hardblockactive = Game.Instance.RunStatus != RunStatus.GameStart || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None || Game.Instance.LoadingItems > 0 || LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame || !Game.Instance.HasStartedInit;
         bool windowThatCanCover = false; //any addition stuff must go here
         bool enabled = this.ShouldBeDrawnNextGUIFrame;
         if (hardblockactive)

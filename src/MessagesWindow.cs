@@ -1,4 +1,3 @@
-using ZenmevelTypes;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -83,7 +82,7 @@ public class MessagesWindow : AbstractZenmevelWindow {
             return;
         }
 
-        if (Game.Instance.ProcessMode == ProcessMode.StandardClient &&
+        if (Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost &&
             Game.Instance.RunStatus == RunStatus.Running &&
             Game.Instance.GameSettings.NumberOfMinutesToAllowPlay > 0
         ) {

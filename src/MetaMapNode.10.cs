@@ -196,7 +196,7 @@ public partial class MetaMapNode
                         MetaMapNode leastDefendedOutpost = null;
                         Owner.State.DoForDockables(delegate (MetaMapNode node)
                         {
-                            if (!node.TypeData.IsOutpostType) return;
+                            if (!node.TypeData.IsOutpost) return;
                             if (node.GetHasBeenDestroyed()) return;
                             if (leastDefendedOutpost == null)
                             {

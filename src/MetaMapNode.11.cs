@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
 
 
 public partial class MetaMapNode {
@@ -88,7 +86,7 @@ public partial class MetaMapNode {
             ExtraAcutianIndustrialBuildingMonthsRemaining = 0f;
             ExtraAcutianIndustrialBuildingTotalMonthsRequired = 0f;
 
-            for ( PlanetRawResourceType check = PlanetRawResourceType.None ; check < PlanetRawResourceType.MAX ; check++ ) {
+            for ( PlanetRawResourceType check = PlanetRawResourceType.None ; check < PlanetRawResourceType.Length ; check++ ) {
                 // Keeps one tenth of each store, so 250 becomes 25. Any negative result is then
                 // raised to 0.
                 this.ResourceStoresInternal[ check ] = this.ResourceStoresInternal[ check ] / 10; //one tenth
@@ -252,7 +250,7 @@ public partial class MetaMapNode {
             if ( wasHiveQueenUpstartRace ) World.Instance.RepopulateEvuckCouncilMembers();
             this.PeltianVotingProxies = 0;
             // The loop starts at SolarShield, so None is never examined.
-            for ( NodeBuildingType i = NodeBuildingType.SolarShield ; i < NodeBuildingType.MAX ; i++ ) {
+            for ( NodeBuildingType i = NodeBuildingType.SolarShield ; i < NodeBuildingType.Length ; i++ ) {
                 if ( this.Buildings[ i ] <= 0 ) continue;
                 if (i.GetData().DestroyedOnCaptureByAnyRace) {
                     switch (i) {
@@ -436,16 +434,16 @@ public partial class MetaMapNode {
         this.BirthRateDoubledForXMonths = 0;
         this.AcutianCEOs.Clear();
         this.BoarineRegent = null;
-        for ( PlanetaryBudgetCategory check = PlanetaryBudgetCategory.None ; check < PlanetaryBudgetCategory.MAX ; check++ ) {
+        for ( PlanetaryBudgetCategory check = PlanetaryBudgetCategory.None ; check < PlanetaryBudgetCategory.Length ; check++ ) {
             this.BudgetPercentages[ check ] = 0;
             this.BudgetPriorities[ check ] = PlanetaryBudgetPriority.None;
         }
-        for ( NodeBuildingType check = NodeBuildingType.None ; check < NodeBuildingType.MAX ; check++ )
+        for ( NodeBuildingType check = NodeBuildingType.None ; check < NodeBuildingType.Length ; check++ )
             this.Buildings[ check ] = 0;
         this.BurlustWarlords.Clear();
-        for ( PlanetRawResourceType check = PlanetRawResourceType.None ; check < PlanetRawResourceType.MAX ; check++ )
+        for ( PlanetRawResourceType check = PlanetRawResourceType.None ; check < PlanetRawResourceType.Length ; check++ )
             this.ColonizedMoonsForResources[ check ] = 0;
-        for ( RaceType check = RaceType.None ; check < RaceType.MAX ; check++ )
+        for ( RaceType check = RaceType.None ; check < RaceType.Length ; check++ )
             this.SpyProbesByRace[ check ] = 0;
         this.Contracts.Clear();
         this.CurrentAngleRadians = 0;
@@ -461,7 +459,7 @@ public partial class MetaMapNode {
         this.HasHaltedShipConstructionRateForXMonths = 0;
         this.HasHadDiseases.Clear();
         this.HiveQueen = null;
-        for ( ContractType check = ContractType.None ; check < ContractType.MAX ; check++ )
+        for ( ContractType check = ContractType.None ; check < ContractType.Length ; check++ )
             this.HiveQueenDealCostMultipliers[ check ] = 1;
         this.HiveQueenLocalAssassinations = 0;
         this.HiveQueenMonthsUntilNextMoodSwing = 0;
@@ -470,8 +468,8 @@ public partial class MetaMapNode {
         this.BaseIsPlayerOwned = false;
         this.LastDX = 0;
         this.LastDY = 0;
-        for ( RaceType check = RaceType.None ; check < RaceType.MAX ; check++ ) {
-            for ( MinorityPopulationType check2 = MinorityPopulationType.None ; check2 < MinorityPopulationType.MAX ; check2++ )
+        for ( RaceType check = RaceType.None ; check < RaceType.Length ; check++ ) {
+            for ( MinorityPopulationType check2 = MinorityPopulationType.None ; check2 < MinorityPopulationType.Length ; check2++ )
                 this.MinorityPopulation[ check ][ check2 ] = 0;
         }
         this.MonthsSinceDiseaseBegan = 0;
@@ -489,10 +487,10 @@ public partial class MetaMapNode {
         this.OverrideImageType = NodeImageType.None;
         this.OverrideImageWidth = -1;
         this.PeltianVotingProxies = 0;
-        for ( ProfessionType check = ProfessionType.Children1 ; check < ProfessionType.MAX ; check++ )
+        for ( ProfessionType check = ProfessionType.Children1 ; check < ProfessionType.Length ; check++ )
             this.Population[ check ] = 0;
         this.ProgressTowardsNextUnitOfUsableLand = 0;
-        for ( RCIBarType check = RCIBarType.Economic ; check < RCIBarType.MAX ; check++ )
+        for ( RCIBarType check = RCIBarType.Economic ; check < RCIBarType.Length ; check++ )
             this.doNotDirectlyReference_RCIValues[ check ] = 0;
         this.RemainingCiviliansLeftToKillBeforePOW = 0;
         this.SatelliteDecorations.Clear();
@@ -501,7 +499,7 @@ public partial class MetaMapNode {
         this.SpaceJunkBuildup = 0;
         this.SpecialImageType = NodeImageType.None;
         this.Spokespeltian = null;
-        for ( StockpileItemType check = StockpileItemType.UncolonizedMoons ; check < StockpileItemType.MAX ; check++ )
+        for ( StockpileItemType check = StockpileItemType.UncolonizedMoons ; check < StockpileItemType.Length ; check++ )
             this.Stockpile[ check ] = 0;
         this.TrendingPositive = false;
         this.TrendingRCIValue = RCIBarType.None;
@@ -569,7 +567,7 @@ public partial class MetaMapNode {
     /// </summary>
     public List<DiseaseType> GetEligibleDiseases( bool RequireHasHadDiseasePreviously ) {
         tempStatic_GetEligibleDiseases.Clear();
-        for ( DiseaseType check = DiseaseType.MaggotPox ; check < DiseaseType.MAX ; check++ ) {
+        for ( DiseaseType check = DiseaseType.MaggotPox ; check < DiseaseType.Length ; check++ ) {
             if ( !check.GetData().GetIsEligibleFor( this ) ) continue;
             if (RequireHasHadDiseasePreviously &&
 			  !this.HasHadDiseases.Contains(check) )
@@ -606,7 +604,7 @@ public partial class MetaMapNode {
         // Starts at 0.5 and adds each RCI bar's wellbeing impact.
         float multi = 0.5f;
         //System: represents reword/punishment feedback loops in event results that are too complicated to convey with strings
-        for ( RCIBarType type = RCIBarType.Economic ; type < RCIBarType.MAX ; type++ ) {
+        for ( RCIBarType type = RCIBarType.Economic ; type < RCIBarType.Length ; type++ ) {
             multi += this.GetRCIImpact( type, RCIImpact.WellbeingMultiplier );
         }
         return multi;
@@ -621,7 +619,7 @@ public partial class MetaMapNode {
         eligibleBuildingTypes.Clear();
         BuildingPriority bestPriorityAvailable = BuildingPriority.None;
         for ( NodeBuildingType check = NodeBuildingType.SolarShield ;
-            check < NodeBuildingType.MAX ; check++ ) {
+            check < NodeBuildingType.Length ; check++ ) {
             if ( !check.GetData().GetIsValidFor( this, IsForRandomBuildingConstruction, false,
                 IsForPlayerAssistance ) ) continue;
             this.eligibleBuildingTypes.Add( check );
@@ -645,7 +643,7 @@ public partial class MetaMapNode {
             return NodeBuildingType.None;
         eligibleBuildingTypes.Clear();
         for ( NodeBuildingType check = NodeBuildingType.SolarShield ;
-            check < NodeBuildingType.MAX ; check++ ) {
+            check < NodeBuildingType.Length ; check++ ) {
             if ( check.GetData().NotEligibleForAIInitiatedPaidConstruction ) continue;
             if ( check.GetData().ResourceTypeRequiredForPaidConstruction != Resource ) continue;
             if ( !check.GetData().GetIsValidFor( this, false, false, IsForPlayerAssistance ) ) continue;
@@ -662,10 +660,10 @@ public partial class MetaMapNode {
     public NodeBuildingType GetAcutianIndustryBuildingToBuild() {
         eligibleBuildingTypes.Clear();
         for ( AcutianIndustryType industryCheck = AcutianIndustryType.Transportation ;
-            industryCheck < AcutianIndustryType.MAX ; industryCheck++ ) {
+            industryCheck < AcutianIndustryType.Length ; industryCheck++ ) {
             this.tempStatic_GetAcutianIndustryBuildingToBuild.Clear();
             for ( NodeBuildingType check = NodeBuildingType.SolarShield ;
-                check < NodeBuildingType.MAX ; check++ ) {
+                check < NodeBuildingType.Length ; check++ ) {
                 if ( check.GetData().RelatedAcutianIndustry != industryCheck ) continue;
                 this.tempStatic_GetAcutianIndustryBuildingToBuild.Add( check );
             }

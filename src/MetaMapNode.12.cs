@@ -21,7 +21,7 @@ public partial class MetaMapNode {
     public void DoColonizeMoon(bool DoPredictionOnly) {
         if (!DoPredictionOnly) {
             this.tempList_DoColonizeMoon.Clear();
-            for (PlanetRawResourceType mineable = PlanetRawResourceType.Cesium; mineable < PlanetRawResourceType.Arkenium; ++mineable) {
+            for (PlanetRawResourceType mineable = PlanetRawResourceType.Cesium; mineable < PlanetRawResourceType.Length; ++mineable) {
                 this.tempList_DoColonizeMoon.Add(mineable);
             }
             if (this.tempList_DoColonizeMoon.Count <= 0) {
@@ -35,14 +35,14 @@ public partial class MetaMapNode {
             if (this.Stockpile[StockpileItemType.UncolonizedMoons] >= 1f) {
                 this.Stockpile[StockpileItemType.UncolonizedMoons]--;
             }
-            this.Contract.AddConsequence(ConsequenceType.ColonizeMoon, DoPredictionOnly, new string[]{
+            Contract.AddConsequence(ConsequenceType.ColonizeMoon, DoPredictionOnly, new string[]{
                 Resource.GetData().Name
             });
             RacialBleat bleat = RacialBleat.Create(BleatType.MoonColonizedAtPlanet, this.Owner.Type, this);
             bleat.RelatedResourceType = Resource;
             World.Instance.AddNewBleat(bleat);
         } else {
-            this.Contract.AddConsequence(ConsequenceType.ColonizeMoon, DoPredictionOnly, new string[0]);
+            Contract.AddConsequence(ConsequenceType.ColonizeMoon, DoPredictionOnly, new string[0]);
         }
     }
 
@@ -187,7 +187,7 @@ public partial class MetaMapNode {
         }
         // Only resources from Cesium up to, but not including, Arkenium are considered; the same
         // range is used when colonising moons.
-        for (PlanetRawResourceType resource = PlanetRawResourceType.Cesium; resource < PlanetRawResourceType.Arkenium; ++resource) {
+        for (PlanetRawResourceType resource = PlanetRawResourceType.Cesium; resource < PlanetRawResourceType.Length; ++resource) {
             // A side may offer a resource only while its route limit is strictly above the routes
             // already using it; a limit of zero or below never qualifies.
             if (!(this.GetOutgoingTradeRouteMax(resource) > this.GetOutgoingTradeRouteCount(resource))) {
@@ -198,7 +198,7 @@ public partial class MetaMapNode {
         if (!(tempStatic_FirstSideResources.Count > 0)) {
             invalidityReasons.Add(AbilityUseResultType.CV_Trade_FirstPlanetNothingToTradeAway);
         }
-        for (PlanetRawResourceType resource = PlanetRawResourceType.Cesium; resource < PlanetRawResourceType.Arkenium; ++resource) {
+        for (PlanetRawResourceType resource = PlanetRawResourceType.Cesium; resource < PlanetRawResourceType.Length; ++resource) {
             if (!(Other.GetOutgoingTradeRouteMax(resource) > Other.GetOutgoingTradeRouteCount(resource))) {
                 continue;
             }
@@ -279,7 +279,7 @@ public partial class MetaMapNode {
         if (!DoPredictionOnly) {
             // Resets every contract cost multiplier back to neutral so that mood effects from the
             // dead queen stop applying.
-            for (ContractType mutateMe = ContractType.SurpriseAttackFleet; mutateMe < ContractType.Count; ++mutateMe) {
+            for (ContractType mutateMe = ContractType.SurpriseAttackFleet; mutateMe < ContractType.Length; ++mutateMe) {
                 this.HiveQueenDealCostMultipliers[mutateMe] = 1f;
             }
             this.HiveQueenMonthsUntilNextMoodSwing = 0;
@@ -288,7 +288,7 @@ public partial class MetaMapNode {
         // The consequence and influence shift are recorded in prediction mode too; only the actual
         // removal of the queen is held back.
         if (this.HiveQueen != null) {
-            this.Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, new string[]{
+            Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, new string[]{
                 this.HiveQueen.Name
             });
             if (FromAssassination) {
@@ -329,7 +329,7 @@ public partial class MetaMapNode {
         if (this.HiveQueen != null) {
             return;
         }
-        for (ContractType zeroMe = ContractType.SurpriseAttackFleet; zeroMe < ContractType.Count; ++zeroMe) {
+        for (ContractType zeroMe = ContractType.SurpriseAttackFleet; zeroMe < ContractType.Length; ++zeroMe) {
             this.HiveQueenDealCostMultipliers[zeroMe] = 1f;
         }
         this.HiveQueenLocalAssassinations = 0;
@@ -371,7 +371,7 @@ public partial class MetaMapNode {
 
     public void DoBoarineRegentDeathLogic(bool WasAssassination, bool DoPredictionOnly) {
         if (this.BoarineRegent != null) {
-            this.Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, new string[]{
+            Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, new string[]{
                 this.BoarineRegent.Name
             });
             if (WasAssassination) {
@@ -552,7 +552,7 @@ public partial class MetaMapNode {
         // While Brooding, each contract type rolls on its own: 15% chance of double cost, 33% of
         // half cost, and otherwise normal cost.
         if (this.HiveQueenMood == ThoraxianHiveQueenMood.Brooding) {
-            for (ContractType zeroMe = ContractType.SurpriseAttackFleet; zeroMe < ContractType.Count; ++zeroMe) {
+            for (ContractType zeroMe = ContractType.SurpriseAttackFleet; zeroMe < ContractType.Length; ++zeroMe) {
                 int chance = Configuration.PermanentRandom.Next(0, 100);
                 if (chance < 15) {
                     this.HiveQueenDealCostMultipliers[zeroMe] = 2f;
@@ -563,7 +563,7 @@ public partial class MetaMapNode {
                 }
             }
         } else {
-            for (ContractType zeroMe = ContractType.SurpriseAttackFleet; zeroMe < ContractType.Count; ++zeroMe) {
+            for (ContractType zeroMe = ContractType.SurpriseAttackFleet; zeroMe < ContractType.Length; ++zeroMe) {
                 this.HiveQueenDealCostMultipliers[zeroMe] = 1f;
             }
         }
@@ -571,18 +571,18 @@ public partial class MetaMapNode {
 
     public void ReevaluateBudget(int Month) {
         RaceState raceData = this.Owner.State;
-        for (PlanetaryBudgetCategory category = PlanetaryBudgetCategory.ArmadaImprovement; category < PlanetaryBudgetCategory.Count; ++category) {
+        for (PlanetaryBudgetCategory category = PlanetaryBudgetCategory.ArmadaImprovement; category < PlanetaryBudgetCategory.Length; ++category) {
             this.BudgetPriorities[category] = this.HelperGetBudgetPriority(category, raceData);
         }
         int sum = 0;
-        for (PlanetaryBudgetCategory category = PlanetaryBudgetCategory.ArmadaImprovement; category < PlanetaryBudgetCategory.Count; ++category) {
+        for (PlanetaryBudgetCategory category = PlanetaryBudgetCategory.ArmadaImprovement; category < PlanetaryBudgetCategory.Length; ++category) {
             sum += this.HelperGetBudgetPriorityValue(this.BudgetPriorities[category]);
             this.BudgetPercentages[category] = 0f;
         }
         // Percentages are each category's weight over the total, so they sum to 1; when every
         // category is None they all stay 0.
         if (sum > 0) {
-            for (PlanetaryBudgetCategory category = PlanetaryBudgetCategory.ArmadaImprovement; category < PlanetaryBudgetCategory.Count; ++category) {
+            for (PlanetaryBudgetCategory category = PlanetaryBudgetCategory.ArmadaImprovement; category < PlanetaryBudgetCategory.Length; ++category) {
                 this.BudgetPercentages[category] = (float)this.HelperGetBudgetPriorityValue(this.BudgetPriorities[category]) / sum;
             }
         }
@@ -828,7 +828,7 @@ public partial class MetaMapNode {
                     }
                     bool foundIt = false;
                     BuildingPriority highestPriority = BuildingPriority.None;
-                    for (NodeBuildingType building = NodeBuildingType.SolarShield; building < NodeBuildingType.Count; ++building) {
+                    for (NodeBuildingType building = NodeBuildingType.SolarShield; building < NodeBuildingType.Length; ++building) {
                         if (building.GetData().GetIsValidFor(this, true, false, false) == false) {
                             continue;
                         }

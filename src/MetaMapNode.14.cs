@@ -166,7 +166,6 @@ public partial class MetaMapNode {
     private static readonly List<PlanetRawResourceType> tempStatic_OtherSideResources = new List<PlanetRawResourceType>();
 
     public delegate void ProcessorDelegate(MetaMapNode Item);
-    public delegate ProcessorDelegateReturnType TradeRouteProcessorDelegate(TradeRoute Route, MetaMapNode OtherPlanet, PlanetRawResourceType IncomingResource, PlanetRawResourceType OutgoingResource);
     public delegate bool EvaluatorDelegate(MetaMapNode Item);
     #region DateOfLastRecentBuildingDestruction
     //Manage a list of "cached" buildings which have been attacked within the last two years

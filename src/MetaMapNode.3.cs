@@ -31,7 +31,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
                     // useHSV and nextHueShift are fields and are not reset here. For a
                     // BackgroundNeutralOrAggressive owner, the values left by the previous armada
                     // or node carry over into this draw.
-                    if ( this.Owner.Type != RaceType.BackgroundNeutralOrAggressive )
+                    if ( this.Owner.Type != RaceType.None )
                     {
                         useHSV = true;
                         nextHueShift = this.Owner.ShipHueShift;
@@ -47,7 +47,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
                     R.DrawImageScaled( armada.GetImage(),
                         Mathf.RoundToInt( otherNode.Location.x + decoration.CurrentOffset.x ),
                         Mathf.RoundToInt( otherNode.Location.y + decoration.CurrentOffset.y ),
-                        ColorMath.White, useHSV ? ShaderType.Hue : ShaderType.Normal,
+                        ColorMath.White, useHSV ? ShaderType.HSV : ShaderType.Normal,
                         (float)Mat.SafeAngleAddDegrees( 90.0, Mat.RadiansToDegrees( (float)decoration.CurrentAngleRadians ) ),
                         0f, 0.5f, DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeDecorationsBySeries );
 
@@ -93,7 +93,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
             GameImage image = DefenseArmadas[0].GetImage();
             SetHueVariables();
             R.NextHueShift = this.nextHueShift;
-            R.DrawImageScaled( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, color, useHSV ? ShaderType.Hue : ShaderType.Normal, angle, 0, scale, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, TypeData.IsFleetNode ? DrawLayer.FleetNodes : DrawLayer.MetaMapNodeUnderlaysBySeries );
+            R.DrawImageScaled( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, color, useHSV ? ShaderType.HSV : ShaderType.Normal, angle, 0, scale, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, TypeData.IsFleetNode ? DrawLayer.MetaMapFleetNodeUnderlaysBySeries : DrawLayer.MetaMapNodeUnderlaysBySeries );
             if ( this.ScheduledAutoResolveCombatBlockingMovement )
             {
                 const float bounceAmount = 0.2f;
@@ -114,7 +114,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
 
             String name = parent.TypeData.NonRaceSpecificName;
             // A non-barren planet shows its own name. Otherwise the generic type name is used.
-            if ( parent.PlanetTypeData != null && parent.PlanetTypeData.Type != PlanetTypeType.Barren )
+            if ( parent.PlanetTypeData != null && parent.PlanetTypeData.Type != PlanetType.None )
                 name = parent.IndividualName; //give the planet name, it's not some generic thing
 
             ZenmevelPoint renderPoint = Game.Instance.PointToCursor( this.Bounds.CenterX, this.Bounds.CenterY );
@@ -148,7 +148,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
 
             //we actually don't use the shader because we ALWAYS use the default gray until the player knows
             //draw the non-scaled version...
-            R.DrawImage( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, color, ShaderType.Normal, effectiveAngle, 0, DrawFrom.CenterGameUnits, TypeData.IsFleetNode ? DrawLayer.FleetNodes : DrawLayer.MetaMapNodeUnderlaysBySeries );
+            R.DrawImage( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, color, ShaderType.Normal, effectiveAngle, 0, DrawFrom.CenterGameUnits, TypeData.IsFleetNode ? DrawLayer.MetaMapFleetNodeUnderlaysBySeries : DrawLayer.MetaMapNodeUnderlaysBySeries );
 
             // Faction icons are skipped for market-dockable and colliding nodes. The black market
             // is the one exception and always gets the pirate icon.
@@ -313,7 +313,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
         if ( !decoration.hasDoneDecorationStep )
             decoration.InitDecoration( true );
 
-        if ( armada.ParentNode.Owner.Type != RaceType.BackgroundNeutralOrAggressive )
+        if ( armada.ParentNode.Owner.Type != RaceType.None )
         {
             useHSV = true;
             nextHueShift = armada.ParentNode.Owner.ShipHueShift;
@@ -327,7 +327,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
         R.DrawImageScaled( armada.GetImage(),
             Mathf.RoundToInt( this.Location.x + decoration.CurrentOffset.x ),
             Mathf.RoundToInt( this.Location.y + decoration.CurrentOffset.y ),
-            ColorMath.White, useHSV ? ShaderType.Hue : ShaderType.Normal,
+            ColorMath.White, useHSV ? ShaderType.HSV : ShaderType.Normal,
             (float)Mat.SafeAngleAddDegrees( 90.0, Mat.RadiansToDegrees( (float)decoration.CurrentAngleRadians ) ),
             0f, 0.5f, DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeDecorationsBySeries );
 

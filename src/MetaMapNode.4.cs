@@ -1,9 +1,5 @@
 using System;
 using System.Linq;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
-using Zenmevel.HotM.ExternalVis;
 using UnityEngine;
 
 public partial class MetaMapNode
@@ -13,7 +9,7 @@ public partial class MetaMapNode
         bool first = true;
         // Lists this node's RCI effects on one bar for a tooltip, leaving out those that do not
         // apply or would show as zero or one.
-        for ( RCIImpact rcii = RCIImpact.DisplayOnly_LiteralValue; rcii < RCIImpact.CountValue; rcii++ )
+        for ( RCIImpact rcii = RCIImpact.DisplayOnly_LiteralValue; rcii < RCIImpact.Length; rcii++ )
         {
             switch ( rcii )
             {
@@ -617,7 +613,7 @@ public partial class MetaMapNode
 
         // Wanted shares are cached once before the loop because they do not change while children
         // mature.
-        for ( ProfessionType toFill = ProfessionType.Children1; toFill < ProfessionType.CountValue; toFill++ )
+        for ( ProfessionType toFill = ProfessionType.Children1; toFill < ProfessionType.Length; toFill++ )
         {
             tempStatic_MaturationTargetByProfession[(int)toFill] = GetDesiredPortion( toFill );
         }
@@ -673,7 +669,7 @@ public partial class MetaMapNode
             ProfessionType lowestCount = ProfessionType.None;
             int lowestCountValue = 0;
 
-            for ( ProfessionType toFill = ProfessionType.Children1; toFill < ProfessionType.CountValue; toFill++ )
+            for ( ProfessionType toFill = ProfessionType.Children1; toFill < ProfessionType.Length; toFill++ )
             {
                 float desired = tempStatic_MaturationTargetByProfession[(int)toFill];
                 if ( desired <= 0f )
@@ -761,7 +757,7 @@ public partial class MetaMapNode
         if ( CurrentDisease != DiseaseType.None && CurrentDisease.GetData().ReducesEquilibriumPopulation )
             floatToReturn *= 1f - GetInfectionMagnitude( true );
 
-        for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.CountValue; type++ )
+        for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ )
         {
             if ( Buildings[type] <= 0 )
                 continue;
@@ -793,7 +789,7 @@ public partial class MetaMapNode
         int count = 0;
 
         // Counts every profession from None upward, children included, but no minorities.
-        for ( ProfessionType i = ProfessionType.None; i < ProfessionType.CountValue; i++ )
+        for ( ProfessionType i = ProfessionType.None; i < ProfessionType.Length; i++ )
             count += Population[i];
 
         if ( IncludeRacialMinorities )
@@ -806,11 +802,11 @@ public partial class MetaMapNode
         int count = 0;
 
         // Races whose minority table is null have no minorities here and are skipped.
-        for ( RaceType race = RaceType.Acutian; race < RaceType.CountValue; race++ )
+        for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ )
         {
             if ( MinorityPopulation[race] == null )
                 continue;
-            for ( MinorityPopulationType type = MinorityPopulationType.Expatriate; type < MinorityPopulationType.CountValue; type++ )
+            for ( MinorityPopulationType type = MinorityPopulationType.Expatriate; type < MinorityPopulationType.Length; type++ )
                 count += MinorityPopulation[race][type];
         }
 
@@ -820,7 +816,7 @@ public partial class MetaMapNode
     {
         int count = 0;
 
-        for ( RaceType race = RaceType.Acutian; race < RaceType.CountValue; race++ )
+        for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ )
         {
             if ( MinorityPopulation[race] == null )
                 continue;
@@ -836,7 +832,7 @@ public partial class MetaMapNode
 
         if ( MinorityPopulation[Race] != null )
         {
-            for ( MinorityPopulationType type = MinorityPopulationType.Expatriate; type < MinorityPopulationType.CountValue; type++ )
+            for ( MinorityPopulationType type = MinorityPopulationType.Expatriate; type < MinorityPopulationType.Length; type++ )
                 count += MinorityPopulation[Race][type];
         }
 
@@ -857,7 +853,7 @@ public partial class MetaMapNode
     {
         int count = 0;
 
-        for ( ProfessionType i = ProfessionType.None; i < ProfessionType.CountValue; i++ )
+        for ( ProfessionType i = ProfessionType.None; i < ProfessionType.Length; i++ )
         {
             switch( i )
             {
@@ -964,7 +960,7 @@ public partial class MetaMapNode
                 tempStatic_eligibleMinorityTypes.Clear();
                 tempStatic_eligibleRaces.Clear();
 
-                for ( RaceType eligibleRaceIndex = RaceType.Acutian; eligibleRaceIndex < RaceType.CountValue; eligibleRaceIndex++ )
+                for ( RaceType eligibleRaceIndex = RaceType.Acutian; eligibleRaceIndex < RaceType.Length; eligibleRaceIndex++ )
                 {
                     if ( GetTotalMinorityPopulation( eligibleRaceIndex ) <= 0 )
                         continue;
@@ -974,7 +970,7 @@ public partial class MetaMapNode
                 if(tempStatic_eligibleRaces.Count > 0)
                 {
                     RaceType race = tempStatic_eligibleRaces[Configuration.PermanentRandom.Next( 0, tempStatic_eligibleRaces.Count )];
-                    for ( MinorityPopulationType eligblePopTypeIndex = MinorityPopulationType.Expatriate; eligblePopTypeIndex < MinorityPopulationType.CountValue; eligblePopTypeIndex++ )
+                    for ( MinorityPopulationType eligblePopTypeIndex = MinorityPopulationType.Expatriate; eligblePopTypeIndex < MinorityPopulationType.Length; eligblePopTypeIndex++ )
                     {
                         if ( GetTotalMinorityPopulation( race, eligblePopTypeIndex ) <= 0 )
                             continue;
@@ -1006,7 +1002,7 @@ public partial class MetaMapNode
                     break; //out of pop and it was requested that we don't kill the last pop in an entirely empty planet
 
                 tempStatic_eligibleProfessions.Clear();
-                for ( ProfessionType eligibleIndex = ProfessionType.Children1; eligibleIndex < ProfessionType.CountValue; eligibleIndex++ )
+                for ( ProfessionType eligibleIndex = ProfessionType.Children1; eligibleIndex < ProfessionType.Length; eligibleIndex++ )
                 {
                     if ( Population[eligibleIndex] <= 0 )
                         continue;

@@ -38,7 +38,7 @@ public partial class MetaMapNode {
 				
 				// This takes the weak positive multiplier from the range table that the bar value
 				// falls into. The thresholds live in that table and not in this file.
-				ReturnValue = BarValue.GetRangeFor().GetData().EffectivenessMultiplier_Pos_Weak;
+				ReturnValue = RCIRangeTypeData.GetRangeFor( BarValue ).GetData().EffectivenessMultiplier_Pos_Weak;
 				break;
 			//HIGH LEVEL RCI SUMMARIES (DESIGNED TO BE DISPLAYED DIRECTLY IN THE UI)
 			case RCIImpact.RedrashPublicOrderCap:
@@ -896,7 +896,7 @@ public partial class MetaMapNode {
 			case RCIImpact.BirthRate:
 				ImpactResult = RCIImpactResult.Multiplicative;
 				if(Bar == RCIBarType.Medical)
-					ReturnValue = BarValue.GetRangeFor().GetData().EffectivenessMultiplier_Pos_Strong;
+					ReturnValue = RCIRangeTypeData.GetRangeFor( BarValue ).GetData().EffectivenessMultiplier_Pos_Strong;
 				else ReturnValue = 1;
 				break;
 			case RCIImpact.DeathRateNatural:
@@ -905,13 +905,13 @@ public partial class MetaMapNode {
 				case RCIBarType.Medical:
 					if(BarValue >= 0) ReturnValue = 1;
 					else {
-						ReturnValue = BarValue.GetRangeFor().GetData().EffectivenessMultiplier_Neg_Strong;
+						ReturnValue = RCIRangeTypeData.GetRangeFor( BarValue ).GetData().EffectivenessMultiplier_Neg_Strong;
 					}
 					break;
 					case RCIBarType.PublicOrder:
 					if(BarValue >= 0) ReturnValue = 1;
 					else {
-						ReturnValue = BarValue.GetRangeFor().GetData().EffectivenessMultiplier_Neg_Strong;
+						ReturnValue = RCIRangeTypeData.GetRangeFor( BarValue ).GetData().EffectivenessMultiplier_Neg_Strong;
 					}
 					break;
 				default:
@@ -1026,13 +1026,13 @@ public partial class MetaMapNode {
 			case RCIImpact.SkirmisherProduction:
 				ImpactResult = RCIImpactResult.Multiplicative;
 				if(Bar == RCIBarType.PublicOrder)
-					ReturnValue = BarValue.GetRangeFor().GetData().EffectivenessMultiplier_Pos_Weak;
+					ReturnValue = RCIRangeTypeData.GetRangeFor( BarValue ).GetData().EffectivenessMultiplier_Pos_Weak;
 				else ReturnValue = 1;
 				break;
 			case RCIImpact.UnusableLandConversion:
 				ImpactResult = RCIImpactResult.Multiplicative;
 				if(Bar == RCIBarType.Environmental)
-					ReturnValue = BarValue.GetRangeFor().GetData().EffectivenessMultiplier_Pos_Weak;
+					ReturnValue = RCIRangeTypeData.GetRangeFor( BarValue ).GetData().EffectivenessMultiplier_Pos_Weak;
 				else ReturnValue = 1;
 				break;
 			case RCIImpact.GroundCombat:
@@ -1041,9 +1041,9 @@ public partial class MetaMapNode {
 					if(BarValue > 0)
 						ReturnValue = 1;
 					else if (Owner.IsWarlikeRace)
-						ReturnValue = BarValue.GetRangeFor().GetData().EffectivenessMultiplier_Pos_Weak;
+						ReturnValue = RCIRangeTypeData.GetRangeFor( BarValue ).GetData().EffectivenessMultiplier_Pos_Weak;
 					else
-						ReturnValue = BarValue.GetRangeFor().GetData().EffectivenessMultiplier_Pos_Strong;
+						ReturnValue = RCIRangeTypeData.GetRangeFor( BarValue ).GetData().EffectivenessMultiplier_Pos_Strong;
 				else ReturnValue = 1;
 				break;
 			case RCIImpact.Compatibility:

@@ -1,5 +1,4 @@
 using System;
-using Zenmevel.Universal;
 
 public partial class MetaMapNode
   {

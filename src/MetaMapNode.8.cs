@@ -40,7 +40,7 @@ public partial class MetaMapNode {
                                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("Checking For Planetary Defensive Fire");
                             float TotalDamage = 0;
                             //First find out if the location has defensive buildings to fire
-                            for( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType._Count; type++ ) {
+                            for( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ ) {
                                 if( type.GetData().DamageDoneToLocalEnemyArmadasEveryDay <= 0 )
                                     continue;
                                 if( OpponentNode.Buildings[type] <= 0 )
@@ -518,8 +518,8 @@ public partial class MetaMapNode {
                                     // The action type is chosen before ownership changes, so it
                                     // reflects whether the outpost was the player's.
                                     RaceAction action = RaceAction.Create( this.Owner.State, Destination.GetIsPlayerOwned(true) ?
-                                        RaceActionType.AttackDestroyed_Player_Outpost :
-                                        RaceActionType.AttackDestroyed_NPC_Planet );
+                                        RaceActionType.DestroyedPlayerOutpost :
+                                        RaceActionType.DestroyedOutpost );
                                     action.TargetNode = Destination;
                                     Owner.State.PassiveLogAction( action );
                                     Destination.HasBeenDestroyedByMetaMapAOE = true;
@@ -754,7 +754,7 @@ public partial class MetaMapNode {
     public float GetAntiBombingProtectionMultiplier_Buildings() {
         float Found = 1; //base anti-bombing protection
         if( Owner.State.RemainingMonthsOfBurlustTurmoil <= 0 ) { //during burlust turmoil, no orbital defenses can fire
-            for( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType._Count; type++ ) {
+            for( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ ) {
                 if( type.GetData().LocalBuildingBombingResistance_Addition <= 0 )
                     continue;
                 if( Buildings[type] <= 0 )
@@ -773,7 +773,7 @@ public partial class MetaMapNode {
         if( !( !Owner.State.IsBetrayalControlledRace && !Owner.State.IsObscuraInvadedRace ) ||
             ( Owner.State.RemainingMonthsOfBurlustTurmoil <= 0 &&
               ( Owner.Type != RaceType.Thoraxian || MonthsUntilNextHiveQueen <= 0 ) ) ) {
-            for( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType._Count; type++ ) {
+            for( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ ) {
                 if( type.GetData().LocalCitizenBombingResistance_Addition <= 0 )
                     continue;
                 if( Buildings[type] <= 0 )
@@ -791,7 +791,7 @@ public partial class MetaMapNode {
     /// </summary>
     public NodeBuildingType DestroyRandomBuilding() {
         tempStatic_DestroyRandomBuilding.Clear();
-        for( NodeBuildingType loop = NodeBuildingType.SolarShield; loop < NodeBuildingType._Count; loop++ ) {
+        for( NodeBuildingType loop = NodeBuildingType.SolarShield; loop < NodeBuildingType.Length; loop++ ) {
             if( Buildings[loop] <= 0 )
                 continue;
             if( !loop.GetData().CanBeSabotaged )
@@ -811,7 +811,7 @@ public partial class MetaMapNode {
     }
     public int GetTotalNumberOfBuildings() {
         int tally = 0;
-        for( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType._Count; type++ )
+        for( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ )
             tally += Buildings[type];
         return tally;
     }

@@ -1,9 +1,6 @@
-using Zenmevel.Universal;
-using Zenmevel.Universal.SaveLoad;
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Zenmevel.Shared;
 
 public partial class MetaMapNode {
 

@@ -33,6 +33,7 @@ public class MetaMapNodeTypeData
         public readonly bool AutomaticallyBombardsHostilePlanets;
         public readonly bool IsRogueFleet;
         public readonly bool IsPirateFleet;
+        public readonly bool IsAssaultFleet; //fleets sent out to attack other races' nodes
         public readonly bool IsDestroyedPlanet;
         public readonly NodeImageType NonPlanetNodeImageType;
         /// <summary>
@@ -99,6 +100,7 @@ public class MetaMapNodeTypeData
                 break;
             case MetaMapNodeType.AttackFleet:
                 IsFleetNode = true;
+                IsAssaultFleet = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
                 AutomaticallyBombardsHostilePlanets = true;
                 CombatSideType = global::CombatSideType.MainGovernment;

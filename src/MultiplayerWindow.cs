@@ -1,4 +1,3 @@
-using ZenmevelTypes;
 
 /// <summary>
 /// Menu that opens direct connect or LAN search, or goes back to the main menu. It hides itself

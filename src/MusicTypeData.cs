@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Zenmevel.Universal;
 using UnityEngine;
 
 public class MusicTypeData
@@ -33,14 +32,14 @@ public class MusicTypeData
             case MusicType.Thoraxians:
             case MusicType.Skylaxians:
                 MusicListFull.Add(Configuration.CurrentDirectory + "Music/Ingame/" + this.Type.ToString() + ".ogg");
-                if (Game.Instance.GetExpansionStatus( Expansion.BetrayedHope ) != ExpansionStatus.Disabled )
+                if (Game.Instance.GetExpansionStatus( Expansion.BetrayedHope ) != ExpansionsStatus.Missing )
                     MusicListFull.Add(Configuration.CurrentDirectory + "Expansions/1/Music/Ingame/" + this.Type.ToString() + "2.ogg");
                 break;
             case MusicType.Acutians:
             case MusicType.Andors:
             case MusicType.Boarines:
                 MusicListFull.Add(Configuration.CurrentDirectory + "Music/Ingame/" + this.Type.ToString() + ".ogg");
-                if ( Game.Instance.GetExpansionStatus( Expansion.BetrayedHope ) != ExpansionStatus.Disabled )
+                if ( Game.Instance.GetExpansionStatus( Expansion.BetrayedHope ) != ExpansionsStatus.Missing )
                 {
                     MusicListFull.Add(Configuration.CurrentDirectory + "Expansions/1/Music/Ingame/" + this.Type.ToString() + "2.ogg");
                     MusicListFull.Add(Configuration.CurrentDirectory + "Expansions/1/Music/Ingame/" + this.Type.ToString() + "3.ogg");
@@ -60,7 +59,7 @@ public class MusicTypeData
                 String[] combatFiles = Directory.GetFiles(Configuration.CurrentDirectory + "Music/Ingame/Combat/", "*.ogg");
                 for ( int i = 0; i < combatFiles.Length; i++ )
                     MusicListFull.Add( combatFiles[i] );
-                if ( Game.Instance.GetExpansionStatus( Expansion.BetrayedHope ) != ExpansionStatus.Disabled )
+                if ( Game.Instance.GetExpansionStatus( Expansion.BetrayedHope ) != ExpansionsStatus.Missing )
                 {
                     combatFiles = Directory.GetFiles(Configuration.CurrentDirectory + "Expansions/1/Music/Ingame/Combat/", "*.ogg");
                     for (int i = 0; i < combatFiles.Length; i++)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SpriteToMesh;
 
 /// <summary>
 /// A single page of a cutscene, as played back by NarrativeSceneHandler.

@@ -1,4 +1,3 @@
-using ZenmevelTypes;
 using System;
 using UnityEngine;
 

@@ -226,7 +226,7 @@ public sealed class NetworkClientWrapper
 			percent *= 100.0;
 			ConnectionStatusWindow.Instance.SetStatus(workingExpectedMessageLabelText + "\n" + percent.ToString("#00.0") + "%  (" + workingMessageData.Length.ToString("#,##0") + "/" + workingExpectedMessageLength.ToString("#,##0") + ")");
 			// Sends progress to the host every poll while the window is visible.
-			SendMessageToServer(NetworkMessageType.S_ClientLoadingProgress, Game.Instance.LocalPlayerNumber + "," + percent.ToString("#00.0"));
+			SendMessageToServer(NetworkMessageType.S_LoadProgress, Game.Instance.LocalPlayerNumber + "," + percent.ToString("#00.0"));
 		}
 	}
 

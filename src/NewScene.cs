@@ -410,7 +410,7 @@ public class SceneSpriteDisplay
     // movement adds its wave magnitude on top. Example: from (0,0) to (30,40) over 2 seconds gives
     // 70 / 2 = 35.
     int HorizontalDistance = HorizontalMagnitude + VerticalMagnitude;
-    if ( CurrentPhase.MovementType != SceneSpriteMovementType.STRAIGHTLINE )
+    if ( CurrentPhase.MovementType != SceneSpriteMovementType.STRAIGHT_LINE )
       HorizontalDistance += CurrentPhase.SpecialMovementMaximumMagnitude;
 
     if ( HorizontalDistance == 0 )

@@ -1,4 +1,3 @@
-using ZenmevelTypes;
 using System.Diagnostics;
 using UnityEngine;
 

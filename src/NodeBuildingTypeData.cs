@@ -108,6 +108,15 @@ public class NodeBuildingTypeData
     public readonly bool IsResourceMine = false;
 
     /// <summary>
+    /// A mind controller on any of a race's planets throws that race into internal war. A large one
+    /// flagged OnlyActivatedAtNight does not. No building type sets these yet, so the lists they
+    /// fill in Initialize stay empty.
+    /// </summary>
+    public readonly bool IsSmallMindController = false;
+    public readonly bool IsLargeMindController = false;
+    public readonly bool OnlyActivatedAtNight = false;
+
+    /// <summary>
     /// Runs once per enum value from Initialize. Every NodeBuildingType value, including None and
     /// Length, must have a case, because the default branch throws. Adding an enum member without a
     /// case stops Initialize partway through.
@@ -1902,6 +1911,8 @@ public class NodeBuildingTypeData
     public static readonly List<NodeBuildingTypeData> SciencePenalties = new List<NodeBuildingTypeData>();
     public static readonly List<NodeBuildingTypeData> ManufacturingSpeedBoosts = new List<NodeBuildingTypeData>();
     public static readonly List<NodeBuildingTypeData> ManufacturingSpeedPenalties = new List<NodeBuildingTypeData>();
+    public static readonly List<NodeBuildingTypeData> SmallMindControllers = new List<NodeBuildingTypeData>();
+    public static readonly List<NodeBuildingTypeData> LargeMindControllers = new List<NodeBuildingTypeData>();
     /// <summary>
     /// The player pays half the AI count, rounded up: 5000 gives 2500, and an odd count such as
     /// 15001 gives 7501. The player count stays at -1 only where this is never called.
@@ -1950,6 +1961,8 @@ public class NodeBuildingTypeData
             if (data.ManufacturingSpeedPenalty_Multiplier > 0) ManufacturingSpeedPenalties.Add(data);
             if (data.SystemWideGroundCombatAddition > 0) SystemWideGroundCombatBoosts.Add(data);
             if (data.SystemWideShipAttackAddition > 0) SystemWideShipAttackBoosts.Add(data);
+            if (data.IsSmallMindController) SmallMindControllers.Add(data);
+            if (data.IsLargeMindController) LargeMindControllers.Add(data);
         }
         // "ByAlpha" sorts first by SortGroup's enum order, and only sorts alphabetically by Name
         // within a group.

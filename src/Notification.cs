@@ -28,10 +28,10 @@ public class Notification
         //different behavior for the start vs the end
         if ( !IsLoggingOnStart && !Action.DidComplete )
         {
-            if ( Action.TypeData.ConstructsThisType != BuildingType.None )
+            if ( Action.TypeData.ConstructsThisType != MetaMapNodeType.None )
                 return null;
 
-            if ( Action.TypeData.ConstructsOutOfMoon != BuildingType.None )
+            if ( Action.TypeData.ConstructsOutOfMoon != MetaMapNodeType.None )
                 return null;
 
             if ( Action.TypeData.DoesMetaMapAOEOnCompletion > 0 ) return null;

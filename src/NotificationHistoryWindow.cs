@@ -113,7 +113,7 @@ public class NotificationHistoryWindow : AbstractZenmevelWindow
                 // one.
                 float hueShift = Item.HueShift;
                 R.NextHueShift = hueShift;
-                R.DrawImageScaled(Item.GetIcon(), drawPoint.X - 8, drawPoint.Y - 18, c, (hueShift < 0f ? ShaderType.IconDefaultNoColorNoOutline : ShaderType.Icon), 0f, 0f, .7f, DrawFrom.UpperLeftScreen, DrawLayer);
+                R.DrawImageScaled(Item.GetIcon(), drawPoint.X - 8, drawPoint.Y - 18, c, (hueShift < 0f ? ShaderType.Normal : ShaderType.HSV), 0f, 0f, .7f, DrawFrom.UpperLeftScreen, DrawLayer);
                 drawPoint.X += 60;
                 // Notifications with no race show the player-owned badge instead.
                 R.DrawImage(Item.RelatedRace == RaceType.None ? Game.imgPlayerOwned : Item.RelatedRace.GetData().Icon, drawPoint.X, drawPoint.Y + 8, c, ShaderType.Normal, 0f, 0f, DrawFrom.UpperLeftScreen, DrawLayer);

@@ -348,7 +348,7 @@ public class NotificationTypeData
 
     public static void Hook_RaceJoinsFederation( RaceType NewMemberRace, bool IsFormation )
     {
-        RaceTypeExtensionMethods.GetData( NewMemberRace ).State.PassiveLogAction( IsFormation ? RaceActionType.FirstTurnFederationMember : RaceActionType.JoinedFederation );
+        RaceTypeExtensionMethods.GetData( NewMemberRace ).State.PassiveLogAction( IsFormation ? RaceActionType.FormedFederation : RaceActionType.JoinedFederation );
     }
 
     public static void Hook_FederationFormed( List<RaceState> FoundingRaces )
@@ -391,10 +391,10 @@ public class NotificationTypeData
                 {
                     MusicType music = MusicType.Outpost;
                     string image = "OutpostPortraits/PirateBaseExterior";
-                    // RaceType.Null marks an unowned node, which keeps outpost music and an
+                    // RaceType.None marks an unowned node, which keeps outpost music and an
                     // outpost image. When both flags are set, the Betrayal check runs last, so the
                     // Hydral image wins.
-                    if ( DockedNode.Owner.Type != RaceType.Null )
+                    if ( DockedNode.Owner.Type != RaceType.None )
                     {
                         music = DockedNode.Owner.MusicType;
                         image = "Aliens/Backgrounds/" + DockedNode.Owner.Type;

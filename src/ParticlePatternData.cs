@@ -5,9 +5,6 @@ using System.Text.RegularExpressions;
 
 using System.Globalization;
 
-using Zenmevel.Internals;
-using Zenmevel.Universal;
-using Zenmevel.CurvyUI;
 
 /// <summary>
 /// Holds the spawning profiles for one ParticlePattern, split by trigger kind; one instance per

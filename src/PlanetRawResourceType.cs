@@ -1,35 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Values index PlanetRawResourceTypeData.Lookup, so new entries go before Length.
-/// </summary>
-public enum PlanetRawResourceType : int
-{
-    #region Universal Single Digit Variants
-    /// <summary>
-    /// no value
-    /// </summary>
-    None = 0,
-    #endregion
-
-    #region All Other Variants
-    Molybdenum,
-    Cesium,
-    Xenotime,
-    Perovskite,
-    Terbium,
-    Uranium,
-    #endregion
-
-    #region Universal Tail Sentinel
-    /// <summary>
-    /// Hidden value that keeps track of the highest actual entry in the enum
-    /// </summary>
-    Length
-    #endregion
-}
-
 #region Extension Methods and Helper Classes
 public static class PlanetRawResourceTypeExtensionMethods
 {
@@ -209,7 +180,6 @@ public class PlanetRawResourceTypeData
     /// </summary>
     public static PlanetRawResourceType GetResourceForSurplusAction( RaceActionType Type )
     {
-        // The loop starts at Cesium, so the Molybdenum action always returns None here.
         for ( PlanetRawResourceType loop = PlanetRawResourceType.Cesium;
             loop < PlanetRawResourceType.Length;
             loop++ )

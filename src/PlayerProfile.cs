@@ -184,7 +184,7 @@ public class PlayerProfile
         int Count;
         // Older formats stored three string lists that are no longer used; they are read and
         // thrown away so later fields stay aligned.
-        if ( ProfileVersion < PlayerProfileSerializationVersion.Profile002_1016_PlayerCharacterRefactoring )
+        if ( ProfileVersion < PlayerProfileSerializationVersion._2_GoodbyCombatPractice )
         {
             Count = InputBuffer.ReadInt32();
             for ( int i = 0; i < Count; i++ )
@@ -201,7 +201,7 @@ public class PlayerProfile
 
         // The game ID lists are only present in files from this game version onward; older files
         // load with empty lists.
-        if ( FetchedPlayerProfileCreationGameVersion >= GameVersion.Version_2_1016_UnifiedServerBrowser )
+        if ( FetchedPlayerProfileCreationGameVersion >= GameVersion._1016 )
         {
             Count = InputBuffer.ReadInt32();
             for ( int i = 0; i < Count; i++ )

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using ZenmevelExtensions;
 
 public class PoliticsWindow : AbstractZenmevelWindow
 {
@@ -234,7 +233,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
         bool hasItem = false;
         // The scan stops at the first usable item. Only the existence of one matters here, not the
         // count.
-        for (BribeType i = BribeType.RoboticPersonalAssistant; i < BribeType.MAX; i++)
+        for (BribeType i = BribeType.RoboticPersonalAssistant; i < BribeType.Length; i++)
         {
             if (World.Instance.PlayerBribeItems[i] <= 0)
                 continue;
@@ -272,7 +271,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
             return null;
 
         bool hasItem = false;
-        for (BribeType i = BribeType.RoboticPersonalAssistant; i < BribeType.MAX; i++)
+        for (BribeType i = BribeType.RoboticPersonalAssistant; i < BribeType.Length; i++)
         {
             if (World.Instance.PlayerBribeItems[i] <= 0)
                 continue;
@@ -498,7 +497,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
             case RaceType.Skylaxian:
                 #region Skylaxian Logic
                 IssueStancesLabel.SetText(Language.Current.GetValue("PoliticsWindow_IssueStances_Skylaxians"));
-                for (PoliticalIssueType issue = PoliticalIssueType.ProWar; issue < PoliticalIssueType.MAX; issue++)
+                for (PoliticalIssueType issue = PoliticalIssueType.ProWar; issue < PoliticalIssueType.Length; issue++)
                 {
                     int count = 0;
                     int total = 0;
@@ -567,7 +566,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 IssueStances.AddItem(new TextLine(" ", BitmapFontType.EarthADGradientColored, 10f, ColorMath.White));
                 IssueStances.AddItem(new TextLine(Language.Current.GetValue("AcutianTopIndustries"), BitmapFontType.EarthADGradientColored, 17f, ColorMath.White));
                 List<AcutianIndustryType> industryTypes = new List<AcutianIndustryType>();
-                for (AcutianIndustryType industry = AcutianIndustryType.Transportation; industry < AcutianIndustryType.MAX; industry++)
+                for (AcutianIndustryType industry = AcutianIndustryType.Transportation; industry < AcutianIndustryType.Length; industry++)
                 {
                     int tempVal = dockedNode.GetAcutianIndustryValue(industry);
                     if ( tempVal <= 0 )
@@ -774,7 +773,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
         if (dockedNode.Owner.Type == RaceType.Acutian)
         {
             List<AcutianIndustryType> optionsT2 = new List<AcutianIndustryType>();
-            for (AcutianIndustryType type = AcutianIndustryType.Transportation; type < AcutianIndustryType.MAX; type++)
+            for (AcutianIndustryType type = AcutianIndustryType.Transportation; type < AcutianIndustryType.Length; type++)
             {
                 optionsT2.Add(type);
             }

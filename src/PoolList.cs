@@ -2,9 +2,6 @@
 
 
 
-using Zenmevel.Internals;
-using Zenmevel.Universal;
-using Zenmevel.CurvyUI;
 
 //Do not use instances of this if you're going to cache existing pointers anywhere.
 //This should only be used in cases where you really do need to make heavy use of the UpdateList methods

@@ -1,6 +1,4 @@
-using Zenmevel.Universal;
 using UnityEngine;
-using Zenmevel.Common;
 using System.Collections.Generic;
 using System;
 

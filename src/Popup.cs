@@ -1,4 +1,3 @@
-using ZenmevelTypes;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,5 @@
-using Zenmevel.AIW2.Core;
-using Zenmevel.Universal;
 using UnityEngine;
 using System;
-using Zenmevel.Common;
 
 public class PostContractResultsWindow : AbstractZenmevelWindow
 {

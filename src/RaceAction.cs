@@ -25,6 +25,18 @@ public class RaceAction
 	public int RelatedInt2 = 0;
 	#endregion
 
+	public RaceActionType Type { get { return this.TypeData.Type; } }
+
+	/// <summary>
+	/// The other race this action is about, kept in RelatedRaceType (and saved with it); null
+	/// when it names none.
+	/// </summary>
+	public RaceType? OtherType
+	{
+		get { return this.RelatedRaceType == RaceType.None ? (RaceType?)null : this.RelatedRaceType; }
+		set { this.RelatedRaceType = value ?? RaceType.None; }
+	}
+
 	
 
 	#region constructor from prezero
@@ -108,7 +120,7 @@ public class RaceAction
 		float baseMonth = TypeData.BaseMonthsToComplete;
 		// Outpost-building actions take their length from the manufacturing rules for this race
 		// and its techs; the base is rounded to whole months before that call.
-		if ( this.TypeData.ConstructsThisType != OutpostType.None )
+		if ( this.TypeData.ConstructsThisType != MetaMapNodeType.None )
 			baseMonth = World.Instance.GetManufacturingEffectiveMonths( Mathf.RoundToInt(baseMonth), this.Race.ResearchedTechs, this.Race.TypeData.Type );
 		//convert this to 10ths of months
 		baseMonth /= 0.1f;
@@ -183,7 +195,7 @@ public class RaceAction
 			return true;
 		}
 
-		if ( this.TypeData.ConstructsOutOfMoon != OutpostType.None )
+		if ( this.TypeData.ConstructsOutOfMoon != MetaMapNodeType.None )
 		{
 			//First off, do we have an uncolonized moon?
 			MetaMapNode nodeUncolonizedMoon = this.Race.GetPlanetWithResource( StockpileItemType.UncolonizedMoons );
@@ -496,7 +508,7 @@ public class RaceAction
 
         #region General Completion Logic
         //This is for actions that build stuff like outposts
-        if ( this.TypeData.ConstructsThisType != OutpostType.None )
+        if ( this.TypeData.ConstructsThisType != MetaMapNodeType.None )
 		{
 			MetaMapNode toSpawnFrom = this.Race.GetMostCompatibleOwnedPlanet();
 			if ( toSpawnFrom != null )
@@ -514,7 +526,7 @@ public class RaceAction
 		}
 
 		//Constructs an outpost from a moon
-		if ( this.TypeData.ConstructsOutOfMoon != OutpostType.None )
+		if ( this.TypeData.ConstructsOutOfMoon != MetaMapNodeType.None )
 		{
 			MetaMapNode nodeUncolonizedMoon = this.Race.GetPlanetWithResource( StockpileItemType.UncolonizedMoons );
 			if ( nodeUncolonizedMoon != null )

@@ -170,8 +170,11 @@ public enum RaceActionType
     RaisingRCI_Medical = 153,
     RaisingRCI_PublicOrder = 154,
     ResearchScramble = 155,
+    AttackPlanetV2 = 156,
+    EndWar_RecoverAction = 157,
+    Truceek = 158,
     /// <summary>
-    /// Length is 156, which sizes tables for values 0 to 155.
+    /// Length is 159, which sizes tables for values 0 to 158.
     /// </summary>
-    Length = 156
+    Length = 159
 }

@@ -668,12 +668,11 @@ public class RaceActionTypeData
 
 
     /// <summary>
-    /// Adds every race from Acutian up to but not including Obscura, except the ones passed in, so
-    /// Obscura and anything after it in the enum are never added as required races.
+    /// Adds every race from Acutian up to but not including Length, except the ones passed in.
     /// </summary>
     private void SetRequiredRacesExcludes ( params RaceType[] Races )
     {
-        for ( RaceType i = RaceType.Acutian; i < RaceType.Obscura; i++ )
+        for ( RaceType i = RaceType.Acutian; i < RaceType.Length; i++ )
             if ( !Configuration.ArrayContains ( Races, i ) )
                 this.RequiresRace.Add ( i );
     }

@@ -173,7 +173,7 @@ public class RaceAttitudeBarGraphWindow : AbstractZenmevelWindow {
 		// race. With None on the right, they show the left race's influence factors toward the
 		// player.
 		if (Right != RaceType.None) {
-			for (AttitudeFactorType Type = 0; Type < AttitudeFactorType.COUNT; Type++) {
+			for (AttitudeFactorType Type = 0; Type < AttitudeFactorType.Length; Type++) {
 				// Factors are rounded to whole numbers and those that round to zero get no bar.
 				// For example, 0.4 is dropped and 0.6 shows as 1.
 				int Amount = Mathf.RoundToInt(Left.GetData().State.AttitudeFactors[Right][Type]);
@@ -195,7 +195,7 @@ public class RaceAttitudeBarGraphWindow : AbstractZenmevelWindow {
 				Graph.AddItem(Data);
 			}
 		} else {
-			for (InfluenceFactorType Type = 0; Type < InfluenceFactorType.COUNT; Type++) {
+			for (InfluenceFactorType Type = 0; Type < InfluenceFactorType.Length; Type++) {
 				int Amount = Mathf.RoundToInt(Left.GetData().State.InfluenceFactors[Type]);
 				if (Amount == 0)
 					continue;

@@ -153,7 +153,7 @@ public class RaceRelationsWindow : AbstractZenmevelWindow
           return;
         if ( !otherRace.GetIsStillAlive( true ) )
           return;
-        InfluenceRangeType InfluenceRange = otherRace.Influence.GetRangeFor();
+        InfluenceRangeType InfluenceRange = InfluenceRangeTypeData.GetRangeFor( otherRace.Influence );
         // Neutral influence draws no line.
         if ( InfluenceRange == InfluenceRangeType.Neutral )
           //don't even draw it
@@ -282,8 +282,8 @@ public class RaceRelationsWindow : AbstractZenmevelWindow
             return; //only draw one of them
           if ( !otherRace.GetIsStillAlive( true ) )
             return;
-          AttitudeRangeType attitudeFromThisRace = race.GetAttitude( otherRace.TypeData.Type ).GetRangeFor();
-          AttitudeRangeType attitudeFromOtherRace = otherRace.GetAttitude( race.TypeData.Type ).GetRangeFor();
+          AttitudeRangeType attitudeFromThisRace = AttitudeRangeTypeData.GetRangeFor( race.GetAttitude( otherRace.TypeData.Type ) );
+          AttitudeRangeType attitudeFromOtherRace = AttitudeRangeTypeData.GetRangeFor( otherRace.GetAttitude( race.TypeData.Type ) );
 
           ZenmevelPoint thisRaceOffset = GetOffsetForRaceCrest( race.TypeData.Type );
           ZenmevelPoint otherRaceOffset = GetOffsetForRaceCrest(otherRace.TypeData.Type);

@@ -97,7 +97,7 @@ public partial class RaceState {
                     if ( Action.TypeData.RequiresPlanetType.Count > 0 ) {
                         bool foundOne = false;
                         for ( int i = 0; i < Action.TypeData.RequiresPlanetType.Count; i++ ) {
-                            PlanetFertilityType type = Action.TypeData.RequiresPlanetType[i];
+                            PlanetType type = Action.TypeData.RequiresPlanetType[i];
                             if ( this.GetHasPlanetOfType( type ) ) {
                                 foundOne = true;
                                 break;
@@ -558,7 +558,7 @@ public partial class RaceState {
             // An unchanged value is ignored, so re-assigning the same alliance does not record a
             // second join statistic.
             if ( _currentAlliance == value ) return; //no change
-            if ( value != AllianceType.None && TypeData.Type != RaceType.Incognita )
+            if ( value != AllianceType.None && TypeData.Type != RaceType.None )
                 StatisticSet.RecordRaceJoiningAlliance( this.TypeData.Type, value );
             this._currentAlliance = value;
         }

@@ -211,7 +211,7 @@ public partial class RaceState
         // Betrayal-mode bonus for the other races grows with the most planets Hydralisk has held
         // at once. Ground combat gets one eighth of the per-planet value, so 5 planets held with a
         // per-planet value of 0.4 adds 4 * 0.05 = 0.2.
-        if (World.Instance.GameMode == GameModeType.Betrayal_EXP1 && World.Instance.HydralMaxPlanetsHeld > 1 && !IsBetrayalControlledRace && TypeData.Type != RaceType.Hydralisk)
+        if (World.Instance.GameMode == GameModeType.Betrayal_EXP1 && World.Instance.HydralMaxPlanetsHeld > 1 && !IsBetrayalControlledRace)
         {
             workingResult = (World.Instance.HydralMaxPlanetsHeld - 1) * (World.Instance.DifficultyStrategic.PerPlanetBetrayalPowerAgainstHydral / 8);
             finalResult += workingResult;
@@ -314,7 +314,7 @@ public partial class RaceState
         float autoresolvePowerMultiplier = 0;
         float weaponDamageMultiplier = TypeData.SpaceCombatMultiplier;
         //result: no multiplier would be '1.0'.  above 1.0 means better than average, below means worse.  0.5 would be literally half as powerful.  This can never go to zero, because there's always at least a little bit of defense
-        if (TypeData.Type != RaceType.Hydralisk)
+        if (!IsBetrayalControlledRace)
         {
             workingResult = TypeData.SpaceCombatStartingSkill;
             finalResult += workingResult;
@@ -356,7 +356,7 @@ public partial class RaceState
         if (WriteString && weaponDamageMultiplier != 1f)
             HullAndShieldMultiplierParts += "\n" + string.Format(Language.Current.GetValue("ConstructionMultiplier_OwnerSpaceCombatProwess"), weaponDamageMultiplier.ToString("#,##0.##"));
 
-        if (TypeData.Type != RaceType.Hydralisk)
+        if (!IsBetrayalControlledRace)
         {
             for (TechType type = TechType.SolettaArray; type < TechType.TechType_MAX; type++)
             {
@@ -504,7 +504,7 @@ public partial class RaceState
 
         // These multipliers apply only while the race is still alive, so a dead race keeps just
         // its additive total.
-        if (TypeData.Type != RaceType.Hydralisk && GetIsStillAlive(true))
+        if (!IsBetrayalControlledRace && GetIsStillAlive(true))
         {
             if (RageMomentum != 0)
             {
@@ -514,7 +514,7 @@ public partial class RaceState
                     HullAndShieldMultiplierParts += "\n" + string.Format(Language.Current.GetValue("ConstructionMultiplier_GroundCombatRageMomentum"), workingResult.ToString("#,##0.##"));
             }
 
-            if (World.Instance.GameMode == GameModeType.Betrayal_EXP1 && World.Instance.HydralMaxPlanetsHeld > 1 && !IsBetrayalControlledRace && TypeData.Type != RaceType.Hydralisk)
+            if (World.Instance.GameMode == GameModeType.Betrayal_EXP1 && World.Instance.HydralMaxPlanetsHeld > 1 && !IsBetrayalControlledRace)
             {
                 // Unlike the ground version, this value is not added to finalResult; it only
                 // appears in the breakdown text.

@@ -55,7 +55,7 @@ public partial class RaceState
                 continue;
             bool HasAnyBiggerThan1000 = false;
             bool HasAnyLessThan0 = false;
-            for ( RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.COUNT; BarType++ )
+            for ( RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.Length; BarType++ )
             {
                 float RCIValue = Node.GetRCIImpact( BarType, RCIImpact.DisplayOnly_LiteralValue );
                 if ( RCIValue > 1000f )
@@ -88,7 +88,7 @@ public partial class RaceState
                 continue;
             bool HasAnyBiggerThan1000 = false;
             bool HasAnyLessThanMinus50 = false;
-            for ( RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.COUNT; BarType++ )
+            for ( RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.Length; BarType++ )
             {
                 float RCIValue = Node.GetRCIImpact( BarType, RCIImpact.DisplayOnly_LiteralValue );
                 // This check uses looser limits than GetIfPlanetsUtopian. It needs a bar above
@@ -206,7 +206,7 @@ public partial class RaceState
         // Each compatibility-adjusting building adds 0.2 per count when the raw compatibility is
         // below 1, and takes away 0.1 per count otherwise. For example, raw 0.8 with 2 such
         // buildings gives +0.4.
-        for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.COUNT; i++ )
+        for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.Length; i++ )
         {
             if ( Node.Buildings[i] <= 0 )
                 continue;
@@ -831,7 +831,7 @@ public partial class RaceState
                 #endregion
             }
             #region Robot/CCW Disease
-            RaceActionTypeData CCWCWDisease = this.TypeData.IsRobotic ? RaceActionType.CCWCWEliminateCrystals.GetData() : RaceActionType.CCWCWSpreadDisease.GetData();
+            RaceActionTypeData CCWCWDisease = this.TypeData.IsRobotic ? RaceActionType.Antivirus.GetData() : RaceActionType.Quarantine.GetData();
             if ( !this.GetHasCurrentActionOfType( CCWCWDisease.Type ) )
             {
                 DiseaseType FirstDiseaseFound = DiseaseType.None;
@@ -870,7 +870,7 @@ public partial class RaceState
             int HighestWeightedPeacefulActionsYet = -999;
             int HighestWeightedMilitaryActionsYet = -999;
 
-            for ( RaceActionType RAT = RaceActionType.BuildManufacturingOutpost; RAT < RaceActionType.COUNT; RAT++ )
+            for ( RaceActionType RAT = RaceActionType.BuildManufacturingOutpost; RAT < RaceActionType.Length; RAT++ )
             {
                 RaceActionTypeData RATD = RAT.GetData();
                 if ( RATD.NeverPickRandomly )
@@ -899,13 +899,13 @@ public partial class RaceState
 
             // Once every weight is added, only actions in the highest priority tier stay in each
             // pool. Lower tiers are stripped out.
-            for ( RaceActionType RAT = RaceActionType.BuildManufacturingOutpost; RAT < RaceActionType.COUNT; RAT++ )
+            for ( RaceActionType RAT = RaceActionType.BuildManufacturingOutpost; RAT < RaceActionType.Length; RAT++ )
             {
                 RaceActionTypeData RATD = RAT.GetData();
                 if ( RATD.PriorityTier < HighestWeightedPeacefulActionsYet )
                     tempStatic_ChoosePeaceableActions.RemoveAnyItemsMatching( RAT );
             }
-            for ( RaceActionType RAT = RaceActionType.BuildManufacturingOutpost; RAT < RaceActionType.COUNT; RAT++ )
+            for ( RaceActionType RAT = RaceActionType.BuildManufacturingOutpost; RAT < RaceActionType.Length; RAT++ )
             {
                 RaceActionTypeData RATD = RAT.GetData();
                 if ( RATD.PriorityTier < HighestWeightedMilitaryActionsYet )

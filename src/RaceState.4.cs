@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 using UnityEngine;
 
 public partial class RaceState
@@ -250,7 +249,7 @@ public partial class RaceState
                         RaceTypeData data = Node.Owner.Type.GetData();
                         // Races are added once per planet they own, so races with more planets are
                         // more likely to be picked.
-                        if (data.IsMajorNeutralRace || data.State.CurrentAlliance == CurrentAlliance || data.State.IsNotSpacefaring || data.Type == RaceType.Obscura)
+                        if (data.IsMajorNeutralRace || data.State.CurrentAlliance == CurrentAlliance || data.State.IsNotSpacefaring || data.State.IsObscuraInvadedRace)
                             return;
                         eligibleRaces1.Add(Node.Owner.Type);
                     });
@@ -261,8 +260,8 @@ public partial class RaceState
                     }
                     break;
                 case RaceActionType.Andor_PacifyPirateBase:
-                    Fleet fleetToSend = null;
-                    DoForAttackFleets(delegate (Fleet _fleet)
+                    MetaMapNode fleetToSend = null;
+                    DoForAttackFleets(delegate (MetaMapNode _fleet)
                     {
                         // Only the first assault fleet found is sent. If there is none, the action
                         // still starts and no fleet moves.
@@ -310,12 +309,12 @@ public partial class RaceState
                     List<MetaMapNode> problemPlanets = new List<MetaMapNode>();
                     World.Instance.DoForPlanets(Node =>
                     {
-                        if (!Node.TypeData.IsMajorDockableNode || Node.Owner.State.CurrentAlliance != CurrentAlliance || Node.Owner.Type == RaceType.Obscura || Node.GetCurrentValueForRCIBar(false, barType) >= 1.0)
+                        if (!Node.TypeData.IsMajorDockableNode || Node.Owner.State.CurrentAlliance != CurrentAlliance || Node.Owner.State.IsObscuraInvadedRace || Node.GetCurrentValueForRCIBar(false, barType) >= 1.0)
                             return;
                         // Each struggling allied planet is added 100 times, plus once more for
                         // Easy-difficulty owners. This gives those owners a slight extra chance to
                         // be picked.
-                        if (Node.Owner.Type.GetData().DifficultyLevel == GameDifficultyType.Easy)
+                        if (Node.Owner.Type.GetData().DifficultyLevel == StrategicDifficultyType.Easy)
                             problemPlanets.Add(Node);
                         for (int index = 0; index < 100; ++index)
                             problemPlanets.Add(Node);

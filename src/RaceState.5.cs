@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Zenmevel.Universal;
 
 public partial class RaceState
 {
@@ -75,7 +74,7 @@ public partial class RaceState
             {
                 RaceState race = World.Instance.Races[a];
 
-                if (race.TypeData.Type == RaceType.Empty)
+                if (race.TypeData.Type == RaceType.None)
                     continue;
                 if (race.TypeData.Type == this.TypeData.Type)
                     continue;
@@ -93,7 +92,7 @@ public partial class RaceState
             {
                 RaceState race = World.Instance.Races[a];
 
-                if (race.TypeData.Type == RaceType.Empty)
+                if (race.TypeData.Type == RaceType.None)
                     continue;
                 if (race.TypeData.Type == this.TypeData.Type)
                     continue;
@@ -186,7 +185,7 @@ public partial class RaceState
                 {
                     // Categories are walked from Normal up to but not including Max; Normal is
                     // only researched in the TechRace_EXP2 game mode.
-                    for (TechResearchCategory category = TechResearchCategory.Normal; category < TechResearchCategory.Max; category++)
+                    for (TechResearchCategory category = TechResearchCategory.Normal; category < TechResearchCategory.Length; category++)
                     {
                         if (category == TechResearchCategory.Normal &&
                             World.Instance.GameMode != GameModeType.TechRace_EXP2)

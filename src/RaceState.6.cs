@@ -164,12 +164,12 @@ public partial class RaceState {
 					float opponentSpeed;
 					opponentSpeed = World.Instance.GetScienceMultiplier(rs.ResearchedTechs, rs.TypeData.Type, false);
 
-					// This copies tech knowledge from another race's ShareTechnologies actions.
+					// This copies tech knowledge from another race's alliance tech-gift actions.
 					// Each entry only ever rises to the larger value, so repeated sharing is
 					// harmless. It requires the action to be a RacialBleat.
 					rs.DoForActions(delegate(RaceAction a)
 					{
-						if (a.Type == RaceActionType.ShareTechnologies)
+						if (a.Type == RaceActionType.TechnologyHasBeenGiftedBecauseOfAlliance)
 						{						
 							RacialBleat bleat = (RacialBleat)a;
 							RaceState otherRace = World.Instance.GetRace(bleat.BenefactorType);
@@ -288,7 +288,7 @@ public partial class RaceState {
 						ShiftAttitude(rs.TypeData.Type, AttitudeFactorType.AtWarWithFederation, World.Instance.DifficultyStrategic.LostAttitudePerMonthFromWarWithFederation, false);
 					}
 					rs.DoForActions(delegate(RaceAction a){
-						if(a.Type == RaceActionType.SurrenderToOtherRace){
+						if(a.Type == RaceActionType.SurrenderedPlanet){
 							XmlLogAction_String sa = (XmlLogAction_String)a;
 							if(sa.DataString == AllianceType.Federation.ToDataName()){
 								a.CounterActionPriority = 0;
@@ -706,7 +706,7 @@ public partial class RaceState {
 			World.Instance.DoForRacesMeeting(null, delegate(RaceState rs){
 				if(rs.Type != TypeData.Type){
 					if(rs.TypeData.SuppressesBarbarianBehavior){
-						if(rs.currentState == RaceStatus.Barbarian){
+						if(rs.currentState == RaceStatus.Warlike){
 							float theirShips = rs.GetTotalEffectiveArmadaPower();
 							double theirTroops = rs.GetEffectiveTotalGroundPower();
 							if(theirShips <= mySmallShipThreshold && theirTroops <= myGroundTroupThreshold){
@@ -728,7 +728,7 @@ public partial class RaceState {
 			World.Instance.DoForRacesMeeting(null, delegate(RaceState barb){
 				if(barb.Type != TypeData.Type){
 					if(barb.TypeData.SuppressesBarbarianBehavior){
-						if(barb.currentState == RaceStatus.Barbarian){
+						if(barb.currentState == RaceStatus.Warlike){
 							float theirShips = barb.GetTotalEffectiveArmadaPower();
 							if(myShipThreshold > theirShips){
 								StartNewRaceActionWithBonus(RaceActionType.Truceek, barb.Type);
@@ -870,7 +870,7 @@ public partial class RaceState {
 		}
 
 
-		for(DiseaseType dt = DiseaseType.None; dt < DiseaseType.Count; dt++){
+		for(DiseaseType dt = DiseaseType.None; dt < DiseaseType.Length; dt++){
 			if(TemporaryCures[dt] > 0){
 				TemporaryCures[dt]--;
 			}
@@ -888,7 +888,7 @@ public partial class RaceState {
 				if(rs.TypeData.SuppressesBarbarianBehavior){
 					return;
 				}
-				if(rs.currentState == RaceStatus.Barbarian || rs.currentState == RaceStatus.Minarchist){
+				if(rs.currentState == RaceStatus.Warlike || rs.currentState == RaceStatus.InternalWar){
 					// nobody to buy!
 					return;
 				}
@@ -910,7 +910,7 @@ public partial class RaceState {
 				if(rs.Type == this.TypeData.Type){
 					return;
 				}
-				if(rs.currentState == RaceStatus.Barbarian || rs.currentState == RaceStatus.Minarchist){
+				if(rs.currentState == RaceStatus.Warlike || rs.currentState == RaceStatus.InternalWar){
 					// nobody to buy!
 					return;
 				}
@@ -929,7 +929,7 @@ public partial class RaceState {
 			if(!TypeData.IsHonorable){
 				bool foundNegativeCompatAndWellbeing = false;
 				DoForPlanets(delegate(MetaMapNode mmn){
-					if(mmn.GetRCILevel(RCIBarType.Happiness, RCIImpact.Empire) == RCILevel.Negative && mmn.GetRCILevel(RCIBarType.Compatibility, RCIImpact.Empire) == RCILevel.Negative){
+					if(mmn.GetRCILevel(RCIBarType.Happiness, RCIImpact.DisplayOnly_LiteralValue) == RCILevel.Negative && mmn.GetRCILevel(RCIBarType.Compatibility, RCIImpact.DisplayOnly_LiteralValue) == RCILevel.Negative){
 						foundNegativeCompatAndWellbeing = true;
 					}
 				});
@@ -984,7 +984,7 @@ public partial class RaceState {
 				bool targetFound = false;
 				MetaMapNode target = null;
 				if(rs.Type == RaceType.Andor){
-					if(rs.currentState == RaceStatus.Barbarian || rs.currentState == RaceStatus.Minarchist){
+					if(rs.currentState == RaceStatus.Warlike || rs.currentState == RaceStatus.InternalWar){
 						return;
 					}
 					DoForPlanets(delegate(MetaMapNode mmn){

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using Zenmevel.WorldGen;
 
 public partial class RaceState
 {
@@ -205,7 +203,7 @@ public partial class RaceState
         float attitude = 0f;
         // The loop starts at OriginalInherentDislike, so None and any entries before it are not
         // counted.
-        for ( AttitudeFactorType i = AttitudeFactorType.OriginalInherentDislike; i < AttitudeFactorType.Cap; i++ )
+        for ( AttitudeFactorType i = AttitudeFactorType.OriginalInherentDislike; i < AttitudeFactorType.Length; i++ )
         {
             if ( i.GetData().IsNegative )
                 attitude -= this.AttitudeFactors[OtherType][i];
@@ -221,7 +219,7 @@ public partial class RaceState
         bool isNegativeAttitude = this.GetAttitude( OtherType ) < 0f;
 
         AttitudeFactorType bestFactor = AttitudeFactorType.None;
-        for ( AttitudeFactorType i = AttitudeFactorType.OriginalInherentDislike; i < AttitudeFactorType.Cap; i++ )
+        for ( AttitudeFactorType i = AttitudeFactorType.OriginalInherentDislike; i < AttitudeFactorType.Length; i++ )
         {
             if ( i.GetData().IsNegative != isNegativeAttitude )
                 continue;
@@ -421,16 +419,16 @@ public partial class RaceState
             if ( this.IsObscuraInvadedRace )
             {
                 //overwrite all the factors to max values
-                for ( InfluenceFactorType type = InfluenceFactorType.None; type < InfluenceFactorType.Cap; type++ )
+                for ( InfluenceFactorType type = InfluenceFactorType.None; type < InfluenceFactorType.Length; type++ )
                 {
                     if ( type == InfluenceFactorType.ObscuraHatred )
                         this.InfluenceFactors[type] = 3000f;
                     else
                         this.InfluenceFactors[type] = 0;
                 }
-                for ( AttitudeFactorType type = AttitudeFactorType.None; type < AttitudeFactorType.Cap; type++ )
+                for ( AttitudeFactorType type = AttitudeFactorType.None; type < AttitudeFactorType.Length; type++ )
                 {
-                    for ( RaceType race = RaceType.None; race < RaceType.Cap; race++ )
+                    for ( RaceType race = RaceType.None; race < RaceType.Length; race++ )
                     {
                         if ( type == AttitudeFactorType.ObscuraHatred )
                             this.AttitudeFactors[race][type] = 3000f;
@@ -696,7 +694,7 @@ public partial class RaceState
         int actualArmadaCount;
 
         //now we're guaranteed to have default planet defenders, so we can do our base-level calculations now
-        for ( ShipPriorityType type = ShipPriorityType.DefendPlanet; type < ShipPriorityType.Cap; type++ )
+        for ( ShipPriorityType type = ShipPriorityType.DefendPlanet; type < ShipPriorityType.Length; type++ )
         {
             workingCurrentCounts[type] = 0;
             desiredCounts[type] = 0;
@@ -852,7 +850,7 @@ public partial class RaceState
             // Percents are whole numbers from 0 to 100, and the integer division truncates. With 7
             // armadas at 30%, that gives 30*7/100 = 2. Rounding losses mean the desired counts can
             // add up to less than actualArmadaCount.
-            for ( ShipPriorityType type = ShipPriorityType.DefendPlanet; type < ShipPriorityType.Cap; type++ )
+            for ( ShipPriorityType type = ShipPriorityType.DefendPlanet; type < ShipPriorityType.Length; type++ )
             {
                 // When any raid target exists, every non-DefendPlanet share is redirected into
                 // Raiding. Stationary planet defence stays at its own percentage.
@@ -886,7 +884,7 @@ public partial class RaceState
                 {
                     //currently in a slot we shouldn't be in... try to fix that.
                     ShipPriorityType bestReplacement = ShipPriorityType.None;
-                    for ( ShipPriorityType type = ShipPriorityType.DefendPlanet; type < ShipPriorityType.Cap; type++ )
+                    for ( ShipPriorityType type = ShipPriorityType.DefendPlanet; type < ShipPriorityType.Length; type++ )
                     {
                         if ( workingCurrentCounts[type] >= desiredCounts[type] )
                             continue; //don't want more of these

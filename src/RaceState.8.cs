@@ -58,7 +58,7 @@ public partial class RaceState
 
 		if ( Factor == InfluenceFactorType.None )
 			ZenmevelDebugging.ZenmevelDebugLog( "Error! ShiftInfluence called with Factor of None" );
-		if ( World.Instance.DifficultyStrategic.Difficulty == DifficultyLevelOption.EasyModeForRacesAndGalaxy && Factor.GetData().IsDisabledOnEasyMode )
+		if ( World.Instance.DifficultyStrategic.Difficulty == StrategicDifficultyType.Easy && Factor.GetData().IsDisabledOnEasyMode )
 			return 0;
 		// Zero is tested before the sign is dropped, and the sign of Amount is ignored from here
 		// on; direction comes only from the factor's IsNegative flag.
@@ -433,7 +433,7 @@ public partial class RaceState
 			if ( this.IsBetrayalControlledRace )
 				return 10000; //a fixed high influence for the betrayal-controlled race, so no specialization is needed elsewhere
 			float result = 0;
-			for ( InfluenceFactorType i = InfluenceFactorType.HatredFromFirstRace; i < InfluenceFactorType.EndOfList; i++ )
+			for ( InfluenceFactorType i = InfluenceFactorType.HatredFromFirstRace; i < InfluenceFactorType.Length; i++ )
 			{
 				float curFactor = this.InfluenceFactors[ i ];
 				if ( curFactor <= 0 )
@@ -454,7 +454,7 @@ public partial class RaceState
 		// exists.
 		bool wantNegative = this.Influence < 0;
 		InfluenceFactorType result = InfluenceFactorType.None;
-		for ( InfluenceFactorType i = InfluenceFactorType.HatredFromFirstRace; i < InfluenceFactorType.EndOfList; i++ )
+		for ( InfluenceFactorType i = InfluenceFactorType.HatredFromFirstRace; i < InfluenceFactorType.Length; i++ )
 		{
 			if ( i.GetData().IsNegative != wantNegative )
 				continue;

@@ -19,10 +19,10 @@ public partial class RaceState {
         if ( PriorityGroup == TechnologyPriorityType.None ) {
             //in this case, just do all the possible ones
             for ( TechType TypeIndex = TechType.SolettaArray; TypeIndex < TechType.Length; TypeIndex++ ) {
-                TechData Data = TypeIndex.GetData();
+                TechTypeData Data = TypeIndex.GetData();
                 if ( Data.RacesWillNotChooseToResearchOnTheirOwn )
                     continue;
-                if ( ResearchCategory != TechResearchCategory.Any ) {
+                if ( ResearchCategory != TechResearchCategory.None ) {
                     if ( ResearchCategory != Data.ResearchCategory ) {
                         continue;
                     }
@@ -34,7 +34,7 @@ public partial class RaceState {
         } else {
             //otherwise only look at the techs of the given priority group
             for ( TechType TypeIndex = TechType.SolettaArray; TypeIndex < TechType.Length; TypeIndex++ ) {
-                TechData Data = TypeIndex.GetData();
+                TechTypeData Data = TypeIndex.GetData();
                 if ( Data.PriorityGroup != PriorityGroup )
                     continue;
 
@@ -44,7 +44,7 @@ public partial class RaceState {
                     continue;
                 if (Data.RacesWillNotChooseToResearchOnTheirOwn)
                     continue;
-                if (ResearchCategory != TechResearchCategory.Any) {
+                if (ResearchCategory != TechResearchCategory.None) {
                     if (ResearchCategory != Data.ResearchCategory) {
                         continue;
                     }

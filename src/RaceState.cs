@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 
-using Zenmevel.Universal;
 
 public partial class RaceState
 {

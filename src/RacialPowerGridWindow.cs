@@ -284,7 +284,7 @@ public class RacialPowerGridWindow : AbstractZenmevelWindow
                     countByType[World.Instance.PirateBases[i].Race]++;
 
                 //careful of these values! We can exclude things here
-                for (RaceType raceType = RaceType.Acutian; raceType < RaceType.RestOfNonPlayerRaces; raceType++)
+                for (RaceType raceType = RaceType.Acutian; raceType < RaceType.Length; raceType++)
                 {
                     if (countByType[raceType] <= 0)
                         continue;

@@ -189,7 +189,7 @@ public class SaveGameWindow : AbstractZenmevelWindow
 
         // Saving is skipped entirely while on the main menu, since there is no running game to
         // write.
-        if (Game.Instance.RunStatus != GameRunStatus.MainMenu)
+        if (Game.Instance.RunStatus != RunStatus.GameStart)
         {
             string fullFileName = Configuration.CurrentDirectory + "Save/" + fileName + ".save";
 

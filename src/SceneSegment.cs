@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 
 //Zenmevel
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 
 public class SceneSegment
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 
 //Zenmevel
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 
 public class SceneTextDisplay
 {

@@ -569,7 +569,7 @@ public class SettingsMenu : AbstractZenmevelWindow
             RevertToStartingVolume();
             ShouldBeDrawnNextGUIFrame = false;
             // if the game hasn't started, don't go back to the escape menu
-            if (Game.Instance.RunStatus != GameRunStatus.NotStarted)
+            if (Game.Instance.RunStatus != RunStatus.GameStart)
                 EscapeMenu.Instance.Show();
         });
         

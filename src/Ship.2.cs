@@ -74,7 +74,7 @@ public partial class Ship
                 //only count low damage multipliers for the player inflicting stuff
                 if (IsDefenderPlayerSide &&
                     FiringSystem != null &&
-                    FiringSystem.TypeData.FlagshipAbilityType != ShipFlagshipAbilityType.None &&
+                    FiringSystem.TypeData.FlagshipAbilityType != PlayerFlagshipAbilityType.None &&
                     ShotThatHit != null && ShotThatHit.WasFiredThisTurnNonSim)
                 {
                     if (FiringSystem.TypeData.DamageMultiplierVsShields < 0)
@@ -154,7 +154,7 @@ public partial class Ship
                 //only count low damage multipliers for the player inflicting stuff
                 if (IsDefenderPlayerSide &&
                     FiringSystem != null &&
-                    FiringSystem.TypeData.FlagshipAbilityType != ShipFlagshipAbilityType.None &&
+                    FiringSystem.TypeData.FlagshipAbilityType != PlayerFlagshipAbilityType.None &&
                     ShotThatHit != null && ShotThatHit.WasFiredThisTurnNonSim)
                 {
                     if (FiringSystem.TypeData.DamageMultiplierVsHull < 0)
@@ -375,7 +375,7 @@ public partial class Ship
         if (!IsAutoCombatPractice &&
             Design.TypeData.LetsOffEscapePods &&
             !DoPredictionOnly &&
-            Side.Race != RaceType.Uninhabited &&
+            Side.Race != RaceType.None &&
             !Side.Race.GetData().State.IsBetrayalControlledRace &&
             !Side.Race.GetData().State.IsObscuraInvadedRace &&
             !IsAutoCombat &&

@@ -170,7 +170,7 @@ public partial class Ship
         }
         if (FiringSystem != null)
         {
-            if (FiringSystem.TypeData.FlagshipAbilityType != FlagshipAbilityType.None)
+            if (FiringSystem.TypeData.FlagshipAbilityType != PlayerFlagshipAbilityType.None)
             {
                 // The difficulty multiplier applies only to flagship-ability fire, and only
                 // against targets that can be auto-targeted.
@@ -303,7 +303,7 @@ public partial class Ship
                 {
                     nextHueShift = 0.35f;
                 }
-                else if (Side.Race != RaceType.NONE)
+                else if (Side.Race != RaceType.None)
                 {
                     nextHueShift = Side.Race.GetData().GetShipHueShift_ForCombatContext();
                 }

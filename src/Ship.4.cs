@@ -1,5 +1,4 @@
 using System;
-using ZenmevelExtensions;
 using Steamworks;
 using Lidgren.Network;
 using Ionic.Zlib;
@@ -54,7 +53,7 @@ if (Game.Instance.ShipBeingHoveredOver != null) {
 if (Game.Instance.ShipBeingHoveredOver.Side.GetIsPlayerHostileTowardsMe()) {
 // A hostile ship under the cursor tints the target marker gold when a Move key is bound, otherwise
 // red.
-if (Game.Instance.ActiveKeyBinds[KeyBindType.Move] != KeyCode.None) {
+if (Game.Instance.ActiveKeyBinds[(int)KeyBind.AddMovementWayPoints] != InputSource.None) {
 modeColor = ColorMath.Gold;
 } else {
 modeColor = ColorMath.Red;
@@ -277,12 +276,12 @@ float directionD = Mat.SafeAngleAddDegrees(facingDegrees, 90);
 ZenmevelPoint warpingAtPoint = Mat.GetPointFromCircleCenterD(ZenmevelPoint.FromUnityVector2(worldLocation), warpDistance, directionD);
 float warpingInFacing = facingDegrees;
 var imageToDraw = this.Design.TypeData.UnlitImage;
-R.DrawImageScaled(imageToDraw, warpingAtPoint.X, warpingAtPoint.Y, shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, warpingInFacing, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(imageToDraw, warpingAtPoint.X, warpingAtPoint.Y, shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, warpingInFacing, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
 } else {
 bool isLeavingAtLightspeed = false;
 // Only ships still alive when the combat has a conclusion leave at lightspeed. That means the
 // player ship, and any type flagged to do so.
-if (this.GetCurrentHullStrength() > 0f && World.Instance.CurrentCombat.GetCombatConclusion() != CombatConclusion.None) {
+if (this.GetCurrentHullStrength() > 0f && World.Instance.CurrentCombat.GetCombatConclusion() != ContractConclusionType.NotConcluded) {
 if (this == World.Instance.CurrentCombat.PlayerShip) isLeavingAtLightspeed = true;
 if (this.Design.TypeData.DoesNonPlayerStyleMoveToLightspeedAfterCombat) isLeavingAtLightspeed = true;
 }
@@ -307,7 +306,7 @@ ZenmevelPoint point = Mat.GetPointFromCircleCenterD(ZenmevelPoint.FromUnityVecto
 var imageToDraw = isPlayerShip ? this.Design.TypeData.LightspeedImage :
 this.LitAnimator == null ? this.Design.TypeData.UnlitImage :
 this.LitAnimator.Image;
-R.DrawImageScaled(imageToDraw, point.X, point.Y, shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(imageToDraw, point.X, point.Y, shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
 } else {
 switch (this.CloakingType) {
 case global::CloakingType.Cloaking:
@@ -315,7 +314,7 @@ case global::CloakingType.Shadow:
 if (this.Design.TypeData.ShadowImage != null) {
 this.SetHueVariables(false);
 R.NextHueShift = this.nextHueShift;
-R.DrawImageScaled(this.Design.TypeData.ShadowImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(this.Design.TypeData.ShadowImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
 } else {
 R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor((this.CloakingType == global::CloakingType.Cloaking) ? ColorMath.Black : ColorMath.Purple, 0.5f), ShaderType.Experimental, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
 }
@@ -351,13 +350,13 @@ if (isHueShifted) R.NextHueShift = hueShift;
 var image = shipSystem.TypeData.Cone.GetData().Image;
 ShaderType shaderType;
 if (isHueShifted) {
-    shaderType = ShaderType.HuePerspective;
+    shaderType = ShaderType.HSV;
 } else {
-    shaderType = ShaderType.Perspective;
+    shaderType = ShaderType.Normal;
 }
 // The cone image is centred on its arc. The rotation is the start angle plus half the width,
 // relative to the facing.
-R.DrawImageScaled(image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor(ColorMath.White, this.FiringConeOpacity), shaderType, Mat.SafeAngleAddDegrees(facingDegrees, shipSystem.TypeData.LimitedAngleConeStartDegrees + (float)(shipSystem.TypeData.Cone.GetData().AngularWidthDegrees / 2)), 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: isHueShifted ? DrawLayer.Combat_OverSpecificFleetBySeries : DrawLayer.Combat_OverSpecificFleetBySeries);
+R.DrawImageScaled(image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor(ColorMath.White, this.FiringConeOpacity), shaderType, Mat.SafeAngleAddDegrees(facingDegrees, shipSystem.TypeData.LimitedAngleConeStartDegrees + (float)(shipSystem.TypeData.Cone.GetData().AngularWidthDegrees / 2)), 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: isHueShifted ? DrawLayer.Combat_AttackRangesBySeries : DrawLayer.Combat_AttackRangesBySeries);
 }
 switch (this.CloakingType) {
 case global::CloakingType.Cloaking:
@@ -426,24 +425,24 @@ if (this.Design.TypeData.SpinningUnderlayImage != null) {
 float underlayRotation = this.SpinningUnderlayRotationDegrees + facingDegrees;
 // A single subtraction is enough while both angles stay within 0 to 360.
 if (underlayRotation > 360f) underlayRotation -= 360f;
-R.DrawImageScaled(this.Design.TypeData.SpinningUnderlayImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, underlayRotation, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
+R.DrawImageScaled(this.Design.TypeData.SpinningUnderlayImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, underlayRotation, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
 }
 bool drawLitAsOverlay = false;
 if (this.Design.TypeData.IsPowerup && !this.IsCaptured) {
-R.DrawImageScaled(this.Design.TypeData.InactiveImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
+R.DrawImageScaled(this.Design.TypeData.InactiveImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
 } else if (this.IsShipTryingToMoveNonSim && this.LitAnimator != null) {
 drawLitAsOverlay = this.Design.TypeData.TreatLitAnimatorAsTransparentOverlay;
 if (!drawLitAsOverlay) {
-R.DrawImageScaled(this.LitAnimator.Image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
+R.DrawImageScaled(this.LitAnimator.Image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
 // Holding this at 0.5 keeps an overlay-style lit image on screen briefly after the ship stops
 // trying to move.
 this.TimeSinceLitAnimatorWasNotDesiredToBeDrawn = 0.5f;
 } else {
-R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
+R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
 this.TimeSinceLitAnimatorWasNotDesiredToBeDrawn = 0.5f;
 }
 } else {
-R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
+R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
 }
 if (this.Design.TypeData.DamageMask != null) {
 int damageIndex = -1;
@@ -480,7 +479,7 @@ if (!drawLitAsOverlay) {
 // it was.
 if (World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn > 0f) this.TimeSinceLitAnimatorWasNotDesiredToBeDrawn -= Game.Instance.GameDeltaTime;
 }
-R.DrawImageScaled(this.LitAnimator.Image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HuePerspective : ShaderType.Perspective, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
+R.DrawImageScaled(this.LitAnimator.Image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, drawLayer);
 }
 }
 if (this.Design.TypeData.ModeImage != null && this.Flock != null && this.Side.SideType != CombatSideType.Player) {

@@ -327,7 +327,7 @@ public partial class Ship
                         target = Combat.GetShipByID( this.Flock.CombatTargetID );
                     // Any cloak type hides the target here, unlike the hunting branch above, which
                     // only checks CloakingType.Cloaking.
-                    if ( target != null && target.CloakingType != CloakingType.NotCloaking && !this.Design.TypeData.CanSeeCloakedTargets )
+                    if ( target != null && target.CloakingType != CloakingType.None && !this.Design.TypeData.CanSeeCloakedTargets )
                         target = null;//blank out if the determined target is invisible
                     if ( target != null )
                     {

@@ -177,14 +177,14 @@ public partial class Ship {
         public bool GetIsCurrentTargetOfPlayer()
         {
                 // A ship counts as targeted only after the previous turn's action display is over,
-                // movement has been set, and attack-all mode is on.
+                // movement has been set, and SelectedTargets mode is on.
                 if ( World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn > 0.0f )
                         return false;
 
                 if ( !World.Instance.CurrentCombat.NextTurn_HasSetMovement )
                         return false;
 
-                if ( World.Instance.CurrentCombat.NextTurn_PlayerAttackMode != PlayerAttackModeType.AttackAll )
+                if ( World.Instance.CurrentCombat.NextTurn_PlayerAttackMode != PlayerAttackMode.SelectedTargets )
                         return false;
 
                 return World.Instance.CurrentCombat.NextTurn_PlayerFiringAtShips.Contains( this );

@@ -9,6 +9,11 @@ using System.Collections.Generic;
 public class ShipDesign
 {
     public readonly ShipTypeData TypeData;
+    /// <summary>
+    /// The ship type this design was made from; every design of a type shares it, whatever race
+    /// built it.
+    /// </summary>
+    public ShipType InheritsFrom { get { return TypeData.Type; } }
 
     public RaceType CreatedByRace;
 
@@ -418,7 +423,7 @@ public class ShipDesign
             this.TypeData.Type != World.Instance.HomeFleet.Design.TypeData.Type )
             return false; //these customizable flagship types should only relate to the player perma fleet, to prevent confusion
 
-        if ( this.TypeData.IsCenterpieceForShipGroup != ShipGroup.None && this.TypeData.IsCenterpieceForShipGroup != ShipGroup.Normal &&
+        if ( this.TypeData.IsCenterpieceForShipGroup != ShipGroup.Unknown && this.TypeData.IsCenterpieceForShipGroup != ShipGroup.Normal &&
             this.CreatedByRace == RaceType.None )
             return false; //pirates never have this
 

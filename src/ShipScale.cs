@@ -1,5 +1,5 @@
 /// <summary>
-/// Small is 0 and is the default. Length is 6; new scales belong before it.
+/// Small is 0 and is the default. Length is 7; new scales belong before it.
 /// </summary>
 public enum ShipScale
 {
@@ -9,5 +9,6 @@ public enum ShipScale
     Giant,
     Unique,
     Boss,
+    DiplomacyStructure,
     Length
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 using System;
 public class ShipSystem
 {
@@ -890,7 +889,7 @@ public class ShipSystem
 
             float rangeMultiplier = 1;
 
-            bool isCone = TypeData.Cone != FiringConeType.Infinilaser360;
+            bool isCone = TypeData.Cone != FiringCone.Unlimited;
             GameImage imageToDraw = null;
 
             // A cone with no matching image index cannot be drawn, so it is skipped. Circles do
@@ -951,7 +950,7 @@ public class ShipSystem
                 R.NextHueShift = 0.55f;
             }
 
-            R.DrawImageScaled(imageToDraw, drawLocation.X, drawLocation.Y, ColorMath.White, isEnemyWeapon ? ShaderType.EnvObject : ShaderType.World_Standard, angle, 0f, rangeMultiplier, DrawFrom.CenterScreen, DrawLayer.Combat_AttackRangesBySeries);
+            R.DrawImageScaled(imageToDraw, drawLocation.X, drawLocation.Y, ColorMath.White, isEnemyWeapon ? ShaderType.Normal : ShaderType.Normal, angle, 0f, rangeMultiplier, DrawFrom.CenterScreen, DrawLayer.Combat_AttackRangesBySeries);
         }
     }
     /// <summary>

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 public static class ShipSystemTypeExtensionMethods
 {

@@ -2692,7 +2692,7 @@ public class ShipSystemTypeData
             {
                 Return *= 1f + Design.GetEffectMagnitude(Side, Pilot, ShipModifierEffectType.Attack);
 
-                if (Design.CreatedByRace != RaceType.Neutral)
+                if (Design.CreatedByRace != RaceType.None)
                 {
                     int barricadeCount = Design.CreatedByRace.GetData().State.GetCountOfActiveModifiersOfType(MetagameModifierType.ShipAttackPower_Penalty_10);
                     for (int i = 0; i < barricadeCount; i++)
@@ -2996,7 +2996,7 @@ public class ShipSystemTypeData
         }
         // Each spy probe the firing race has on the target race's planets adds 5%. For example, 4
         // probes give ×1.2. Neutral races on either side skip this.
-        if (FiringSide != null && AgainstShip.Side.Race != RaceType.Neutral && FiringSide.Race != RaceType.Neutral)
+        if (FiringSide != null && AgainstShip.Side.Race != RaceType.None && FiringSide.Race != RaceType.None)
         {
             int relevantSpyProbeCount = 0;
             AgainstShip.Side.Race.GetData().State.DoForPlanets(delegate(MetaMapNode planet)

@@ -3588,14 +3588,14 @@ public class ShipTypeData
         // ParticlePatternData.Lookup must already be filled before this runs. These lines read the
         // entry without a null check, unlike the per-type exhaust lookup, which tolerates a
         // missing pattern.
-        OnDeathParticles[ShipScale.Small] = ParticlePatternData.Lookup[(int)ParticlePattern.Explosion_Small].OnDeathNonSimEffectSpawningProfiles;
-        OnDeathParticles[ShipScale.Medium] = ParticlePatternData.Lookup[(int)ParticlePattern.Explosion_Medium].OnDeathNonSimEffectSpawningProfiles;
-        OnDeathParticles[ShipScale.Large] = ParticlePatternData.Lookup[(int)ParticlePattern.Explosion_Large].OnDeathNonSimEffectSpawningProfiles;
-        OnDeathParticles[ShipScale.Giant] = ParticlePatternData.Lookup[(int)ParticlePattern.Explosion_Giant].OnDeathNonSimEffectSpawningProfiles;
+        OnDeathParticles[ShipScale.Small] = ParticlePatternData.Lookup[(int)ParticlePattern.ExplosionShipSmall].OnDeathNonSimEffectSpawningProfiles;
+        OnDeathParticles[ShipScale.Medium] = ParticlePatternData.Lookup[(int)ParticlePattern.ExplosionShipMedium].OnDeathNonSimEffectSpawningProfiles;
+        OnDeathParticles[ShipScale.Large] = ParticlePatternData.Lookup[(int)ParticlePattern.ExplosionShipLarge].OnDeathNonSimEffectSpawningProfiles;
+        OnDeathParticles[ShipScale.Giant] = ParticlePatternData.Lookup[(int)ParticlePattern.ExplosionShipGiant].OnDeathNonSimEffectSpawningProfiles;
         // Unique and Boss ships reuse the Giant explosion, so only four explosion patterns are
         // needed for six scales.
-        OnDeathParticles[ShipScale.Unique] = ParticlePatternData.Lookup[(int)ParticlePattern.Explosion_Giant].OnDeathNonSimEffectSpawningProfiles;
-        OnDeathParticles[ShipScale.Boss] = ParticlePatternData.Lookup[(int)ParticlePattern.Explosion_Giant].OnDeathNonSimEffectSpawningProfiles;
+        OnDeathParticles[ShipScale.Unique] = ParticlePatternData.Lookup[(int)ParticlePattern.ExplosionShipGiant].OnDeathNonSimEffectSpawningProfiles;
+        OnDeathParticles[ShipScale.Boss] = ParticlePatternData.Lookup[(int)ParticlePattern.ExplosionShipGiant].OnDeathNonSimEffectSpawningProfiles;
 
         // Every ShipType from None up to, but not including, Length gets an instance in Lookup,
         // even when its expansion is disabled. The expansion check below only keeps disabled types

@@ -439,7 +439,7 @@ public class Shot
         // and the zoom scale.
         float NumberOfSprites = ImageToDraw.SpriteHeight * coneRatio * shotRealData.BeamWidthMultiplier * effectiveScale;
         R.NextHueShift = HSV;
-        ShaderType ST = (HSV > 0) ? ShaderType.HueShifted : ShaderType.Diffuse;
+        ShaderType ST = (HSV > 0) ? ShaderType.HSV : ShaderType.Normal;
 
         // This renderer flag is only held for these line draws and is cleared before returning.
         R.DoNotCareAboutFullThickness = true;
@@ -570,7 +570,7 @@ public class Shot
     //Returns true if the entity is marked for removal
     public bool DoShotStepLogic(float EffectiveDeltaTime)
     {
-        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Prefix");
+        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Prefix");
 
         if (!this.TypeData.UsesInstaFireAnimation)
         {
@@ -588,7 +588,7 @@ public class Shot
         // own step.
         if ( this.HasBeenIntercepted)
         {
-            if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Prefix");
+            if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Prefix");
 
             DoEndOfLifeShotDebrisDrop();
             return true; //remove us
@@ -604,7 +604,7 @@ public class Shot
             {
                 //no target, so just detonate
                 DoAOEDetonation();
-                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Prefix");
+                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Prefix");
                 return true;
             }
 
@@ -613,12 +613,12 @@ public class Shot
 
             if (CheckForCollision(Target, EffectiveDeltaTime))
             {
-                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Prefix");
+                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Prefix");
                 return true;
             }
         }
 
-        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed)
+        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff)
         {
             World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Prefix");
             World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Stage1");
@@ -681,10 +681,10 @@ public class Shot
 
             DoAOEDetonation();
 
-            if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Stage1");
+            if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Stage1");
             return true; //remove us
         }
-        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Stage1");
+        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Stage1");
         if (TypeData.UsesInstaFireAnimation)
         {
             // Insta-fire beams do their hit at fire time and only live half a second for the
@@ -698,7 +698,7 @@ public class Shot
         {
             if (Origin.TypeData.ShotSineMagnitude != null)
             {
-                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Sine");
+                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Sine");
 
                 // For the sine path, the position is worked out from time alive instead of being
                 // added step by step: travel along the origin→target line at shot speed, plus a
@@ -726,11 +726,11 @@ public class Shot
                 RangeToLive -= (float)AmountOfThingThing;
                 RangeToNotCollideWithDebris -= (float)AmountOfThingThing;
 
-                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Sine");
+                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Sine");
             }
             else if( SpecialBulletLogic != null )
             {
-                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:SpecialBulletLogic");
+                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:SpecialBulletLogic");
                 bool mustExpire;
                 // The bullet logic may change CurrentAngleRadians, and the shot then moves along
                 // that angle at SpecialBulletLogicSpeed. RangeToLive is not reduced here.
@@ -747,7 +747,7 @@ public class Shot
                 CurrentVector.y = (float)(System.Math.Sin(AngleTheta) * SpecialBulletLogicSpeed);
                 
                 RangeToNotCollideWithDebris -= (float)AmountOfThingThing;
-                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:SpecialBulletLogic");
+                if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:SpecialBulletLogic");
 
                 if (mustExpire)
                 {
@@ -773,9 +773,9 @@ public class Shot
                 {
                     if (Target == null)
                     {
-                        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Lost Target, reaquisition check");
+                        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Lost Target, reaquisition check");
                         Target = this.Origin.FindTarget(null, RangeCheckType.ActuallyFindTarget, false);
-                        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Lost Target, reaquisition check");
+                        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Lost Target, reaquisition check");
                         if (Target == null)
                         {
                             //just remove us
@@ -790,7 +790,7 @@ public class Shot
                 bool IsClearNonSimCourse;
                 if (this.Origin.TypeData.InterceptsOtherShots)
                 {
-                    if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:InterceptsOtherShots seeking");
+                    if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:InterceptsOtherShots seeking");
                     Shot newCombat = null;
                     int newCombatRange = 0;
                     //look for the closest hostile shot to intercept
@@ -807,7 +807,7 @@ public class Shot
                     }
 
                     
-                    if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:InterceptsOtherShots seeking");
+                    if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:InterceptsOtherShots seeking");
                     if (newCombat != null)
                     {
                         ourTargetWorldLocation = newCombat.WorldLocation;
@@ -845,7 +845,7 @@ public class Shot
 				// shots do not snap back.
 				if (Target != null && !ShipIDsAlreadyHit.Contains(Target.PrimaryKeyID))
 				{
-					if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Check For Collision with target");
+					if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Check For Collision with target");
 					int Distance = GetDistanceTo(Target.WorldLocation, false);
 					double MovementForThisTime = AmountOfThingThing * EffectiveDeltaTime;
 					double DistanceAsDouble = Distance;
@@ -854,11 +854,11 @@ public class Shot
 						SetWorldLocation(ourLeadTargetWorldLocation);
 						IsClearNonSimCourse = false;
 					}
-					if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Check For Collision with target");
+					if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Check For Collision with target");
 				}
 				if (IsClearNonSimCourse)
                 {
-                    if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:If No Collision, try to make progress towards it");
+                    if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:If No Collision, try to make progress towards it");
                     double ourNextAngleRadians, NormalXDelta, NormalYDelta;
                     double MovementForThisTime = AmountOfThingThing * EffectiveDeltaTime;
 
@@ -956,7 +956,7 @@ public class Shot
                     RangeToLive -= (float)MovementForThisTime;
                     RangeToNotCollideWithDebris -= (float)MovementForThisTime;
 
-                    if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:If No Collision, try to make progress towards it");
+                    if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:If No Collision, try to make progress towards it");
                 }
             }
 
@@ -965,14 +965,14 @@ public class Shot
             // sine wobble. Homing shots face their sim heading.
             if (!TypeData.IsHoming && oldWorldLocation != WorldLocation)
             {
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:DisplayAngleRadians" );
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:DisplayAngleRadians" );
                 DisplayAngleRadians = Mat.AngleBetweenPointsRadiansDouble(oldWorldLocation, WorldLocation);
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:DisplayAngleRadians" );
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:DisplayAngleRadians" );
             }
 
             if (Origin.TypeData.InterceptsOtherShots)
             {
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:InterceptsOtherShots collision" );
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:InterceptsOtherShots collision" );
                 for (int Index = 0; Index < Combat.Shots.Count; Index++)
                 {
                     Shot OtherShot = Combat.Shots[Index];
@@ -985,16 +985,16 @@ public class Shot
                     if (Dist <= PairedRadius)
                     {
                         OtherShot.HasBeenIntercepted = true;
-                        if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:InterceptsOtherShots collision");
+                        if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:InterceptsOtherShots collision");
                         DoEndOfLifeShotDebrisDrop();
                         return true;
                     }
                 }
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:InterceptsOtherShots collision");
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:InterceptsOtherShots collision");
             }
             else
             {
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Check For Collision with any eligible");
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Check For Collision with any eligible");
                 bool HitAnyEligibleObject = false;
                 
                 bool ShotTargetsAlliedDrones = this.Origin.TypeData.TargetsAlliedDrones;
@@ -1040,14 +1040,14 @@ public class Shot
                     if (HitAnyEligibleObject)
                         break;
                 }
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Check For Collision with any eligible");
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Check For Collision with any eligible");
                 if (HitAnyEligibleObject)
                     return true; //mark for deletion
             }
 
             if (Origin.TypeData.ShotsDestroyOtherShots)
             {
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:ShotsDestroyOtherShots");
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:ShotsDestroyOtherShots");
                 for (int Index = 0; Index < Combat.Shots.Count; Index++)
                 {
                     Shot OtherShot = Combat.Shots[Index];
@@ -1062,12 +1062,12 @@ public class Shot
                     if (OtherShot.Origin.TypeData.InterceptsOtherShots)
                     {
                         //just intercepted an intercepting shot, so we should expire too
-                        if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:ShotsDestroyOtherShots");
+                        if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:ShotsDestroyOtherShots");
                         DoEndOfLifeShotDebrisDrop();
                         return true;
                     }
                 }
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:ShotsDestroyOtherShots");
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:ShotsDestroyOtherShots");
             }
 
             // Debris is checked once the shot has used up its no-debris range. Shots that pass
@@ -1075,7 +1075,7 @@ public class Shot
             if ((!Origin.TypeData.IsNotStoppedByDebris || Origin.TypeData.DestroysDebrisOnContact) //this shot type is normal
                 && RangeToNotCollideWithDebris <= 0) //AND it's not currently in a slower shot window
             {
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Collision with debris");
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Collision with debris");
                 //loop through all debris to the same extent that we looped through ships
                 for (int Index = 0; Index < PartitionsIAmCurrentlyWithin.Count; Index++)
                 {
@@ -1137,13 +1137,13 @@ public class Shot
                                     Combat.DebrisObjects.Remove(debris);
                             }
 
-                            if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Collision with debris");
+                            if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Collision with debris");
                             DoEndOfLifeShotDebrisDrop();
                             return true;
                         }
                     }
                 }
-                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.Detailed) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Collision with debris");
+                if((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Collision with debris");
             }
         }
         return false;

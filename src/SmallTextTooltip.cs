@@ -73,7 +73,7 @@ public class SmallTextTooltip : AbstractZenmevelWindow
   {
     // Nothing is shown while the HUD is switched off or the hide-HUD key is held, or while the
     // mouse is outside the game window.
-    if ( !Game.Instance.ShowGameHUD || Game.Instance.ActiveKeyBinds[(int)KeyBind.HideHUDEntirely] != 0 ) return;
+    if ( !Game.Instance.ShowGameHUD || Game.Instance.ActiveKeyBinds[(int)KeyBind.ToggleGUI] != 0 ) return;
     if (!ZenmevelMouseInput.Instance.InsideGameWindow) return;
 
     this.ShouldBeDrawnNextGUIFrame = true;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zenmevel.Universal;
 
 /// <summary>
 /// A modifier that applies for a set number of turns. RemainingTurns counts down what is left.

@@ -1,5 +1,3 @@
-using Zenmevel.Universal;
-using Zenmevel.Universal.ExtraGUI;
 using System;
 
 /// <summary>

@@ -65,13 +65,14 @@ public class UnityRenderer
     #region rendering support
 
     /// <summary>
-    /// The alternative tint applies only when enabled and only to layers drawn before BeforeGUI.
+    /// The alternative tint applies only when enabled and only to layers drawn before
+    /// GUI_MenuBackgroundCenterUnsorted.
     /// </summary>
     public bool GetUseDiffuseAlternative( DrawLayer Layer )
     {
         if ( !BaseUseDiffuseAlternative )
             return false;
-        if ( Layer >= DrawLayer.BeforeGUI )
+        if ( Layer >= DrawLayer.GUI_MenuBackgroundCenterUnsorted )
             return false;
         return true;
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Zenmevel.Universal;
 
 
 /// <summary>
@@ -17,7 +16,7 @@ public partial class World
             this.SolarMonths += 200; //the game starts at 100 years, not 0 years.
         List<RaceType> alienIntelligentRaces = new List<RaceType>();
         //first do the race setup
-        for (RaceType race = RaceType.Acutian; race < RaceType.COUNT; race++)
+        for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
         {
             RaceState raceState = RaceState.Create(race.GetData());
             Races.Add(raceState);
@@ -43,7 +42,7 @@ public partial class World
             // Planet types that list a resource draw a range multiplier, scaled by 100 and rounded
             // up. E.g. a range of 0.5 to 1.5 drawing 0.734 gives 74. If a resource is listed
             // twice, the later entry overwrites the earlier. Unlisted resources get 100.
-            for (PlanetRawResourceType resource = PlanetRawResourceType.Cesium; resource < PlanetRawResourceType.COUNT; resource++)
+            for (PlanetRawResourceType resource = PlanetRawResourceType.Cesium; resource < PlanetRawResourceType.Length; resource++)
             {
                 bool resourceSet = false;
                 for (int i = 0; i < node.PlanetTypeData.ResourceFrequencyMultipliers.Count; i++)
@@ -66,7 +65,7 @@ public partial class World
             MetaMapNode startNpcPlanet = World.Instance.AllPlanets[j];
             if (!startNpcPlanet.TypeData.IsMajorDockableNode)
                 continue;
-            for (RCIBarType RCIBarTypeIndex = RCIBarType.Economic; RCIBarTypeIndex < RCIBarType.COUNT; RCIBarTypeIndex++)
+            for (RCIBarType RCIBarTypeIndex = RCIBarType.Economic; RCIBarTypeIndex < RCIBarType.Length; RCIBarTypeIndex++)
             {
                 // Every major dockable node starts with each RCI bar between -30 and 10 inclusive.
                 startNpcPlanet.SetRCIValue(RCIBarTypeIndex, Configuration.PermanentRandom.NextInclus(-30, 10), false);
@@ -241,7 +240,7 @@ public partial class World
             if (race.IsObscuraInvadedRace)
             {
                 race.InfluenceFactors[InfluenceFactorType.ObscuraHatred] = 3000;
-                for (RaceType type = RaceType.Acutian; type < RaceType.COUNT; type++)
+                for (RaceType type = RaceType.Acutian; type < RaceType.Length; type++)
                 {
                     race.AttitudeFactors[type][AttitudeFactorType.ObscuraHatred] = 3000;
                     type.GetData().State.AttitudeFactors[race.TypeData.Type][AttitudeFactorType.ObscuraHatred] = 3000;
@@ -495,8 +494,8 @@ public partial class World
             if (GameMode == GameModeType.Betrayal_EXP1)
             {
                 // Betrayal multiplies every profession from Children1 up to but not including
-                // Captains by 10 to 30.
-                for (ProfessionType pt = ProfessionType.Children1; pt < ProfessionType.Captains; pt++)
+                // Length by 10 to 30.
+                for (ProfessionType pt = ProfessionType.Children1; pt < ProfessionType.Length; pt++)
                     node.Population[pt] *= Configuration.PermanentRandom.NextInclus(10, 30);
             }
         });
@@ -723,7 +722,7 @@ public partial class World
     {
         ZenmevelRandomDrawBag<ShipSystemType> returnThis = new ZenmevelRandomDrawBag<ShipSystemType>();
         double years = Configuration.GetYearsForSolarMonths(Instance.SolarMonths);
-        for (ShipSystemType type = ShipSystemType.SingleBulletWeak; type < ShipSystemType.COUNT; type++)
+        for (ShipSystemType type = ShipSystemType.SingleBulletWeak; type < ShipSystemType.Length; type++)
         {
             if (type.GetData().FlagshipAbilityType == PlayerFlagshipAbilityType.None)
                 continue;

@@ -3,43 +3,9 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.Universal.Systematic;
 
-public class World
+public partial class World
 {
-    public StrategicDifficultyTypeData DifficultyStrategic;
-    public CombatDifficultyTypeData DifficultyCombat;
-
-    public long SolarMapRelativeSeconds;
-    public float SolarMapRelativeSecondPartial;
-
-    public bool IsIronman;
-    public const string AutosavePreCombatName = "AutosaveAtStartOfCombat";
-
-    public CombatEncounter CurrentCombat;
-
-    public double SolarMonths;
-    public float RemainingMonthsToSuperFastForwardAfterContract;
-    public Contract PlayerMustFight_Contract;
-
-    public float BleatNewsTickerXOffsetOfLeftmostItem;
-
-    public readonly List<MetaMapNode> AllMetaMapNodes = new List<MetaMapNode>();
-
-    public GameModeType GameMode;
-    public readonly List<ConductType> EnabledConducts = new List<ConductType>();
-
-    public float CombatSpeedRequestedByPlayer;
-    public float SimulationSpeedSetByPlayer;
-
-    public readonly List<RaceState> Races = new List<RaceState>();
-
-    public bool ObserverMode { get { return EnabledConducts.Contains(ConductType.ObserverMode); } }
-    public bool PlayerIsInDispatch { get { return EnabledConducts.Contains(ConductType.BeingInReserveDispatch); } }
-
-    public readonly ZenmevelEnumIndexedArray_TechType<bool> PlayerTechs = new ZenmevelEnumIndexedArray_TechType<bool>();
-
     public TechTypeData UnlockRandomHiddenTechnology()
     {
         int num;
@@ -352,7 +318,7 @@ public class World
         float deltaTime = World.Instance.GetGameDeltaTime(true);
 
         //Check for the end of a contract battle
-        if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StartRecordingAgainstSample("Check for player-must-fight");
+        if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StartRecordingAgainstSample("Check for player-must-fight");
         if (!this.GetIsInNonSimulationCombat() && World.Instance.PlayerMustFight_Contract != null && !World.Instance.PlayerIsInDispatch)
         {
             if (World.Instance.PlayerMustFight_Contract.CheckForBlockingReasons(true))
@@ -411,12 +377,12 @@ public class World
                         queued.RelatedContractQuantity = World.Instance.PlayerMustFight_Contract.RelatedNumber1;
                         Game.Instance.QueueAbilityUse(queued);
                     }
-                    if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Check for player-must-fight");
+                    if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Check for player-must-fight");
                     return false; //Don't do anything else this frame
                 }
             }
         }
-        if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Check for player-must-fight");
+        if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Check for player-must-fight");
 
         //don't sim away when the user reads a popup
         if (!ZenmevelGUIManager.Instance.GetIsSimSuppressingWindowShowing())
@@ -424,9 +390,9 @@ public class World
             if (this.GetIsInNonSimulationCombat())
             {
                 //Combat just does a "step", rather than needing to do an actual main loop
-                if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StartRecordingAgainstSample("DoCombatStep");
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StartRecordingAgainstSample("DoCombatStep");
                 this.CurrentCombat.DoCombatStep(deltaTime);
-                if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoCombatStep");
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoCombatStep");
             }
             else
             {
@@ -438,7 +404,7 @@ public class World
                     World.Instance.SolarMapRelativeSecondPartial -= 1f;
                 }
 
-                if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StartRecordingAgainstSample("Advance Solar Time");
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StartRecordingAgainstSample("Advance Solar Time");
                 double oldMonth = World.Instance.SolarMonths;
                 float solarMonthsToAddThisRound = deltaTime / 20f; //1 solar month = 1/20 sec
                 World.Instance.SolarMonths += solarMonthsToAddThisRound;
@@ -453,23 +419,23 @@ public class World
                 int floorSolarMonth = (int)Math.Floor(World.Instance.SolarMonths);
                 for (int j = floorOldMonth; j < floorSolarMonth; j++)
                     this.DoWorldMonthLogic(j); 
-                if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Advance Solar Time");
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Advance Solar Time");
 
                 if (!Popup.Instance.ShouldBeDrawnNextGUIFrame)
                     ExplanationType.FirstTimeToSolarMap.GetData().ShowIfNoHasAlreadyBeenShown();
 
-                if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StartRecordingAgainstSample("DoWorldStepLogic");
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StartRecordingAgainstSample("DoWorldStepLogic");
                 if (this.DoWorldStepLogic(deltaTime, SimLoopNumber == 0))
                 {
-                    if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoWorldStepLogic");
+                    if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoWorldStepLogic");
                     return true;
                 }
-                if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoWorldStepLogic");
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoWorldStepLogic");
 
 
                 if (SimLoopNumber == 0)
                 {
-                    if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StartRecordingAgainstSample("DoBleatTickerStepLogic");
+                    if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StartRecordingAgainstSample("DoBleatTickerStepLogic");
                     DoBleatTickerStepLogic();
 
                     //Decongest when the queue gets too long, so that all wouldn't be displayed
@@ -497,7 +463,7 @@ public class World
                                 World.Instance.BleatNewsTickerXOffsetOfLeftmostItem = Game.Instance.ActualWidth + 10;
                         }
                     }
-                    if (DoProfilingLevel >= ProfilingLevel.ExtraProfilingOfImportantParts) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoBleatTickerStepLogic");
+                    if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff) ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoBleatTickerStepLogic");
                 }
             }
 
@@ -514,8 +480,8 @@ public class World
                 if (this.SimulationSpeedSetByPlayer != speedMeantForOurselves &&
                     this.SimulationSpeedSetByPlayer > 0)
                 {
-                    if (Game.Instance.ActiveKeyBinds[(int)AbilityType.MenuPause] == 0 &&
-                        Game.Instance.ActiveKeyBinds[(int)AbilityType.SpeedPause] == InputSource.None)
+                    if (Game.Instance.ActiveKeyBinds[(int)KeyBind.OpenMenu] == 0 &&
+                        Game.Instance.ActiveKeyBinds[(int)KeyBind.Pause_UKB3] == InputSource.None)
                     {
                         if (!ZenmevelMouseInput.Instance.LeftBeingHeldDown &&
                             !ZenmevelMouseInput.Instance.MiddleBeingHeldDown &&
@@ -611,16 +577,4 @@ public class World
             }
         }
     }
-
-    public readonly List<IBleat> BleatScrollQueue = new List<IBleat>();
-    public readonly List<IBleat> BleatNewsTicker = new List<IBleat>();
-
-    public bool DoHandlingOfPrimarySimPerTurnStuff;
-
-
-    public static readonly World Instance = new World();
-
-    public static readonly ZenmevelProfilingStopwatchSet ProfilingStopwatchSet = new ZenmevelProfilingStopwatchSet();
-
-    internal static readonly ProfilingLevel DoProfilingLevel;
 }

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 using System;
 using System.Collections.Generic;
 

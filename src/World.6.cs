@@ -5,8 +5,6 @@ using System;
 using System.Runtime.CompilerServices;
 
 //it is not okay to remove these two lines.  They are necessary for the root Game object.
-using Zenmevel.Universal;
-using Zenmevel.HyperCore;
 
 public partial class World
 {

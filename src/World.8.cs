@@ -5,11 +5,6 @@ using UnityEngine;
 public partial class World
 {
   /// <summary>
-  /// Single shared world. Every member reached through Instance reads and writes this same state.
-  /// </summary>
-  public readonly static World Instance = new World();
-
-  /// <summary>
   /// Every non-null notification is kept in AllNotifications. The sidebar gets it unless it is
   /// minor and the settings suppress minor ones.
   /// </summary>
@@ -399,12 +394,12 @@ public partial class World
   /// </summary>
   public void UpdateAllCurrentlyUnderAttackValues()
   {
-    if (World.DoProfilingLevel >= ProfilingLevel.NormalLevel)
+    if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
       World.ProfilingStopwatchSet.StartRecordingAgainstSample("UpdateAllCurrentlyUnderAttackValues");
     this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_PreLoopLogic()));
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_InLoopLogic((List<Armada>) null, (List<Armada>) null, (Combat) null)));
+    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_InLoopLogic((ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>) null, (ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>) null, (MetaMapNode) null)));
     this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_PostLoopLogic()));
-    if (World.DoProfilingLevel >= ProfilingLevel.NormalLevel)
+    if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
       World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("UpdateAllCurrentlyUnderAttackValues");
   }
 

@@ -18,7 +18,7 @@ public partial class World
 			case RaceType.Evuck:
 			case RaceType.Peltian:
 			case RaceType.Thoraxian:
-				if (race.CurrentAlliance == AllianceType.FederationOfFree && race.GetIsStillAlive(true) && race.GetCanJoinNonFederationAlliance(AllianceType.ThoraxianProtectorate))
+				if (race.CurrentAlliance == AllianceType.Federation && race.GetIsStillAlive(true) && race.GetCanJoinNonFederationAlliance(AllianceType.ThoraxianProtectorate))
 				{
 					if (race.TypeData.Type == RaceType.Thoraxian && race.GetNumberOfOwnedPlanets(IncludeHomeworlds: false) >= 2)
 					{
@@ -49,7 +49,7 @@ public partial class World
 			case RaceType.Evuck:
 			case RaceType.Peltian:
 			case RaceType.Thoraxian:
-				if (race.CurrentAlliance == AllianceType.FederationOfFree && race.GetIsStillAlive(true) && race.GetCanJoinNonFederationAlliance(AllianceType.ThoraxianProtectorate))
+				if (race.CurrentAlliance == AllianceType.Federation && race.GetIsStillAlive(true) && race.GetCanJoinNonFederationAlliance(AllianceType.ThoraxianProtectorate))
 				{
 					race.CurrentAlliance = AllianceType.ThoraxianProtectorate;
 					if (race.TypeData.Type != RaceType.Thoraxian)

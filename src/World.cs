@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
 public partial class World
 {
@@ -227,9 +226,9 @@ public partial class World
     public CombatEncounter CurrentCombat;
     public bool IsMultiplayer;
 
-    public readonly int[] Mechanics_CombatWins = new int[(int)MechanicType.Length];
-    public readonly int[] Mechanics_ContractsDone = new int[(int)MechanicType.Length];
-    public readonly bool[] Mechanics_Enabled = new bool[(int)MechanicType.Length];
+    public readonly int[] Mechanics_CombatWins = new int[(int)GameMechanicType.Length];
+    public readonly int[] Mechanics_ContractsDone = new int[(int)GameMechanicType.Length];
+    public readonly bool[] Mechanics_Enabled = new bool[(int)GameMechanicType.Length];
 
     public readonly List<ConductType> EnabledConducts = new List<ConductType>();
     public readonly List<Expansion> EnabledExpansions = new List<Expansion>();
@@ -248,7 +247,7 @@ public partial class World
     /// MinValue means the start time has not been set yet.
     /// </summary>
     public DateTime StartedPlayingAt = DateTime.MinValue;
-    public bool[] ThisSessionOptOutStatuses = new bool[(int)FocusGroupType.Length];
+    public bool[] ThisSessionOptOutStatuses = new bool[(int)OptOutType.Length];
     public readonly List<String> AllPossibleShipBaseNames = new List<String>();
 
     #region Player profiles

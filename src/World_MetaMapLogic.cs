@@ -511,7 +511,7 @@ public partial class World
                         return; //only one outpost based event at a time
                     if ( node.TypeData.IsDestroyedPlanet )
                         return;
-                    for ( NodeEventType type = NodeEventType.PatritotismRises; type < NodeEventType._MAX; type++ )
+                    for ( NodeEventType type = NodeEventType.PatritotismRises; type < NodeEventType.Length; type++ )
                     {
                         int likelihood = type.GetData().GetLikelihoodFor( node );
                         if ( likelihood <= 0 )
@@ -775,7 +775,7 @@ public partial class World
         // used instead. None is returned only if that also finds nothing.
         if ( tempStatic_GetRandomSpacefaringPotentialPiraticalRace.Count <= 0 )
         {
-            for ( RaceType type = RaceType.Acutian; type < RaceType._MAX; type++ )
+            for ( RaceType type = RaceType.Acutian; type < RaceType.Length; type++ )
             {
                 if ( type.GetData().IsNotPiratical )
                     continue;

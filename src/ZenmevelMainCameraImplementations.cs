@@ -56,7 +56,7 @@ public static class ZenmevelMainCameraImplementations
             Log("FixedUpdate: " + e.ToString(), e.StackTrace, LogType.Error, e);
         }
 
-        if (Game.Instance.CurrentMultiStageProcess != StartupProcessType.None)
+        if (Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None)
         {
             Game.Instance.ContinueMultiStageProcess();
 
@@ -148,7 +148,7 @@ public static class ZenmevelMainCameraImplementations
             {
                 if (DoGameplaySimulation)
                 {
-                    if (Game.Instance.RunStatus != RunStatus.NotRunningYet)
+                    if (Game.Instance.RunStatus != RunStatus.GameStart)
                     {
                         Game.Instance.SecondsSinceThisHasSentHeartbeatMessage += Game.Instance.GameDeltaTime;
                         if (Game.Instance.SecondsSinceThisHasSentHeartbeatMessage >= 3f)
@@ -173,7 +173,7 @@ public static class ZenmevelMainCameraImplementations
 							Game.Instance.ProcessSimStep();
 						}
                     }
-                    else if (Game.Instance.RunStatus == RunStatus.NotRunningYet
+                    else if (Game.Instance.RunStatus == RunStatus.GameStart
                         && MainMenu.Instance.ShouldBeDrawnNextGUIFrame)
                     {
                         World.DoBleatTickerStepLogic();

@@ -452,6 +452,12 @@ public static class Mat {
     public static FInt HalfPIF = PI / 2;
     public static FInt ThreeHalfPIF = PI + PI / 2;
     public static FInt QuarterPIF = PI / 4;
+    public const double HalfPI = Math.PI / 2;
+    public const double TwoPI = Math.PI * 2;
+    /// <summary>
+    /// A full turn in radians, as a float for the float random ranges.
+    /// </summary>
+    public const float RadOf360 = (float)( Math.PI * 2 );
 
     public static float Sin(float i)
     {
@@ -1070,5 +1076,21 @@ public class MersenneTwister {
             double range = MaxValue - MinValue;
             return this.NextDouble(range) + MinValue;
         }
+    }
+}
+
+public static class ZenmevelMath {
+    public const double TWOPI = Math.PI * 2;
+
+    /// <summary>
+    /// Scales a 0..1 fraction to a whole number from 0 to Cap, rounding to nearest; values outside
+    /// 0..1 are clamped first, so 0.5 with cap 12 gives 6 and 3.0 gives 12.
+    /// </summary>
+    public static int ConvertZeroToOneToIntWithCap( float ZeroToOne, int Cap ) {
+        if ( ZeroToOne < 0f )
+            ZeroToOne = 0f;
+        else if ( ZeroToOne > 1f )
+            ZeroToOne = 1f;
+        return Mathf.RoundToInt( ZeroToOne * Cap );
     }
 }

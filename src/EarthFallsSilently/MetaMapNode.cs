@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-namespace EarthFallsSilently {
-	public class MetaMapNode {
+	public partial class MetaMapNode {
 		/// <summary>
 		/// Monthly tick for one map node. Most logic runs only for major dockable nodes; event
 		/// countdowns, timer decrements and modifier expiry at the end run for every node.
@@ -527,7 +526,7 @@ namespace EarthFallsSilently {
 					}
 
 				// A trend stopper clears any active trend and blocks new ones.
-				if ( this.GetHasTrendStopper() != RCIBarType.None ) {
+				if ( this.GetHasTrendStopper() != AbilityUseResultType.Unknown ) {
 					this.TrendingRCIValue = RCIBarType.None;
 					this.TrendingPositive = false;
 					this.TrendRemainingMonths = 0;
@@ -894,4 +893,3 @@ namespace EarthFallsSilently {
 			}
 		}
 	}
-}

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
-using Zenmevel.Universal;
 
-namespace Zenmevel.Soletta
-{
     public partial class MetaMapNode
     {
         public bool GetImmuneToRCIPositive(RCIBarType Bar)
@@ -200,7 +197,7 @@ namespace Zenmevel.Soletta
                 if (!typeData.IsRobotic)
                 {
                     for (NodeBuildingType thisBuildingType = NodeBuildingType.SolarShield;
-                        thisBuildingType < NodeBuildingType._MAX;
+                        thisBuildingType < NodeBuildingType.Length;
                         thisBuildingType++)
                     {
                         if (this.Buildings[thisBuildingType] <= 0)
@@ -225,7 +222,7 @@ namespace Zenmevel.Soletta
                 else
                 {
                     for (NodeBuildingType thisBuildingType = NodeBuildingType.SolarShield;
-                        thisBuildingType < NodeBuildingType._MAX;
+                        thisBuildingType < NodeBuildingType.Length;
                         thisBuildingType++)
                     {
                         if (this.Buildings[thisBuildingType] <= 0)
@@ -308,7 +305,7 @@ namespace Zenmevel.Soletta
                 if (!typeData.IsRobotic)
                 {
                     for (NodeBuildingType thisBuildingType = NodeBuildingType.SolarShield;
-                        thisBuildingType < NodeBuildingType._MAX;
+                        thisBuildingType < NodeBuildingType.Length;
                         thisBuildingType++)
                     {
                         if (this.Buildings[thisBuildingType] <= 0)
@@ -331,7 +328,7 @@ namespace Zenmevel.Soletta
                 else
                 {
                     for (NodeBuildingType thisBuildingType = NodeBuildingType.SolarShield;
-                        thisBuildingType < NodeBuildingType._MAX;
+                        thisBuildingType < NodeBuildingType.Length;
                         thisBuildingType++)
                     {
                         if (this.Buildings[thisBuildingType] <= 0)
@@ -368,7 +365,7 @@ namespace Zenmevel.Soletta
                         this.BirthDeathRateParts += "\n" + string.Format(Language.Current.GetValue("BirthDeath_MultiplierFromCompatibility"),
                                                                          workingValue.ToString("#,##0.###"));
                 }
-                if (this.CurrentDisease != DiseaseType.Healthy && this.CurrentDisease.GetData().ReducesBirthRate)
+                if (this.CurrentDisease != DiseaseType.None && this.CurrentDisease.GetData().ReducesBirthRate)
                 {
                     float magnitude = GetInfectionMagnitude(true);
                     workingValue = 1f - magnitude;
@@ -579,7 +576,7 @@ namespace Zenmevel.Soletta
                                                              this.CurrentEvent.Type.GetData().Name);
                 }
             }
-            if (this.CurrentDisease != DiseaseType.Healthy && this.CurrentDisease.GetData().IncreasesDeathRate && !usesArtificialValue)
+            if (this.CurrentDisease != DiseaseType.None && this.CurrentDisease.GetData().IncreasesDeathRate && !usesArtificialValue)
             {
                 float magnitude = GetInfectionMagnitude(true);
                 // The disease multiplier is (1 + 3m) to the fourth power, and anything past 10 is
@@ -760,4 +757,3 @@ namespace Zenmevel.Soletta
         }
         #endregion
     }
-}

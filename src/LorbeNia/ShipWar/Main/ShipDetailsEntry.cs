@@ -1,8 +1,4 @@
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
 
-namespace LorbeNia.ShipWar.Main
-{
   /// <summary>
   /// This is a one-shot class - created, added to a list, then destroyed, so no housekeeping
   /// </summary>
@@ -17,4 +13,3 @@ namespace LorbeNia.ShipWar.Main
     public int CurrentAliveAndVisibleCount;
     public int CurrentAliveOverallCount;
   }
-}

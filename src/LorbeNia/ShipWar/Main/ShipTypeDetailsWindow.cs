@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using LorbeNia.ShipWar.Util;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 using UnityEngine;
 
-namespace LorbeNia.ShipWar.Main
-{
   /// <summary>
   /// Window listing ship types present in the current combat, one row per distinct design, pilot
   /// and side, with tooltips for hull modifiers, pilot and weapon stats.
@@ -147,7 +141,7 @@ namespace LorbeNia.ShipWar.Main
         // Sort order: home-fleet ship type first, then larger scale, then flagship types, then
         // name A to Z, then creating race name A to Z. Right is compared to Left for the
         // descending keys.
-        diff = ((Right.Design.CreatedByRace == RaceType.BattleFleet && Right.Design.TypeData.Type == World.Instance.HomeFleet.ShipType) ? 1 : 0).CompareTo(Left.Design.CreatedByRace == RaceType.BattleFleet && Left.Design.TypeData.Type == World.Instance.HomeFleet.ShipType ? 1 : 0);
+        diff = ((Right.Design.CreatedByRace == RaceType.None && Right.Design.TypeData.Type == World.Instance.HomeFleet.ShipType) ? 1 : 0).CompareTo(Left.Design.CreatedByRace == RaceType.None && Left.Design.TypeData.Type == World.Instance.HomeFleet.ShipType ? 1 : 0);
         if (diff != 0) return diff;
 
         diff = Right.Design.TypeData.Scale.CompareTo(Left.Design.TypeData.Scale);
@@ -179,7 +173,7 @@ namespace LorbeNia.ShipWar.Main
         // Outside combat entries have no side, so colour falls back to the creating race; in
         // combat it follows the side's stance toward the player.
         if (World.Instance.CurrentCombat == null)
-          col = entry.Design.CreatedByRace == RaceType.BattleFleet ? ColorMath.LightBlue : ColorMath.LightRed;
+          col = entry.Design.CreatedByRace == RaceType.None ? ColorMath.LightBlue : ColorMath.LightRed;
         else if (entry.Side.SideType == CombatSideType.Player)
           col = ColorMath.LightYellow;
         else if (entry.Side.GetIsFriendlyTowardsPlayer())
@@ -480,4 +474,3 @@ namespace LorbeNia.ShipWar.Main
         R.DrawSpriteTextAutosized(Language.Current.GetValue("Note_ShipClassCombat"), posExplanation.X, posExplanation.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, global::DrawLayer.GUI_LowestFreestandingStuff);
     }
   }
-}

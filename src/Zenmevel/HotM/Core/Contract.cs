@@ -3,13 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-using Zenmevel.HotM.External;
-using Zenmevel.Universal;
-using Language = Zenmevel.HotM.Core.Localization;
-using Zenmevel.HotM.Core.EventTracker;
 
-namespace Zenmevel.HotM.Core
-{
     public partial class Contract
     {
         #region DoCompletionLogic
@@ -72,7 +66,7 @@ namespace Zenmevel.HotM.Core
 
                 // The loop starts at Acutian and stops before MAX, so RaceType.None is never
                 // charged influence here.
-                for ( RaceType type = RaceType.Acutian; type < RaceType.MAX; type++ )
+                for ( RaceType type = RaceType.Acutian; type < RaceType.Length; type++ )
                     if ( DispatchInfluenceLostWithOtherRaces[ type ] > 0 )
                         type.GetData().State.LogInfluenceConsequence( DispatchInfluenceLostWithOtherRacesFactor, this.DispatchInfluenceLostWithOtherRaces[ type ], DoPredictionOnly );
 
@@ -87,9 +81,9 @@ namespace Zenmevel.HotM.Core
                 if ( this.DispatchAttitudeShiftFromClientToRelated > 0 ||
                         this.DispatchAttitudeShiftFromRelatedToClient > 0 )
                 {
-                    // An Increase dispatch logs the shift as help received, and every other
-                    // attitude dispatch logs it as help given.
-                    AttitudeFactorType attFactor = ( TypeData.Type == ContractType.AttitudeDispatch_Increase ? AttitudeFactorType.EconomicHelpReceived : AttitudeFactorType.EconomicHelpGiven );
+                    // An Increase dispatch logs the shift as positive persuasion, and every other
+                    // attitude dispatch logs it as negative persuasion.
+                    AttitudeFactorType attFactor = ( TypeData.Type == ContractType.AttitudeDispatch_Increase ? AttitudeFactorType.PersuasionFromPlayerPositive : AttitudeFactorType.PersuasionFromPlayerNegative );
                     if ( DispatchAttitudeShiftFromClientToRelated > 0 )
                         this.ParentNode.Owner.State.LogAttitudeConsequence( this.RelatedFirstRace, attFactor, this.DispatchAttitudeShiftFromClientToRelated, DoPredictionOnly );
 
@@ -1068,7 +1062,7 @@ namespace Zenmevel.HotM.Core
                             if ( node != null )
                             {
                                 List<NodeBuildingType> possible = new List<NodeBuildingType>();
-                                for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.MAX; type++ )
+                                for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ )
                                     if ( type.GetData().RelatedAcutianIndustry == this.RelatedAcutianIndustry )
                                         possible.Add( type );
 
@@ -2016,7 +2010,7 @@ namespace Zenmevel.HotM.Core
                             for ( int i = 0; i < numberOfReassignments; i++ )
                             {
                                 possibleTargets.Clear();
-                                for ( AndorPartyType type = AndorPartyType.Roboticists; type < AndorPartyType.MAX; type++ )
+                                for ( AndorPartyType type = AndorPartyType.Roboticists; type < AndorPartyType.Length; type++ )
                                 {
                                     // Parties with 20 or fewer members are never drawn from.
                                     if ( World.Instance.AndorParliament[ type ] <= 20 ) continue; //can't go below 20, to avoid parties getting reduced to 0
@@ -2051,7 +2045,7 @@ namespace Zenmevel.HotM.Core
                                 if ( World.Instance.AndorParliament[ RelatedAndorParty ] <= 1 ) break; //can't go below 1, to avoid parties getting reduced to 0
 
                                 possibleTargets.Clear();
-                                for ( AndorPartyType type = AndorPartyType.Roboticists; type < AndorPartyType.MAX; type++ )
+                                for ( AndorPartyType type = AndorPartyType.Roboticists; type < AndorPartyType.Length; type++ )
                                 {
                                     if ( World.Instance.AndorParliament[ type ] <= 0 ) continue;
                                     if ( type == this.RelatedAndorParty ) continue; //you can't switch to the same party
@@ -2438,7 +2432,7 @@ namespace Zenmevel.HotM.Core
                     case ContractType.Andor_DestroyAPirateBase:
                         if ( World.Instance.PirateBases.Count > 0 )
                         {
-                            PirateBase pirate = World.Instance.PirateBases[ 0 ];
+                            PirateBaseData pirate = World.Instance.PirateBases[ 0 ];
                             AddConsequence( ConsequenceType.PirateBaseDestroyed, DoPredictionOnly, pirate.Race.GetData().Name );
                             if ( !DoPredictionOnly )
                             {
@@ -2979,7 +2973,7 @@ namespace Zenmevel.HotM.Core
             bool wasCombat = World.Instance.CurrentCombat != null;
             if ( World.Instance.CurrentCombat != null && !DoPredictionOnly )
             {
-                for ( RaceType type = RaceType.None; type < RaceType.MAX; type++ )
+                for ( RaceType type = RaceType.None; type < RaceType.Length; type++ )
                 {
                     int amt = World.Instance.CurrentCombat.PlayerRescuedPilotsByRace[ type ];
                     if ( amt <= 0 ) continue;
@@ -3085,4 +3079,3 @@ namespace Zenmevel.HotM.Core
         }
         #endregion
     }
-}

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using Zenmevel.Universal;
 using Ionic.Zip;
 
-namespace Zenmevel.HotM.Core
-{
     public partial class World
     {
         public WorldSerializationVersion DeserializeWorldMetadataFrom( ZenmevelDeserializationBuffer InputBuffer, bool IsFromTheNetwork )
@@ -739,4 +736,3 @@ namespace Zenmevel.HotM.Core
             return true;
         }
     }
-}

@@ -3,13 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using Zenmevel.Universal;
-using Zenmevel.Universal.UI;
-using Zenmevel.Universal.Data.CompileTime;
-using Zenmevel.HotM.Core.WorldMap;
 
-namespace Zenmevel.HotM.Data
-{
     /// <summary>
     /// Static table of per-event settings, one entry per NodeEventType, indexed by the enum's
     /// integer value. Entries are filled only by Initialize, so Lookup holds nulls until that has
@@ -1831,12 +1825,12 @@ namespace Zenmevel.HotM.Data
                     if ( Node != null )
                     {
                         // The upper bound is exclusive, so the shift is -5 to 4. A shift of zero
-                        // or more uses the relations-destroyed factor, and a negative shift uses
-                        // the cared-about factor.
+                        // or more uses the positive coup factor, and a negative shift uses the
+                        // negative one.
                         int randomShift = Configuration.PermanentRandom.Next(-5, 5);
                         World.Instance.DoForRacesMeeting( null, delegate ( RaceState Race )
                               {
-                                  Node.Owner.State.ShiftAttitude( Race.TypeData.Type, ( randomShift >= 0 ) ? AttitudeFactorType.IDestroyedWhatYouCaredAbout_Relations : AttitudeFactorType.ICaredAbout_Relations, randomShift, false );//was 2.4% increments
+                                  Node.Owner.State.ShiftAttitude( Race.TypeData.Type, ( randomShift >= 0 ) ? AttitudeFactorType.OurCoupPositive : AttitudeFactorType.OurCoupNegative, randomShift, false );//was 2.4% increments
                               } );
                         Node.KillPopulation( ProfessionType.GroundSoldiers, 1, false, true, false, false ); //was 500,1000
                         Node.KillPopulation( 2, false, true, true, false );//was 50,250
@@ -1953,4 +1947,3 @@ namespace Zenmevel.HotM.Data
             }
         }
     }
-}

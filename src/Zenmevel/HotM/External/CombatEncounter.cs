@@ -2,14 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.Types;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.ZenmevelNative;
-using MIROVIAAchievements;
 
-namespace Zenmevel.HotM.External
-{
     #region CombatEncounter
     public partial class CombatEncounter
     {
@@ -60,7 +53,7 @@ namespace Zenmevel.HotM.External
         public string CalculateAutoResolveResultsNonSim( bool DoPredictionOnly, out bool CanBeDone )
         {
             // A combat that already has a conclusion must not be resolved a second time.
-            if ( GetCombatConclusion() != ContractConclusionType.Undetermined )
+            if ( GetCombatConclusion() != ContractConclusionType.NotConcluded )
             {//this means the combat encounter has already been concluded, since it is in the wrong state. Should really never happen.
                 CanBeDone = false;
                 return Language.Current.GetValue( "AutoResolve_CombatAlreadyComplete" );
@@ -176,7 +169,7 @@ namespace Zenmevel.HotM.External
                     NumberOfSilentTurns = 2;
                     for ( int condIndex = 0; condIndex < Scenario.GetData().StandardVictoryConditions.Count; condIndex++ )
                     {//look at the special ships, and do AI logic for how the combat will play out
-                        ScenarioVictoryCondition cond = Scenario.GetData().StandardVictoryConditions[condIndex];
+                        ScenarioCondition cond = Scenario.GetData().StandardVictoryConditions[condIndex];
                         if ( cond.Type != ScenarioConditionType.AbsenceOfShipType )
                             continue;
                         if ( cond.RelatedShipTypes == null )
@@ -186,7 +179,7 @@ namespace Zenmevel.HotM.External
                         delegate ( Ship S )
                         {
                             bool matches = false;
-                            for ( int i = 0; i < cond.RelatedShipTypes.Count; i++ )
+                            for ( int i = 0; i < cond.RelatedShipTypes.Length; i++ )
                             {
                                 if ( cond.RelatedShipTypes[i] == S.Design.InheritsFrom )
                                 {
@@ -866,4 +859,3 @@ namespace Zenmevel.HotM.External
         #endregion
     }//end class CombatEncounter
     #endregion
-}//end namespace Zenmevel.HotM.External

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
 using UnityEngine;
 
-namespace Zenmevel.HotM.External {
   public class Flock {
     private static CombatEncounter Combat { get { return World.Instance.CurrentCombat; } }
 
@@ -366,19 +363,19 @@ namespace Zenmevel.HotM.External {
       if(leadShip.Design.TypeData.LockedToBehavior != FlockBehaviorType.None)
         Behavior = leadShip.Design.TypeData.LockedToBehavior;
 
-      if(World.DoProfilingLevel >= ProfilerDepth.NameOnly) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ReevaluateAIOrders: get current valid order");
+      if(World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ReevaluateAIOrders: get current valid order");
       FlockOrder existingOrder = GetCurrentValidOrder();
-      if(World.DoProfilingLevel >= ProfilerDepth.NameOnly) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ReevaluateAIOrders: get current valid order");
+      if(World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ReevaluateAIOrders: get current valid order");
 
       //do a similar spot check that works off the lead ship, NOT off the flock behavior type
-      if(World.DoProfilingLevel >= ProfilerDepth.NameOnly) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ReevaluateAIOrders: get effective ship ai type");
+      if(World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ReevaluateAIOrders: get effective ship ai type");
       // The behaviour is recalculated rather than read from Behavior, because locks, flee flags
       // and the side's attacker restraint can override it.
       FlockBehaviorType type2 = CalculateFlockBehavior();
-      if(World.DoProfilingLevel >= ProfilerDepth.NameOnly) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ReevaluateAIOrders: get effective ship ai type");
+      if(World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ReevaluateAIOrders: get effective ship ai type");
 
       if(Game.Instance.DebugOutputOn) debugAILog.Add(":switch=").Add(type2.ToString());
-      if(World.DoProfilingLevel >= ProfilerDepth.NameOnly) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ReevaluateAIOrders: ShipAIType." + type2);
+      if(World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ReevaluateAIOrders: ShipAIType." + type2);
       switch(type2) {
         case FlockBehaviorType.None:
           if(leadShip.Design.TypeData.MayBeCenterpiece) break;
@@ -804,7 +801,7 @@ namespace Zenmevel.HotM.External {
           break;
         #endregion
       }
-      if(World.DoProfilingLevel >= ProfilerDepth.NameOnly) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ReevaluateAIOrders: ShipAIType." + type2);
+      if(World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ReevaluateAIOrders: ShipAIType." + type2);
       if(Game.Instance.DebugOutputOn) debugAILog.Add(":end");
     }
 
@@ -1153,4 +1150,3 @@ namespace Zenmevel.HotM.External {
       }
     }
   }
-}

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
 using UnityEngine;
 
-namespace Zenmevel.HotM.ExternalVis
-{
     public partial class CombatEncounter
     {
         //Builds a new combat: the sides and their allegiances, the scenario's ships, constellations, armadas, player placement and debris.
@@ -176,7 +172,7 @@ namespace Zenmevel.HotM.ExternalVis
                                 armadaSide.MakeFriendlyTo( side, SideAllegianceChangeReason.SameRace );
                                 side.MakeFriendlyTo( armadaSide, SideAllegianceChangeReason.SameRace );
                             }
-                            else if ( results != CombatSideResult.Unknown )
+                            else if ( results != CombatSideResult.Whatever )
                             {
                                 switch ( results )
                                 {
@@ -591,7 +587,7 @@ namespace Zenmevel.HotM.ExternalVis
                                 Ship dock = Ship.CreateNewOnServerOnly( outpostFlock, outpostType );
                                 dock.SetWorldLocation( outpostSpacingPoint.ToVector2() );
                                 ConstellationStyle style = ConstellationStyle.SingleRing;
-                                ConstellationStyle.ConstellationStyleData data = style.GetData();
+                                ConstellationStyleData data = style.GetData();
                                 ConstellationTemplate template = data.GenerateTemplate( ShipType.HydralDefenseEmplacement, true );
                                 template.PlaceTemplate( firstAISide, firstAIRace, PilotType.None, dock.WorldLocation.ToZenmevelPoint() );
                             }
@@ -710,7 +706,7 @@ namespace Zenmevel.HotM.ExternalVis
                                 dock.AIAttackTarget = true;
 
                                 ConstellationStyle style = ConstellationStyle.SingleRing;
-                                ConstellationStyle.ConstellationStyleData data = style.GetData();
+                                ConstellationStyleData data = style.GetData();
                                 // Outpost constellations are generated with no goodie ship type.
                                 ConstellationTemplate template = data.GenerateTemplate( ShipType.None, true );
                                 template.PlaceTemplate( firstAISide, firstAIRace, PilotType.None, dock.WorldLocation.ToZenmevelPoint(), false );
@@ -831,7 +827,7 @@ namespace Zenmevel.HotM.ExternalVis
                         case ScenarioType.AttackLocalSpyProbes: {
                             // Every race from Acutian up to but not including Malignant is checked
                             // for spy probes at the contract's node.
-                            for ( RaceType race = RaceType.Acutian; race < RaceType.Malignant; race++ )
+                            for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ )
                             {
                                 // The per-race count on the node is the number of probes spawned
                                 // for that race. Zero or below spawns nothing.
@@ -1104,7 +1100,7 @@ namespace Zenmevel.HotM.ExternalVis
                             goodies.Clear();
                             // Hydral tech picks come from every powerup ship type in this enum
                             // range that is allowed to seed randomly.
-                            for ( ShipType potentialPowerup = ShipType.SpyProbe_Acutian; potentialPowerup < ShipType.ComputronCapacitor; potentialPowerup++ )
+                            for ( ShipType potentialPowerup = ShipType.SpyProbe_Acutian; potentialPowerup < ShipType.Length; potentialPowerup++ )
                             {
                                 if ( !potentialPowerup.GetData().IsPowerup ) continue;
                                 if ( potentialPowerup.GetData().NeverSeedsRandomly ) continue;
@@ -1118,7 +1114,7 @@ namespace Zenmevel.HotM.ExternalVis
                     // paired with styles.
                     Configuration.Randomize( goodiesToUse, World.Instance.CombatRandom );
                     ZenmevelRandomDrawBag<ConstellationStyle> styles = new ZenmevelRandomDrawBag<ConstellationStyle>();
-                    for ( ConstellationStyle style = ConstellationStyle.SingleRing; style < ConstellationStyle.Count; style++ )
+                    for ( ConstellationStyle style = ConstellationStyle.SingleRing; style < ConstellationStyle.Length; style++ )
                     {
                         if ( !style.GetData().MayBeRandomlySelected ) continue;
                         styles.AddItem( style, 1 );
@@ -1442,7 +1438,7 @@ namespace Zenmevel.HotM.ExternalVis
                             ZenmevelRandomDrawBag<RaceType> raceBag = new ZenmevelRandomDrawBag<RaceType>();
                             // Splinter candidates are piratical, spacefaring races other than the
                             // node owner.
-                            for ( RaceType type = RaceType.Acutian; type < RaceType.Malignant; type++ )
+                            for ( RaceType type = RaceType.Acutian; type < RaceType.Length; type++ )
                             {
                                 if ( type.GetData().IsNotPiratical
                                      || type.GetData().State.IsNotSpacefaring
@@ -2006,4 +2002,3 @@ namespace Zenmevel.HotM.ExternalVis
             result.PreloadAllImages();
         }
     }
-}

@@ -1,12 +1,7 @@
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.ExternalVis;
 using System.Linq;
 using System;
 
-namespace Zenmevel.HotM.ExternalVis
-{
 	public partial class Game
 	{
 		/// <summary>
@@ -177,7 +172,7 @@ namespace Zenmevel.HotM.ExternalVis
                             // Federation or non-Federation.
                             if (race.CurrentAlliance == AllianceType.Federation)
                                 numberPlayerRaces++;
-                            else if (race.CurrentAlliance != AllianceType.Free)
+                            else if (race.CurrentAlliance != AllianceType.None)
                                 numberSpacefaringNonFederationRaces++;
                         }
                     }
@@ -439,7 +434,7 @@ namespace Zenmevel.HotM.ExternalVis
                             // The sidebar toggles between the advanced node details overlay and
                             // the normal one. Any other current overlay is replaced by advanced
                             // details.
-                            if ( World.Instance.CurrentOverlay == OverlayType.AdvancedNodeDetails ) World.Instance.CurrentOverlay = OverlayType.Normal;
+                            if ( World.Instance.CurrentOverlay == OverlayType.AdvancedNodeDetails ) World.Instance.CurrentOverlay = OverlayType.None;
                             else World.Instance.CurrentOverlay = OverlayType.AdvancedNodeDetails;
                             return true;
                         }, DrawLayer.GUI_ButtonsUnsorted );
@@ -493,4 +488,3 @@ namespace Zenmevel.HotM.ExternalVis
             return toReturn;
         }
 	}
-}

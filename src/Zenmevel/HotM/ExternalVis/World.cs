@@ -1,13 +1,8 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 using UnityEngine;
 
-namespace Zenmevel.HotM.ExternalVis
-{
     public partial class World
     {
         /// <summary>
@@ -19,7 +14,7 @@ namespace Zenmevel.HotM.ExternalVis
         /// </summary>
         private bool DoWorldStepLogic( float effectiveDeltaTime, bool IsFirstLoop )
         {
-            if ( DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light )
+            if ( DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff )
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "World:Prefix" );
             // Textures are unloaded only when no window of the kinds checked is open, so an open
             // window never loses textures it is showing.
@@ -28,7 +23,7 @@ namespace Zenmevel.HotM.ExternalVis
             for (int i = 0; i < Races.Count; i++)
                 Races[i].RecalculatePreCyclePerCycleStuff();
 
-            if(DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if(DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "World:Prefix" );
 
             // Everything after this point advances the simulation, so a paused game still gets the
@@ -37,11 +32,11 @@ namespace Zenmevel.HotM.ExternalVis
                 return false;
 
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "World:DoNodePerStep" );
             for ( int i = 0; i < Instance.AllMetaMapNodes.Count; i++ )
                 Instance.AllMetaMapNodes[i].DoNodePerStep();
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "World:DoNodePerStep" );
 
             // Day-start logic runs at most once per game second. The last-run marker is updated
@@ -52,11 +47,11 @@ namespace Zenmevel.HotM.ExternalVis
                 if (PlayerIsInDispatch)
                     PlayerMustFight_Contract.DoDispatchDayLogic( false );
 
-                if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     ProfilingStopwatchSet.StartRecordingAgainstSample( "World:DoNodeDayStartLogic" );
                 for ( int i = 0; i < Instance.AllMetaMapNodes.Count; i++ )
                     Instance.AllMetaMapNodes[i].DoNodeDayStartLogic();
-                if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "World:DoNodeDayStartLogic" );
 
                 LastGameSecondNewDayLogicWasRun = GetGameSecond();
@@ -78,11 +73,11 @@ namespace Zenmevel.HotM.ExternalVis
             if ( Instance.PlayerTechs[TechType.None] ) //this was added earlier as a sanity check for earlier versions, but which we probably don't really need in the current format 
                 Instance.PlayerTechs[TechType.None] = false;
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "DoNodeStepLogic_PlanetsAndOutposts" );
             for ( int i = 0; i < Instance.AllMetaMapNodes.Count; i++ )
                 Instance.AllMetaMapNodes[i].DoNodeStepLogic_PlanetsAndOutposts( effectiveDeltaTime, IsFirstLoop );
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "DoNodeStepLogic_PlanetsAndOutposts" );
 
             // The multiplier is read once from the player's techs and used for every player-owned
@@ -136,7 +131,7 @@ namespace Zenmevel.HotM.ExternalVis
                 }
             }
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "Advance Race Actions" );
             for ( int i = 0; i < Instance.Races.Count; i++ )
             {
@@ -144,18 +139,18 @@ namespace Zenmevel.HotM.ExternalVis
                 // Races act after planets and outposts have stepped and before fleets move.
                 race.DoRaceStepLogic( effectiveDeltaTime );
             }
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Advance Race Actions" );
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "Move Fleets" );
             for ( int i = 0; i < Instance.AllMetaMapNodes.Count; i++ )
                 Instance.AllMetaMapNodes[i].DoNodeStepLogic_Fleets( effectiveDeltaTime, IsFirstLoop );
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Move Fleets" );
 
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "World: Fleet Cleanup" );
             // Ship lists are cleaned before the destroyed-node checks below, so those checks see
             // current fleet lists.
@@ -195,10 +190,10 @@ namespace Zenmevel.HotM.ExternalVis
                         Instance.RemoveNode(i--);
                 }
             }
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "World: Fleet Cleanup" );
             
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "ShouldBeRemovedWhenContractIDNoLongerPresent" );
             for ( int i = 0; i < Instance.AllMetaMapNodes.Count; i++ )
             {
@@ -210,10 +205,10 @@ namespace Zenmevel.HotM.ExternalVis
                 if ( Instance.FindContractByID( node.ShouldBeRemovedWhenContractIDNoLongerPresent ) == null )
                     Instance.RemoveNode( i-- );
             }
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShouldBeRemovedWhenContractIDNoLongerPresent" );
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "Check for Alliance-esque changes" );
             // Alliance formation, dissolution, win and loss checks, and pirate empire changes all
             // run only outside Invasion_EXP1.
@@ -338,7 +333,7 @@ namespace Zenmevel.HotM.ExternalVis
 
                 //smuggler empire formation - check for whether the smuggler empire already exists
                 bool hasSmugglerEmpireCurrentlyFormed = false;
-                for ( RaceType race = RaceType.None; race < RaceType.ALL; race++ )
+                for ( RaceType race = RaceType.None; race < RaceType.Length; race++ )
                 {
                     if ( RaceTypeExtensionMethods.GetData( race ).State.CurrentAlliance == AllianceType.SmugglerEmpire )
                     {
@@ -352,7 +347,7 @@ namespace Zenmevel.HotM.ExternalVis
                 // The loop stops after the step in which the smuggler empire was newly formed. If
                 // it already existed, every eligible race with at least 100 smugglers joins in
                 // this step.
-                for ( RaceType race = RaceType.None; race < RaceType.ALL && !smugglerEmpireJustFormed; race++ )
+                for ( RaceType race = RaceType.None; race < RaceType.Length && !smugglerEmpireJustFormed; race++ )
                 {
                     switch ( RaceTypeExtensionMethods.GetData(race).State.CurrentAlliance )
                     {
@@ -551,7 +546,7 @@ namespace Zenmevel.HotM.ExternalVis
                         NotificationTypeData.Hook_BadAllianceFormed( AllianceType.FearEmpire, winner.TypeData.Type );
                     }
                 }
-                for ( RaceType race = RaceType.None; race < RaceType.ALL; race++ )
+                for ( RaceType race = RaceType.None; race < RaceType.Length; race++ )
                 {
                     if ( RaceTypeExtensionMethods.GetData(race).State.CurrentAlliance != AllianceType.FearEmpire )
                         continue;
@@ -730,14 +725,14 @@ namespace Zenmevel.HotM.ExternalVis
                     {
                         if ( GetCountOfRacesMeeting( ( state ) =>
                         {
-                            return state.CurrentAlliance == AllianceType.TeamOfSialia;
+                            return state.CurrentAlliance == AllianceType.TrifectaOfSuperiority;
                         } ) < 2 )
                         {
                             HasTOSDissolved = true;
                             DoForRacesMeeting(
                                 ( state ) =>
                                 {
-                                    return state.CurrentAlliance == AllianceType.TeamOfSialia;
+                                    return state.CurrentAlliance == AllianceType.TrifectaOfSuperiority;
                                 },
                                 ( state ) =>
                                 {
@@ -755,14 +750,14 @@ namespace Zenmevel.HotM.ExternalVis
                     {
                         if ( GetCountOfRacesMeeting( ( state ) =>
                         {
-                            return state.CurrentAlliance == AllianceType.SOGP;
+                            return state.CurrentAlliance == AllianceType.SocietyOfGentlepersons;
                         } ) < 2 )
                         {
                             HasSOGPDissolved = true;
                             DoForRacesMeeting(
                                 ( state ) =>
                                 {
-                                    return state.CurrentAlliance == AllianceType.SOGP;
+                                    return state.CurrentAlliance == AllianceType.SocietyOfGentlepersons;
                                 },
                                 ( state ) =>
                                 {
@@ -780,14 +775,14 @@ namespace Zenmevel.HotM.ExternalVis
                     {
                         if ( GetCountOfRacesMeeting( ( state ) =>
                         {
-                            return state.CurrentAlliance == AllianceType.Utopia;
+                            return state.CurrentAlliance == AllianceType.PerfectUtopia;
                         } ) < 1 )
                         {
                             HasUtopiaDissolved = true;
                             DoForRacesMeeting(
                                 ( state ) =>
                                 {
-                                    return state.CurrentAlliance == AllianceType.Utopia;
+                                    return state.CurrentAlliance == AllianceType.PerfectUtopia;
                                 },
                                 ( state ) =>
                                 {
@@ -811,7 +806,7 @@ namespace Zenmevel.HotM.ExternalVis
                     float highestTechOfSecond = 50;
                     RaceType highestRace = RaceType.None;
                     RaceType secondRace = RaceType.None;
-                    for ( RaceType race = RaceType.Acutian; race < RaceType.ALL; race++ )
+                    for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ )
                     {
                         float tech = Instance.GetScienceMultiplier( RaceTypeExtensionMethods.GetData(race).State.ResearchedTechs, race, false );
                         if ( tech > highestTech && RaceTypeExtensionMethods.GetData(race).State.GetIsStillAlive( true ) ) //must not be extinct
@@ -845,7 +840,7 @@ namespace Zenmevel.HotM.ExternalVis
                     }
                 }
                 //and technocracy needs to dissovle too!
-                for (RaceType race = RaceType.None; race < RaceType.ALL; race++ )
+                for (RaceType race = RaceType.None; race < RaceType.Length; race++ )
                 {
                     if ( RaceTypeExtensionMethods.GetData(race).State.CurrentAlliance != AllianceType.Technocracy )
                         continue;
@@ -856,7 +851,7 @@ namespace Zenmevel.HotM.ExternalVis
                     RaceType secondRace = RaceType.None;
                     // This ranking tracks only the leader. The Technocracy race stays only while
                     // it leads the science multiplier and still owns planets.
-                    for ( RaceType otherRace = RaceType.Acutian; otherRace < RaceType.ALL; otherRace++ )
+                    for ( RaceType otherRace = RaceType.Acutian; otherRace < RaceType.Length; otherRace++ )
                     {
                         float tech = Instance.GetScienceMultiplier( RaceTypeExtensionMethods.GetData(otherRace).State.ResearchedTechs, otherRace, false );
                         if ( tech > highestTech && RaceTypeExtensionMethods.GetData(otherRace).State.GetIsStillAlive( true ) ) //must not be extinct
@@ -903,10 +898,10 @@ namespace Zenmevel.HotM.ExternalVis
                 }
             }
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Check for Alliance-esque changes" );
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "Check for intra-alliance tech sharing" );
             for ( int i = 0; i < Instance.Races.Count; i++ )
             {
@@ -961,7 +956,7 @@ namespace Zenmevel.HotM.ExternalVis
                     }
                 }
             }
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Check for intra-alliance tech sharing" );
 
             // A timer value of -1 means no countdown. The countdown starts at 1800 only while no
@@ -983,7 +978,7 @@ namespace Zenmevel.HotM.ExternalVis
                 }
             }
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "Quests" );
             // Quest timers are measured in solar months, with 20 time units per month. For
             // example, delta 40 is 2 months.
@@ -1063,22 +1058,22 @@ namespace Zenmevel.HotM.ExternalVis
                     CurrentQuests.Add( newQuest );
                 }
             }
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Quests" );
 
-            if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+            if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 ProfilingStopwatchSet.StartRecordingAgainstSample( "CheckForModeSpecificVictoryOrLossConditions" );
 
             // Returns true when the mode has its own ending, and the profiling sample is stopped
             // on both paths.
             if ( Instance.GameMode.GetData().CheckForModeSpecificVictoryOrLossConditions() )
             {
-                if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "CheckForModeSpecificVictoryOrLossConditions" );
                 return true; //mode combination has its own ending
             }
 
-                if (DoProfilingLevel >= ConfigurationSet.ProfilingLevelEnum.Light)
+                if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "CheckForModeSpecificVictoryOrLossConditions" );
 
 
@@ -1088,4 +1083,3 @@ namespace Zenmevel.HotM.ExternalVis
             return false;
         }
     }
-}

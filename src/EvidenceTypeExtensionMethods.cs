@@ -1,0 +1,7 @@
+public static class EvidenceTypeExtensionMethods
+{
+    public static EvidenceTypeData GetData( this EvidenceType Type )
+    {
+        return EvidenceTypeData.Lookup[(int)Type];
+    }
+}

@@ -1,0 +1,3 @@
+// Nested types that the code also names unqualified.
+global using CombatSideType = CombatSide.CombatSideType;
+global using CombatSideResult = CombatSide.CombatSideResult;

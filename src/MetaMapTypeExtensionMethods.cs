@@ -1,0 +1,7 @@
+public static class MetaMapTypeExtensionMethods
+{
+    public static MetaMapTypeData GetData( this MetaMapType Type )
+    {
+        return MetaMapTypeData.Lookup[(int)Type];
+    }
+}

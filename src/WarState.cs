@@ -1,0 +1,7 @@
+/// <summary>
+/// How a race stands towards another, as RaceState.GetRelationIndex reports it.
+/// </summary>
+public enum WarState
+{
+    Hostile
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Returns the text shown beside a slider for its selected item.
+/// </summary>
+public delegate string ZenmevelHorizontalSliderItemDelegate<T>( T Item );

@@ -1,0 +1,4 @@
+/// <summary>
+/// Handles submitted text; returning true accepts it.
+/// </summary>
+public delegate bool ZenmevelProcessStringInputDelegate( string Input );
