@@ -602,7 +602,7 @@ public class AdviserWindow : AbstractZenmevelWindow
     public override void DoNonGUIRenderStuff(UnityRenderer R)
     {
         ZenmevelPoint headerPoint = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("Adviser_Header"), headerPoint.X, headerPoint.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18, DrawIn.ScreenUnits);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("Adviser_Header"), headerPoint.X, headerPoint.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuff);
 
         ZenmevelPoint xButtonImagePoint = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
         Game.Instance.EnableStandardCloseButton(R, xButtonImagePoint.X, xButtonImagePoint.Y, (input) =>

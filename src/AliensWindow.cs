@@ -212,7 +212,7 @@ public class AliensWindow : AbstractZenmevelWindow
     private void PopulateData()
     {
         // Clears data rows before rebuilding so repeated calls do not duplicate aliens.
-        this.AliensGrid.ClearRowCellContents( 1 ); //Don't erase the header row
+        this.AliensGrid.ClearRowCellContents( 1, true ); //Don't erase the header row
 
         RaceType relatedRace = GetRelatedRace();
 

@@ -35,14 +35,6 @@ public static class AllianceTypeExtensionMethods
         // Valid only after AllianceTypeData.Initialize; before that this returns null.
         return AllianceTypeData.Lookup[(int)Type];
     }
-
-    /// <summary>
-    /// The name an alliance is stored under in log action data strings: the enum name.
-    /// </summary>
-    public static string ToDataName(this AllianceType Type)
-    {
-        return Type.ToString();
-    }
 }
 public class ZenmevelEnumIndexedArray_AllianceType<T>
 {

@@ -57,6 +57,11 @@ public class AllianceTypeData
     /// The 100000 default effectively turns tech sharing off unless a case lowers it.
     /// </summary>
     public readonly int TechSharingMutualAttitudeThreshold = 100000;
+    /// <summary>
+    /// Divides a race's summed attitude towards the members when it is weighed for joining. No
+    /// case sets it, and at 1 it leaves the sum as it is.
+    /// </summary>
+    public readonly int MustBeAttitude = 1;
 
     public AllianceTypeData(AllianceType Type)
     {

@@ -77,18 +77,18 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             // all rows keep the same column alignment.
             drawMe1 = str1 + "****";
             if (this.SelectedArmada == armada)
-                R.DrawSpriteText(drawMe1, (float) point.X, (float) point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+                R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width;
             drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Name"), (object) armada.PlayerOnly_Name, (object) str1);
-            R.DrawSpriteText(drawMe1, (float) point.X, (float) point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             // Each column advances by at least a fixed minimum width, so short text still keeps
             // the columns lined up from row to row.
             point.X += Math.Max(110, R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
             drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_BasePower"), (object) armada.BasePowerLevel.ToString("#,##0"), (object) str1);
-            R.DrawSpriteText(drawMe1, (float) point.X, (float) point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += Math.Max(90, 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
             drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_EffectivePower"), (object) armada.GetCurrentStrengthForAutoresolve().ToString("#,##0"), (object) str1);
-            R.DrawSpriteText(drawMe1, (float) point.X, (float) point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += Math.Max(140, 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
             MetaMapNode metaMapNode1;
             // For an armada in a fleet node, its location is the node the fleet is docked at.
@@ -154,7 +154,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             // name fills it when there is no location.
             drawMe1 = string.Format(drawMe1, (object) drawMe2);
             drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Mission"), (object) drawMe1, (object) str1);
-            R.DrawSpriteText(drawMe1, (float) point.X, (float) point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += Math.Max(380, R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
             // Only the selected row gets the closing marker. Other rows stop after the mission
             // column.
@@ -162,7 +162,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 return;
             drawMe1 = str1 + "****";
             point.X += 20;
-            R.DrawSpriteText(drawMe1, (float) point.X, (float) point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width;
         }));
         this.AddLabel(20, 10, "");
@@ -376,7 +376,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         if (metaMapNode == null)
             return;
         int startingArmadaPower = RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBasePowerOfNewRaceArmada();
-        string str = string.Format(Language.Current.GetValue("ArmadaCreationPrediction"), (object) startingArmadaPower.ToString("#,##0"), (object) metaMapNode.GetAutoresolveStrengthForBasePowerStationedHere((Armada) null, startingArmadaPower, ShipGroup.Normal).ToString("#,##0"), (object) MetaMapNodeTypeData.GetName(metaMapNode, true, true));
+        string str = string.Format(Language.Current.GetValue("ArmadaCreationPrediction"), (object) startingArmadaPower.ToString("#,##0"), (object) metaMapNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, startingArmadaPower, ShipGroup.Normal).ToString("#,##0"), (object) MetaMapNodeTypeData.GetName(metaMapNode, true, true));
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(str, TooltipLinePriorityType.Normal);
     }
 
@@ -390,9 +390,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         int armadaPowerBefore = this.SelectedArmada.BasePowerLevel + this.SelectedArmada.PlayerOnly_QueuedUpgrades;
         // The strength is computed with a null armada and a given base power, so the prediction is
         // a hypothetical value for this node and does not use the armada's live strength.
-        float strengthBefore = this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((Armada) null, armadaPowerBefore, this.SelectedArmada.IsConsideredShipGroup);
+        float strengthBefore = this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore, this.SelectedArmada.IsConsideredShipGroup);
         int ImprovementSize = Quantity;
-        string str = string.Format(Language.Current.GetValue("ArmadaImprovementPrediction"), (object) ImprovementSize.ToString("#,##0"), (object) armadaPowerBefore.ToString("#,##0"), (object) (armadaPowerBefore + ImprovementSize).ToString("#,##0"), (object) strengthBefore.ToString("#,##0"), (object) this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((Armada) null, armadaPowerBefore + ImprovementSize, this.SelectedArmada.IsConsideredShipGroup).ToString("#,##0"), (object) this.SelectedArmada.PlayerOnly_Name);
+        string str = string.Format(Language.Current.GetValue("ArmadaImprovementPrediction"), (object) ImprovementSize.ToString("#,##0"), (object) armadaPowerBefore.ToString("#,##0"), (object) (armadaPowerBefore + ImprovementSize).ToString("#,##0"), (object) strengthBefore.ToString("#,##0"), (object) this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore + ImprovementSize, this.SelectedArmada.IsConsideredShipGroup).ToString("#,##0"), (object) this.SelectedArmada.PlayerOnly_Name);
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(str, TooltipLinePriorityType.Normal);
     }
 
@@ -613,7 +613,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
     public override void DoNonGUIRenderStuff(UnityRenderer R)
     {
         ZenmevelPoint centerPoint = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("ArmadaManagementWindow_Header"), (float) centerPoint.X, (float) centerPoint.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition) null, global::DrawLayer.GUI_LowestFreestandingStuff);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("ArmadaManagementWindow_Header"), centerPoint.X, centerPoint.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition) null, global::DrawLayer.GUI_LowestFreestandingStuff);
         ZenmevelPoint offsetBasedOn1024X720Display = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
         Game.Instance.EnableStandardCloseButton(R, offsetBasedOn1024X720Display.X, offsetBasedOn1024X720Display.Y, (RawGUIMouseEventHandler) (input =>
         {

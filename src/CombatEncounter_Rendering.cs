@@ -555,7 +555,7 @@ public partial class CombatEncounter
 
                 // Only flagship blips rotate to the ship's heading. The 90-degree offset lines the
                 // sprite art up with angle zero.
-                float angle = layer == DrawLayer.Combat_MinimapBlipsFlagshipBySeries ? (float)Mat.SafeAngleAddDegrees(90, (double)Mat.RadiansToDegrees(flagship.CurrentAngleRadians)) : 0;
+                float angle = layer == DrawLayer.Combat_MinimapBlipsFlagshipBySeries ? (float)Mat.SafeAngleAddDegrees(90, (double)Mat.RadiansToDegrees((float)flagship.CurrentAngleRadians)) : 0;
                 R.DrawImage(image, finalX, finalY, useHSV ? ShaderType.HSV : ShaderType.Normal, angle, 0, DrawFrom.CenterScreen, layer);
             });
 

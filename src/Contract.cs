@@ -80,6 +80,11 @@ public partial class Contract
     public bool IsInfluenceLostWithAllSpacefaring = false;
     public int InfluenceToGainWithEnemiesOfAngered;
     public int InfluenceToLoseWithHonorable;
+    /// <summary>
+    /// The influence factor whose fear wanes when a contract that checks for intimidation is won.
+    /// No line sets it, so it is None. Not saved.
+    /// </summary>
+    public InfluenceFactorType RelatedWinInfluenceFactor = InfluenceFactorType.None;
     // -- end once-upon-a-time fields
 
     public MetaMapNode ParentNode = null;
@@ -99,7 +104,7 @@ public partial class Contract
     /// <summary>
     /// NEVER CALL CLIENT-SIDE
     /// </summary>
-    public static Contract CreateNewOnServerOnly( MetaMapNode ParentNode, ContractType Type, Armada EnemyShip )
+    public static Contract CreateNewOnServerOnly( MetaMapNode ParentNode, ContractType Type, Armada EnemyShip = null )
     {
         // Fresh keys come only from the server, so a client creating one would clash with keys the
         // server hands out.

@@ -294,7 +294,7 @@ public partial class ContractTypeData {
                 World.Instance.DoForRacesMeeting( null, delegate( RaceState state ) {
                     if ( state.CurrentAlliance == AllianceType.Federation ) {
                         madMultCount++;
-                        totalMadMult += raceData.GetMadMultiplierAgainst( state );
+                        totalMadMult += raceData.GetMadMultiplierAgainstRace( state.TypeData.Type, 20 );
                     }
                 } );
                 // The average mad multiplier is taken over Federation members only. When no

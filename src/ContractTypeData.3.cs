@@ -563,13 +563,13 @@ public partial class ContractTypeData
                     if (!(Node.GetTotalMinorityPopulation(MinorityPopulationType.InvadingGroundTroop) > 0))
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_NoGroundInvasionToSupport);
 
-                    // The true flag limits the count to troops that are not the player's. If only
+                    // The race check limits the count to troops that are not the player's. If only
                     // the player's troops are invading, none are found and the contract is
                     // refused.
                     bool foundIt = false;
                     World.Instance.DoForRacesMeeting(null, (test)=>
                     {
-                        if (Node.GetTotalMinorityPopulation(MinorityPopulationType.InvadingGroundTroop, test.TypeData.Type, true) > 0)
+                        if (test.TypeData.Type != World.Instance.PlayerRace && Node.GetTotalMinorityPopulation(test.TypeData.Type, MinorityPopulationType.InvadingGroundTroop) > 0)
                             foundIt = true;
                     });
                     if (foundIt)
@@ -582,7 +582,7 @@ public partial class ContractTypeData
                     bool foundIt = false;
                     World.Instance.DoForRacesMeeting(null, (test) =>
                     {
-                        if (Node.GetTotalMinorityPopulation(MinorityPopulationType.InvadingGroundTroop, test.TypeData.Type, false) > 0)
+                        if (Node.GetTotalMinorityPopulation(test.TypeData.Type, MinorityPopulationType.InvadingGroundTroop) > 0)
                             foundIt = true;
                     });
                     if (!foundIt)
@@ -1425,7 +1425,7 @@ public partial class ContractTypeData
                     int eligibleFound = 0;
                     World.Instance.DoForRacesMeeting(null, (race) =>
                     {
-                        if (race.CanBeTargetOfSubversion)
+                        if (race.GetIsEligibleForBoarineSubvertRelations())
                             eligibleFound++;
                     });
                     // Two eligible races are needed, since subversion acts between a pair.
@@ -1441,7 +1441,7 @@ public partial class ContractTypeData
                     int eligibleFound = 0;
                     World.Instance.DoForRacesMeeting(null, (race) =>
                     {
-                        if (race.CanBeTargetOfEncouragement)
+                        if (race.GetIsEligibleForBoarineEncourageRelations())
                             eligibleFound++;
                     });
                     if (eligibleFound < 2)

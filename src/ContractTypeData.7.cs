@@ -86,7 +86,7 @@ public partial class ContractTypeData
 				// Checks the client's own ability to join a federation, independent of the chosen
 				// race; these reasons therefore appear for every race in the list.
 				ParentNode.Owner.State.GetCanJoinFederation(ret, InfluenceRequired, this.IsDirectPlayerAction);
-				ParentNode.Owner.State.GetCanInviteIntoFederationOrCreateWith(Item.State, ret, InfluenceRequired, FederationCheckKind.Creation);
+				ParentNode.Owner.State.GetCanInviteIntoFederationOrCreateWith(Item.State, ret, InfluenceRequired, FederationCheckKind.Creation, this.IsDirectPlayerAction);
 				break;
 			case ContractType.SubvertRelationsBetweenRaces:
 				if (!Item.State.GetIsStillAlive()) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);
@@ -105,7 +105,7 @@ public partial class ContractTypeData
 				// Unlike the Skylaxian version, this passes no IsDirectPlayerAction argument, and
 				// the federation reasons are added before the dead and invaded ones, so they lead
 				// the list.
-				ParentNode.Owner.State.GetCanInviteIntoFederationOrCreateWith(Item.State, ret, InfluenceRequired, FederationCheckKind.JoinByOtherRaceConvincing);
+				ParentNode.Owner.State.GetCanInviteIntoFederationOrCreateWith(Item.State, ret, InfluenceRequired, FederationCheckKind.JoinByOtherRaceConvincing, this.IsDirectPlayerAction);
 				if (!Item.State.GetIsStillAlive()) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);
 				if (Item.State.IsObscuraInvadedRace || Item.State.IsBetrayalControlledRace) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Obscura);
 				// The inverse of the Andor rule: the Acutian variant accepts only Burlust or
@@ -127,15 +127,13 @@ public partial class ContractTypeData
 				// Both the type check and the reference check below block the client's own race,
 				// so choosing yourself yields CV_UnspecifiedBlocking twice.
 				if (Item.Type == ParentNode.Owner.Type) ret.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
-				// AllowDeadRaces is passed as false explicitly for the aid contracts, whereas most
-				// other cases use the default of GetIsStillAlive.
-				if (!Item.State.GetIsStillAlive(AllowDeadRaces: false)) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);
+				if (!Item.State.GetIsStillAlive(false)) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);
 				if (Item.State.IsObscuraInvadedRace || Item.State.IsBetrayalControlledRace) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Obscura);
 				if (Item == ParentNode.Owner) ret.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
 				break;
 			case ContractType.SendWarshipEngineers:
 				if (Item.Type == ParentNode.Owner.Type) ret.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
-				if (!Item.State.GetIsStillAlive(AllowDeadRaces: false)) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);
+				if (!Item.State.GetIsStillAlive(false)) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);
 				if (Item.State.IsObscuraInvadedRace || Item.State.IsBetrayalControlledRace) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Obscura);
 				if (Item == ParentNode.Owner) ret.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
 				int numRacesIHaveMoreMilitaryThan = Item.State.GetNumberOfRacesIHaveMoreMilitaryThan();
@@ -196,8 +194,8 @@ public partial class ContractTypeData
 				if (Item.State.IsObscuraInvadedRace || Item.State.IsBetrayalControlledRace) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Obscura);
 				if (!World.Instance.GetHasPirateBaseOfRace(Item.Type)) ret.Add(AbilityUseResultType.CV_SmuggleInResistanceFighters_NoPirateBasesOfTargetRace);
 				// The attitude bar applies only while the target still owns planets, counting
-				// hostage worlds; a race with none skips it entirely.
-				if (Item.State.GetNumberOfOwnedPlanets(IncludeHostageWorlds: true) > 0 && Item.State.GetAttitude(ParentNode.Owner.Type) > -75f) ret.Add(AbilityUseResultType.CV_SmuggleInResistanceFighters_TargetAttitudeTowardsClientIsHigherThanNegative75);
+				// destroyed ones; a race with none skips it entirely.
+				if (Item.State.GetNumberOfOwnedPlanets(true) > 0 && Item.State.GetAttitude(ParentNode.Owner.Type) > -75f) ret.Add(AbilityUseResultType.CV_SmuggleInResistanceFighters_TargetAttitudeTowardsClientIsHigherThanNegative75);
 				break;
 			case ContractType.InciteResistance:
 				if (!Item.State.GetIsStillAlive()) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);
@@ -206,14 +204,14 @@ public partial class ContractTypeData
 				// The target qualifies if either expatriates or refugees of its race live on this
 				// node; only both being zero or less blocks it.
 				if (ParentNode.MinorityPopulation[Item.Type][MinorityPopulationType.Expatriate] <= 0 && ParentNode.MinorityPopulation[Item.Type][MinorityPopulationType.Refugee] <= 0) ret.Add(AbilityUseResultType.CV_InciteResistance_NoExpatriateOrRefugeePopulationOfTargetRaceHere);
-				if (Item.State.GetNumberOfOwnedPlanets(IncludeHostageWorlds: true) > 0 && Item.State.GetAttitude(ParentNode.Owner.Type) > -75f) ret.Add(AbilityUseResultType.CV_InciteResistance_TargetAttitudeTowardsClientIsHigherThanNegative75);
+				if (Item.State.GetNumberOfOwnedPlanets(true) > 0 && Item.State.GetAttitude(ParentNode.Owner.Type) > -75f) ret.Add(AbilityUseResultType.CV_InciteResistance_TargetAttitudeTowardsClientIsHigherThanNegative75);
 				break;
 			case ContractType.PrisonBreak:
 				if (!Item.State.GetIsStillAlive()) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);
 				if (Item.State.IsObscuraInvadedRace || Item.State.IsBetrayalControlledRace) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Obscura);
 				if (Item == ParentNode.Owner) ret.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
 				if (ParentNode.MinorityPopulation[Item.Type][MinorityPopulationType.Prisoner] <= 0) ret.Add(AbilityUseResultType.CV_PrisonBreak_NoPrisonerPopulationOfTargetRaceHere);
-				if (Item.State.GetNumberOfOwnedPlanets(IncludeHostageWorlds: true) > 0 && Item.State.GetAttitude(ParentNode.Owner.Type) > 0f) ret.Add(AbilityUseResultType.CV_PrisonBreak_TargetAttitudeTowardsClientIsHigherThan0);
+				if (Item.State.GetNumberOfOwnedPlanets(true) > 0 && Item.State.GetAttitude(ParentNode.Owner.Type) > 0f) ret.Add(AbilityUseResultType.CV_PrisonBreak_TargetAttitudeTowardsClientIsHigherThan0);
 				break;
 			case ContractType.AttackPlanetaryDefensiveArmadasWithHelp:
 				if (!Item.State.GetIsStillAlive()) ret.Add(AbilityUseResultType.CV_RaceChoiceInvalidBecause_Dead);

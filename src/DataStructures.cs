@@ -230,7 +230,7 @@ public struct ZenmevelPoint
         return ZenmevelRectangle.Create( minX, minY, maxX - minX + 1, maxY - minY + 1 );
     }
 
-    public int GetDistanceTo( UnityEngine.Vector2 Other, bool ForbidApproximations )
+    public int GetDistanceTo( UnityEngine.Vector2 Other, bool ForbidApproximations = false )
     {
         // The exact path rounds the vector to whole units first.
         if ( ForbidApproximations )
@@ -238,7 +238,7 @@ public struct ZenmevelPoint
         else
             return Mat.ApproxDistanceBetweenPointsFast( this, FromUnityVector2( Other ), -1 );
     }
-    public int GetDistanceTo( ZenmevelPoint Other, bool ForbidApproximations )
+    public int GetDistanceTo( ZenmevelPoint Other, bool ForbidApproximations = false )
     {
         if ( ForbidApproximations )
             return Mat.DistanceBetweenPoints( this, Other );
@@ -282,14 +282,14 @@ public static class _Vector2ExtensionMethods
     {
         return Mat.GetPointFromCircleCenterD( Origin.ToZenmevelPoint(), distance, angle );
     }
-    public static int GetDistanceTo( this Vector2 Origin, Vector2 Other, bool ForbidApproximations )
+    public static int GetDistanceTo( this Vector2 Origin, Vector2 Other, bool ForbidApproximations = false )
     {
         if ( ForbidApproximations )
             return Mat.DistanceBetweenPoints( Origin.ToZenmevelPoint(), Other.ToZenmevelPoint() );
         else
             return Mat.ApproxDistanceBetweenPointsFast( Origin, Other, -1 );
     }
-    public static int GetDistanceTo( this Vector2 Origin, ZenmevelPoint Other, bool ForbidApproximations )
+    public static int GetDistanceTo( this Vector2 Origin, ZenmevelPoint Other, bool ForbidApproximations = false )
     {
         if ( ForbidApproximations )
             return Mat.DistanceBetweenPoints( Origin.ToZenmevelPoint(), Other );

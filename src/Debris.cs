@@ -215,7 +215,7 @@ public class Debris
             float beamPercentage = 0.1f + ( ( this.EscapePodAbsorptionTime / 0.33f ) * 1f );
             ShotTypeData StandardData = ShotType.CaptureBeam.GetData();
             StandardData.AnimatorToCopy_Friend.UpdateNonSim( Game.Instance.GameDeltaTime );
-            GameImage basisImage_friend = StandardData.AnimatorToCopy_Friend.Image;
+            IGameImage basisImage_friend = StandardData.AnimatorToCopy_Friend.Image;
             {
                 Shot.DrawBeam( R, World.Instance.CurrentCombat.PlayerShip.WorldLocation,
                 this.WorldLocation,

@@ -12,7 +12,7 @@ public class DelayedSpriteText
     /// </summary>
     public static DelayedSpriteText GetNextFree( DrawLayer Layer )
     {
-        DelayedDrawList list = DelayedRenderer.listsByDrawLayer[ (int)Layer ];
+        DrawLayerData list = DelayedRenderer.listsByDrawLayer[ (int)Layer ];
         return list.GetNextFreeDelayedSpriteText();
     }
 

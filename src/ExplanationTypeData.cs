@@ -135,7 +135,7 @@ public class ExplanationTypeData
             World.Instance.AlreadyExplained.Add( Type );
             // Records when it was first shown; ExplanationTypeLogEntry reads this back to place
             // the entry in the log.
-            World.Instance.ExplanationTypes_SolarMonthExplained[(int)Type] = World.Instance.SolarMonths;
+            World.Instance.ExplanationTypes_SolarMonthExplained[(int)Type] = (float)World.Instance.SolarMonths;
 
                 // Under these conducts the explanation is still marked as shown, but no popup
                 // appears.

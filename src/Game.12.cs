@@ -63,7 +63,7 @@ public partial class Game
                 // Trial mode is decided by whether this single image file exists. Removing or
                 // renaming that file puts the base game into trial mode.
                 if ( !File.Exists( Configuration.CurrentDirectory + "/Images/Misc/Actions/BoarineRegentDiesFromAssassination.png" ) )
-                    Game.IsTrialModeBaseGame = true;
+                    Game.Instance.IsTrialModeBaseGame = true;
                 break;
             #endregion
             #region 2

@@ -281,7 +281,7 @@ public partial class Game {
             ButtonTogglePlanetSidebar.UnscaledBufferY = 2;
             ButtonTogglePlanetSidebar.AnchorToCorner = true;
 
-            var imgTogglePlanetOverlay = World.Instance.DisplayingExtraSolarMapData ? GameImage.Create( "TogglePlanetOverlayButton_Pressed" ) : GameImage.Create( "TogglePlanetOverlayButton" );
+            var imgTogglePlanetOverlay = Game.Instance.DisplayingExtraSolarMapData ? GameImage.Create( "TogglePlanetOverlayButton_Pressed" ) : GameImage.Create( "TogglePlanetOverlayButton" );
 
             var ButtonToggleExtraSolarData = GUIElement.Create( this, "ButtonToggleExtraSolarData", imgTogglePlanetOverlay,
                 delegate( ZenmevelMouseInput input )
@@ -292,8 +292,6 @@ public partial class Game {
 
                     if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
                         return true;
-                    // This flips the Game flag, whereas the image above was chosen from the World
-                    // flag.
                     Game.Instance.DisplayingExtraSolarMapData = !Game.Instance.DisplayingExtraSolarMapData;
 
                     return true;

@@ -193,7 +193,7 @@
 
                 this.Helper_AddNonSystemButton( R, menuX, menuY, 42, 20, 44, 30, imgMenuMetamap, ColorMath.White, delegate( ZenmevelMouseInput input ) {
                     Game.Instance.ButtonImageToDrawTwice = imgMenuMetamap;
-                    Game.Instance.SolarMapTooltipTextForStandardAnchoring = this.GetButtonTooltip_Menu();
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring = Game.GetButtonTooltip_Menu();
                     if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent ) return true;
                         EscapeMenu.Instance.Show();
                     return true;
@@ -205,7 +205,7 @@
                     GameImage pauseButtonImage = World.Instance.IsSimulationPaused ? imgPause_Actve : imgPause;
                     this.Helper_AddNonSystemButton( R, menuX, menuY, 42, 20, 44, 30, pauseButtonImage, ColorMath.White, delegate( ZenmevelMouseInput input ) {
                         Game.Instance.ButtonImageToDrawTwice = pauseButtonImage;
-                        Game.Instance.SolarMapTooltipTextForStandardAnchoring = this.GetButtonTooltip_Pause( true );
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring = Game.GetButtonTooltip_Pause( true );
                         if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent ) return true;
                         Game.Instance.DoPauseButtonLogic();
                         return true;
@@ -225,7 +225,7 @@
                     GameImage ffButtonImage = World.Instance.SimulationSpeedSetByPlayer == 5f ? imgFF_Active : imgFF;
                     this.Helper_AddNonSystemButton( R, menuX, menuY, 42, 20, 44, 30, ffButtonImage, ColorMath.White, delegate( ZenmevelMouseInput input ) {
                         Game.Instance.ButtonImageToDrawTwice = ffButtonImage;
-                        Game.Instance.SolarMapTooltipTextForStandardAnchoring = this.GetButtonTooltip_FastForward( true );
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring = Game.GetButtonTooltip_FastForward( true );
                         if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent ) return true;
                         Game.Instance.DoFastForwardButtonLogic_SolarMap(true);
                         return true;
@@ -237,7 +237,7 @@
                         GameImage ff2ButtonImage = World.Instance.SimulationSpeedSetByPlayer == 80f ? imgFF2_Active : imgFF2;
                         this.Helper_AddNonSystemButton( R, menuX, menuY, 42, 20, 44, 30, ff2ButtonImage, ColorMath.White, delegate( ZenmevelMouseInput input ) {
                             Game.Instance.ButtonImageToDrawTwice = ff2ButtonImage;
-                            Game.Instance.SolarMapTooltipTextForStandardAnchoring = this.GetButtonTooltip_UltraFastForward( true );
+                            Game.Instance.SolarMapTooltipTextForStandardAnchoring = Game.GetButtonTooltip_UltraFastForward( true );
                             if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent ) return true;
                             Game.Instance.DoSuperFastForwardButtonLogic_SolarMap(true);
                             return true;

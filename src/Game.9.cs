@@ -233,21 +233,21 @@ public partial class Game
             
             for ( int i = 0; i < numberOfLoopsToRun; i++)
             {
-                if ( World.DoProfilingLevel >= 1 )
+                if ( (int)World.DoProfilingLevel >= 1 )
                     World.ProfilingStopwatchSet.StartRecordingAgainstSample( "simStep" );
                 World.Instance.GeneralPerLoopCleanupOnAllMachines();
                 // A true result aborts the frame straight away. The per-turn handling and dispatch
                 // checks for this loop are then skipped.
                 if (World.Instance.ProcessSimStepOnPrimaryMachineOnly(i) )
                 {
-                    if ( World.DoProfilingLevel >= 1 )
+                    if ( (int)World.DoProfilingLevel >= 1 )
                         World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "simStep" );
                     SimStepTimer.Stop();
                     SimStepTimer.Reset();
                     return true;
                 }
                 World.Instance.HandlePrimarySimPerTurnStuff( i );
-                if ( World.DoProfilingLevel >= 1 )
+                if ( (int)World.DoProfilingLevel >= 1 )
                     World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "simStep" );
                 // These checks only run if the player was already in dispatch at frame start. A
                 // dispatch that begins mid-frame is not checked until the next frame.

@@ -353,14 +353,14 @@ public class MainCameraLogic : MonoBehaviour
     {
         ZenmevelMainCameraImplementations.MainUpdateLogic();
 
-        if ((int)World.DoProfilingLevel >= (int)ProfilingType.BasicLevel)
+        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.BasicPerStepStuff)
         {
             World.ProfilingStopwatchSet.StartRecordingAgainstSample("ActuallyRender");
         }
 
         ActuallyRender();
         
-        if ((int)World.DoProfilingLevel >= (int)ProfilingType.BasicLevel)
+        if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.BasicPerStepStuff)
         {
             World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ActuallyRender");
         }

@@ -50,11 +50,11 @@ public partial class MetaMapNode {
             !World.Instance.PlayerMustFight_Contract.DispatchHasBeenCancelled ) {
             Popup.Instance.Show(
                 Language.Current.GetValue("DispatchCancelledFromPlanetOwnershipChange_Header"),
-                Language.Current.GetValue("DispatchCancelledFromPlanetOwnershipChange_Body"));
+                Language.Current.GetValue("DispatchCancelledFromPlanetOwnershipChange_Body"), false, OptOutType.None);
             // The cancelled flag is set before completion so this block does not run twice for the
             // same contract.
             World.Instance.PlayerMustFight_Contract.DispatchHasBeenCancelled = true;
-            World.Instance.PlayerMustFight_Contract.DoCompletionLogic(ContractConclusionType.OverButInconclusive);
+            World.Instance.PlayerMustFight_Contract.DoCompletionLogic(ContractConclusionType.OverButInconclusive, false, false, ConsequenceType.None);
             World.Instance.PlayerMustFight_Contract.ParentNode.Contracts.Remove(World.Instance.PlayerMustFight_Contract);
             World.Instance.ClearMustFightNodeAndContract(false, "(Owner Switch)");
         }
@@ -95,9 +95,9 @@ public partial class MetaMapNode {
             }
             // Each racial leader is disposed of only when one is present here. The new owner's
             // leaders are installed further down.
-            if ( HiveQueen != null  ) DoHiveQueenDeathLogic();
+            if ( HiveQueen != null  ) DoHiveQueenDeathLogic(false, false);
             if (Spokespeltian != null) DoSpokespeltianDeathLogic();
-            if (BoarineRegent != null) DoBoarineRegentDeathLogic();
+            if (BoarineRegent != null) DoBoarineRegentDeathLogic(false, false);
             if (BurlustWarlords.Count > 0) DoBurlustWarlordTrioDeathLogic();
             if ( this.AcutianCEOs.Count > 0 ) DoAcutianCEOTrioDeathLogic();
             if ( oldOwner.Type != RaceType.None ) {
@@ -162,7 +162,7 @@ public partial class MetaMapNode {
             if ( this.CurrentDisease != DiseaseType.None ) {
                 this.CurrentDisease.GetData().DoDiseaseEndLogic( this );
             }
-            if ( this.CurrentEvent != null ) this.EndCurrentEvent();
+            if ( this.CurrentEvent != null ) this.EndCurrentEvent(false);
 
             // Leaders are only installed for a race acting on its own, not one under Obscura or
             // betrayal control.
@@ -281,7 +281,7 @@ public partial class MetaMapNode {
             this.MonthsUntilNextRogueAsteroidOrThoraxianHunter = 0;
 
             if ( !oldOwner.State.GetIsStillAlive( false ) ) {
-                    RacialBleat bleat = RacialBleat.Create( BleatType.RaceWipesOutAnother, Owner.Type );
+                    RacialBleat bleat = RacialBleat.Create( BleatType.RaceWipesOutAnother, Owner.Type, this );
                     bleat.RelatedRace = oldOwner.Type;
                     World.Instance.AddNewBleat( bleat );
             }
@@ -526,7 +526,7 @@ public partial class MetaMapNode {
     public void IncreaseInfectedCount( float amountToAdd ) {
         // No new infection happens while the owner is protected from the current disease.
         if ( this.Owner.State.GetIsCurrentlySafeFromThisDisease( this.CurrentDisease ) ) return; //quarantine in place
-        float NotInfected = GetTotalPopulation() - Stockpile[ StockpileItemType.InfectedPopulation ];
+        float NotInfected = GetTotalPopulation( false ) - Stockpile[ StockpileItemType.InfectedPopulation ];
         // Infection cannot exceed the uninfected population.
         if ( amountToAdd > NotInfected ) amountToAdd = NotInfected;
         Stockpile[ StockpileItemType.InfectedPopulation ] += amountToAdd;
@@ -553,7 +553,7 @@ public partial class MetaMapNode {
     /// out of 200 gives 0.25, or 0.1 when capped.
     /// </summary>
     public float GetInfectionMagnitude( bool CapAt10Percent ) {
-        int total = GetTotalPopulation();
+        int total = GetTotalPopulation( false );
         if ( total <= 0 ) return 0;
         float retVal = Stockpile[ StockpileItemType.InfectedPopulation ] / total;
         if ( retVal < 0 ) retVal = 0;
@@ -622,17 +622,17 @@ public partial class MetaMapNode {
             check < NodeBuildingType.Length ; check++ ) {
             if ( !check.GetData().GetIsValidFor( this, IsForRandomBuildingConstruction, false,
                 IsForPlayerAssistance ) ) continue;
-            this.eligibleBuildingTypes.Add( check );
+            MetaMapNode.eligibleBuildingTypes.Add( check );
             if ( bestPriorityAvailable < check.GetData().Priority )
                 bestPriorityAvailable = check.GetData().Priority;
         }
         if ( eligibleBuildingTypes.Count <= 0 ) return NodeBuildingType.None;
         //remove all ones below that threshold
-        for ( int i = 0 ; i < this.eligibleBuildingTypes.Count ; i++ )
+        for ( int i = 0 ; i < MetaMapNode.eligibleBuildingTypes.Count ; i++ )
             if ( eligibleBuildingTypes[ i ].GetData().Priority < bestPriorityAvailable )
                 eligibleBuildingTypes.RemoveAt( i-- );
 
-        return this.eligibleBuildingTypes[ Configuration.PermanentRandom.Next( 0, this.eligibleBuildingTypes.Count ) ];
+        return MetaMapNode.eligibleBuildingTypes[ Configuration.PermanentRandom.Next( 0, MetaMapNode.eligibleBuildingTypes.Count ) ];
     }
 
     /// <summary>
@@ -647,10 +647,10 @@ public partial class MetaMapNode {
             if ( check.GetData().NotEligibleForAIInitiatedPaidConstruction ) continue;
             if ( check.GetData().ResourceTypeRequiredForPaidConstruction != Resource ) continue;
             if ( !check.GetData().GetIsValidFor( this, false, false, IsForPlayerAssistance ) ) continue;
-            this.eligibleBuildingTypes.Add( check );
+            MetaMapNode.eligibleBuildingTypes.Add( check );
         }
         if ( eligibleBuildingTypes.Count <= 0 ) return NodeBuildingType.None;
-        return this.eligibleBuildingTypes[ Configuration.PermanentRandom.Next( 0, this.eligibleBuildingTypes.Count ) ];
+        return MetaMapNode.eligibleBuildingTypes[ Configuration.PermanentRandom.Next( 0, MetaMapNode.eligibleBuildingTypes.Count ) ];
     }
 
     /// <summary>
@@ -661,15 +661,15 @@ public partial class MetaMapNode {
         eligibleBuildingTypes.Clear();
         for ( AcutianIndustryType industryCheck = AcutianIndustryType.Transportation ;
             industryCheck < AcutianIndustryType.Length ; industryCheck++ ) {
-            this.tempStatic_GetAcutianIndustryBuildingToBuild.Clear();
+            MetaMapNode.tempStatic_GetAcutianIndustryBuildingToBuild.Clear();
             for ( NodeBuildingType check = NodeBuildingType.SolarShield ;
                 check < NodeBuildingType.Length ; check++ ) {
                 if ( check.GetData().RelatedAcutianIndustry != industryCheck ) continue;
-                this.tempStatic_GetAcutianIndustryBuildingToBuild.Add( check );
+                MetaMapNode.tempStatic_GetAcutianIndustryBuildingToBuild.Add( check );
             }
             if ( tempStatic_GetAcutianIndustryBuildingToBuild.Count <= 0 ) continue;
             //if we don't have an owner with a stake in that industry, give you a small chance of getting it anyway
-            this.eligibleBuildingTypes.Add( tempStatic_GetAcutianIndustryBuildingToBuild[
+            MetaMapNode.eligibleBuildingTypes.Add( tempStatic_GetAcutianIndustryBuildingToBuild[
                 Configuration.PermanentRandom.Next( 0,
                 tempStatic_GetAcutianIndustryBuildingToBuild.Count )
             ] );
@@ -678,7 +678,7 @@ public partial class MetaMapNode {
                 if ( this.AcutianCEOs[ i ].AcutianCEOIndustry != industryCheck ) continue;
                 eligibleBuildingTypes.Add( tempStatic_GetAcutianIndustryBuildingToBuild[
                     Configuration.PermanentRandom.Next( 0,
-                    this.tempStatic_GetAcutianIndustryBuildingToBuild.Count )
+                    MetaMapNode.tempStatic_GetAcutianIndustryBuildingToBuild.Count )
                 ] );
             }
         }
@@ -698,7 +698,7 @@ public partial class MetaMapNode {
         RecentBuildingDestructions.Add( Pair<NodeBuildingType, float>.Create( buildingType, (float)World.Instance.SolarMonths ) );
         buildingType.GetData().DoSabotageConsequences( this, true, false, Quantity );
         this.Owner.State.RecalculatePreCyclePerCycleStuff();
-        this.Owner.State.RecalculateHullAndShieldMultipliers();
+        this.Owner.State.RecalculateHullAndShieldMultipliers( false );
     }
 
     public delegate ProcessorDelegateReturnType TradeRouteProcessorDelegate( TradeRoute route,

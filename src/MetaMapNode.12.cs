@@ -20,15 +20,15 @@ public partial class MetaMapNode {
 
     public void DoColonizeMoon(bool DoPredictionOnly) {
         if (!DoPredictionOnly) {
-            this.tempList_DoColonizeMoon.Clear();
+            MetaMapNode.tempList_DoColonizeMoon.Clear();
             for (PlanetRawResourceType mineable = PlanetRawResourceType.Cesium; mineable < PlanetRawResourceType.Length; ++mineable) {
-                this.tempList_DoColonizeMoon.Add(mineable);
+                MetaMapNode.tempList_DoColonizeMoon.Add(mineable);
             }
-            if (this.tempList_DoColonizeMoon.Count <= 0) {
+            if (MetaMapNode.tempList_DoColonizeMoon.Count <= 0) {
                 return;
             }
             // The upper bound of Next is exclusive, so every index in the list can be picked.
-            PlanetRawResourceType Resource = this.tempList_DoColonizeMoon[Configuration.PermanentRandom.Next(0, this.tempList_DoColonizeMoon.Count)];
+            PlanetRawResourceType Resource = MetaMapNode.tempList_DoColonizeMoon[Configuration.PermanentRandom.Next(0, MetaMapNode.tempList_DoColonizeMoon.Count)];
             this.ColonizedMoonsForResources[Resource]++;
             // The uncolonised moon stock is lowered only when at least one is left, so it never
             // drops below zero, while colonisation still goes ahead.

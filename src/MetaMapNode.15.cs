@@ -102,30 +102,6 @@ public partial class MetaMapNode {
     }
 
     /// <summary>
-    /// Whether a measure of this planet is below, at or above its neutral point. Happiness is the
-    /// planet's wellbeing (neutral at 0.5), Compatibility is how well its owner suits it (neutral at
-    /// 0), and any other bar is that RCI bar's own value (neutral at 0). Each is judged on this
-    /// planet alone, whatever the impact asked for.
-    /// </summary>
-    public RCILevel GetRCILevel( RCIBarType Bar, RCIImpact Impact ) {
-        float value;
-        switch ( Bar ) {
-            case RCIBarType.Happiness:
-                value = this.GetWellbeingMultiplier() - 0.5f;
-                break;
-            case RCIBarType.Compatibility:
-                value = this.Owner.State.GetCompatibilityFor( this );
-                break;
-            default:
-                value = this.doNotDirectlyReference_RCIValues[Bar];
-                break;
-        }
-        if ( value < 0 ) return RCILevel.Negative;
-        if ( value > 0 ) return RCILevel.Positive;
-        return RCILevel.Neutral;
-    }
-
-    /// <summary>
     /// Splits the planet's population by mood from its wellbeing. At the neutral wellbeing of 0.5
     /// everyone is flat; each point of wellbeing above it makes twice that share happy, and each
     /// point below makes twice that share mad. For example, 1000 people at 0.7 give 400 happy and

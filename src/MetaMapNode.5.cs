@@ -317,7 +317,7 @@ public partial class MetaMapNode
             }
             else
             {
-                if (World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Orbital Bombardment");
+                if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Orbital Bombardment");
                 double rawStrength = this.GetOrbitalBombardmentStrength();
                 double divisor = World.Instance.DifficultyStrategic.AutoresolveRateOfChangeDivisor_Bombing;
                 // Scales by the difficulty divisor and the race's bombing speed, then by the
@@ -339,7 +339,7 @@ public partial class MetaMapNode
                                                                .Add(Environment.NewLine).Add("orbitalBombardmentStrength /= resistance = ").Add(orbitalBombardmentStrength.ToString());
                 }
                 Target.Autoresolve_TakePartialPopulationDamageFromOrbitalBombardment(orbitalBombardmentStrength, this);
-                if (World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Orbital Bombardment");
+                if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Orbital Bombardment");
             }
 
             if (Target.GetTotalPopulation(false) <= 1 && !this.Owner.WillNotCapturePlanets)
@@ -505,7 +505,7 @@ public partial class MetaMapNode
                     // costs one personnel transport from the planet with the most soldiers.
                     int maxNumberOfInvadersHere = CurrentlyUnderGroundInvasiontBy_ArmadaCount[AttackingRace] * 10;
                     int numberNeeded = maxNumberOfInvadersHere - this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop];
-                    if (World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Troop/Transport Supply");
+                    if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Troop/Transport Supply");
                     for (; this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] < maxNumberOfInvadersHere; this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] += 1)
                     {
                         MetaMapNode bestPlanetToDrawFrom = null;
@@ -536,7 +536,7 @@ public partial class MetaMapNode
                             break;
                         }
                     }
-                    if (World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Troop/Transport Supply");
+                    if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Troop/Transport Supply");
                 }
             }
             if (this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] > 0) {
@@ -560,7 +560,7 @@ public partial class MetaMapNode
                                                         .Add(" (owner=").Add(this.Owner.Type.ToString())
                                                         .Add(") by attacker ").Add(AttackingRace.ToString());
             }
-            if (World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Ground Invasion");
+            if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Ground Invasion");
             if (this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] > 0)
             {
                 this.SolarDateOfLastGroundAttack = (float)World.Instance.SolarMonths;
@@ -658,7 +658,7 @@ public partial class MetaMapNode
                 planetFlipped = true;
             }
 
-            if (World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Ground Invasion");
+            if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Ground Invasion");
             if (Logging)
             {
                 loggingBuffer.Add(Environment.NewLine).Add("done checking ground attack, planetFlipped = ").Add(planetFlipped);

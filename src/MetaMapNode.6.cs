@@ -3,6 +3,11 @@ using System;
 
 public partial class MetaMapNode {
 	
+	public float GetRCIImpact(RCIBarType Bar, RCIImpact Impact){
+		RCIImpactResult ignored;
+		return GetRCIImpact(Bar, Impact, NodeEventType.None, out ignored);
+	}
+	
 	/// <summary>
 	/// Maps one RCI bar of this node to the value of one impact, and reports through ImpactResult
 	/// whether the caller should add it, multiply by it, or read it as a yes/no switch.

@@ -103,30 +103,30 @@ public class MetaMapNodeTypeData
                 IsAssaultFleet = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
                 AutomaticallyBombardsHostilePlanets = true;
-                CombatSideType = global::CombatSideType.MainGovernment;
+                CombatSideType = CombatSide.CombatSideType.MainGovernment;
                 break;
             case MetaMapNodeType.SkirmisherFleet:
                 IsFleetNode = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
-                CombatSideType = global::CombatSideType.MainGovernment;
+                CombatSideType = CombatSide.CombatSideType.MainGovernment;
                 break;
             case MetaMapNodeType.OutpostBuildingFleet:
                 IsFleetNode = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
-                CombatSideType = global::CombatSideType.MainGovernment;
+                CombatSideType = CombatSide.CombatSideType.MainGovernment;
                 break;
             case MetaMapNodeType.TradeFleet:
                 IsFleetNode = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
                 ShouldBeRemovedIfNoDestination = true;
-                CombatSideType = global::CombatSideType.MainGovernment;
+                CombatSideType = CombatSide.CombatSideType.MainGovernment;
                 break;
             case MetaMapNodeType.PirateFleet:
                 IsFleetNode = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
                 IsRogueFleet = true;
                 IsPirateFleet = true;
-                CombatSideType = global::CombatSideType.Pirates;
+                CombatSideType = CombatSide.CombatSideType.Pirates;
                 this.ExteriorImage = Game.Instance.LoadImage("OutpostPortraits/PirateBaseExterior", 1920, CompressionType.AlwaysCompressed, UnityEngine.TextureWrapMode.Clamp);
                 break;
             case MetaMapNodeType.PirateBaseFleet:
@@ -134,7 +134,7 @@ public class MetaMapNodeTypeData
                 ShouldBeRemovedIfNoDefenseShips = true;
                 IsRogueFleet = true;
                 IsPirateFleet = true;
-                CombatSideType = global::CombatSideType.Pirates;
+                CombatSideType = CombatSide.CombatSideType.Pirates;
                 this.ExteriorImage = Game.Instance.LoadImage("OutpostPortraits/PirateBaseExterior", 1920, CompressionType.AlwaysCompressed, UnityEngine.TextureWrapMode.Clamp);
                 break;
             case MetaMapNodeType.PirateSalvageFleet:
@@ -142,7 +142,7 @@ public class MetaMapNodeTypeData
                 ShouldBeRemovedIfNoDefenseShips = true;
                 IsRogueFleet = true;
                 IsPirateFleet = true;
-                CombatSideType = global::CombatSideType.Pirates;
+                CombatSideType = CombatSide.CombatSideType.Pirates;
                 this.ExteriorImage = Game.Instance.LoadImage("OutpostPortraits/PirateBaseExterior", 1920, CompressionType.AlwaysCompressed, UnityEngine.TextureWrapMode.Clamp);
                 break;
             case MetaMapNodeType.PlanetCracker:
@@ -153,13 +153,13 @@ public class MetaMapNodeTypeData
                 IsFleetNode = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
                 IsRogueFleet = true;
-                CombatSideType = global::CombatSideType.AFA;
+                CombatSideType = CombatSide.CombatSideType.AFA;
                 break;
             case MetaMapNodeType.AssassinFleet:
                 IsFleetNode = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
                 IsRogueFleet = true;
-                CombatSideType = global::CombatSideType.Assassins;
+                CombatSideType = CombatSide.CombatSideType.Assassins;
                 break;
             case MetaMapNodeType.RacialHomeworld:
                 IncludeImage = false;
@@ -232,7 +232,7 @@ public class MetaMapNodeTypeData
                 IsFleetNode = true;
                 ShouldBeRemovedIfNoDefenseShips = true;
                 IsRogueFleet = true;
-                CombatSideType = global::CombatSideType.MainGovernment;
+                CombatSideType = CombatSide.CombatSideType.MainGovernment;
                 break;
             default:
                 throw new Exception("MetaMapNodeTypeData.ctor: no switch case defined for Type '" + this.Type + "'!");

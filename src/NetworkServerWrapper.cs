@@ -238,7 +238,7 @@ public sealed class NetworkServerWrapper
 					if (ex2.Message.Contains("Only one usage of each socket address") || ex2.Message.Contains("already in use"))
 					{
 						ShutDown(IsClosingApplication: false);
-						Popup.Instance.Show(Language.Current.GetValue("err_HostInitT"), string.Format(Language.Current.GetValue("err_HostInit1"), Game.Instance.GameSettings.NetworkPort), IsOnlyOKButtonCentered: false, OptOutType.None, delegate
+						Popup.Instance.Show(Language.Current.GetValue("err_HostInitT"), string.Format(Language.Current.GetValue("err_HostInit1"), Game.Instance.GameSettings.NetworkPort), false, OptOutType.None, delegate
 						{
 						});
 						return;

@@ -2178,7 +2178,7 @@ public class NodeBuildingTypeData
     /// </summary>
     public void DoSabotageConsequences(MetaMapNode Node, bool FromPlayerSabotage, bool DoPredictionOnly, int Quantity)
     {
-        Node.LastDateSabotaged = World.Instance.SolarMonths;
+        Node.LastDateSabotaged = (float)World.Instance.SolarMonths;
         // Influence changes apply only to player sabotage. RCI losses further down apply to every
         // kind of sabotage.
         if (FromPlayerSabotage)

@@ -75,7 +75,7 @@ public class Notification
         }
         // Stamped with the current world month, so the sidebar can order or age notices by game
         // time.
-        toReturn.SolarMonth = World.Instance.SolarMonths;
+        toReturn.SolarMonth = (float)World.Instance.SolarMonths;
 
         toReturn.HueShift = ActingRace.GetData().ShipHueShift;
         toReturn.IconImageName = Action.TypeData.NotificationIcon.TextureLookupName;
@@ -105,7 +105,7 @@ public class Notification
         // Expects a localized format string with a {0} slot for the coloured owner name.
         toReturn.Description = string.Format( Language.Current.GetValue( "EventLocationOwner" ), EventLocation.Owner.ColorHex + EventLocation.Owner.NamePlural ) + "\n";
         toReturn.Description += Event.GetFormattedDescription();
-        toReturn.SolarMonth = World.Instance.SolarMonths;
+        toReturn.SolarMonth = (float)World.Instance.SolarMonths;
 
         toReturn.HueShift = EventLocation.Owner.ShipHueShift;
         toReturn.IconImageName = Event.Type.GetData().NotificationIcon.TextureLookupName;

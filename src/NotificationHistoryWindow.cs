@@ -95,7 +95,7 @@ public class NotificationHistoryWindow : AbstractZenmevelWindow
                     }
                 }
                 else
-                    Popup.Instance.Show(ClickedItem.Name, ClickedItem.Description + "\n\n[#999999]" + Configuration.GetStringForSolarMonths(ClickedItem.SolarMonth, true), false);
+                    Popup.Instance.Show(ClickedItem.Name, ClickedItem.Description + "\n\n[#999999]" + Configuration.GetStringForSolarMonths(ClickedItem.SolarMonth, true), false, OptOutType.None);
             },
             delegate (Notification Item) //mouse over
             {
@@ -324,7 +324,7 @@ public class NotificationHistoryWindow : AbstractZenmevelWindow
 
         // Positions are given on a 1024x720 layout and mapped to the actual screen.
         ZenmevelPoint offset = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("NotificationHistoryWindow_Header"), offset.X, offset.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("NotificationHistoryWindow_Header"), offset.X, offset.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuff);
 
         ZenmevelPoint point = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
         Game.Instance.EnableStandardCloseButton(R, point.X, point.Y, delegate (ZenmevelMouseInput input)
@@ -361,7 +361,7 @@ public class NotificationHistoryWindow : AbstractZenmevelWindow
         });
 
         ZenmevelPoint note = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 690);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("NotificationHistoryWindow_Note"), note.X, note.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("NotificationHistoryWindow_Note"), note.X, note.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuff);
     }
     #endregion //Instance methods
 }

@@ -169,7 +169,7 @@ public class PlayerProfile
         }
         if ( PlayerProfileCreationIsFromALaterVersion )
         {
-            Popup.Instance.Show( "", String.Format( Language.Current.GetValue( "CannotLoadLaterVersionProfile" ) + "\n\n" + CreationVersionAsString, CreationVersionAsString, Game.GameVersionString ), false );
+            Popup.Instance.Show( "", String.Format( Language.Current.GetValue( "CannotLoadLaterVersionProfile" ) + "\n\n" + CreationVersionAsString, CreationVersionAsString, Game.GameVersionString ), false, OptOutType.None );
             return null;
         }
         PlayerProfileSerializationVersion ProfileVersion = (PlayerProfileSerializationVersion)InputBuffer.ReadInt32();

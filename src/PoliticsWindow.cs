@@ -363,8 +363,8 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 string skylaxianSpeaker = "";
                 if (World.Instance.SkylaxianSpeakerForTheSenate != null)
                     skylaxianSpeaker = World.Instance.SkylaxianSpeakerForTheSenate.Name;
-                int wholeMonthsPhased = Mathf.FloorToInt(World.Instance.SolarMonths);
-                float partialMonthsPhased = World.Instance.SolarMonths - wholeMonthsPhased;
+                int wholeMonthsPhased = Mathf.FloorToInt((float)World.Instance.SolarMonths);
+                float partialMonthsPhased = (float)(World.Instance.SolarMonths - wholeMonthsPhased);
                 // Worked example: at SolarMonths 47.25, whole is 47 and the remainder is 17, so
                 // this gives 30 - 17 = 13 before the partial month is taken off.
                 float monthsUntilNextElection = (30 - (wholeMonthsPhased % 30));
@@ -389,8 +389,8 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 string parliamentTitle = "";
                 if (World.Instance.AndorRulingParty != AndorPartyType.None)
                     parliamentTitle = Language.Current.GetValue("AndorPartyType_" + World.Instance.AndorRulingParty);
-                int wholeMonthsPhasedAndor = Mathf.FloorToInt(World.Instance.SolarMonths);
-                float partialMonthsPhasedAndor = World.Instance.SolarMonths - wholeMonthsPhasedAndor;
+                int wholeMonthsPhasedAndor = Mathf.FloorToInt((float)World.Instance.SolarMonths);
+                float partialMonthsPhasedAndor = (float)(World.Instance.SolarMonths - wholeMonthsPhasedAndor);
                 // This is the same arithmetic as the Skylaxian election but on a 60 month cycle.
                 // At SolarMonths 47.25 it gives 60 - 47 - 0.25 = 12.75 months.
                 float monthsUntilNextElectionAndor = (60 - (wholeMonthsPhasedAndor % 60));

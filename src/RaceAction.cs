@@ -23,6 +23,11 @@ public class RaceAction
 	public int RelatedInt = 0;
 	public ThoraxianHiveQueenMood RelatedHiveQueenMood = ThoraxianHiveQueenMood.None;
 	public int RelatedInt2 = 0;
+	/// <summary>
+	/// How readily other races answer this action: 1 for every action, 0 for one to be left
+	/// unanswered. It is not saved.
+	/// </summary>
+	public int CounterActionPriority = 1;
 	#endregion
 
 	public RaceActionType Type { get { return this.TypeData.Type; } }
@@ -852,11 +857,11 @@ public class RaceAction
 				{
 					RCIBarType lowest = RCIBarType.None;
 					//find the lowest for the action race
-					for ( RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.Length; bar++ )
+					for ( RCIBarType checkBar = RCIBarType.Economic; checkBar < RCIBarType.Length; checkBar++ )
 					{
 						if ( lowest == RCIBarType.None ||
-							this.TargetNode.GetRCIImpact( bar, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue ) < this.TargetNode.GetRCIImpact( lowest, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue ) )
-							lowest = bar;
+							this.TargetNode.GetRCIImpact( checkBar, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue ) < this.TargetNode.GetRCIImpact( lowest, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue ) )
+							lowest = checkBar;
 					}
 					//Do the action
 					this.TargetNode.ShiftRCIValue( lowest, 1, false );

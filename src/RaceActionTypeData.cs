@@ -199,6 +199,7 @@ public class RaceActionTypeData
                 case RaceActionType.Attack_TargetOfOpportunity:
                 case RaceActionType.Attack_LowAttitude:
                 case RaceActionType.Attack_UtterHatred:
+                case RaceActionType.AttackPlanetV2:
                     this.IsAttackAction = true;
                     this.SetRequiredRaceStatus(RaceStatus.Warlike, RaceStatus.Crowded, RaceStatus.Normal, RaceStatus.UneasyTruce);
                     this.BaseMonthsToComplete = 30;
@@ -587,6 +588,15 @@ public class RaceActionTypeData
                     LogType = RaceActionLogType.OnBegin;
                     Slot = RaceActionSlot.Special;
                     break;
+                // Started only by the monthly logic, aimed at another race: the recovery after a war
+                // is given up, and a truce.
+                case RaceActionType.EndWar_RecoverAction:
+                case RaceActionType.Truceek:
+                    this.BaseMonthsToComplete = 12;
+                    this.NeverPickRandomly = true;
+                    LogType = RaceActionLogType.OnBegin;
+                    Slot = RaceActionSlot.Special;
+                    break;
 #endregion
                 case RaceActionType.RaisingRCI_Environment:
                 case RaceActionType.RaisingRCI_Economic:
@@ -903,6 +913,7 @@ public class RaceActionTypeData
             case RaceActionType.Attack_TargetOfOpportunity:
             case RaceActionType.Attack_LowAttitude:
             case RaceActionType.Attack_UtterHatred:
+            case RaceActionType.AttackPlanetV2:
                 // Attack types are never started through this weighting, because a fresh choice
                 // scores 0; they only report as still valid when an existing one is rechecked.
                 if (IsSimplyCheckingForValidityOfExisting)
@@ -1003,7 +1014,7 @@ public class RaceActionTypeData
                             return;
                         for (RCIBarType rci = RCIBarType.Economic; rci < RCIBarType.Length; rci++)
                         {
-                            float val = planet.GetRCIImpact(rci);
+                            float val = planet.GetRCIImpact(rci, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
                             if (val < 0)
                                 totalNegativeRCI += -val;
                             // A planet qualifies only when one bar is below -100; -100 exactly
@@ -1039,7 +1050,7 @@ public class RaceActionTypeData
                             // loop for this race runs up to Length.
                             for (RCIBarType rci = RCIBarType.Economic; rci <= RCIBarType.PublicOrder; rci++)
                             {
-                                if (planet.GetRCIImpact(rci) >= -100)
+                                if (planet.GetRCIImpact(rci, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) >= -100)
                                     continue;
                                 foundValidOtherPlanet = true;
                                 return;
@@ -1076,7 +1087,7 @@ public class RaceActionTypeData
                                 return;
                             // Only a partner planet whose economic impact is above 25 makes that
                             // race a target.
-                            if (planet.GetRCIImpact(RCIBarType.Economic) <= 25)
+                            if (planet.GetRCIImpact(RCIBarType.Economic, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) <= 25)
                                 return;
                             foundValidOtherPlanet = true;
                         });

@@ -23,7 +23,7 @@ public partial class RaceState
         return Result;
     }
 
-    public int GetNumberOfOwnedPlanets( bool CanIncludeDestroyed )
+    public int GetNumberOfOwnedPlanets( bool CanIncludeDestroyed = false )
     {
         int Result = 0;
         for ( int i = 0; i < World.Instance.AllPlanets.Count; i++ )

@@ -147,7 +147,7 @@ public partial class RaceState {
 						}
 					}
 					action.TargetNode = bestNode;
-					StartNewAction(action);
+					StartNewAction(action, BleatType.None);
 					action.DoActionJustChosenLogic();
 				}
 			}
@@ -166,21 +166,20 @@ public partial class RaceState {
 
 					// This copies tech knowledge from another race's alliance tech-gift actions.
 					// Each entry only ever rises to the larger value, so repeated sharing is
-					// harmless. It requires the action to be a RacialBleat.
+					// harmless. The giver is the action's RelatedRaceType.
 					rs.DoForActions(delegate(RaceAction a)
 					{
 						if (a.Type == RaceActionType.TechnologyHasBeenGiftedBecauseOfAlliance)
 						{						
-							RacialBleat bleat = (RacialBleat)a;
-							RaceState otherRace = World.Instance.GetRace(bleat.BenefactorType);
+							RaceState otherRace = a.RelatedRaceType.GetData().State;
 
 							// Sharing is gated on the attitude threshold used for giving tech, and
 							// only techs marked shareable offline are taken.
-							if (CurrentAttitudes[a.Type] >= World.Instance.DifficultyStrategic.MinimumAcceptedAttitudeForGivingTech_Human){
+							if (GetAttitude(otherRace.Type) >= World.Instance.DifficultyStrategic.MinimumAcceptedAttitudeForGivingTech_Human){
 
 								foreach (KeyValuePair<TechType, int> pair in otherRace.GetForeignTechnologicalKnowledges(Type))
 								{
-									if (World.Instance.DataSets.Technologies[pair.Key].MayBeSharedOffline)
+									if (pair.Key.GetData().MayBeSharedOffline)
 									{
 										if (pair.Value > ForeignTechnologyAwarenesses[pair.Key])
 										{
@@ -190,7 +189,7 @@ public partial class RaceState {
 								}
 								foreach (KeyValuePair<TechType, int> pair in otherRace.GetForeignTechnologicalPadding(Type))
 								{
-									if (World.Instance.DataSets.Technologies[pair.Key].MayBeSharedOffline)
+									if (pair.Key.GetData().MayBeSharedOffline)
 									{
 										if (pair.Value > TechnologyPaddings[pair.Key])
 										{
@@ -254,7 +253,7 @@ public partial class RaceState {
 						}
 					}
 					action.TargetNode = bestNode;
-					StartNewAction(action);
+					StartNewAction(action, BleatType.None);
 					action.DoActionJustChosenLogic();
 				}
 			}
@@ -289,8 +288,9 @@ public partial class RaceState {
 					}
 					rs.DoForActions(delegate(RaceAction a){
 						if(a.Type == RaceActionType.SurrenderedPlanet){
-							XmlLogAction_String sa = (XmlLogAction_String)a;
-							if(sa.DataString == AllianceType.Federation.ToDataName()){
+							// The planet went to the race in RelatedRaceType, so the surrender is to
+							// that race's alliance.
+							if(a.OtherType != null && a.RelatedRaceType.GetData().State.CurrentAlliance == AllianceType.Federation){
 								a.CounterActionPriority = 0;
 							}
 						}
@@ -664,7 +664,7 @@ public partial class RaceState {
 									// stop attacking
 									RaceAction a = RaceAction.Create(this, RaceActionType.EndWar_RecoverAction);
 									a.OtherType = rs.Type;
-									StartNewAction(a);
+									StartNewAction(a, BleatType.None);
 									a.DoActionJustChosenLogic();
 								}
 							}
@@ -683,7 +683,7 @@ public partial class RaceState {
 					if(rs.Type != this.TypeData.Type){
 						if(rs.GetAnyBaseMilitaryExists()){
 							if(rs.TypeData.SuppressesBarbarianBehavior == false){
-								if(rs.GetIsAttacking(true)){
+								if(rs.GetIsAttacking(this)){
 									int count = rs.GetTotalEffectiveArmadaPower();
 									if(count > largestFleet){
 										largestFleet = count;
@@ -929,7 +929,8 @@ public partial class RaceState {
 			if(!TypeData.IsHonorable){
 				bool foundNegativeCompatAndWellbeing = false;
 				DoForPlanets(delegate(MetaMapNode mmn){
-					if(mmn.GetRCILevel(RCIBarType.Happiness, RCIImpact.DisplayOnly_LiteralValue) == RCILevel.Negative && mmn.GetRCILevel(RCIBarType.Compatibility, RCIImpact.DisplayOnly_LiteralValue) == RCILevel.Negative){
+					// Wellbeing is neutral at 0.5 and compatibility at 1; both must be below it.
+					if(mmn.GetWellbeingMultiplier() < 0.5f && GetCompatibilityFor(mmn) < 1f){
 						foundNegativeCompatAndWellbeing = true;
 					}
 				});
@@ -1153,7 +1154,7 @@ public partial class RaceState {
 			i--;
 		}
 
-		RecalculateHullAndShieldMultipliers();
+		RecalculateHullAndShieldMultipliers(false);
 
 		if(WantsFleetPriorityRecalculation){
 			ReevaluateAllArmadaPriorities();

@@ -8,7 +8,7 @@ public partial class RaceState
         // Bleats are scanned newest-first on the assumption that AllBleatsEver is in chronological
         // order. The first racial bleat older than the window ends the search, and non-racial ones
         // are skipped without checking their month.
-        float leastCountedSolarMonth = World.Instance.SolarMonths - Timeframe;
+        float leastCountedSolarMonth = (float)(World.Instance.SolarMonths - Timeframe);
         for ( int i = World.Instance.AllBleatsEver.Count - 1; i >= 0; i-- )
         {
             IBleat check = World.Instance.AllBleatsEver[i];
@@ -99,7 +99,7 @@ public partial class RaceState
     }
 
     public float ShiftAttitude( RaceType OtherType, AttitudeFactorType FactorType, float Delta,
-                                bool DoPredictionOnly )
+                                bool DoPredictionOnly = false )
     {
         if ( this.TypeData.Type == OtherType )
             return 0f; //nobody can shift their attitude towards themselves
@@ -188,7 +188,7 @@ public partial class RaceState
         return this.Influence <= -1000f;
     }
 
-    public float ShiftInfluence( InfluenceFactorType Factor, float Amount, bool DoPredictionOnly )
+    public float ShiftInfluence( InfluenceFactorType Factor, float Amount, bool DoPredictionOnly = false )
     {
         return this.ShiftInfluence( Factor, Amount, DoPredictionOnly, false );
     }
@@ -276,7 +276,7 @@ public partial class RaceState
     #endregion
 
     #region Miscellaneous Ratings and Limits Checks
-    public bool GetIsStillAlive(bool CanIncludeSecondaryFactors)
+    public bool GetIsStillAlive(bool CanIncludeSecondaryFactors = false)
     {
         if ( CanIncludeSecondaryFactors )
         {
@@ -456,7 +456,7 @@ public partial class RaceState
                         i--;
                         // EndTime is set after removal, and only for actions that completed, not
                         // for ones ended as invalid.
-                        actionInSlot.EndTime = World.Instance.SolarMonths;
+                        actionInSlot.EndTime = (float)World.Instance.SolarMonths;
                     }
                 }
                 else
@@ -479,7 +479,7 @@ public partial class RaceState
                     if ( this.EndAction( i, RaceActionSlot.Military, false ) )
                     {
                         i--;
-                        actionInSlot.EndTime = World.Instance.SolarMonths;
+                        actionInSlot.EndTime = (float)World.Instance.SolarMonths;
                     }
                 }
                 else
@@ -502,7 +502,7 @@ public partial class RaceState
                     if ( this.EndAction( i, RaceActionSlot.Special, false ) )
                     {
                         i--;
-                        actionInSlot.EndTime = World.Instance.SolarMonths;
+                        actionInSlot.EndTime = (float)World.Instance.SolarMonths;
                     }
                 }
                 else

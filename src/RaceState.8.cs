@@ -511,7 +511,7 @@ public partial class RaceState
 		return result;
 	}
 	
-	public float GetLowestOfAnyPlanet( RCIBarType BarType, RCIImpact Impact )
+	public float GetLowestOfAnyPlanet( RCIBarType BarType, RCIImpact Impact = RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue )
 	{
 		// With no owned planet this returns the starting value 100000, not an error.
 		float lowest = 100000;

@@ -281,7 +281,6 @@ public partial class RaceState {
                                 addedPoints += ZenmevelMath.ConvertZeroToOneToIntWithCap( num / 200, 3 );
                                 result += addedPoints;
                             }
-                            return DelReturn.Continue;
                         });
                         if ( result > 90 )
                             result = 90; //cap this out
@@ -294,7 +293,6 @@ public partial class RaceState {
                                 int addedPoints = ZenmevelMath.ConvertZeroToOneToIntWithCap(num / 400, 15);
                                 result2 += addedPoints;
                             }
-                            return DelReturn.Continue;
                         });
                         if ( result2 > 80 )
                             result2 = 80; //cap this out
@@ -307,7 +305,6 @@ public partial class RaceState {
                                 int addedPoints = ZenmevelMath.ConvertZeroToOneToIntWithCap(num / 200, 15);
                                 result3 += addedPoints;
                             }
-                            return DelReturn.Continue;
                         });
                         if (result3 > 80)
                             result3 = 80; //cap this out

@@ -55,7 +55,7 @@ public partial class RaceState
     /// <summary>
     /// Inverted so that newly unflipped is 0
     /// </summary>
-    public readonly int[] MonthsSinceActionLastUsedInvertedInternal = new int[156];
+    public readonly int[] MonthsSinceActionLastUsedInvertedInternal = new int[(int)RaceActionType.Length];
     public List<string> PreviouslyGeneratedNames = new List<string>();
     public ZenmevelSparseLookup<string, int> CurrentSuffixIntegerByName = ZenmevelSparseLookup<string, int>.Create();
     public int CurrentSuffixItntegerForAllNames = 3000;

@@ -53,6 +53,13 @@ public static class TechTypeExtensionMethods {
     public static TechTypeData GetData( this TechType Type ) {
         return TechTypeData.Lookup[ (int)Type ];
     }
+    /// <summary>
+    /// The tech tied to the size of a race's planets. No tech is, so every race gets None, whose
+    /// data has no cost multipliers.
+    /// </summary>
+    public static TechType GetPlanetSizeTechTypeFor( RaceType Race ) {
+        return TechType.None;
+    }
 }
 #endregion
 #region Enum-Keyed Arrays

@@ -131,7 +131,7 @@ public class RacialPowerGridWindow : AbstractZenmevelWindow
                     // any race that is no longer alive.
                     World.Instance.DoForRacesMeeting(null, delegate (RaceState them)
                     {
-                        if (!them.GetIsStillAlive(ignoreIfPlayerOwned: true))
+                        if (!them.GetIsStillAlive(true))
                             return;
                         tooltipBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("RacePowerGrid_RaceTooltip_InfluenceLine"), them.TypeData.Name, them.GetInfluenceString()));
                     });
@@ -336,7 +336,7 @@ public class RacialPowerGridWindow : AbstractZenmevelWindow
                 {
                     World.Instance.DoForRacesMeeting(null, delegate (RaceState them)
                     {
-                        if (!them.GetIsStillAlive(ignoreIfPlayerOwned: true))
+                        if (!them.GetIsStillAlive(true))
                             return;
                         tooltipBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("RacePowerGrid_RaceTooltip_InfluenceLine"), them.TypeData.Name, them.GetInfluenceString()));
                     });
@@ -348,7 +348,7 @@ public class RacialPowerGridWindow : AbstractZenmevelWindow
                     {
                         if (them == me)//don't do a diplomatic status for own race
                             return;
-                        if (!them.GetIsStillAlive(ignoreIfPlayerOwned: true))
+                        if (!them.GetIsStillAlive(true))
                             return;
                         tooltipBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("RacePowerGrid_RaceTooltip_AttitudeLine"), me.TypeData.Name, them.TypeData.Name, me.GetAttitudeString(them.TypeData.Type), them.GetAttitudeString(me.TypeData.Type)));
                     });
@@ -384,7 +384,7 @@ public class RacialPowerGridWindow : AbstractZenmevelWindow
                     int powerHere = 0;
                     for (int i = 0; i < outpost.DefenseArmadas.Count; i++)
                         powerHere += outpost.DefenseArmadas[i].GetEffectivePowerLevel();
-                    tooltipBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("RacePowerGrid_PowerTooltip_PlanetLine"), MetaMapNodeTypeData.GetName(outpost, withColor: true, includeLootValue: true), numArmadasHere, powerHere));
+                    tooltipBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("RacePowerGrid_PowerTooltip_PlanetLine"), MetaMapNodeTypeData.GetName(outpost, true, true), numArmadasHere, powerHere));
                 });
 
                 tooltipBuffer.Add("\n");

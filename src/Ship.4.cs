@@ -22,16 +22,16 @@ this.Helper_NonStaticRenderCombatTopCornerGUI(R, false, 0);
 // has run out.
 if (World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0f) {
 ZenmevelPoint shipPoint = ZenmevelPoint.FromUnityVector2(this.WorldLocation);
-this.workingMovementPoints.Clear();
+Ship.workingMovementPoints.Clear();
 for (int i = 0; i < World.Instance.CurrentCombat.NextTurn_TargetMovementLocations.Count; i++) {
-this.workingMovementPoints.Add(World.Instance.CurrentCombat.NextTurn_TargetMovementLocations[i]);
+Ship.workingMovementPoints.Add(World.Instance.CurrentCombat.NextTurn_TargetMovementLocations[i]);
 }
 // Until movement is locked in, the cursor is added as a provisional last waypoint so the
 // prediction follows the mouse. It is left out while the mouse is over a GUI window.
 if (!World.Instance.CurrentCombat.NextTurn_HasSetMovement && !ZenmevelMouseInput.Instance.InsideGUIWindow) {
-this.workingMovementPoints.Add(ZenmevelMouseInput.Instance.WorldPoint);
+Ship.workingMovementPoints.Add(ZenmevelMouseInput.Instance.WorldPoint);
 }
-this.Helper_PredictMovement(R, this.workingMovementPoints);
+this.Helper_PredictMovement(R, Ship.workingMovementPoints);
 if (World.Instance.CurrentCombat.NextTurn_HasSetMovement) {
 bool drawAttackRangeToo = true;
 // The cursor icons grow as the view zooms out. For example, Zoom 0.5 gives 1 + 0.5 * 1.6 = 1.8,
@@ -276,7 +276,7 @@ float directionD = Mat.SafeAngleAddDegrees(facingDegrees, 90);
 ZenmevelPoint warpingAtPoint = Mat.GetPointFromCircleCenterD(ZenmevelPoint.FromUnityVector2(worldLocation), warpDistance, directionD);
 float warpingInFacing = facingDegrees;
 var imageToDraw = this.Design.TypeData.UnlitImage;
-R.DrawImageScaled(imageToDraw, warpingAtPoint.X, warpingAtPoint.Y, shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, warpingInFacing, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(imageToDraw, warpingAtPoint.X, warpingAtPoint.Y, shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, warpingInFacing, 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: drawLayer);
 } else {
 bool isLeavingAtLightspeed = false;
 // Only ships still alive when the combat has a conclusion leave at lightspeed. That means the
@@ -306,7 +306,7 @@ ZenmevelPoint point = Mat.GetPointFromCircleCenterD(ZenmevelPoint.FromUnityVecto
 var imageToDraw = isPlayerShip ? this.Design.TypeData.LightspeedImage :
 this.LitAnimator == null ? this.Design.TypeData.UnlitImage :
 this.LitAnimator.Image;
-R.DrawImageScaled(imageToDraw, point.X, point.Y, shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(imageToDraw, point.X, point.Y, shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: drawLayer);
 } else {
 switch (this.CloakingType) {
 case global::CloakingType.Cloaking:
@@ -314,9 +314,9 @@ case global::CloakingType.Shadow:
 if (this.Design.TypeData.ShadowImage != null) {
 this.SetHueVariables(false);
 R.NextHueShift = this.nextHueShift;
-R.DrawImageScaled(this.Design.TypeData.ShadowImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(this.Design.TypeData.ShadowImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), shipColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, facingDegrees, 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: drawLayer);
 } else {
-R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor((this.CloakingType == global::CloakingType.Cloaking) ? ColorMath.Black : ColorMath.Purple, 0.5f), ShaderType.Experimental, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor((this.CloakingType == global::CloakingType.Cloaking) ? ColorMath.Black : ColorMath.Purple, 0.5f), ShaderType.Experimental, facingDegrees, 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: drawLayer);
 }
 // Visible cloaked and shadow ships draw only this silhouette. Cones, shields, damage and glows are
 // all skipped for them.
@@ -326,7 +326,7 @@ this.SetHueVariables(false);
 R.NextHueShift = this.nextHueShift;
 // The red range ring marks wandering spy probes in delivery-style smuggling runs.
 if (this.Design.TypeData.IsSpyProbe && this.Flock.Behavior == FlockBehaviorType.Wanderer && Combat.Scenario.GetData().IsDeliveryStyleSmugglingRun) {
-R.DrawImageScaled(Game.animSpyDroneRange.Image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.Red, ShaderType.Normal, facingDegrees, 0f, drawScale2 * 0.35f, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: DrawLayer.Combat_ShipsUnderlaysBySeries);
+R.DrawImageScaled(Game.animSpyDroneRange.Image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.Red, ShaderType.Normal, facingDegrees, 0f, drawScale2 * 0.35f, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: DrawLayer.Combat_ShipsUnderlaysBySeries);
 }
 for (int i = 0; i < this.Systems.Count; i++) {
 ShipSystem shipSystem = this.Systems[i];
@@ -356,7 +356,7 @@ if (isHueShifted) {
 }
 // The cone image is centred on its arc. The rotation is the start angle plus half the width,
 // relative to the facing.
-R.DrawImageScaled(image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor(ColorMath.White, this.FiringConeOpacity), shaderType, Mat.SafeAngleAddDegrees(facingDegrees, shipSystem.TypeData.LimitedAngleConeStartDegrees + (float)(shipSystem.TypeData.Cone.GetData().AngularWidthDegrees / 2)), 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: isHueShifted ? DrawLayer.Combat_AttackRangesBySeries : DrawLayer.Combat_AttackRangesBySeries);
+R.DrawImageScaled(image, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor(ColorMath.White, this.FiringConeOpacity), shaderType, (float)Mat.SafeAngleAddDegrees(facingDegrees, shipSystem.TypeData.LimitedAngleConeStartDegrees + (float)(shipSystem.TypeData.Cone.GetData().AngularWidthDegrees / 2)), 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: isHueShifted ? DrawLayer.Combat_AttackRangesBySeries : DrawLayer.Combat_AttackRangesBySeries);
 }
 switch (this.CloakingType) {
 case global::CloakingType.Cloaking:
@@ -461,16 +461,16 @@ damageIndex = 1;
 damageIndex = 0;
 }
 if (damageIndex >= 0 && damageIndex < this.Design.TypeData.DamageMask.Images.Length) {
-R.DrawImageScaled(this.Design.TypeData.DamageMask.Images[damageIndex], UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.White, ShaderType.Normal, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(this.Design.TypeData.DamageMask.Images[damageIndex], UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.White, ShaderType.Normal, facingDegrees, 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: drawLayer);
 }
 }
 if (this.flagshipAbility != null) {
-R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.PurpleHalfA, ShaderType.Experimental, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.PurpleHalfA, ShaderType.Experimental, facingDegrees, 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: drawLayer);
 }
 if (this.RemainingRecentlyHitHullEffectNonSim > 0f) {
 float alpha3 = 1f - this.RemainingRecentlyHitHullEffectNonSim / 0.4f;
 alpha3 *= 0.75f;
-R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor(ColorMath.Red, alpha3), ShaderType.Experimental, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.FromAlphaAndColor(ColorMath.Red, alpha3), ShaderType.Experimental, facingDegrees, 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: drawLayer);
 }
 if (this.Design.TypeData.TreatLitAnimatorAsTransparentOverlay && this.LitAnimator != null) {
 if (drawLitAsOverlay || this.TimeSinceLitAnimatorWasNotDesiredToBeDrawn > 0f) {
@@ -502,7 +502,7 @@ R.DrawImageScaled(this.Design.TypeData.ModeImage, UnityEngine.Mathf.RoundToInt(w
 }
 }
 if (this.GetIsCurrentTargetOfPlayer()) {
-R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.RedHalfA, ShaderType.Experimental, facingDegrees, 0f, drawScale2, DrawX: false, DrawY: false, speedAdjust: true, drawFrom: DrawFrom.CenterGameUnits, anchor: AnchorLocation.Center, layer: drawLayer);
+R.DrawImageScaled(this.Design.TypeData.UnlitImage, UnityEngine.Mathf.RoundToInt(worldLocation.x), UnityEngine.Mathf.RoundToInt(worldLocation.y), ColorMath.RedHalfA, ShaderType.Experimental, facingDegrees, 0f, drawScale2, FlipX: false, FlipY: false, SkipEffectivePositioning: true, DrawFrom: DrawFrom.CenterGameUnits, RotationAnchor: AnchorLocation.Center, Layer: drawLayer);
 }
 // Turns the scale bypass back off so it does not leak into later draws. The early returns above do
 // not reach this line.

@@ -158,7 +158,7 @@ public partial class Ship {
                 } );
 	}
 
-        public int GetDistanceTo( Ship Other, bool DisallowApproximations )
+        public int GetDistanceTo( Ship Other, bool DisallowApproximations = false )
         {
                 // The exact distance works on integer points. The fast approximation skips that
                 // and is good enough for ranking.

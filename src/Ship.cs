@@ -77,7 +77,7 @@ public partial class Ship
     /// <summary>
     /// Overload for non-player ships.
     /// </summary>
-    public static Ship CreateNewOnServerOnly(Flock Flock, ShipType Type, PilotType PilotType, Armada FromArmada)
+    public static Ship CreateNewOnServerOnly(Flock Flock, ShipType Type, PilotType PilotType = PilotType.None, Armada FromArmada = null)
     {
         return CreateNewOnServerOnly(Flock, Type, PilotType, FromArmada, false);
     }
@@ -644,7 +644,7 @@ public partial class Ship
 
         this.neverWriteDirectly_worldLocation.x = x;
         this.neverWriteDirectly_worldLocation.y = y;
-        Combat.PartitionedSpace.UpdatePartitioningFor(PartitionsIAmCurrentlyWithin, this.WorldLocation.ToZenmevelPoint(), Design.TypeData.CollisionRadiusMouse, this);
+        Combat.PartitionedSpace.UpdatePartitioningFor(PartitionsIAmCurrentlyWithin, this.WorldLocation.ToZenmevelPoint(), Design.TypeData.CollisionRadiusMouse, this, null, null);
     }
     public void SetWorldLocation(Vector2 point)
     {

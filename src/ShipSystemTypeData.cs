@@ -51,7 +51,7 @@ public class ShipSystemTypeData
     public readonly List<TemporaryShipModifierEntry> OnHitTemporaryModifiers = new List<TemporaryShipModifierEntry>();
     public readonly List<TemporaryCombatModifierEntry> OnUseTemporaryCombatModifiers = new List<TemporaryCombatModifierEntry>();
     public readonly bool InterceptsOtherShots = false;
-    public readonly DamageType DamageType = DamageType.Unknown;
+    public readonly DamageType DamageType = DamageType.None;
     public readonly bool FiresFromAnyRange = false;
     public readonly bool FiresSalvoSequentially = false;
     public readonly int FlagshipAbilityMaxYearForUnlock = 10000000;
@@ -2988,7 +2988,7 @@ public class ShipSystemTypeData
             }
         }
 
-        if (this.DamageType != DamageType.Unknown)
+        if (this.DamageType != DamageType.None)
         {
             float MyMult = AgainstShip.Design.GetIncomingHullDamageMultiplier(FiringSide,
                 AgainstShip.PilotType, this.DamageType, AgainstShip.GetCurrentShieldStrength());

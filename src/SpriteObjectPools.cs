@@ -293,8 +293,8 @@ public class SpriteObjectBasic
         }
         else
         {
-            int IndexX = BasicIndexer.Draw_IndexX;
-            int IndexY = BasicIndexer.Draw_IndexY;
+            int IndexX = (int)BasicIndexer.Draw_IndexX;
+            int IndexY = (int)BasicIndexer.Draw_IndexY;
             float Percentage = BasicIndexer.Draw_WidthPercentage;
             float HPercentage = BasicIndexer.Draw_HeightPercentage;
 
@@ -485,8 +485,8 @@ public class SpriteObjectExtended
         }
         else
         {
-            int IndexX = BasicIndexer.Draw_IndexX;
-            int IndexY = BasicIndexer.Draw_IndexY;
+            int IndexX = (int)BasicIndexer.Draw_IndexX;
+            int IndexY = (int)BasicIndexer.Draw_IndexY;
             float IndexWidth = BasicIndexer.Draw_WidthPercentage;
             float HPercentage = BasicIndexer.Draw_HeightPercentage;
 

@@ -71,6 +71,19 @@ public class StrategicDifficultyTypeData
   public readonly float SomeoneElseWillKillUsAllMonthlyGain = 1.0f;
 
   /// <summary>
+  /// The attitude a race must hold towards an ally before it takes on the tech knowledge that ally
+  /// was gifted. No level sets it, so it stays at the neutral attitude of 0.
+  /// </summary>
+  public readonly float MinimumAcceptedAttitudeForGivingTech_Human = 0f;
+  /// <summary>
+  /// A weak warlike barbarian is forced into a truce only when its ships times this, and its
+  /// ground troops times the ground value, stay below our thresholds. No level sets them, and at 1
+  /// they add nothing to the thresholds.
+  /// </summary>
+  public readonly float MaxDiffAtWhichTruceIsAvoided = 1f;
+  public readonly float MaxDiffAtWhichTruceIsAvoided_ForGroundDifference = 1f;
+
+  /// <summary>
   /// These defaults equal Easy's values. Each level keeps its Min at or below its Max.
   /// </summary>
   public readonly float MonthlyPiratePowerMin = 0.001f;

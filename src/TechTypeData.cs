@@ -41,6 +41,11 @@ public class TechTypeData
     public readonly bool ShowsInBetrayalModeOnly = false;
     public readonly bool NotRequiredForTechRace = false;
     /// <summary>
+    /// Whether knowledge of this tech passes between allied races in the monthly sharing. No tech
+    /// clears it.
+    /// </summary>
+    public readonly bool MayBeSharedOffline = true;
+    /// <summary>
     /// None means every race may research the tech; otherwise only this race.
     /// </summary>
     private readonly RaceType OnlyForRace = RaceType.None;

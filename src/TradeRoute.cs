@@ -19,6 +19,10 @@ public class TradeRoute
     /// zero uses one month.
     /// </summary>
     public int RateTripledForXMonths;
+    /// <summary>
+    /// Set by StartClosing; the route then ends at its next month. Not saved.
+    /// </summary>
+    private bool isClosing;
 
     private TradeRoute()
     {
@@ -60,11 +64,13 @@ public class TradeRoute
     }
 
     /// <summary>
-    /// Returns true when the route should be removed, which happens only when the route is no
-    /// longer valid; otherwise it runs one month of trade and returns false.
+    /// Returns true when the route should be removed, which happens when the route is closing or
+    /// no longer valid; otherwise it runs one month of trade and returns false.
     /// </summary>
     public bool DoTradeRouteMonthLogic(int Month)
     {
+        if ( this.isClosing )
+            return true;
         if (!World.Instance.GetIsTradeRouteValid(this.OriginPlanet, this.DestinationPlanet, this.OriginResource, this.DestinationResource, false))
         {
             return true;//delete me
@@ -136,6 +142,14 @@ public class TradeRoute
         return false;
     }
 
+
+    /// <summary>
+    /// Breaks the route off: it trades no more and is removed at its next month.
+    /// </summary>
+    public void StartClosing()
+    {
+        this.isClosing = true;
+    }
 
     /// <summary>
     /// Always the base 200, even while the rate is tripled or the Acutian bonus applies.

@@ -92,6 +92,11 @@ public class UnityRenderer
     {
         return DrawImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, ZRotationDegrees, 1, 1, false, false, 0, 0, 0, 0, false, UVUseType.None, DrawFrom, AnchorLocation.Center, ZenmevelPoint.ZeroZeroPoint, null, TileType.XY,  Layer);
     }
+
+    public bool DrawImage(IGameImage Img, int X, int Y, Color DiffuseColor, ShaderType ShaderType, DrawLayer DrawLayer)
+    {
+        return DrawImage(Img, X, Y, DiffuseColor, ShaderType, 0, 0, DrawFrom.UpperLeftScreen, DrawLayer);
+    }
     
     
     public bool DrawImage(IGameImage Img, int X, int Y, Color DiffuseColor, ShaderType ShaderType, float RotationDegrees, float ZRotationDegrees, bool FlipX, bool FlipY, bool SkipEffectivePositioning, DrawFrom DrawFrom,  DrawLayer Layer)

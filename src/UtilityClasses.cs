@@ -286,7 +286,7 @@ public class Compressor {
     /// This should pretty much always be optional = true, and then it will do a .gz/Base64 -
     /// however, it will expand small objects into text without going through the compression process.
     /// </summary>
-    public static string CompressStringGZip( string text, bool IsOptional ) {
+    public static string CompressStringGZip( string text, bool IsOptional = true ) {
         if ( text == null )
             text = "";
 
@@ -323,7 +323,7 @@ public class Compressor {
         return toReturn;
     }
 
-    public static string DecompressStringGZip( string compressedText, bool IsOptional ) {
+    public static string DecompressStringGZip( string compressedText, bool IsOptional = true ) {
         byte[] gzBuffer;
         if ( IsOptional ) {
             // Optional input must have at least one character; an empty string throws.

@@ -3,5 +3,6 @@
 /// </summary>
 public enum WarState
 {
+    Peaceful,
     Hostile
 }

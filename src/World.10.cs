@@ -521,4 +521,44 @@ public partial class World
         }
     }
     #endregion
+
+    #region Race relations
+    /// <summary>
+    /// The index of the first Hostile entry in Relations (as RaceState.RelationStatusTowardsAllRaces
+    /// lists them, by index in Races), or -1 when there is none.
+    /// </summary>
+    public int Tally_GetHostileWarIndexForRelations( List<WarState> Relations )
+    {
+        for ( int i = 0; i < Relations.Count; i++ )
+        {
+            if ( Relations[i] == WarState.Hostile )
+                return i;
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// The highest effective power level among the armadas of the player's race that are at one of
+    /// Race's planets, attacking it or helping to defend it; 0 when there is none.
+    /// </summary>
+    public int GetHighestOwnedRSEInPlayerControlledArmadasInRange( RaceState Race )
+    {
+        int highest = 0;
+        Race.DoForPlanets( delegate( MetaMapNode planet )
+        {
+            List<Armada> armadasHere = new List<Armada>( planet.CurrentlyUnderAttackBy_Armadas );
+            armadasHere.AddRange( planet.CurrentlyDefendedByAllies_Armadas );
+            for ( int i = 0; i < armadasHere.Count; i++ )
+            {
+                Armada armada = armadasHere[i];
+                if ( armada.ParentNode == null || armada.ParentNode.Owner == null || armada.ParentNode.Owner.Type != this.PlayerRace )
+                    continue;
+                int power = armada.GetEffectivePowerLevel();
+                if ( power > highest )
+                    highest = power;
+            }
+        } );
+        return highest;
+    }
+    #endregion
 }

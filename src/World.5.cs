@@ -165,7 +165,7 @@ public partial class World
   /// <summary>
   /// Obtains the planet that the player's home fleet is docked at, if it is docked. -- expensive if there are many planets!
   /// </summary>
-  public MetaMapNode GetHomeFleetDockedNode( bool RequireMajorNode, bool RequireMarketNode )
+  public MetaMapNode GetHomeFleetDockedNode( bool RequireMajorNode = false, bool RequireMarketNode = false )
   {
     MetaMapNode homeFleet = this.GetHomeFleet();
     if ( homeFleet == null )
@@ -558,7 +558,7 @@ public partial class World
     return (MetaMapNode) null;
   }
 
-  public float GetScienceMultiplier( ZenmevelEnumIndexedArray_TechType<bool> UnlockedTechs, RaceType Race, bool WriteString )
+  public float GetScienceMultiplier( ZenmevelEnumIndexedArray_TechType<bool> UnlockedTechs, RaceType Race, bool WriteString = false )
   {
     return this.GetScienceMultiplier( UnlockedTechs, Race, WriteString, (ZenmevelCharacterBuffer) null );
   }

@@ -224,12 +224,12 @@ public partial class World
             {
                 // When a race is given, only its own nodes that the player does not own count
                 // here. When no race is given, only player-owned nodes count.
-                if ( node.Owner.Type != Race || node.GetIsPlayerOwned() )
+                if ( node.Owner.Type != Race || node.GetIsPlayerOwned( true ) )
                     return;
             }
             else
             {
-                if ( node.GetIsPlayerOwned() == false )
+                if ( node.GetIsPlayerOwned( true ) == false )
                     return;
             }
             // Player-owned nodes that are outsourced are skipped here so they are not counted a
@@ -418,12 +418,12 @@ public partial class World
                 return;
             if ( Race != RaceType.None )
             {
-                if ( node.Owner.Type != Race || node.GetIsPlayerOwned() )
+                if ( node.Owner.Type != Race || node.GetIsPlayerOwned( true ) )
                     return;
             }
             else
             {
-                if ( node.GetIsPlayerOwned() == false )
+                if ( node.GetIsPlayerOwned( true ) == false )
                     return;
             }
             if ( node.OutsourcedContract != null && node.GetIsPlayerOwned( true ) )

@@ -198,7 +198,7 @@ public partial class World {
         // even if the file produced none.
         if (!(list.Count > 0)) ZenmevelDebugging.ZenmevelDebugLogSingleLine("Warning: ReadNameParts unable to get any valid entries from " + filename, Verbosity.Displayed);
     }
-    public bool GetBuildingExistsOrIsUnderConstructionAnywhere(NodeBuildingType BuildingType, bool IncludeUnderConstruction) {
+    public bool GetBuildingExistsOrIsUnderConstructionAnywhere(NodeBuildingType BuildingType, bool IncludeUnderConstruction = false) {
         bool foundIt = false;
         DoForPlanets(new MetaMapNode.ProcessorDelegate((MetaMapNode planet) => {
             if (foundIt) return;

@@ -228,10 +228,10 @@ public partial class World
       return RaceType.None;
     // The upper bound of Next is passed as Count, so every index from 0 to Count - 1 can be
     // picked.
-    RaceType RaceType = MercenaryRaces[Random.Next(0, MercenaryRaces.Count)];
+    RaceType raceType = MercenaryRaces[Random.Next(0, MercenaryRaces.Count)];
     // Clears the shared list after the pick so stale races are not left in it.
     MercenaryRaces.Clear();
-    return RaceType;
+    return raceType;
   }
 
   public bool PlayerIsInDispatch

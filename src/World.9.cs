@@ -7,7 +7,7 @@ public partial class World
 	{
 		/// <summary>
 		/// Counts only living Federation members of the five listed races that may join the
-		/// protectorate; Thoraxians count as found only with two or more non-home planets.
+		/// protectorate; Thoraxians count as found only with two or more planets that are not destroyed.
 		/// </summary>
 		internal void CountEligibleRace(RaceState race)
 		{
@@ -20,11 +20,11 @@ public partial class World
 			case RaceType.Thoraxian:
 				if (race.CurrentAlliance == AllianceType.Federation && race.GetIsStillAlive(true) && race.GetCanJoinNonFederationAlliance(AllianceType.ThoraxianProtectorate))
 				{
-					if (race.TypeData.Type == RaceType.Thoraxian && race.GetNumberOfOwnedPlanets(IncludeHomeworlds: false) >= 2)
+					if (race.TypeData.Type == RaceType.Thoraxian && race.GetNumberOfOwnedPlanets(false) >= 2)
 					{
 						thoraxiansFound = true;
 					}
-					numberOfEligiblePlanets += race.GetNumberOfOwnedPlanets(IncludeHomeworlds: false);
+					numberOfEligiblePlanets += race.GetNumberOfOwnedPlanets(false);
 					numberOfDistinctRaces++;
 				}
 				break;

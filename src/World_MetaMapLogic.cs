@@ -24,7 +24,7 @@ public partial class World
     
     private void DoWorldMonthLogic( int Month )
     {
-        this.Instance.NextCombatSeed = Configuration.PermanentRandom.Next();
+        World.Instance.NextCombatSeed = Configuration.PermanentRandom.Next();
         
         float minPower, maxPower;
         
@@ -77,7 +77,7 @@ public partial class World
         // The homeworld timer is only rearmed with the expansion enabled; otherwise it stays at
         // zero and never fires.
         if ( this.MonthsUntilNextHomeworldSignal <= 0 &&
-            this.Instance.GetIsExpansionEnabled( Expansion.LostTechnologies ) )
+            World.Instance.GetIsExpansionEnabled( Expansion.LostTechnologies ) )
             this.MonthsUntilNextHomeworldSignal = Configuration.PermanentRandom.Next( DifficultyStrategic.MinMonthsBetweenHydralTechnologySignals, DifficultyStrategic.MaxMonthsBetweenHydralTechnologySignals ); 
         
         // The convoy countdown pauses while no pirate bases exist, but it is still rerolled below
@@ -96,22 +96,22 @@ public partial class World
         if ( this.MonthsUntilNextPirateConvoySignal <= 0 )
             this.MonthsUntilNextPirateConvoySignal = Configuration.PermanentRandom.Next( DifficultyStrategic.MinMonthsBetweenHydralTechnologySignals, DifficultyStrategic.MaxMonthsBetweenHydralTechnologySignals ); 
 
-        for ( int i = 0; i < this.Instance.Races.Count; i++ )
-            this.Instance.Races[i].DoRaceMonthLogic( Month );
+        for ( int i = 0; i < World.Instance.Races.Count; i++ )
+            World.Instance.Races[i].DoRaceMonthLogic( Month );
 
-        for ( int i = 0; i < this.Instance.AllMetaMapNodes.Count; i++ )
-            this.Instance.AllMetaMapNodes[i].DoNodeMonthLogic( Month );
+        for ( int i = 0; i < World.Instance.AllMetaMapNodes.Count; i++ )
+            World.Instance.AllMetaMapNodes[i].DoNodeMonthLogic( Month );
 
-        for ( int i = 0; i < this.Instance.TradeRoutes.Count; i++ )
+        for ( int i = 0; i < World.Instance.TradeRoutes.Count; i++ )
         {
             // DoTradeRouteMonthLogic returning true removes the route; i-- keeps the loop from
             // skipping the route that shifts into this index.
-            if ( this.Instance.TradeRoutes[i].DoTradeRouteMonthLogic( Month ) )
-                this.Instance.TradeRoutes.RemoveAt(i--);
+            if ( World.Instance.TradeRoutes[i].DoTradeRouteMonthLogic( Month ) )
+                World.Instance.TradeRoutes.RemoveAt(i--);
         }
 
-        minPower = (float)this.SolarMonths * this.Instance.DifficultyStrategic.MonthlyPiratePowerMin;
-        maxPower = (float)this.SolarMonths * this.Instance.DifficultyStrategic.MonthlyPiratePowerMax;
+        minPower = (float)this.SolarMonths * World.Instance.DifficultyStrategic.MonthlyPiratePowerMin;
+        maxPower = (float)this.SolarMonths * World.Instance.DifficultyStrategic.MonthlyPiratePowerMax;
         // Growth stays within [SolarMonths * MonthlyMin, SolarMonths * MonthlyMax]. Outside that
         // band it is clamped and gets no random increment this month. For example, at 10 months
         // with min 1 and max 3 the band is [10, 30].
@@ -120,12 +120,12 @@ public partial class World
         else if ( this.PirateShipPowerGrowth > maxPower )
             this.PirateShipPowerGrowth = maxPower;
         else
-            this.PirateShipPowerGrowth += Configuration.PermanentRandom.NextFloat( this.Instance.DifficultyStrategic.MonthlyPiratePowerMin, Instance.DifficultyStrategic.MonthlyPiratePowerMax );
+            this.PirateShipPowerGrowth += Configuration.PermanentRandom.NextFloat( World.Instance.DifficultyStrategic.MonthlyPiratePowerMin, Instance.DifficultyStrategic.MonthlyPiratePowerMax );
 
         if ( GameMode == GameModeType.Invasion_EXP1 )
         {
-            float minObscuraPower = (float)this.SolarMonths * this.Instance.DifficultyStrategic.MonthlyObscuraPowerMin;
-            float maxObscuraPower = (float)this.SolarMonths * this.Instance.DifficultyStrategic.MonthlyObscuraPowerMax;
+            float minObscuraPower = (float)this.SolarMonths * World.Instance.DifficultyStrategic.MonthlyObscuraPowerMin;
+            float maxObscuraPower = (float)this.SolarMonths * World.Instance.DifficultyStrategic.MonthlyObscuraPowerMax;
             // The same band-and-clamp rule as pirate growth, using the Obscura monthly min and
             // max. It only runs in Invasion mode.
             if ( this.ObscuraPowerGrowth < minObscuraPower )
@@ -143,12 +143,12 @@ public partial class World
                     race.RecalculateHullAndShieldMultipliers( false );
             }
         }
-        if ( this.Instance.PirateBases.Count > 0 )
+        if ( World.Instance.PirateBases.Count > 0 )
         {
             int ctPirates = 0, ctEmpires = 0;
-            for ( int i = 0; i < this.Instance.AllMetaMapNodes.Count; i++ )
+            for ( int i = 0; i < World.Instance.AllMetaMapNodes.Count; i++ )
             {
-                MetaMapNode node = this.Instance.AllMetaMapNodes[i];
+                MetaMapNode node = World.Instance.AllMetaMapNodes[i];
                 if ( node.TypeData.Type == MetaMapNodeType.PirateFleet )
                     ctPirates += node.GetTotalEffectiveDefensiveArmadaPower();
                 else if ( node.TypeData.Type == MetaMapNodeType.AttackFleet ||
@@ -164,16 +164,16 @@ public partial class World
                 // doubles the countdown speed.
                 float fillPercent = (float)ctPirates / (float)ctEmpires;
                 float fillPercentThreshold = 0.3f;
-                if ( this.Instance.PirateEmpireExists )
+                if ( World.Instance.PirateEmpireExists )
                     fillPercentThreshold *= 2;
                 if ( fillPercent < fillPercentThreshold )
                 {
                     float speed = 2.0f;
-                    if ( this.Instance.PirateEmpireExists )
+                    if ( World.Instance.PirateEmpireExists )
                         speed *= 2;
-                    for ( int i = 0; i < this.Instance.PirateBases.Count; i++ )
+                    for ( int i = 0; i < World.Instance.PirateBases.Count; i++ )
                     {
-                        PirateBaseData data = this.Instance.PirateBases[i];
+                        PirateBaseData data = World.Instance.PirateBases[i];
                         data.SecondsLeftUntilNextSpawn -= speed * data.Race.GetData().SkirmisherAndPirateFrequencyMultiplier;
                         // Each base can spawn several fleets in one month if its timer fell far
                         // below zero; every pass adds a fresh random interval until the timer is
@@ -183,7 +183,7 @@ public partial class World
                             data.SecondsLeftUntilNextSpawn += Configuration.PermanentRandom.Next( Instance.DifficultyStrategic.MinSecondsPerPirateSpawnSet, Instance.DifficultyStrategic.MaxSecondsPerPirateSpawnSet );
                             // The timer is reset even when no target exists, so a base without a
                             // target still waits a full interval before trying again.
-                            if ( this.Instance.GetTargetForSkirmisher( data.Race, MetaMapNodeType.PirateFleet ) != null )
+                            if ( World.Instance.GetTargetForSkirmisher( data.Race, MetaMapNodeType.PirateFleet ) != null )
                             {
                                 MetaMapNode node = MetaMapNode.CreateNewOnServerOnly( MetaMapNodeType.PirateFleet, this.PotentialPirateSpawnPoints[Configuration.PermanentRandom.Next( 0, this.PotentialPirateSpawnPoints.Count )].ToVector2(), data.Race.GetData() );
                                 node.PopulateAsPirateEsqueFleet( 1, 10 );
@@ -237,7 +237,7 @@ public partial class World
             while ( node.SecondsUntilNextSkirmisherSpawn <= 0 )
             {
                 node.SecondsUntilNextSkirmisherSpawn += Configuration.PermanentRandom.Next( Instance.DifficultyStrategic.MinSecondsPerSkirmisherSpawnSet, Instance.DifficultyStrategic.MaxSecondsPerSkirmisherSpawnSet );
-                if ( this.Instance.GetTargetForSkirmisher( node.Owner.Type, MetaMapNodeType.SkirmisherFleet ) != null )
+                if ( World.Instance.GetTargetForSkirmisher( node.Owner.Type, MetaMapNodeType.SkirmisherFleet ) != null )
                 {
                     MetaMapNode newSkirmisher = MetaMapNode.CreateNewOnServerOnly( MetaMapNodeType.SkirmisherFleet, this.PotentialPirateSpawnPoints[Configuration.PermanentRandom.Next( 0, this.PotentialPirateSpawnPoints.Count )].ToVector2(), node.Owner );
                     newSkirmisher.AddDefenseArmada( node.Owner.State.CreateNewRaceArmada() );
@@ -249,7 +249,7 @@ public partial class World
         // Hunters are only checked on months divisible by 30, outside Betrayal and Invasion. They
         // need Thoraxian influence at or below -500 and an expired hunter cooldown.
         if ( Month % 30 == 0 && Instance.GameMode != GameModeType.Betrayal_EXP1 && Instance.GameMode != GameModeType.Invasion_EXP1 &&
-            this.Instance.RemainingMonthsUntilNextThoraxianHunterAttack <= 0 )
+            World.Instance.RemainingMonthsUntilNextThoraxianHunterAttack <= 0 )
         {
             RaceState thorData = RaceType.Thoraxian.GetData().State;
             if ( thorData.Influence <= -500 )
@@ -281,7 +281,7 @@ public partial class World
                     if ( nodeWithMostReserves.EmergencyReserveSquadrons < 0 )
                         nodeWithMostReserves.EmergencyReserveSquadrons = 0;
                     // The hunter cooldown reuses the assassin interval range.
-                    this.Instance.RemainingMonthsUntilNextThoraxianHunterAttack = Configuration.PermanentRandom.Next( DifficultyCombat.MinAssassinAttackCheckInterval, DifficultyCombat.MaxAssassinAttackCheckInterval );
+                    World.Instance.RemainingMonthsUntilNextThoraxianHunterAttack = Configuration.PermanentRandom.Next( DifficultyCombat.MinAssassinAttackCheckInterval, DifficultyCombat.MaxAssassinAttackCheckInterval );
                 }
             }
         }
@@ -296,7 +296,7 @@ public partial class World
 
         for (TechType type = TechType.SolettaArray; type < TechType._MAX; type++)
         {
-            if ( !this.Instance.PlayerTechs[type] )
+            if ( !World.Instance.PlayerTechs[type] )
                 continue;
 
             if ( type.GetData().MinimumCreditForPlayer > 0 )
@@ -306,30 +306,30 @@ public partial class World
             }
         }
 
-        float years = Configuration.GetYearsForSolarMonths( this.Instance.SolarMonths );
+        float years = Configuration.GetYearsForSolarMonths( World.Instance.SolarMonths );
         // Attack cooldowns only tick outside post-contract fast-forward, and only every third
         // month while the player is in dispatch.
-        if ( this.Instance.RemainingMonthsToSuperFastForwardAfterContract <= 0f && ( !this.Instance.PlayerIsInDispatch || Month % 3 == 0 ) )
+        if ( World.Instance.RemainingMonthsToSuperFastForwardAfterContract <= 0f && ( !World.Instance.PlayerIsInDispatch || Month % 3 == 0 ) )
         {
-            if ( this.Instance.RemainingMonthsUntilNextAFAAttack > 0 )
-                this.Instance.RemainingMonthsUntilNextAFAAttack -= 1;
-            if ( this.Instance.RemainingMonthsUntilNextAssassinAttack > 0 )
-                this.Instance.RemainingMonthsUntilNextAssassinAttack -= 1;
-            if ( this.Instance.RemainingMonthsUntilNextAssassinsFromHostileInfluenceAttack > 0 )
-                this.Instance.RemainingMonthsUntilNextAssassinsFromHostileInfluenceAttack -= 1;
-            if ( this.Instance.RemainingMonthsUntilNextThoraxianHunterAttack > 0 )
-                this.Instance.RemainingMonthsUntilNextThoraxianHunterAttack -= 1;
+            if ( World.Instance.RemainingMonthsUntilNextAFAAttack > 0 )
+                World.Instance.RemainingMonthsUntilNextAFAAttack -= 1;
+            if ( World.Instance.RemainingMonthsUntilNextAssassinAttack > 0 )
+                World.Instance.RemainingMonthsUntilNextAssassinAttack -= 1;
+            if ( World.Instance.RemainingMonthsUntilNextAssassinsFromHostileInfluenceAttack > 0 )
+                World.Instance.RemainingMonthsUntilNextAssassinsFromHostileInfluenceAttack -= 1;
+            if ( World.Instance.RemainingMonthsUntilNextThoraxianHunterAttack > 0 )
+                World.Instance.RemainingMonthsUntilNextThoraxianHunterAttack -= 1;
             
-            if ( this.Instance.RemainingMonthsToSuperFastForwardAfterContract <= 0 && !this.Instance.PlayerIsInDispatch && !this.Instance.EnabledConducts.Contains( ConductType.ObserverMode  )&& this.Instance.GameMode == GameModeType.Standard )
+            if ( World.Instance.RemainingMonthsToSuperFastForwardAfterContract <= 0 && !World.Instance.PlayerIsInDispatch && !World.Instance.EnabledConducts.Contains( ConductType.ObserverMode  )&& World.Instance.GameMode == GameModeType.Standard )
             {
-                if ( this.Instance.RemainingMonthsUntilNextAFAAttack <= 0 && years >= this.Instance.DifficultyCombat.MinGameSolarYearForAssassinOrAFAAttacks )
+                if ( World.Instance.RemainingMonthsUntilNextAFAAttack <= 0 && years >= World.Instance.DifficultyCombat.MinGameSolarYearForAssassinOrAFAAttacks )
                 {
                     MetaMapNode homeFleet = this.GetHomeFleet();
                     MetaMapNode closest = null;
                     int shortestDist = 0;
-                    for ( int i = 0; i < this.Instance.AllPlanets.Count; i++ )
+                    for ( int i = 0; i < World.Instance.AllPlanets.Count; i++ )
                     {
-                        MetaMapNode node = this.Instance.AllPlanets[i];
+                        MetaMapNode node = World.Instance.AllPlanets[i];
                         if ( !node.TypeData.IsMajorDockableNode )
                             continue;
                         if ( node.Owner.State.IsNotSpacefaring )
@@ -356,15 +356,15 @@ public partial class World
                         {
                             MetaMapNode afa = MetaMapNode.CreateNewOnServerOnly( MetaMapNodeType.AFAFleet, closest.Location, closest.Owner );
                             afa.PopulateAsPirateEsqueFleet( 1, 10 );
-                            this.Instance.RemainingMonthsUntilNextAFAAttack = Configuration.PermanentRandom.Next( DifficultyCombat.MinAFAAttackCheckInterval, DifficultyCombat.MaxAFAAttackCheckInterval );
+                            World.Instance.RemainingMonthsUntilNextAFAAttack = Configuration.PermanentRandom.Next( DifficultyCombat.MinAFAAttackCheckInterval, DifficultyCombat.MaxAFAAttackCheckInterval );
                         }
                     }
                 }
-                if ( this.Instance.RemainingMonthsUntilNextAssassinAttack <= 0 && years >= this.Instance.DifficultyCombat.MinGameSolarYearForAssassinOrAFAAttacks )
+                if ( World.Instance.RemainingMonthsUntilNextAssassinAttack <= 0 && years >= World.Instance.DifficultyCombat.MinGameSolarYearForAssassinOrAFAAttacks )
                 {
-                    for ( int i = 0; i < this.Instance.AllPlanets.Count; i++ )
+                    for ( int i = 0; i < World.Instance.AllPlanets.Count; i++ )
                     {
-                        MetaMapNode node = this.Instance.AllPlanets[i];
+                        MetaMapNode node = World.Instance.AllPlanets[i];
                         if ( !node.TypeData.IsMajorDockableNode )
                             continue;
                         if ( node.Owner.Type == RaceType.Andor )
@@ -379,7 +379,7 @@ public partial class World
                         float influence = (float)node.Owner.State.Influence;
                         int influencePercent = -20;
                         if ( node.Owner.Type == RaceType.Thoraxian )
-                            influencePercent += this.Instance.HiveQueenGlobalAssassinations;
+                            influencePercent += World.Instance.HiveQueenGlobalAssassinations;
                         // The chance is -20 minus influence, plus Hive Queen assassinations for
                         // Thoraxians. For example, influence -60 gives 40%. Races at -20 or above
                         // never roll.
@@ -391,7 +391,7 @@ public partial class World
                         {
                             MetaMapNode skirmisher = MetaMapNode.CreateNewOnServerOnly( MetaMapNodeType.AssassinFleet, node.Location, node.Owner );
                             skirmisher.PopulateAsPirateEsqueFleet( 1, 10 );
-                            this.Instance.RemainingMonthsUntilNextAssassinAttack = Configuration.PermanentRandom.Next( DifficultyCombat.MinAssassinAttackCheckInterval, DifficultyCombat.MaxAssassinAttackCheckInterval );
+                            World.Instance.RemainingMonthsUntilNextAssassinAttack = Configuration.PermanentRandom.Next( DifficultyCombat.MinAssassinAttackCheckInterval, DifficultyCombat.MaxAssassinAttackCheckInterval );
                             // At most one assassin fleet spawns per check. The planet order
                             // decides which race gets the first roll.
                             break;
@@ -405,7 +405,7 @@ public partial class World
         for ( TechType type = TechType.SolettaArray; type < TechType._MAX; type++ )
         {
             TechTypeData data = type.GetData();
-            if ( !this.Instance.GetIsExpansionEnabled( data.expansion ) )
+            if ( !World.Instance.GetIsExpansionEnabled( data.expansion ) )
                 continue;
 
             if ( data.ResearchCategory == TechResearchCategory.RaceSpecials && data.MinYearForResearchStart <= years )
@@ -415,13 +415,13 @@ public partial class World
                 int raceIndex = ( (int)data.SortGroup ) - 13;
                 if ( raceIndex >= 0 && raceIndex < 8 )
                 {
-                    this.Instance.Races[raceIndex].ResearchedTechs[type] = true;
+                    World.Instance.Races[raceIndex].ResearchedTechs[type] = true;
                 }
             }
 
             if ( ( type == TechType.GroundShockBombs || type == TechType.HighAltitudeAreaExplosives ) && data.MinYearForResearchStart <= years )
             {
-                this.Instance.Races[6].ResearchedTechs[type] = true;
+                World.Instance.Races[6].ResearchedTechs[type] = true;
             }
 
             if ( !this.PlayerTechs[type] )
@@ -460,14 +460,14 @@ public partial class World
         {
             // The count is taken before expired cooldowns are removed, so slots whose cooldown
             // ends this month still block new events until next month.
-            int eventSlotCooldownCount = this.Instance.EventSlotCooldowns.Count;
-            for ( int i = 0; i < this.Instance.EventSlotCooldowns.Count; i++ )
+            int eventSlotCooldownCount = World.Instance.EventSlotCooldowns.Count;
+            for ( int i = 0; i < World.Instance.EventSlotCooldowns.Count; i++ )
             {
                 // Cooldowns are decremented and expired ones removed in place; i-- keeps the next
                 // entry from being skipped after RemoveAt.
-                this.Instance.EventSlotCooldowns[i]--;
-                if ( this.Instance.EventSlotCooldowns[i] <= 0 )
-                    this.Instance.EventSlotCooldowns.RemoveAt( i-- );
+                World.Instance.EventSlotCooldowns[i]--;
+                if ( World.Instance.EventSlotCooldowns[i] <= 0 )
+                    World.Instance.EventSlotCooldowns.RemoveAt( i-- );
             }
             int currentEventCount = 0;
             int currentEventCap, spacefaringPlanetCount = 0;
@@ -490,10 +490,10 @@ public partial class World
             int cap = this.GetGameSecond() / 3600; // 1 max event per hour
             if ( currentEventCap < cap )
                 currentEventCap = cap;
-            currentEventCap += this.Instance.DifficultyStrategic.ExtraEvents;
+            currentEventCap += World.Instance.DifficultyStrategic.ExtraEvents;
 
-            if ( currentEventCap > this.Instance.DifficultyStrategic.MaxCurrentEvents )
-                currentEventCap = this.Instance.DifficultyStrategic.MaxCurrentEvents;
+            if ( currentEventCap > World.Instance.DifficultyStrategic.MaxCurrentEvents )
+                currentEventCap = World.Instance.DifficultyStrategic.MaxCurrentEvents;
 
 
             // Running events and cooling slots together use up the cap. For example, with 3 events
@@ -536,7 +536,7 @@ public partial class World
                 NotificationTypeData.Hook_EventStarted( pair.LeftItem.CurrentEvent, pair.LeftItem );
             }
 
-            if ( !this.HasTOSFormed && !(this.Instance.GameMode == GameModeType.Invasion_EXP1) )
+            if ( !this.HasTOSFormed && !(World.Instance.GameMode == GameModeType.Invasion_EXP1) )
             {
                 bool foundNonTOSRaceInFederation = false, foundTOSRaceOutsideFederation = false;
                 this.DoForRacesMeeting( null, delegate( RaceState race )
@@ -599,7 +599,7 @@ public partial class World
                     }
                 }
             }
-            if ( !this.HasSOGPFormed && !(this.Instance.GameMode == GameModeType.Invasion_EXP1) )
+            if ( !this.HasSOGPFormed && !(World.Instance.GameMode == GameModeType.Invasion_EXP1) )
             {
                 bool foundSOGPRaceWithoutRequisites = false;
                 this.DoForRacesMeeting( null, delegate( RaceState race )
@@ -652,7 +652,7 @@ public partial class World
                 }
             }
 
-            if ( !(this.Instance.GameMode == GameModeType.Invasion_EXP1) )
+            if ( !(World.Instance.GameMode == GameModeType.Invasion_EXP1) )
             {
                 if ( this.GetDoesAnyRaceMeet( delegate( RaceState Race )
                 {
@@ -703,7 +703,7 @@ public partial class World
     }
     public void GetStandardPirateArmadaPower( out int piratePowerLevel )
     {
-        this.GetStandardPirateArmadaPower( out piratePowerLevel, this.Instance.GetGameSecond() );
+        this.GetStandardPirateArmadaPower( out piratePowerLevel, World.Instance.GetGameSecond() );
     }
     public void GetStandardPirateArmadaPower( out int piratePowerLevel, int GameSecondToUse )
     {
@@ -728,15 +728,15 @@ public partial class World
     }
     public RaceType GetRandomPirateBaseRace( RaceType RaceTypeNotToMatch )
     {
-        if ( this.Instance.PirateBases.Count <= 0 )
+        if ( World.Instance.PirateBases.Count <= 0 )
             return RaceType.None;
         // workingRaceTypes is a shared buffer, so it is cleared before and after use. Races that
         // own several bases appear several times, which weights the draw toward them.
         workingRaceTypes.Clear();
         RaceType raceType;
-        for ( int i = 0; i < this.Instance.PirateBases.Count; i++ )
+        for ( int i = 0; i < World.Instance.PirateBases.Count; i++ )
         {
-            raceType = this.Instance.PirateBases[i].Race;
+            raceType = World.Instance.PirateBases[i].Race;
             if ( raceType != RaceTypeNotToMatch )
                 workingRaceTypes.Add( raceType );
         }
@@ -748,21 +748,21 @@ public partial class World
     }
     public PirateBaseData GetFirstPirateBaseForRace( RaceType RaceTypeOfPirateBase )
     {
-        if ( this.Instance.PirateBases.Count <= 0 )
+        if ( World.Instance.PirateBases.Count <= 0 )
             return null;
-        for ( int i = 0; i < this.Instance.PirateBases.Count; i++ )
+        for ( int i = 0; i < World.Instance.PirateBases.Count; i++ )
         {
-            if ( this.Instance.PirateBases[i].Race == RaceTypeOfPirateBase )
-                return this.Instance.PirateBases[i];
+            if ( World.Instance.PirateBases[i].Race == RaceTypeOfPirateBase )
+                return World.Instance.PirateBases[i];
         }
         return null;
     }
     public RaceType GetRandomSpacefaringPotentialPiraticalRace( RaceType RaceTypeNotToMatch )
     {
         tempStatic_GetRandomSpacefaringPotentialPiraticalRace.Clear();
-        for ( int i = 0; i < this.Instance.PirateBases.Count; i++ )
+        for ( int i = 0; i < World.Instance.PirateBases.Count; i++ )
         {
-            RaceType type = this.Instance.PirateBases[i].Race;
+            RaceType type = World.Instance.PirateBases[i].Race;
             if ( type.GetData().IsNotPiratical )
                 continue;
             if ( type == RaceTypeNotToMatch )

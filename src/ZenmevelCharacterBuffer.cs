@@ -43,6 +43,11 @@ public class ZenmevelCharacterBuffer
         builder.Append( Number );
         return this;
     }
+    public ZenmevelCharacterBuffer Add( bool Value )
+    {
+        builder.Append( Value );
+        return this;
+    }
 
     public void Clear()
     {

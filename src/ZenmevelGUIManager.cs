@@ -410,7 +410,7 @@ public class ZenmevelGUIManager
         this.ExpandedDropdown = null;
         this.ActiveTextbox = null;
     }
-    public void AddLineToNextTooltip( string Line, TooltipLinePriorityType PriorityType )
+    public void AddLineToNextTooltip( string Line, TooltipLinePriorityType PriorityType = TooltipLinePriorityType.Normal )
     {
         AddLineToNextTooltip( Line, DefaultTooltipFont, DefaultTooltipCharacterSize, ColorMath.White, PriorityType, 0, 0, TooltipAnchoringType.None, 500 );
     }

@@ -180,11 +180,11 @@ public static class Mat {
     /// Returns an approximation of the straight-line distance between the points.
     /// If ShortcutsBeyond is above zero and either axis difference exceeds it, the larger axis difference is returned instead.
     /// </summary>
-    public static int ApproxDistanceBetweenPointsFast(Vector2 P1, Vector2 P2, int ShortcutsBeyond)
+    public static int ApproxDistanceBetweenPointsFast(Vector2 P1, Vector2 P2, int ShortcutsBeyond = -1)
     {
         return ApproxDistanceBetweenPointsFast(Mathf.RoundToInt(P1.x), Mathf.RoundToInt(P1.y), Mathf.RoundToInt(P2.x), Mathf.RoundToInt(P2.y), ShortcutsBeyond);
     }
-    public static int ApproxDistanceBetweenPointsFast(ZenmevelPoint P1, ZenmevelPoint P2, int ShortcutsBeyond)
+    public static int ApproxDistanceBetweenPointsFast(ZenmevelPoint P1, ZenmevelPoint P2, int ShortcutsBeyond = -1)
     {
         int xDif = P1.X - P2.X;
         int yDif = P1.Y - P2.Y;

@@ -22,6 +22,24 @@ namespace UnityEngine
             return axes.TryGetValue( axisName, out value ) ? value : 0f;
         }
 
+        /// <summary>Set by the host: the keys (and mouse/joystick buttons) held down this frame.</summary>
+        public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+
+        /// <summary>Set by the host: the keys that went down this frame (the host clears it each frame).</summary>
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+
+        /// <summary>True while the host reports the key as held.</summary>
+        public static bool GetKey( KeyCode key )
+        {
+            return keysHeld.Contains( key );
+        }
+
+        /// <summary>True only in the frame the host reports the key as pressed.</summary>
+        public static bool GetKeyDown( KeyCode key )
+        {
+            return keysDown.Contains( key );
+        }
+
         /// <summary>Sets every axis back to 0.</summary>
         public static void ResetInputAxes()
         {

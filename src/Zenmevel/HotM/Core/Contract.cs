@@ -35,13 +35,13 @@ using UnityEngine;
             // The caller's initial consequence is added first, so it is listed ahead of every
             // reward and cost below.
             if ( InitialConsequence != ConsequenceType.None )
-                this.AddConsequence( InitialConsequence, DoPredictionOnly );
+                Contract.AddConsequence( InitialConsequence, DoPredictionOnly );
             if ( this.TypeData.IsDispatch )
             {
                 // An eternal dispatch shows no elapsed-time line in a preview, because it has no
                 // fixed end to count towards.
                 if ( !TypeData.IsEternalDispatch || !DoPredictionOnly )
-                    this.AddConsequence( ConsequenceType.DispatchTimerPassed, DoPredictionOnly, this.GetDispatchMonthsElapsedDuringThisSpecificContract().ToString( "#,##0" ), Configuration.ToHoursAndMinutesString( Mathf.RoundToInt( Configuration.GetSecondsForSolarMonths( this.GetDispatchMonthsElapsedDuringThisSpecificContract() ) ) ) );
+                    Contract.AddConsequence( ConsequenceType.DispatchTimerPassed, DoPredictionOnly, this.GetDispatchMonthsElapsedDuringThisSpecificContract().ToString( "#,##0" ), Configuration.ToHoursAndMinutesString( Mathf.RoundToInt( Configuration.GetSecondsForSolarMonths( this.GetDispatchMonthsElapsedDuringThisSpecificContract() ) ) ) );
             }
             // Accumulated dispatch totals are only reported on a real resolution; a preview works
             // out its own estimates further down instead.
@@ -49,10 +49,10 @@ using UnityEngine;
             {
                 // A zero credit balance adds neither a reward line nor a spent line.
                 if ( DispatchCreditGained > 0 )
-                    this.AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, DispatchCreditGained.ToString( "#,##0.#" ) );
+                    Contract.AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, DispatchCreditGained.ToString( "#,##0.#" ) );
                 else
                 if ( DispatchCreditGained < 0 )
-                    this.AddConsequence( ConsequenceType.CreditSpent, DoPredictionOnly, DispatchCreditGained.ToString( "#,##0.#" ) );
+                    Contract.AddConsequence( ConsequenceType.CreditSpent, DoPredictionOnly, DispatchCreditGained.ToString( "#,##0.#" ) );
 
                 if ( DispatchInfluenceGained > 0 )
                 {
@@ -61,7 +61,7 @@ using UnityEngine;
                     // For a Peltian owner, one voting proxy is reported per ten influence gained,
                     // for example 25 influence shows as 2.5 proxies.
                     if ( ParentNode.Owner.Type == RaceType.Peltian )
-                        this.AddConsequence( ConsequenceType.PeltianVotingProxies, DoPredictionOnly, ( DispatchInfluenceGained / 10f ).ToString( "#,##0.##" ) );
+                        Contract.AddConsequence( ConsequenceType.PeltianVotingProxies, DoPredictionOnly, ( DispatchInfluenceGained / 10f ).ToString( "#,##0.##" ) );
                 }
 
                 // The loop starts at Acutian and stops before MAX, so RaceType.None is never
@@ -97,20 +97,20 @@ using UnityEngine;
                     // stored on the node; one that spends nothing reports a gain of the related
                     // resource instead.
                     if ( this.TypeData.SpendsResourceType != PlanetRawResourceType.None )
-                        this.AddConsequence( ConsequenceType.PlayerLostRawResources, DoPredictionOnly, DispatchPlayerResourcesChange.ToString(), this.TypeData.SpendsResourceType.GetData().Name, this.ParentNode.GetStoredResourceAmount( this.TypeData.SpendsResourceType ).ToString( "#,##0" ) );
+                        Contract.AddConsequence( ConsequenceType.PlayerLostRawResources, DoPredictionOnly, DispatchPlayerResourcesChange.ToString(), this.TypeData.SpendsResourceType.GetData().Name, this.ParentNode.GetStoredResourceAmount( this.TypeData.SpendsResourceType ).ToString( "#,##0" ) );
                     else
-                        this.AddConsequence( ConsequenceType.PlayerGainedRawResources, DoPredictionOnly, DispatchPlayerResourcesChange.ToString(), this.RelatedResourceType.GetData().Name );
+                        Contract.AddConsequence( ConsequenceType.PlayerGainedRawResources, DoPredictionOnly, DispatchPlayerResourcesChange.ToString(), this.RelatedResourceType.GetData().Name );
                 }
 
                 if ( this.DispatchSpaceJunkRemoved > 0 )
-                    this.AddConsequence( ConsequenceType.PlanetSpaceJunkRemoved, DoPredictionOnly, this.ParentNode.IndividualName, this.DispatchSpaceJunkRemoved.ToString() );
+                    Contract.AddConsequence( ConsequenceType.PlanetSpaceJunkRemoved, DoPredictionOnly, this.ParentNode.IndividualName, this.DispatchSpaceJunkRemoved.ToString() );
 
                 if ( this.DispatchUnusableLandConverted > 0 )
-                    this.AddConsequence( ConsequenceType.PlanetUnusableLandConverted, DoPredictionOnly, this.ParentNode.IndividualName, this.DispatchUnusableLandConverted.ToString() );
+                    Contract.AddConsequence( ConsequenceType.PlanetUnusableLandConverted, DoPredictionOnly, this.ParentNode.IndividualName, this.DispatchUnusableLandConverted.ToString() );
 
                 // Fewer than one whole kill is not reported, and the count shown is floored.
                 if ( this.DispatchPopulationKilled >= 1 )
-                    this.AddConsequence( ConsequenceType.OrbitalBombing_PopulationKilled, DoPredictionOnly, this.ParentNode.Owner.NamePlural, Mathf.FloorToInt( this.DispatchPopulationKilled ).ToString( "#,##0" ) );
+                    Contract.AddConsequence( ConsequenceType.OrbitalBombing_PopulationKilled, DoPredictionOnly, this.ParentNode.Owner.NamePlural, Mathf.FloorToInt( this.DispatchPopulationKilled ).ToString( "#,##0" ) );
 
                 for ( int i = 0; i < this.DispatchBuildingsDestroyed.GetPairCount(); i++ )
                 {
@@ -126,7 +126,7 @@ using UnityEngine;
 
                     // This line passes false instead of DoPredictionOnly, but it only runs on a
                     // real resolution because the enclosing block already excludes previews.
-                    this.AddConsequence( ConsequenceType.OrbitalBombing, false, amountDestroyed.ToString(), buildingType.GetData().Name );
+                    Contract.AddConsequence( ConsequenceType.OrbitalBombing, false, amountDestroyed.ToString(), buildingType.GetData().Name );
                 }
             }
 
@@ -170,11 +170,11 @@ using UnityEngine;
                         this.RelatedNodeType.GetData().GetExpectedBuildingDispatchDurationWithConstructionWorkers( this.ParentNode, true, out expectedDuration, out extraDaysUntilEffectStarts );
                         break;
                     case ContractType.OrbitalBombing:
-                        this.AddConsequence( ConsequenceType.OrbitalBombing_PopulationKilled, DoPredictionOnly, this.ParentNode.Owner.NamePlural, this.GetDispatchBombingEffect().ToString( "#,##0.##" ) );
+                        Contract.AddConsequence( ConsequenceType.OrbitalBombing_PopulationKilled, DoPredictionOnly, this.ParentNode.Owner.NamePlural, this.GetDispatchBombingEffect().ToString( "#,##0.##" ) );
                         // The bombing chance is floored to a whole percent after the defender
                         // multiplier is applied.
                         int chanceToSabotage = Mathf.FloorToInt( this.ParentNode.GetPercentChanceToBombBuilding() * this.GetDefenderMultiplierForDispatchBombingEffect() );
-                        this.AddConsequence( ConsequenceType.OrbitalBombing, DoPredictionOnly, chanceToSabotage.ToString() );
+                        Contract.AddConsequence( ConsequenceType.OrbitalBombing, DoPredictionOnly, chanceToSabotage.ToString() );
                         break;
                 }
                 // Because capturedAlready is only ever set for the tech cases, every other
@@ -262,7 +262,7 @@ using UnityEngine;
                                 else
                                     consequence = ConsequenceType.DispatchInfluenceGained_Eternal;
 
-                                this.AddConsequence( consequence,
+                                Contract.AddConsequence( consequence,
                                     DoPredictionOnly,
                                     ( influenceCurrentDaily * 20 ).ToString( "0.###" ),
                                     this.ParentNode.Owner.NamePlural,
@@ -277,7 +277,7 @@ using UnityEngine;
                                 else
                                     consequence = ConsequenceType.DispatchInfluenceGained;
 
-                                this.AddConsequence( consequence,
+                                Contract.AddConsequence( consequence,
                                     DoPredictionOnly,
                                     this.GetDispatchMonthsElapsedDuringThisSpecificContract().ToString( "#,##0" ),
                                     influenceCurrentDaily.ToString( "0.###" ),
@@ -385,14 +385,14 @@ using UnityEngine;
             {
                 if ( this.GetCreditCost() > 0 )
                 {
-                    this.AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, this.GetCreditCost().ToString( "#,##0" ) );
+                    Contract.AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, this.GetCreditCost().ToString( "#,##0" ) );
                     if ( !DoPredictionOnly )
                         World.Instance.Credit -= this.GetCreditCost();
                 }
 
                 if ( GetCostInVotingProxies() > 0 )
                 {
-                    this.AddConsequence( ConsequenceType.PeltianVotingProxiesCost, DoPredictionOnly, this.GetCostInVotingProxies().ToString( "#,##0" ) );
+                    Contract.AddConsequence( ConsequenceType.PeltianVotingProxiesCost, DoPredictionOnly, this.GetCostInVotingProxies().ToString( "#,##0" ) );
                     if ( !DoPredictionOnly )
                         this.ParentNode.PeltianVotingProxies -= this.GetCostInVotingProxies();
                 }
@@ -433,26 +433,26 @@ using UnityEngine;
                             // produce 2, and without it 5 produce 1.
                             if ( World.Instance.PlayerTechs[ TechType.Exp2_Hydral_ResourceDiversion ] )
                             {
-                                this.AddConsequence( ConsequenceType.MinedResourceRequirements, DoPredictionOnly, ParentNode.IndividualName, 4.ToString(), this.RelatedResourceType.GetData().Name );
-                                this.AddConsequence( ConsequenceType.MinedResourcesProduced, DoPredictionOnly, 2.ToString(), this.RelatedResourceType.GetData().Name );
+                                Contract.AddConsequence( ConsequenceType.MinedResourceRequirements, DoPredictionOnly, ParentNode.IndividualName, 4.ToString(), this.RelatedResourceType.GetData().Name );
+                                Contract.AddConsequence( ConsequenceType.MinedResourcesProduced, DoPredictionOnly, 2.ToString(), this.RelatedResourceType.GetData().Name );
                             }
                             else
                             {
-                                this.AddConsequence( ConsequenceType.MinedResourceRequirements, DoPredictionOnly, ParentNode.IndividualName, 5.ToString(), this.RelatedResourceType.GetData().Name );
-                                this.AddConsequence( ConsequenceType.MinedResourcesProduced, DoPredictionOnly, 1.ToString(), this.RelatedResourceType.GetData().Name );
+                                Contract.AddConsequence( ConsequenceType.MinedResourceRequirements, DoPredictionOnly, ParentNode.IndividualName, 5.ToString(), this.RelatedResourceType.GetData().Name );
+                                Contract.AddConsequence( ConsequenceType.MinedResourcesProduced, DoPredictionOnly, 1.ToString(), this.RelatedResourceType.GetData().Name );
                             }
                         }
                         break;
                     case ContractType.MineUncolonizedMoon_AtMyPlanet:
                         if ( DoPredictionOnly )
                         {
-                            this.AddConsequence( ConsequenceType.MinedResourcesProduced, DoPredictionOnly, 6.ToString(), this.RelatedResourceType.GetData().Name );
+                            Contract.AddConsequence( ConsequenceType.MinedResourcesProduced, DoPredictionOnly, 6.ToString(), this.RelatedResourceType.GetData().Name );
                         }
                         break;
                     case ContractType.ExpandUsableLandArea_NotPlayerOwned:
                     case ContractType.ExpandUsableLandArea_PlayerOwned:
                         if ( DoPredictionOnly )
-                            this.AddConsequence( ConsequenceType.ExpandUsableLandArea, DoPredictionOnly, ParentNode.IndividualName, this.Helper_GetDailyAmountForExpandUsableLandArea().ToString( "#,##0" ) );
+                            Contract.AddConsequence( ConsequenceType.ExpandUsableLandArea, DoPredictionOnly, ParentNode.IndividualName, Contract.Helper_GetDailyAmountForExpandUsableLandArea().ToString( "#,##0" ) );
                         break;
                     case ContractType.RCIDispatch_Economy_Positive:
                     case ContractType.RCIDispatch_Environment_Positive:
@@ -540,18 +540,18 @@ using UnityEngine;
                                     else
                                         numberReceived++;
 
-                                    this.AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, ability.GetData().Name );
+                                    Contract.AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, ability.GetData().Name );
                                 }
 
                                 creditCost *= numberReceived;
-                                this.AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditCost.ToString() );
+                                Contract.AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditCost.ToString() );
                                 World.Instance.Credit -= creditCost;
                             }
                             else
                             {
                                 predictionAmount *= creditCost;
-                                this.AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, predictionAmount.ToString() );
-                                this.AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, RelatedNumber1.ToString() );
+                                Contract.AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, predictionAmount.ToString() );
+                                Contract.AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, RelatedNumber1.ToString() );
                             }
                         }
                         break;
@@ -567,7 +567,7 @@ using UnityEngine;
                         } );
                         // The preview shows a generic pirate name, because the owner's name is
                         // only used on a real resolution.
-                        this.AddConsequence( ConsequenceType.PirateBaseDestroyed, DoPredictionOnly, DoPredictionOnly ? Language.Current.GetValue("APirate") : ParentNode.Owner.Name );
+                        Contract.AddConsequence( ConsequenceType.PirateBaseDestroyed, DoPredictionOnly, DoPredictionOnly ? Language.Current.GetValue("APirate") : ParentNode.Owner.Name );
                         if ( !DoPredictionOnly )
                             World.Instance.RemovePirateBaseOfRace( ParentNode.Owner.Type );
                         break;
@@ -620,7 +620,7 @@ using UnityEngine;
                         break;
                     case ContractType.GiftOutpost:
                         {
-                            this.AddConsequence( ConsequenceType.GaveOutpost, DoPredictionOnly, ParentNode.TypeData.NonRaceSpecificName, RelatedFirstRace.GetData().Name );
+                            Contract.AddConsequence( ConsequenceType.GaveOutpost, DoPredictionOnly, ParentNode.TypeData.NonRaceSpecificName, RelatedFirstRace.GetData().Name );
                             if ( !DoPredictionOnly )
                             {
                                 // The player flag is cleared before the owner is switched, so the
@@ -634,7 +634,7 @@ using UnityEngine;
                         break;
                     case ContractType.CaptureScienceOutpost:
                     case ContractType.CaptureManufacturingOutpost:
-                        this.AddConsequence( ConsequenceType.CapturedOutpost,
+                        Contract.AddConsequence( ConsequenceType.CapturedOutpost,
                             DoPredictionOnly,
                             MetaMapNodeTypeData.GetName( this.ParentNode, true, true ) );
                         if ( !DoPredictionOnly )
@@ -648,7 +648,7 @@ using UnityEngine;
                         }
                         break;
                     case ContractType.DestroyMilitaryOutpost:
-                        this.AddConsequence( ConsequenceType.DestroyedOutpost,
+                        Contract.AddConsequence( ConsequenceType.DestroyedOutpost,
                             DoPredictionOnly,
                             MetaMapNodeTypeData.GetName( this.ParentNode, true, true ) );
                         if ( !DoPredictionOnly )
@@ -1183,10 +1183,11 @@ using UnityEngine;
 
                             AddConsequence( ConsequenceType.BreakOffTradeRoute, DoPredictionOnly, ParentNode.IndividualName, relatedPlanet.IndividualName );
                             if ( !DoPredictionOnly )
-                                ParentNode.DoForTradeRoutes( delegate( TradeRoute Route )
+                                ParentNode.DoForTradeRoutes( delegate( TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing )
                                 {
                                     if ( Route.DestinationPlanet == relatedPlanet || Route.OriginPlanet == relatedPlanet )
                                         Route.StartClosing();
+                                    return ProcessorDelegateReturnType.Continue;
                                 } );
                         } break;
                     case ContractType.Skylaxian_ImposeTariffAgainstPlanet:
@@ -1738,7 +1739,7 @@ using UnityEngine;
                         {
                             if ( !State.GetIsStillAlive( false ) ) return;
 
-                            if ( State.GetIsAttacking( ParentNode.Owner.Type ) )
+                            if ( State.GetIsAttacking( ParentNode.Owner.State ) )
                                 if ( State.TypeData.IsWeakerForceStrength( bestTargetSoFar.TypeData ) )
                                     bestTargetSoFar = State;
                         } );
@@ -1993,7 +1994,7 @@ using UnityEngine;
                                 // would.
                                 ParentNode.Stockpile[ StockpileItemType.UncolonizedMoons ] -= 1;
                             }
-                            this.AddConsequence( ConsequenceType.LaunchPlanetcrackerAtPlanet, DoPredictionOnly, (ParentNode.Stockpile[ StockpileItemType.UncolonizedMoons] - 1).ToString() );
+                            Contract.AddConsequence( ConsequenceType.LaunchPlanetcrackerAtPlanet, DoPredictionOnly, (ParentNode.Stockpile[ StockpileItemType.UncolonizedMoons] - 1).ToString() );
 
                             destroyPlanet.Owner.State.ShiftAttitude( ParentNode.Owner.Type, AttitudeFactorType.ActsOfTerrorism, 200, DoPredictionOnly );
                             this.DoInfluenceFromExtremeBrutality( destroyPlanet.Owner.Type, 100, DoPredictionOnly );
@@ -2126,7 +2127,7 @@ using UnityEngine;
                             {
                                 nodes3[ i ].ExtraConstructionProjectType = nodes3[ i ].GetRandomBuildableBuilding( true, false );
 
-                                this.AddConsequence( ConsequenceType.InvestInInfrastructure, DoPredictionOnly, nodes3[ i ].IndividualName, nodes3[ i ].ExtraConstructionProjectType.GetData().Name );
+                                Contract.AddConsequence( ConsequenceType.InvestInInfrastructure, DoPredictionOnly, nodes3[ i ].IndividualName, nodes3[ i ].ExtraConstructionProjectType.GetData().Name );
 
                                 if ( nodes3[ i ].ExtraConstructionProjectType != NodeBuildingType.None )
                                 {
@@ -2138,7 +2139,7 @@ using UnityEngine;
                             }
                             else
                             {
-                                this.AddConsequence( ConsequenceType.InvestInInfrastructure, DoPredictionOnly, nodes3[ i ].IndividualName ); //No building name for this because it varies from game to game
+                                Contract.AddConsequence( ConsequenceType.InvestInInfrastructure, DoPredictionOnly, nodes3[ i ].IndividualName ); //No building name for this because it varies from game to game
                             }
 
                             DoAttitudeForAndorStyleForeignAid( nodes3[ i ].Owner.Type, 1f, DoPredictionOnly );
@@ -2822,13 +2823,13 @@ using UnityEngine;
             // This and the rest of the method run for every conclusion type, not only wins.
             if ( this.TypeData.AddedCreditCostFromMeddling > 0 )
             {
-                this.AddConsequence( ConsequenceType.AddedCreditCostFromMeddling, DoPredictionOnly, this.ParentNode.Owner.NamePlural, this.TypeData.AddedCreditCostFromMeddling.ToString() );
+                Contract.AddConsequence( ConsequenceType.AddedCreditCostFromMeddling, DoPredictionOnly, this.ParentNode.Owner.NamePlural, this.TypeData.AddedCreditCostFromMeddling.ToString() );
                 if ( !DoPredictionOnly )
                     this.ParentNode.Owner.State.CreditCostFromPriorMeddling += this.TypeData.AddedCreditCostFromMeddling;
             }
             if ( this.TypeData.UsesCreditIncreasesFromPriorTechs )
             {
-                this.AddConsequence( ConsequenceType.CreditIncreaseFromPriorTechThefts, DoPredictionOnly, this.ParentNode.Owner.NamePlural, this.ParentNode.Owner.CreditIncreasePerTechTheft.ToString() );
+                Contract.AddConsequence( ConsequenceType.CreditIncreaseFromPriorTechThefts, DoPredictionOnly, this.ParentNode.Owner.NamePlural, this.ParentNode.Owner.CreditIncreasePerTechTheft.ToString() );
                 if ( !DoPredictionOnly )
                     this.ParentNode.Owner.State.CreditCostFromPriorTechThefts += this.ParentNode.Owner.CreditIncreasePerTechTheft;
             }
@@ -2847,7 +2848,7 @@ using UnityEngine;
                     else
                         this.RelatedTechType.GetData().GetExpectedTechDispatchDurationWithScientists( this.ParentNode.Owner.Type, this.ParentNode.TypeData.Type, out length );
                     if ( length > 0 )
-                        this.AddConsequence( ConsequenceType.SpentScientists, DoPredictionOnly, length.ToString( "0.##" ) );
+                        Contract.AddConsequence( ConsequenceType.SpentScientists, DoPredictionOnly, length.ToString( "0.##" ) );
                     if ( !DoPredictionOnly )
                         World.Instance.PlayerContractedScientists -= length;
                     break;
@@ -2859,7 +2860,7 @@ using UnityEngine;
                     else
                         this.RelatedBuildingType.GetData().GetExpectedBuildingDispatchDurationWithConstructionWorkers( this.ParentNode, out length2 );
                     if ( length2 > 0 )
-                        this.AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, length2.ToString( "0.##" ) );
+                        Contract.AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, length2.ToString( "0.##" ) );
                     if ( !DoPredictionOnly )
                         World.Instance.PlayerContractedConstructionWorkers -= length2;
                     break;
@@ -2870,7 +2871,7 @@ using UnityEngine;
                     else
                         this.RelatedNodeType.GetData().GetExpectedBuildingDispatchDurationWithConstructionWorkers( this.ParentNode, false, out length3 );
                     if ( length3 > 0 )
-                        this.AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, length3.ToString( "0.##" ) );
+                        Contract.AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, length3.ToString( "0.##" ) );
                     if ( !DoPredictionOnly )
                         World.Instance.PlayerContractedConstructionWorkers -= length3;
                     break;
@@ -2882,7 +2883,7 @@ using UnityEngine;
                     else
                         this.RelatedNodeType.GetData().GetExpectedBuildingDispatchDurationWithConstructionWorkers( this.ParentNode, true, out length4 );
                     if ( length4 > 0 )
-                        this.AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, length4.ToString( "0.##" ) );
+                        Contract.AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, length4.ToString( "0.##" ) );
                     if ( !DoPredictionOnly )
                         World.Instance.PlayerContractedConstructionWorkers -= length4;
                     break;
@@ -2982,7 +2983,7 @@ using UnityEngine;
                     if ( type.GetData().State.IsBetrayalControlledRace ) continue;
                     if ( type.GetData().State.IsObscuraInvadedRace ) continue;
 
-                    this.AddConsequence( ConsequenceType.RescuedAndOrKilledPilotsOfRace, DoPredictionOnly, amt.ToString(), type.GetData().Name );
+                    Contract.AddConsequence( ConsequenceType.RescuedAndOrKilledPilotsOfRace, DoPredictionOnly, amt.ToString(), type.GetData().Name );
                     if ( World.Instance.HomeFleet != null )
                     {
                         int willJoinSecurity = 0;
@@ -3036,17 +3037,17 @@ using UnityEngine;
 
                         if ( willJoinSecurity > 0 )
                         {
-                            this.AddConsequence( ConsequenceType.RescuedPilotsJoinedAsSecurity, DoPredictionOnly, willJoinSecurity.ToString(), type.GetData().Name );
+                            Contract.AddConsequence( ConsequenceType.RescuedPilotsJoinedAsSecurity, DoPredictionOnly, willJoinSecurity.ToString(), type.GetData().Name );
                             World.Instance.PlayerContractedSecurity += willJoinSecurity;
                         }
                         if ( willJoinScientists > 0 )
                         {
-                            this.AddConsequence( ConsequenceType.RescuedPilotsJoinedAsScientists, DoPredictionOnly, willJoinScientists.ToString(), type.GetData().Name );
+                            Contract.AddConsequence( ConsequenceType.RescuedPilotsJoinedAsScientists, DoPredictionOnly, willJoinScientists.ToString(), type.GetData().Name );
                             World.Instance.PlayerContractedScientists += willJoinScientists;
                         }
                         if ( willJoinConstructionWorkers > 0 )
                         {
-                            this.AddConsequence( ConsequenceType.RescuedPilotsJoinedAsConstructionWorkers, DoPredictionOnly, willJoinConstructionWorkers.ToString(), type.GetData().Name );
+                            Contract.AddConsequence( ConsequenceType.RescuedPilotsJoinedAsConstructionWorkers, DoPredictionOnly, willJoinConstructionWorkers.ToString(), type.GetData().Name );
                             World.Instance.PlayerContractedConstructionWorkers += willJoinConstructionWorkers;
                         }
                     }

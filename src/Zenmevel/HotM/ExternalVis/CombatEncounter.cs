@@ -589,7 +589,7 @@ using UnityEngine;
                                 ConstellationStyle style = ConstellationStyle.SingleRing;
                                 ConstellationStyleData data = style.GetData();
                                 ConstellationTemplate template = data.GenerateTemplate( ShipType.HydralDefenseEmplacement, true );
-                                template.PlaceTemplate( firstAISide, firstAIRace, PilotType.None, dock.WorldLocation.ToZenmevelPoint() );
+                                template.PlaceTemplate( firstAISide, firstAIRace, PilotType.None, dock.WorldLocation.ToZenmevelPoint(), false );
                             }
                         }
                         break;
@@ -679,7 +679,7 @@ using UnityEngine;
                                         {
                                             if ( foundCollision ) return;
                                             if ( otherShip == result.PlayerShip ) return;
-                                            int distance = otherShip.GetDistanceTo( seedingPoint );
+                                            int distance = otherShip.WorldLocation.GetDistanceTo( seedingPoint, false );
                                             if ( requiredDistanceBetweenEach > distance )
                                                 foundCollision = true;
                                         } );

@@ -389,13 +389,13 @@ using System;
                     {
                         Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonArmadaGraphs, ColorMath.White, delegate( ZenmevelMouseInput input )
                         {
-                            ArmadaGraphWindow.Instance.Show();
+                            FleetGraphWindow.Instance.Show();
                             return true;
                         }, DrawLayer.GUI_ButtonsUnsorted );
                         iconX += 130;
                         Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonPopulationGraphs, ColorMath.White, delegate( ZenmevelMouseInput input )
                         {
-                            GraphWindow.Instance.Show();
+                            PopulationGraphWindow.Instance.Show();
                             return true;
                         }, DrawLayer.GUI_ButtonsUnsorted );
                         iconX += 130;
@@ -403,7 +403,7 @@ using System;
                         {
                             Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonPlanetHealthGraphs, ColorMath.White, delegate( ZenmevelMouseInput input )
                             {
-                                PlanetHealthWindow.Instance.Show();
+                                PlanetaryHealthGraphWindow.Instance.Show( null );
                                 return true;
                             }, DrawLayer.GUI_ButtonsUnsorted );
                         }
@@ -481,7 +481,7 @@ using System;
         private static string GetFlagshipString()
         {
             if ( World.Instance.HomeFleet == null || World.Instance.HomeFleet.Design == null ) return "";
-            int maxHealth = World.Instance.HomeFleet.Design.GetMaxHullStrength();
+            int maxHealth = World.Instance.HomeFleet.Design.GetMaxHullStrength( null, PilotType.None );
             int currentHealth = maxHealth - World.Instance.HomeFleet.LostHullHealth;
             float percent = (currentHealth * 100f / maxHealth);
             string toReturn = string.Format( Language.Current.GetValue( "SolarFlagshipLine" ), percent.ToString( "0" ) );

@@ -499,7 +499,11 @@ using UnityEngine;
                     //solar axis pact - dissolve once only a single race meets the criteria
                     else if ( !HasSolarAxisPactDissolved )
                     {
-                        DoForRacesMeeting( za, ( state ) =>
+                        // Members that can no longer be in the pact leave it first.
+                        DoForRacesMeeting( ( state ) =>
+                        {
+                            return state.CurrentAlliance == AllianceType.SolarAxisPact && !state.GetCanJoinNonFederationAlliance( AllianceType.SolarAxisPact );
+                        }, ( state ) =>
                         {
                             state.CurrentAlliance = AllianceType.None;
                         } );

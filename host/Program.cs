@@ -1,0 +1,82 @@
+// The short example that does Unity's part (Unity itself is not here: stubs/UnityEngine stands in).
+// It makes the camera GameObject with MainCameraLogic, calls OnEnable and Start, then each frame
+// Update, OnGUI (a Layout and a Repaint event) and OnPostRender, and OnApplicationQuit at the end.
+// Usage: dotnet run --project host -- [frames] [data folder]
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main( string[] args )
+    {
+        int frames = args.Length > 0 ? int.Parse( args[0] ) : 300;
+        string data = Path.GetFullPath( args.Length > 1 ? args[1] : FindDataFolder() );
+        MainCameraLogic logic = Start( data );
+        int frame = 0;
+        while ( frame < frames && !Application.QuitRequested )
+        {
+            RunFrame( logic );
+            frame++;
+        }
+        Console.WriteLine( "Frames run: " + frame );
+        Console.WriteLine( "Windows drawn in the last frame: " + string.Join( ", ", DrawnWindows() ) );
+        Call( logic, "OnApplicationQuit" );
+        return 0;
+    }
+
+    /// <summary>
+    /// The game resolves its data folder as RuntimeData/ under the working directory, so the
+    /// working directory is the folder that holds RuntimeData/.
+    /// </summary>
+    public static MainCameraLogic Start( string dataFolder )
+    {
+        Directory.SetCurrentDirectory( dataFolder );
+        Application.dataPath = dataFolder;
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        Screen.width = 1280;
+        Screen.height = 720;
+        Screen.currentResolution = new Resolution { width = 1280, height = 720 };
+        Screen.resolutions = new[] { Screen.currentResolution };
+        new GameObject( "audio" ).AddComponent<AudioSource>();
+        GameObject camera = new GameObject( "Main Camera" );
+        camera.AddComponent<Camera>();
+        MainCameraLogic logic = camera.AddComponent<MainCameraLogic>();
+        logic.CurrentSkin = new GUISkin();
+        Call( logic, "OnEnable" );
+        Call( logic, "Start" );
+        return logic;
+    }
+
+    public static void RunFrame( MainCameraLogic logic )
+    {
+        Time.deltaTime = 1f / 60f;
+        Time.time += Time.deltaTime;
+        Call( logic, "Update" );
+        MonoBehaviour.StepCoroutines();
+        Event.current = new Event { type = EventType.Layout, mousePosition = new Vector2( Input.mousePosition.x, Screen.height - Input.mousePosition.y ) };
+        Call( logic, "OnGUI" );
+        Event.current = new Event { type = EventType.Repaint, mousePosition = Event.current.mousePosition };
+        Call( logic, "OnGUI" );
+        Call( logic, "OnPostRender" );
+    }
+
+    public static string[] DrawnWindows()
+    {
+        return ZenmevelGUIManager.Instance.AllWindows.FindAll( w => w.ShouldBeDrawnNextGUIFrame ).ConvertAll( w => w.GetType().Name ).ToArray();
+    }
+
+    private static void Call( MainCameraLogic logic, string method )
+    {
+        typeof( MainCameraLogic ).GetMethod( method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic ).Invoke( logic, null );
+    }
+
+    private static string FindDataFolder()
+    {
+        for ( DirectoryInfo dir = new DirectoryInfo( AppContext.BaseDirectory ); dir != null; dir = dir.Parent )
+            if ( Directory.Exists( Path.Combine( dir.FullName, "data", "RuntimeData" ) ) )
+                return Path.Combine( dir.FullName, "data" );
+        return "data";
+    }
+}

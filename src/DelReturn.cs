@@ -1,7 +1,0 @@
-/// <summary>
-/// What a per-item delegate tells the loop that called it.
-/// </summary>
-public enum DelReturn
-{
-    Continue
-}
