@@ -49,17 +49,45 @@ public static class Program
         return logic;
     }
 
-    public static void RunFrame( MainCameraLogic logic )
+    /// <summary>The update check goes to this machine, where no update server runs.</summary>
+    public static string UpdateCheckURLBase = "http://127.0.0.1:1/";
+
+    /// <summary>
+    /// One frame: Update, then OnGUI with a Layout event, each given input event (each after its
+    /// own Layout), and a Repaint event, then OnPostRender.
+    /// </summary>
+    public static void RunFrame( MainCameraLogic logic, params Event[] inputEvents )
     {
+        if ( Game.Instance != null && Game.Instance.GameSettings != null )
+            Game.Instance.GameSettings.UpdateCheckURLBase = UpdateCheckURLBase;
         Time.deltaTime = 1f / 60f;
         Time.time += Time.deltaTime;
         Call( logic, "Update" );
         MonoBehaviour.StepCoroutines();
-        Event.current = new Event { type = EventType.Layout, mousePosition = new Vector2( Input.mousePosition.x, Screen.height - Input.mousePosition.y ) };
-        Call( logic, "OnGUI" );
-        Event.current = new Event { type = EventType.Repaint, mousePosition = Event.current.mousePosition };
-        Call( logic, "OnGUI" );
+        Vector2 mouse = new Vector2( Input.mousePosition.x, Screen.height - Input.mousePosition.y );
+        foreach ( Event input in inputEvents )
+        {
+            SendGUIEvent( logic, new Event { type = EventType.Layout, mousePosition = mouse } );
+            SendGUIEvent( logic, input );
+        }
+        SendGUIEvent( logic, new Event { type = EventType.Layout, mousePosition = mouse } );
+        SendGUIEvent( logic, new Event { type = EventType.Repaint, mousePosition = mouse } );
         Call( logic, "OnPostRender" );
+        Input.keysDown.Clear();
+    }
+
+    /// <summary>A left click at a point from the top left of the screen: a frame with MouseDown, then one with MouseUp.</summary>
+    public static void Click( MainCameraLogic logic, Vector2 point )
+    {
+        Input.mousePosition = new Vector3( point.x, Screen.height - point.y, 0 );
+        RunFrame( logic, new Event { type = EventType.MouseDown, button = 0, mousePosition = point } );
+        RunFrame( logic, new Event { type = EventType.MouseUp, button = 0, mousePosition = point } );
+    }
+
+    private static void SendGUIEvent( MainCameraLogic logic, Event e )
+    {
+        Event.current = e;
+        Call( logic, "OnGUI" );
     }
 
     public static string[] DrawnWindows()

@@ -166,6 +166,7 @@ public class GameSettings {
 	public bool SimulateLatency = false;
 
 	public const string Default_UpdateCheckURLBase = "http://updates.example/";
+	public string UpdateCheckURLBase = Default_UpdateCheckURLBase;
 	public const string Default_UpdateCheckFilenameWithoutExtension = "TLFUpdatesList";
 	public string UpdateCheckFilenameWithoutExtension = Default_UpdateCheckFilenameWithoutExtension;
 

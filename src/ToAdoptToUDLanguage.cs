@@ -254,7 +254,7 @@ public class ZenmevelAsyncFile {
                 string filename = "TLFUpdatesList";
                 if ( Game.Instance.GameSettings != null )
                     filename = Game.Instance.GameSettings.UpdateCheckFilenameWithoutExtension;
-                string url = "http://updates.example/"+filename+".xml";
+                string url = ( Game.Instance.GameSettings != null ? Game.Instance.GameSettings.UpdateCheckURLBase : GameSettings.Default_UpdateCheckURLBase )+filename+".xml";
 
                 UpdateAsync = GetNextFreeZenmevelAsyncFileOrNull();
                 if ( UpdateAsync != null )
