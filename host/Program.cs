@@ -18,6 +18,7 @@ public static class Program
         while ( frame < frames && !Application.QuitRequested )
         {
             RunFrame( logic );
+            AcceptFirstProfileName( logic );
             frame++;
         }
         Console.WriteLine( "Frames run: " + frame );
@@ -82,6 +83,19 @@ public static class Program
         Input.mousePosition = new Vector3( point.x, Screen.height - point.y, 0 );
         RunFrame( logic, new Event { type = EventType.MouseDown, button = 0, mousePosition = point } );
         RunFrame( logic, new Event { type = EventType.MouseUp, button = 0, mousePosition = point } );
+    }
+
+    /// <summary>
+    /// On a first run the game asks for a profile name before its main menu: this clicks the
+    /// popup's OK button once it has been drawn, keeping the name the game suggests.
+    /// </summary>
+    public static void AcceptFirstProfileName( MainCameraLogic logic )
+    {
+        if ( Game.Instance.CurrentLocalPlayerProfile != null || !TextboxInputPopupDark.Instance.ShouldBeDrawnNextGUIFrame )
+            return;
+        Rect ok = ( (ZenmevelButton)typeof( TextboxInputPopupDark ).GetField( "btnConfirm", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( TextboxInputPopupDark.Instance ) ).lastAdjustedScreenBounds;
+        if ( ok.width > 0 )
+            Click( logic, new Vector2( ok.x + ok.width / 2, ok.y + ok.height / 2 ) );
     }
 
     private static void SendGUIEvent( MainCameraLogic logic, Event e )

@@ -36,11 +36,11 @@ public static class GameSession
         string folder = Path.Combine( Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString( "N" ) );
         CopyFolder( Path.Combine( RepoRoot(), "data" ), folder );
         Logic = Program.Start( folder );
-        for ( int i = 0; i < 600 && !IsDrawn( TextboxInputPopupDark.Instance ) && !IsDrawn( MainMenu.Instance ); i++ )
+        for ( int i = 0; i < 600 && !IsDrawn( MainMenu.Instance ); i++ )
+        {
             Program.RunFrame( Logic );
-        RunFrames( 5 );
-        if ( IsDrawn( TextboxInputPopupDark.Instance ) )
-            Click( (ZenmevelButton)typeof( TextboxInputPopupDark ).GetField( "btnConfirm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).GetValue( TextboxInputPopupDark.Instance ) );
+            Program.AcceptFirstProfileName( Logic );
+        }
         RunFrames( 10 );
     }
 
