@@ -290,7 +290,7 @@ public class AdviserWindow : AbstractZenmevelWindow
 
         RaceState race;
         // The loop covers every TechType from SolettaArray up to, but not including, MAX.
-        for (TechType type = TechType.SolettaArray; type < TechType.MAX; type++)
+        for (TechType type = TechType.SolettaArray; type < TechType.Length; type++)
         {
             if (World.Instance.PlayerTechs[type])
                 continue; //already got it, so can't be behind on it
@@ -382,7 +382,7 @@ public class AdviserWindow : AbstractZenmevelWindow
 
         double currentYears = Configuration.GetYearsForSolarMonths(World.Instance.SolarMonths);
 
-        for (TechType type = TechType.SolettaArray; type < TechType.MAX; type++)
+        for (TechType type = TechType.SolettaArray; type < TechType.Length; type++)
         {
             if (World.Instance.PlayerTechs[type])
                 continue; //already got it, can't learn it again

@@ -433,7 +433,7 @@ public partial class ContractTypeData
         if (RequiresTechSelection)
         {
             bool foundOne = false;
-            for (TechType TestType = TechType.SolettaArray; TestType < TechType.Count; TestType++)
+            for (TechType TestType = TechType.SolettaArray; TestType < TechType.Length; TestType++)
             {
                 if (!GetIsTechSelectionValidForDisplay(Node, RaceType.None, TestType.GetData()))
                     continue;
@@ -1349,7 +1349,7 @@ public partial class ContractTypeData
             case ContractType.RaidPlanetForTechnology:
                 {
                     bool foundOne = false;
-                    for (TechType TestType = TechType.SolettaArray; TestType < TechType.Count; TestType++)
+                    for (TechType TestType = TechType.SolettaArray; TestType < TechType.Length; TestType++)
                     {
                         if (!Node.Owner.State.ResearchedTechs[TestType])
                             continue;
@@ -1367,7 +1367,7 @@ public partial class ContractTypeData
             case ContractType.GiftTechnology:
                 {
                     bool foundOne = false;
-                    for (TechType TestType = TechType.SolettaArray; TestType < TechType.Count; TestType++)
+                    for (TechType TestType = TechType.SolettaArray; TestType < TechType.Length; TestType++)
                     {
                         if (!World.Instance.PlayerTechs[TestType])
                             continue;

@@ -297,7 +297,7 @@ public class InventoryWindow : AbstractZenmevelWindow
         List<TechType> techList = new List<TechType>();
         // The scan starts at SolarMonth's neighbour SolettaArray, so any tech declared before it
         // is not listed.
-        for (TechType type = TechType.SolettaArray; type < TechType.COUNT; type++)
+        for (TechType type = TechType.SolettaArray; type < TechType.Length; type++)
         {
             if (World.Instance.PlayerTechs[type])
                 techList.Add(type);

@@ -770,7 +770,7 @@ public partial class MetaMapNode
         }
 
         float localBonus = 1f;
-        for ( TechType type = TechType.SolettaArray; type < TechType.CountValue; type++ )
+        for ( TechType type = TechType.SolettaArray; type < TechType.Length; type++ )
         {
             if ( !Owner.State.ResearchedTechs[type] )
                 continue;

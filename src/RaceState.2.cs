@@ -137,7 +137,7 @@ public partial class RaceState
         if (WriteString && ourCombatSkill != 1f)
             GroundCombatMultiplierParts += "\n" + string.Format(Language.Current.GetValue("ConstructionMultiplier_OwnerGroundCombatProwess"), ourCombatSkill.ToString("#,##0.##"));
 
-        for (TechType type = TechType.SolettaArray; type < TechType.TechType_MAX; type++)
+        for (TechType type = TechType.SolettaArray; type < TechType.Length; type++)
         {
             if (!ResearchedTechs[type])
                 continue;
@@ -358,7 +358,7 @@ public partial class RaceState
 
         if (!IsBetrayalControlledRace)
         {
-            for (TechType type = TechType.SolettaArray; type < TechType.TechType_MAX; type++)
+            for (TechType type = TechType.SolettaArray; type < TechType.Length; type++)
             {
                 if (!ResearchedTechs[type])
                     continue;
@@ -436,7 +436,7 @@ public partial class RaceState
         // 0.9.
         if (TypeData.Type == RaceType.None)
         {
-            for (TechType type = TechType.SolettaArray; type < TechType.TechType_MAX; type++)
+            for (TechType type = TechType.SolettaArray; type < TechType.Length; type++)
             {
                 if (!World.Instance.PlayerTechs[type])
                     continue;
@@ -696,7 +696,7 @@ public partial class RaceState
     public bool GetIsMissingAnyTechsOfPriorityType(TechnologyPriorityType PriorityGroup)
     {
         float yearsWeveBeenAlive = Configuration.GetYearsForSolarMonths(World.Instance.SolarMonths);
-        for (TechType tech = TechType.SolettaArray; tech < TechType.TechType_MAX; tech++)
+        for (TechType tech = TechType.SolettaArray; tech < TechType.Length; tech++)
         {
             if (tech.GetData().PriorityGroup != PriorityGroup || tech.GetData().RacesWillNotChooseToResearchOnTheirOwn)
                 continue;

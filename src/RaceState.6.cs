@@ -16,7 +16,7 @@ public partial class RaceState {
 		// An Obscura-invaded race has every researched tech cleared each month, so it never keeps
 		// research progress.
 		if (IsObscuraInvadedRace){
-			for(TechType tech = TechType.None; tech < TechType.Count; tech++){
+			for(TechType tech = TechType.None; tech < TechType.Length; tech++){
 				ResearchedTechs[tech] = false;
 			}
 		}

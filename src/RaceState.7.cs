@@ -370,7 +370,7 @@ public partial class RaceState
         bool gainedSome = false;
         // Starts at SolettaArray, so any tech types before it are never shared. Sharing goes both
         // ways, and the player's multipliers are recalculated only when the player gains a tech.
-        for ( TechType type = TechType.SolettaArray; type < TechType.Cap; type++ )
+        for ( TechType type = TechType.SolettaArray; type < TechType.Length; type++ )
         {
             if ( this.ResearchedTechs[type] )
             {

@@ -61,16 +61,5 @@ public enum TechType
     /// <summary>
     /// Length must stay last among the techs; it sizes every array indexed by tech.
     /// </summary>
-    Length = 252,
-    /// <summary>
-    /// Other names the code uses for the end of the list; each equals Length.
-    /// </summary>
-    ALL = Length,
-    COUNT = Length,
-    Cap = Length,
-    Count = Length,
-    CountValue = Length,
-    MAX = Length,
-    TechType_MAX = Length,
-    _MAX = Length
+    Length = 252
 }

@@ -77,7 +77,7 @@ public partial class World
         }
         if( UnlockedTechs != null )
         {
-            for( TechType type = TechType.None; type < TechType.COUNT; type++ )
+            for( TechType type = TechType.None; type < TechType.Length; type++ )
             {
                 if( UnlockedTechs[type] == false )
                 {
@@ -356,7 +356,7 @@ public partial class World
         {
             // This loop starts at SolettaArray, not None, so tech types that come before it in the
             // enum are never counted for manufacturing.
-            for( TechType type = TechType.SolettaArray; type < TechType.COUNT; type++ )
+            for( TechType type = TechType.SolettaArray; type < TechType.Length; type++ )
             {
                 if( UnlockedTechs[type] == false )
                 {

@@ -294,7 +294,7 @@ public partial class World
             } );
         }
 
-        for (TechType type = TechType.SolettaArray; type < TechType._MAX; type++)
+        for (TechType type = TechType.SolettaArray; type < TechType.Length; type++)
         {
             if ( !World.Instance.PlayerTechs[type] )
                 continue;
@@ -402,7 +402,7 @@ public partial class World
         }
 
 
-        for ( TechType type = TechType.SolettaArray; type < TechType._MAX; type++ )
+        for ( TechType type = TechType.SolettaArray; type < TechType.Length; type++ )
         {
             TechTypeData data = type.GetData();
             if ( !World.Instance.GetIsExpansionEnabled( data.expansion ) )
@@ -440,7 +440,7 @@ public partial class World
 
         this.DoForRacesMeeting( null, delegate( RaceState race )
         {
-            for ( TechType type = TechType.SolettaArray; type < TechType._MAX; type++ )
+            for ( TechType type = TechType.SolettaArray; type < TechType.Length; type++ )
             {
                 if ( !race.ResearchedTechs[type] )
                     continue;

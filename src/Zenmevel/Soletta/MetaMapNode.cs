@@ -248,7 +248,7 @@ using UnityEngine;
             #region Multipliers From Technologies
             if (!IsForDeathFromInternalWarCheck)
             {
-                for (TechType thisTech = TechType.SolettaArray; thisTech < TechType._MAX; thisTech++)
+                for (TechType thisTech = TechType.SolettaArray; thisTech < TechType.Length; thisTech++)
                 {
                     if (!typeData.State.ResearchedTechs[thisTech])
                         continue;
@@ -605,7 +605,7 @@ using UnityEngine;
                 if (WriteString)
                 {
                     for (TechType thisTechType = TechType.SolettaArray;
-                            thisTechType < TechType._MAX;
+                            thisTechType < TechType.Length;
                             thisTechType++)
                     {
                         if (!typeData.State.ResearchedTechs[thisTechType])
@@ -620,7 +620,7 @@ using UnityEngine;
             else
             {
                 for (TechType thisTechType = TechType.SolettaArray;
-                        thisTechType < TechType._MAX;
+                        thisTechType < TechType.Length;
                         thisTechType++)
                 {
                     if (!typeData.State.ResearchedTechs[thisTechType])

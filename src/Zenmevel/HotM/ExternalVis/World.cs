@@ -935,7 +935,7 @@ using UnityEngine;
                     if ( second.GetAttitude( first.TypeData.Type ) < AllianceTypeExtensionMethods.GetData(second.CurrentAlliance).TechSharingMutualAttitudeThreshold )
                         continue;
 
-                    for ( TechType type = TechType.SolettaArray; type < TechType.ALL; type++ )
+                    for ( TechType type = TechType.SolettaArray; type < TechType.Length; type++ )
                     {
                         //skipping tech caring checks since races already know it
                         if ( !second.ResearchedTechs[type] )
