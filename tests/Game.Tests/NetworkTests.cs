@@ -1,0 +1,214 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Xunit;
+
+/// <summary>
+/// LAN multiplayer through the game's NetworkServerWrapper and NetworkClientWrapper on loopback. One
+/// process is both host and client: each wrapper has its own Instance, and the frames the host runs
+/// poll both (CheckClient, CheckServer).
+/// </summary>
+public class NetworkTests
+{
+    [Fact]
+    public void ClientGetsTheHostsRequestForItsIDAndReportsTheHostGoingAway()
+    {
+        int port = StartServerOnFreePort();
+        try
+        {
+            NetworkClientWrapper.Instance.ConnectClient( "127.0.0.1", port );
+            // The host asks the new client who it is; answering makes this process a multiplayer client.
+            Assert.True( RunUntil( () => Game.Instance.ProcessMode == ProcessMode.MultiplayerClient, 5 ) );
+            Assert.NotEqual( -1.0, NetworkServerWrapper.Instance.GetRoundTripTimeByConnectionIndex( NetworkServerWrapper.ConnectionIndex, -1 ) );
+
+            NetworkServerWrapper.Instance.ShutDown( false );
+            // A drop is given ten seconds to recover before the client gives up and says so.
+            DateTime dropped = DateTime.Now;
+            RunUntil( () => false, 1 );
+            Assert.Equal( ProcessMode.MultiplayerClient, Game.Instance.ProcessMode );
+            Assert.True( RunUntil( () => Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost, 15 ) );
+            Assert.True( ( DateTime.Now - dropped ).TotalSeconds >= 10 );
+            Assert.True( Game.Instance.DisconnectedFromServer );
+            Assert.False( NetworkClientWrapper.Instance.IsClientRunning );
+            Assert.True( Popup.Instance.ShouldBeDrawnNextGUIFrame );
+            Assert.Equal( Language.Current.GetValue( "ConnectionFailedT" ), Popup.Instance.ToolbarText );
+            AssertNoNetworkErrorsLogged();
+        }
+        finally
+        {
+            EndNetworking();
+        }
+    }
+
+    [Fact]
+    public void HostDropsAClientThatLeaves()
+    {
+        int port = StartServerOnFreePort();
+        try
+        {
+            NetworkClientWrapper.Instance.ConnectClient( "127.0.0.1", port );
+            Assert.True( RunUntil( () => Game.Instance.ProcessMode == ProcessMode.MultiplayerClient, 5 ) );
+            int connectionIndex = NetworkServerWrapper.ConnectionIndex;
+
+            NetworkClientWrapper.Instance.ShutDown( false );
+            Assert.True( RunUntil( () => NetworkServerWrapper.Instance.GetRoundTripTimeByConnectionIndex( connectionIndex, -1 ) == -1, 5 ) );
+            Assert.True( NetworkServerWrapper.Instance.IsServerRunning );
+            AssertNoNetworkErrorsLogged();
+        }
+        finally
+        {
+            EndNetworking();
+        }
+    }
+
+    /// <summary>
+    /// Messages from the host reach the client in the order sent: the request for its ID, then a
+    /// refusal sent right behind it, both read in one poll. Taken the other way round, the client
+    /// would end as a multiplayer client instead of refused. The refusal carries a long tail (the
+    /// handler reads only the two versions), so it goes GZip-compressed and in several datagrams.
+    /// </summary>
+    [Fact]
+    public void RefusalSentRightAfterTheRequestReachesTheClientAfterIt()
+    {
+        int port = StartServerOnFreePort();
+        try
+        {
+            int before = NetworkServerWrapper.ConnectionIndex;
+            NetworkClientWrapper.Instance.ConnectClient( "127.0.0.1", port );
+            // Only the host polls until it has let the client in, so both messages are on their way
+            // before the client reads any.
+            DateTime until = DateTime.Now.AddSeconds( 5 );
+            while ( NetworkServerWrapper.ConnectionIndex == before && DateTime.Now < until )
+            {
+                NetworkServerWrapper.Instance.CheckServer();
+                Thread.Sleep( 5 );
+            }
+            Random random = new Random( 1 );
+            string tail = new string( Enumerable.Range( 0, 4000 ).Select( i => "abcdefghijklmnopqrstuvwxyzü"[random.Next( 27 )] ).ToArray() );
+            NetworkServerWrapper.Instance.SendPerConnectionIndexMessage( false, NetworkMessageType.C_NotifyOfRefusedLoginDueToVersionMismatch,
+                "0.100,0.200," + tail, NetworkServerWrapper.ConnectionIndex );
+
+            Assert.True( RunUntil( () => !NetworkClientWrapper.Instance.IsClientRunning, 5 ) );
+            Assert.Equal( ProcessMode.SinglePlayerOrMultiplayerHost, Game.Instance.ProcessMode );
+            Assert.True( Game.Instance.DisconnectedFromServer );
+            AssertNoNetworkErrorsLogged();
+        }
+        finally
+        {
+            EndNetworking();
+        }
+    }
+
+    /// <summary>
+    /// A port another program holds is tried five times, one frame apart, and then reported to the player.
+    /// </summary>
+    [Fact]
+    public void PortInUseIsRetriedThenReported()
+    {
+        GameSession.StartToMainMenu();
+        using ( Socket holder = new Socket( AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp ) )
+        {
+            holder.Bind( new IPEndPoint( IPAddress.Any, 0 ) );
+            Game.Instance.GameSettings.NetworkPort = ( (IPEndPoint)holder.LocalEndPoint ).Port;
+            try
+            {
+                NetworkServerWrapper.Instance.StartServer();
+                GameSession.RunFrames( 4 );
+                Assert.False( Popup.Instance.ShouldBeDrawnNextGUIFrame );
+                GameSession.RunFrames( 1 );
+                Assert.True( Popup.Instance.ShouldBeDrawnNextGUIFrame );
+                Assert.Equal( Language.Current.GetValue( "err_HostInitT" ), Popup.Instance.ToolbarText );
+                Assert.False( NetworkServerWrapper.Instance.IsServerRunning );
+                AssertNoNetworkErrorsLogged();
+            }
+            finally
+            {
+                EndNetworking();
+            }
+        }
+    }
+
+    [Fact]
+    public void TrialModeRefusesBothWaysToJoin()
+    {
+        GameSession.StartToMainMenu();
+        MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+        GameSession.RunFrames( 2 );
+        try
+        {
+            ZenmevelButton[] buttons = Buttons( MultiplayerWindow.Instance );
+            foreach ( int i in new[] { 0, 1 } )
+            {
+                GameSession.Click( buttons[i] );
+                Assert.True( Popup.Instance.ShouldBeDrawnNextGUIFrame );
+                Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Header" ), Popup.Instance.ToolbarText );
+                Popup.Instance.HandleOKClick( false );
+                GameSession.RunFrames( 1 );
+            }
+            Assert.True( GameSession.IsDrawn( MultiplayerWindow.Instance ) );
+            Assert.False( GameSession.IsDrawn( DirectConnectWindow.Instance ) );
+            Assert.False( GameSession.IsDrawn( FindLANGameWindow.Instance ) );
+            Assert.False( NetworkClientWrapper.Instance.IsClientRunning );
+        }
+        finally
+        {
+            MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+            MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+        }
+    }
+
+    private static ZenmevelButton[] Buttons( AbstractZenmevelWindow window )
+    {
+        List<AbstractZenmevelControl> controls = (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow )
+            .GetField( "Controls", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( window );
+        return controls.OfType<ZenmevelButton>().ToArray();
+    }
+
+    private static int StartServerOnFreePort()
+    {
+        GameSession.StartToMainMenu();
+        int port;
+        using ( Socket probe = new Socket( AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp ) )
+        {
+            probe.Bind( new IPEndPoint( IPAddress.Any, 0 ) );
+            port = ( (IPEndPoint)probe.LocalEndPoint ).Port;
+        }
+        Game.Instance.GameSettings.NetworkPort = port;
+        NetworkServerWrapper.Instance.StartServer();
+        Assert.True( RunUntil( () => NetworkServerWrapper.Instance.IsServerRunning, 2 ) );
+        return port;
+    }
+
+    /// <summary>Runs frames (about 200 a second) until the condition holds or the seconds have passed.</summary>
+    private static bool RunUntil( Func<bool> condition, double seconds )
+    {
+        DateTime until = DateTime.Now.AddSeconds( seconds );
+        while ( !condition() )
+        {
+            if ( DateTime.Now >= until )
+                return false;
+            GameSession.RunFrames( 1 );
+            Thread.Sleep( 5 );
+        }
+        return true;
+    }
+
+    private static void AssertNoNetworkErrorsLogged()
+    {
+        foreach ( string name in new[] { "NetworkServerErrors.txt", "NetworkClientErrors.txt", "ServerReceivingData.txt", "ClientReceivingData.txt" } )
+            Assert.False( File.Exists( Path.Combine( Configuration.CurrentDirectory, name ) ), name );
+    }
+
+    /// <summary>Back to the main menu as host, both wrappers stopped, no popup.</summary>
+    private static void EndNetworking()
+    {
+        NetworkClientWrapper.Instance.ShutDown( false );
+        NetworkServerWrapper.Instance.ShutDown( false );
+        Game.Instance.SetProcessMode( ProcessMode.SinglePlayerOrMultiplayerHost );
+        Game.Instance.DisconnectedFromServer = false;
+        Popup.Instance.Close( false );
+        ConnectionStatusWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+        MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+        GameSession.RunFrames( 1 );
+    }
+}
