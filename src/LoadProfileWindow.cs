@@ -43,7 +43,7 @@ public class LoadProfileWindow : AbstractZenmevelWindow {
         this.AddButton( 300, 26, Language.Current.GetValue( "ViewProfileBackups" ), delegate( Boolean a ) {
             if ( !Directory.Exists( Configuration.CurrentDirectory + "Save/Backup/" ) )
                 Directory.CreateDirectory( Configuration.CurrentDirectory + "Save/Backup/" );
-            Process.Start( Configuration.CurrentDirectory + "Save/Backup/" );
+            Process.Start( new ProcessStartInfo( Configuration.CurrentDirectory + "Save/Backup/" ) { UseShellExecute = true } );
         } );
         this.EndRow();
         this.BeginRow();
