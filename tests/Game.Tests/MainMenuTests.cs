@@ -1,0 +1,299 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The windows the main menu opens, opened and closed as the player does, and the rules beneath
+/// them: settings and bindings saved and read back, profile names checked, multiplayer refused in
+/// trial mode.
+/// </summary>
+public class MainMenuTests
+{
+    [Theory]
+    [InlineData( "Settings" )]
+    [InlineData( "InputBindings" )]
+    [InlineData( "LoadGame" )]
+    [InlineData( "Profiles" )]
+    [InlineData( "Achievements" )]
+    [InlineData( "Credits" )]
+    [InlineData( "Tips" )]
+    [InlineData( "QuickStart" )]
+    [InlineData( "AdvancedStart" )]
+    public void WindowOpensAndClosesFromTheMainMenu( string Window )
+    {
+        GameSession.StartToMainMenu();
+        string errorsBefore = ErrorFiles();
+        switch ( Window )
+        {
+            case "Settings":
+                ClickMainMenuSettings();
+                Assert.True( GameSession.IsDrawn( SettingsMenu.Instance ) );
+                foreach ( string tab in new[] { "GraphicsSettings", "AudioSettings", "ExtrasSettings", "GameSettings" } )
+                    ClickButton( SettingsMenu.Instance, tab );
+                ClickButton( SettingsMenu.Instance, "Cancel" );
+                break;
+            case "InputBindings":
+                ClickMainMenuSettings();
+                ClickButton( SettingsMenu.Instance, "ViewControls" );
+                Assert.True( GameSession.IsDrawn( InputBindingsMenu.Instance ) );
+                foreach ( string tab in new[] { "InGameSolarMap", "InGameCombat", "UtilityAnytime", "InGameBasics" } )
+                    ClickButton( InputBindingsMenu.Instance, "InputBindingsWindowTab_Name_" + tab );
+                ClickButton( InputBindingsMenu.Instance, "EditInputBinding" );
+                Assert.True( GameSession.IsDrawn( EditInputBindingWindow.Instance ) );
+                ClickButton( EditInputBindingWindow.Instance, "Cancel" );
+                ClickButton( InputBindingsMenu.Instance, "Back" );
+                ClickButton( SettingsMenu.Instance, "Cancel" );
+                break;
+            case "LoadGame":
+                // The play panel's buttons sit below the screen without their art, so the
+                // button's own action is taken.
+                LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+                GameSession.RunFrames( 3 );
+                ClickButton( LoadGameMenu.Instance, "SortByDate" );
+                ClickButton( LoadGameMenu.Instance, "Cancel" );
+                break;
+            case "Profiles":
+                ProfileStatisticsWindow.Instance.Show();
+                GameSession.RunFrames( 3 );
+                ClickButton( ProfileStatisticsWindow.Instance, "ViewAllProfiles" );
+                Assert.True( GameSession.IsDrawn( LoadProfileWindow.Instance ) );
+                ClickButton( LoadProfileWindow.Instance, "Cancel" );
+                ClickButton( ProfileStatisticsWindow.Instance, "Close" );
+                break;
+            case "Achievements":
+                ClickMainMenuZone( 196, -198 );
+                ClickButton( AchievementsWindow.Instance, "OK" );
+                break;
+            case "Credits":
+                ClickMainMenuZone( 260, -198 );
+                ClickButton( CreditsWindow.Instance, "Close" );
+                break;
+            case "Tips":
+                // The news ticker along the bottom opens the tips before a game starts.
+                ClickMainMenuZone( -1, -24 );
+                Assert.True( GameSession.IsDrawn( TipsWindow.Instance ) );
+                // What its close button (drawn without art here) calls.
+                TipsWindow.Instance.Close();
+                GameSession.RunFrames( 2 );
+                break;
+            case "QuickStart":
+                MainMenu.Instance.DoStartNewWorldPopup( false );
+                GameSession.RunFrames( 3 );
+                ClickButton( NewGameQuickStart.Instance, "Cancel" );
+                break;
+            case "AdvancedStart":
+                MainMenu.Instance.DoStartNewWorldPopup( true );
+                GameSession.RunFrames( 3 );
+                ClickButton( NewGameAdvancedStart.Instance, "Cancel" );
+                break;
+        }
+        Assert.Equal( new[] { "MainMenu", "MessagesWindow" }, Program.DrawnWindows() );
+        Assert.Equal( errorsBefore, ErrorFiles() );
+    }
+
+    [Theory]
+    [InlineData( "MainMen_btnMultiPlayerServerDirectConnect" )]
+    [InlineData( "MainMen_btnMultiPlayerServerOnLAN" )]
+    public void MultiplayerMenuRefusesInTrialMode( string ButtonKey )
+    {
+        GameSession.StartToMainMenu();
+        MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+        GameSession.RunFrames( 3 );
+        ClickButton( MultiplayerWindow.Instance, ButtonKey );
+        Assert.True( Game.Instance.IsTrialModeEffective );
+        Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Explanation" ), PopupContent() );
+        Assert.False( GameSession.IsDrawn( DirectConnectWindow.Instance ) );
+        Assert.False( GameSession.IsDrawn( FindLANGameWindow.Instance ) );
+        Popup.Instance.Close( false );
+        ClickButton( MultiplayerWindow.Instance, "Cancel" );
+        Assert.True( GameSession.IsDrawn( MainMenu.Instance ) );
+    }
+
+    [Fact]
+    public void AdvancedStartRefusesMultiplayerInTrialMode()
+    {
+        GameSession.StartToMainMenu();
+        MainMenu.Instance.DoStartNewWorldPopup( true );
+        GameSession.RunFrames( 3 );
+        ZenmevelToggle multiplayer = Field<ZenmevelToggle>( NewGameAdvancedStart.Instance, "multiplayerToggle" );
+        Click( multiplayer );
+        Assert.False( multiplayer.GetIsOn() );
+        Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Explanation" ), PopupContent() );
+        Popup.Instance.Close( false );
+        ClickButton( NewGameAdvancedStart.Instance, "Cancel" );
+    }
+
+    [Fact]
+    public void SettingsSavedInTheSettingsMenuAreReadBackFromDisk()
+    {
+        GameSession.StartToMainMenu();
+        GameSettings settings = Game.Instance.GameSettings;
+        settings.MusicVolume = 0;
+        settings.SoundVolume = 0;
+        bool showPlanetNames = settings.ShowPlanetNames;
+        ClickMainMenuSettings();
+        Click( Field<ZenmevelToggle>( SettingsMenu.Instance, "chkShowPlanetNames" ) );
+        ClickButton( SettingsMenu.Instance, "AudioSettings" );
+        ClickButton( SettingsMenu.Instance, "SetDefaultLevels" );
+        ClickButton( SettingsMenu.Instance, "Save" );
+        Assert.False( GameSession.IsDrawn( SettingsMenu.Instance ) );
+
+        GameSettings read = GameSettings.LoadFromDisk();
+        Assert.Equal( !showPlanetNames, read.ShowPlanetNames );
+        Assert.Equal( 70, read.MusicVolume );
+        Assert.Equal( 50, read.SoundVolume );
+    }
+
+    [Fact]
+    public void CancelInTheSettingsMenuDropsTheVolumePreview()
+    {
+        GameSession.StartToMainMenu();
+        Game.Instance.GameSettings.MusicVolume = 0;
+        ClickMainMenuSettings();
+        ClickButton( SettingsMenu.Instance, "AudioSettings" );
+        ClickButton( SettingsMenu.Instance, "SetDefaultLevels" );
+        Assert.Equal( 70, Game.Instance.GameSettings.MusicVolume );
+        ClickButton( SettingsMenu.Instance, "Cancel" );
+        Assert.Equal( 0, Game.Instance.GameSettings.MusicVolume );
+    }
+
+    [Theory]
+    [InlineData( "100", "720", "InvalidWindowWidth" )]
+    [InlineData( "1280", "100", "InvalidWindowHeight" )]
+    public void SettingsMenuRefusesAWindowSizeOutOfRange( string Width, string Height, string MessageKey )
+    {
+        GameSession.StartToMainMenu();
+        ClickMainMenuSettings();
+        ClickButton( SettingsMenu.Instance, "GraphicsSettings" );
+        Field<ZenmevelTextbox>( SettingsMenu.Instance, "gameWindowWidthTextbox" ).SetText( Width );
+        Field<ZenmevelTextbox>( SettingsMenu.Instance, "gameWindowHeightTextbox" ).SetText( Height );
+        ClickButton( SettingsMenu.Instance, "Save" );
+        Assert.Equal( Language.Current.GetValue( MessageKey ), PopupContent() );
+        Assert.True( GameSession.IsDrawn( SettingsMenu.Instance ) );
+        Assert.NotEqual( 100, Game.Instance.GameSettings.WindowWidth );
+        Assert.NotEqual( 100, Game.Instance.GameSettings.WindowHeight );
+        Popup.Instance.Close( false );
+        ClickButton( SettingsMenu.Instance, "Cancel" );
+    }
+
+    [Fact]
+    public void InputBindingEditedIsSavedAndReloaded()
+    {
+        GameSession.StartToMainMenu();
+        ClickMainMenuSettings();
+        ClickButton( SettingsMenu.Instance, "ViewControls" );
+        ClickButton( InputBindingsMenu.Instance, "EditInputBinding" );
+        InputBindings.InputKeyBinding binding = EditInputBindingWindow.Instance.bindingToEdit;
+        Assert.NotEqual( KeyCode.F9, binding.KeyboardKey1 );
+
+        // The key button starts the mapping; the next key pressed becomes the binding's key.
+        Click( Field<ZenmevelButton>( EditInputBindingWindow.Instance, "primaryKeyboardChangeButton" ) );
+        Input.keysDown.Add( KeyCode.F9 );
+        GameSession.RunFrames( 2 );
+        Assert.Equal( KeyCode.F9, binding.KeyboardKey1 );
+        ClickButton( EditInputBindingWindow.Instance, "Save" );
+
+        Assert.Equal( KeyCode.F9, GameSettings.LoadFromDisk().Bindings.Bindings[binding.Bind].KeyboardKey1 );
+        ClickButton( InputBindingsMenu.Instance, "Back" );
+        ClickButton( SettingsMenu.Instance, "Cancel" );
+    }
+
+    [Theory]
+    [InlineData( "", "InvalidProfile_Blank" )]
+    [InlineData( null, "InvalidProfile_Duplicate" )]
+    [InlineData( "ABCDEFGHIJKLMNOPQRSTU", "ProfileTooLong" )]
+    public void NewProfileNameIsRefused( string Name, string MessageKey )
+    {
+        GameSession.StartToMainMenu();
+        string current = Game.Instance.CurrentLocalPlayerProfile.ProfileName;
+        Name = Name ?? current;
+        int profiles = Directory.GetFiles( Configuration.CurrentDirectory + "Save/", "*.profile" ).Length;
+        ProfileStatisticsWindow.Instance.Show();
+        GameSession.RunFrames( 3 );
+        ClickButton( ProfileStatisticsWindow.Instance, "ViewAllProfiles" );
+        ClickButton( LoadProfileWindow.Instance, "AddNew" );
+        Field<ZenmevelTextbox>( TextboxInputPopupDark.Instance, "txtInput" ).SetText( Name );
+        GameSession.Click( Field<ZenmevelButton>( TextboxInputPopupDark.Instance, "btnConfirm" ) );
+
+        string expected = Language.Current.GetValue( MessageKey );
+        if ( MessageKey == "ProfileTooLong" )
+            expected = string.Format( expected, 21, 20 );
+        Assert.Equal( expected, PopupContent() );
+        Assert.True( GameSession.IsDrawn( TextboxInputPopupDark.Instance ) );
+        Assert.Equal( current, Game.Instance.CurrentLocalPlayerProfile.ProfileName );
+        Assert.Equal( profiles, Directory.GetFiles( Configuration.CurrentDirectory + "Save/", "*.profile" ).Length );
+
+        Popup.Instance.Close( false );
+        GameSession.Click( Field<ZenmevelButton>( TextboxInputPopupDark.Instance, "btnCancel" ) );
+        ClickButton( LoadProfileWindow.Instance, "Cancel" );
+        ClickButton( ProfileStatisticsWindow.Instance, "Close" );
+    }
+
+    private static void ClickMainMenuSettings()
+    {
+        ClickMainMenuZone( 132, -198 );
+    }
+
+    /// <summary>Clicks the main menu's button whose area starts at X and Height + YFromBottom.</summary>
+    private static void ClickMainMenuZone( int X, int YFromBottom )
+    {
+        int y = Game.Instance.ActualHeight + YFromBottom;
+        // The menu draws its buttons once the start's loading has settled.
+        ZenmevelRawGUIActiveScreenZone zone = null;
+        for ( int i = 0; i < 60 && zone == null; i++ )
+        {
+            GameSession.RunFrames( 1 );
+            zone = Game.Instance.MouseZones_ThisFrameOnly.Find( z => z.ScreenRectangle.X == X && z.ScreenRectangle.Y == y );
+        }
+        Assert.NotNull( zone );
+        // The pointer rests on the button a moment before the click, as a player's does.
+        Vector2 point = new Vector2( X + zone.ScreenRectangle.Width / 2, y + zone.ScreenRectangle.Height / 2 );
+        Input.mousePosition = new Vector3( point.x, Screen.height - point.y, 0 );
+        GameSession.RunFrames( 5 );
+        Program.Click( GameSession.Logic, point );
+        GameSession.RunFrames( 2 );
+    }
+
+    /// <summary>Clicks the window's visible button that shows the text of the language id.</summary>
+    private static void ClickButton( AbstractZenmevelWindow Window, string LanguageId )
+    {
+        string text = Language.Current.GetValue( LanguageId );
+        List<AbstractZenmevelControl> controls = (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow )
+            .GetField( "Controls", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Window );
+        ZenmevelButton button = (ZenmevelButton)controls.Find( c => c is ZenmevelButton b && b.IsVisible && b.GetText() == text );
+        Assert.NotNull( button );
+        GameSession.Click( button );
+        GameSession.RunFrames( 2 );
+    }
+
+    private static void Click( AbstractZenmevelControl Control )
+    {
+        Rect r = (Rect)Control.GetType().GetField( "lastAdjustedScreenBounds", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic ).GetValue( Control );
+        Program.Click( GameSession.Logic, new Vector2( r.x + r.width / 2, r.y + r.height / 2 ) );
+        GameSession.RunFrames( 2 );
+    }
+
+    private static T Field<T>( object Owner, string Name )
+    {
+        return (T)Owner.GetType().GetField( Name, BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Owner );
+    }
+
+    private static string PopupContent()
+    {
+        Assert.True( GameSession.IsDrawn( Popup.Instance ) );
+        return Field<string>( Popup.Instance, "content" );
+    }
+
+    /// <summary>What the game has written to its error files and its missing-text log so far.</summary>
+    private static string ErrorFiles()
+    {
+        string all = "";
+        foreach ( string file in new[] { "UnhandledErrors.txt", "LocalizationMissingErrors.txt" } )
+        {
+            string path = Configuration.GetLocalApplicationDataFolder() + file;
+            if ( File.Exists( path ) )
+                all += File.ReadAllText( path );
+        }
+        return all;
+    }
+}
