@@ -52,11 +52,15 @@ public static class GameSession
         return dir.FullName;
     }
 
+    /// <summary>Copies data/ as a clean clone has it: not what the game wrote at run time (RuntimeData's own files and Save/).</summary>
     private static void CopyFolder( string from, string to )
     {
         foreach ( string file in Directory.GetFiles( from, "*", SearchOption.AllDirectories ) )
         {
-            string target = Path.Combine( to, Path.GetRelativePath( from, file ) );
+            string relative = Path.GetRelativePath( from, file );
+            if ( Path.GetDirectoryName( relative ) == "RuntimeData" || relative.StartsWith( "RuntimeData/Save/" ) )
+                continue;
+            string target = Path.Combine( to, relative );
             Directory.CreateDirectory( Path.GetDirectoryName( target ) );
             File.Copy( file, target );
         }
