@@ -145,8 +145,11 @@ public partial class ContractTypeData {
         }
         else if ( typeName.StartsWith( "BuyBribeItem_" ) )
             this.SortAndDisplay = ContractSortAndDisplayCategory.BribePurchasing;
-        else if ( typeName.StartsWith( "Quest_" ) )
+        else if ( typeName.StartsWith( "Quest_" ) ) {
             this.SortAndDisplay = ContractSortAndDisplayCategory.EventBased;
+            // Quests hand out their own contracts (Quest), so the contracts window never lists them.
+            this.IsNeverOnContractsWindow = true;
+        }
 
         this.IsDeprecated = typeName.Contains( "Deprecated" );
 
@@ -182,6 +185,19 @@ public partial class ContractTypeData {
             case ContractType.ExpandUsableLandArea_NotPlayerOwned:
             case ContractType.ExpandUsableLandArea_PlayerOwned:
                 AbettingTheEnemyIsAllowed = true;
+                break;
+            #endregion
+            #region fights the game opens itself (new game, practice, attackers, the fight after a search or hunt)
+            case ContractType.FirstBattle:
+            case ContractType.CombatPractice:
+            case ContractType.DefendYourselfFromAFAFleet:
+            case ContractType.DefendYourselfFromAssassinFleet:
+            case ContractType.ActuallyAttackPirateBase:
+            case ContractType.ActualFight_AttackAFA:
+            case ContractType.ActualFight_RaidPirateConvoyForLootWithHelp:
+            case ContractType.ActualFight_SearchNearbyIceBeltForHydralTechnology:
+            case ContractType.ActualFight_SearchNearbyAsteroidBeltForHydralTechnology:
+                IsNeverOnContractsWindow = true;
                 break;
             #endregion
         }
