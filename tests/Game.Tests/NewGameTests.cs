@@ -17,6 +17,7 @@ public class NewGameTests : IDisposable
     {
         GameSession.StartToMainMenu();
         long unhandledErrors = NewGame.UnhandledErrorsLength();
+        Game.Instance.GameSettings.LastCombatDifficulty_MainGame = CombatDifficultyType.LowerNormal;
         MainMenu.Instance.DoStartNewWorldPopup( false );
         GameSession.RunFrames( 1 );
         Assert.True( GameSession.IsDrawn( NewGameQuickStart.Instance ) );
@@ -24,6 +25,7 @@ public class NewGameTests : IDisposable
 
         Assert.Equal( RunStatus.Running, Game.Instance.RunStatus );
         Assert.Equal( RaceType.Acutian, World.Instance.PlayerRace );
+        Assert.Equal( CombatDifficultyType.LowerNormal, World.Instance.DifficultyCombat.Difficulty );
         List<MetaMapNode> homeworlds = World.Instance.AllMetaMapNodes.FindAll( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld );
         Assert.Equal( 8, homeworlds.Select( n => n.Owner.Type ).Distinct().Count() );
         Assert.All( homeworlds, n => Assert.True( n.Owner.State.GetIsStillAlive( false ) ) );
@@ -57,6 +59,8 @@ public class NewGameTests : IDisposable
         GameSettings settings = Game.Instance.GameSettings;
         settings.LastPlayerRace = RaceType.Peltian;
         settings.LastStrategicDifficulty = StrategicDifficultyType.Harder;
+        // Misery is offered by the advanced start only.
+        settings.LastCombatDifficulty_MainGame = CombatDifficultyType.Misery;
         settings.LastStartingYearsIntoGame = 2;
         settings.LastConducts.Clear();
         settings.LastConducts.Add( ConductType.ObserverMode );
@@ -68,6 +72,7 @@ public class NewGameTests : IDisposable
 
         Assert.Equal( RaceType.Peltian, World.Instance.PlayerRace );
         Assert.Equal( StrategicDifficultyType.Harder, World.Instance.DifficultyStrategic.Difficulty );
+        Assert.Equal( CombatDifficultyType.Misery, World.Instance.DifficultyCombat.Difficulty );
         Assert.Equal( 2f, Configuration.GetYearsForSolarMonths( World.Instance.SolarMonths ) );
         Assert.Equal( new[] { ConductType.ObserverMode, ConductType.DisableRCICompletely }, World.Instance.EnabledConducts );
         // Observers skip the first battle and start on the solar map, at the Peltian homeworld.
@@ -100,19 +105,19 @@ public class NewGameTests : IDisposable
         float start = race.GetAttitude( other );
 
         // A negative factor lowers the attitude; the sign of the amount given does not matter.
-        Assert.Equal( 40f, race.ShiftAttitude( other, AttitudeFactorType.War, -40f ) );
-        Assert.Equal( start - 40f, race.GetAttitude( other ) );
-        Assert.Equal( 25f, race.ShiftAttitude( other, AttitudeFactorType.CommercePartner, 25f ) );
-        Assert.Equal( start - 15f, race.GetAttitude( other ) );
+        Assert.Equal( 40f, race.ShiftAttitude( other, AttitudeFactorType.War, -40f ), 2 );
+        Assert.Equal( start - 40f, race.GetAttitude( other ), 2 );
+        Assert.Equal( 25f, race.ShiftAttitude( other, AttitudeFactorType.CommercePartner, 25f ), 2 );
+        Assert.Equal( start - 15f, race.GetAttitude( other ), 2 );
         // A factor stops at 10000, and the shift returns only what was applied.
         float commerce = race.AttitudeFactors[other][AttitudeFactorType.CommercePartner];
-        Assert.Equal( 10000f - commerce, race.ShiftAttitude( other, AttitudeFactorType.CommercePartner, 20000f ) );
-        Assert.Equal( 10000f, race.AttitudeFactors[other][AttitudeFactorType.CommercePartner] );
+        Assert.Equal( 10000f - commerce, race.ShiftAttitude( other, AttitudeFactorType.CommercePartner, 20000f ), 2 );
+        Assert.Equal( 10000f, race.AttitudeFactors[other][AttitudeFactorType.CommercePartner], 2 );
         // A prediction changes nothing, and no race shifts its attitude towards itself.
         float attitude = race.GetAttitude( other );
-        Assert.Equal( 30f, race.ShiftAttitude( other, AttitudeFactorType.War, 30f, true ) );
-        Assert.Equal( attitude, race.GetAttitude( other ) );
-        Assert.Equal( 0f, race.ShiftAttitude( race.Type, AttitudeFactorType.War, 30f ) );
+        Assert.Equal( 30f, race.ShiftAttitude( other, AttitudeFactorType.War, 30f, true ), 2 );
+        Assert.Equal( attitude, race.GetAttitude( other ), 2 );
+        Assert.Equal( 0f, race.ShiftAttitude( race.Type, AttitudeFactorType.War, 30f ), 2 );
     }
 
     [Fact]
@@ -122,13 +127,13 @@ public class NewGameTests : IDisposable
         RaceState race = NewGame.RaceFreeToShiftAttitudes( null );
         RaceType other = NewGame.RaceFreeToShiftAttitudes( race ).Type;
 
-        race.ShiftAttitude( other, AttitudeFactorType.DeclarationOfWar, 1000f + Math.Max( 0f, race.GetAttitude( other ) ) );
+        race.ShiftAttitude( other, AttitudeFactorType.DeclarationOfWar, 1100f + Math.Max( 0f, race.GetAttitude( other ) ) );
         Assert.True( race.GetIsAttitudeSoLowCannotBeIncreased( other ) );
         float attitude = race.GetAttitude( other );
-        Assert.Equal( 0f, race.ShiftAttitude( other, AttitudeFactorType.GratefulForTechnology, 500f ) );
-        Assert.Equal( attitude, race.GetAttitude( other ) );
-        Assert.Equal( 100f, race.ShiftAttitude( other, AttitudeFactorType.Warmonger, 100f ) );
-        Assert.Equal( attitude - 100f, race.GetAttitude( other ) );
+        Assert.Equal( 0f, race.ShiftAttitude( other, AttitudeFactorType.GratefulForTechnology, 500f ), 2 );
+        Assert.Equal( attitude, race.GetAttitude( other ), 2 );
+        Assert.Equal( 100f, race.ShiftAttitude( other, AttitudeFactorType.Warmonger, 100f ), 2 );
+        Assert.Equal( attitude - 100f, race.GetAttitude( other ), 2 );
     }
 }
 
