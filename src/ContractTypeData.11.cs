@@ -187,8 +187,9 @@ public partial class ContractTypeData {
                 AbettingTheEnemyIsAllowed = true;
                 break;
             #endregion
-            #region fights the game opens itself (new game, practice, attackers, the fight after a search or hunt)
+            #region fights the game opens itself (new game, practice, attackers, a clicked-on fleet, the fight after a search or hunt)
             case ContractType.FirstBattle:
+            case ContractType.SurpriseAttackFleet:
             case ContractType.CombatPractice:
             case ContractType.DefendYourselfFromAFAFleet:
             case ContractType.DefendYourselfFromAssassinFleet:
