@@ -28,11 +28,21 @@ public static class GameSession
         Program.Click( Logic, new Vector2( r.x + r.width / 2, r.y + r.height / 2 ) );
     }
 
-    /// <summary>Starts the game (once) and answers its first-run profile prompt with the OK button.</summary>
+    /// <summary>
+    /// Starts the game once, answering its first-run profile prompt with the OK button; on later
+    /// calls brings it back to the bare main menu: a running game is quit with the game's own
+    /// QuitGame action and windows another test left open are closed.
+    /// </summary>
     public static void StartToMainMenu()
     {
         if ( Logic != null )
+        {
+            NewGame.QuitToMainMenu();
+            ZenmevelGUIManager.Instance.HideAllWindows( true );
+            MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+            SettleOnMainMenu();
             return;
+        }
         string folder = Path.Combine( Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString( "N" ) );
         CopyFolder( Path.Combine( RepoRoot(), "data" ), folder );
         Logic = Program.Start( folder );
@@ -41,7 +51,20 @@ public static class GameSession
             Program.RunFrame( Logic );
             Program.AcceptFirstProfileName( Logic );
         }
-        RunFrames( 10 );
+        SettleOnMainMenu();
+    }
+
+    /// <summary>
+    /// Runs frames until the main menu has stood for half a second with nothing loading: images are
+    /// loaded as they are first drawn, and the loading window shows while any is pending.
+    /// </summary>
+    private static void SettleOnMainMenu()
+    {
+        for ( int quiet = 0, i = 0; quiet < 30 && i < 1200; i++ )
+        {
+            RunFrames( 1 );
+            quiet = IsDrawn( MainMenu.Instance ) && !IsDrawn( LoadingWindow.Instance ) ? quiet + 1 : 0;
+        }
     }
 
     public static string RepoRoot()

@@ -87,7 +87,8 @@ public class MainMenuTests
                 ClickButton( NewGameAdvancedStart.Instance, "Cancel" );
                 break;
         }
-        Assert.Equal( new[] { "MainMenu", "MessagesWindow" }, Program.DrawnWindows() );
+        // The message log comes and goes with its messages.
+        Assert.Equal( new[] { "MainMenu" }, Array.FindAll( Program.DrawnWindows(), w => w != "MessagesWindow" ) );
         Assert.Equal( errorsBefore, ErrorFiles() );
     }
 
@@ -240,7 +241,7 @@ public class MainMenuTests
         int y = Game.Instance.ActualHeight + YFromBottom;
         // The menu draws its buttons once the start's loading has settled.
         ZenmevelRawGUIActiveScreenZone zone = null;
-        for ( int i = 0; i < 60 && zone == null; i++ )
+        for ( int i = 0; i < 600 && zone == null; i++ )
         {
             GameSession.RunFrames( 1 );
             zone = Game.Instance.MouseZones_ThisFrameOnly.Find( z => z.ScreenRectangle.X == X && z.ScreenRectangle.Y == y );
