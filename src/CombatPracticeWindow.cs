@@ -35,7 +35,7 @@ public class CombatPracticeWindow : AbstractZenmevelWindow
     List<ShipType> shipTypeList = new List<ShipType>();
     for (int index = 0; index <= 200; ++index)
       intList.Add(index);
-    for (ShipType shipType = ShipType.SpyProbe_Acutian; shipType < ShipType.None; ++shipType)
+    for (ShipType shipType = ShipType.SpyProbe_Acutian; shipType < ShipType.Length; ++shipType)
     {
       ShipTypeData data = shipType.GetData();
       // A ship type is offered only if it can move, is allowed in practice, is not player-only or
