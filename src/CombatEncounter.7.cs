@@ -316,9 +316,15 @@ public partial class CombatEncounter
         Helper_DeserializeShipIDs( result, InputBuffer, result.PlayerCurrentlyFiringAtShips );
         Helper_DeserializeShipIDs( result, InputBuffer, result.NextTurn_PlayerFiringAtShips );
 
+        // A shot still in flight from a ship that has since been destroyed is saved, but its
+        // firing system cannot be found again, and the shot step needs it, so it is dropped.
         count = InputBuffer.ReadInt32();
         for ( int i = 0; i < count; i++ )
-            result.Shots.Add( Shot.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion ) );
+        {
+            Shot shot = Shot.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion );
+            if ( shot.Origin != null )
+                result.Shots.Add( shot );
+        }
 
         count = InputBuffer.ReadInt32();
         for ( int i = 0; i < count; i++ )
