@@ -170,8 +170,9 @@ public class PlayerShipMetaGameData
 	}
 
 	/// <summary>
-	/// Counts only abilities that are not direct-fire weapons, so n=0 returns the first non-weapon
-	/// ability; returns None when fewer than n+1 exist.
+	/// Counts every flagship ability, the direct-fire weapons of slots 0 to 2 included, the way
+	/// Ship.GetNthSpecialAbility numbers the slots, so n is the slot index the customization window
+	/// shows; returns None when fewer than n+1 exist.
 	/// </summary>
 	public ShipSystemType GetNthSpecialAbility(int n)
 	{
@@ -180,7 +181,7 @@ public class PlayerShipMetaGameData
 		for (int i = 0; i < this.SpecialAbilities.Count; i++)
 		{
 			ShipSystemType SystemType = this.SpecialAbilities[i].SystemType;
-			if (SystemType.GetData().FlagshipAbilityType != PlayerFlagshipAbilityType.DirectFireWeapon)
+			if (SystemType.GetData().FlagshipAbilityType != PlayerFlagshipAbilityType.None)
 			{
 				if (specialAbilityCount == n)
 				{
