@@ -185,7 +185,7 @@ public partial class Ship
         int ShieldStrength = GetCurrentShieldStrength();
         if (BaseDamage > ShieldStrength)
         {
-            BleedThroughDamage = ShieldStrength - BaseDamage;
+            BleedThroughDamage = BaseDamage - ShieldStrength;
             BaseDamage = ShieldStrength;
         }
         if (ReferenceEquals(this, World.Instance.CurrentCombat.PlayerShip))
