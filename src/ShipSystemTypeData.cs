@@ -43,7 +43,7 @@ public class ShipSystemTypeData
     public readonly float RangeToLiveMultiplier = 1f;
     public readonly float TimeToLive = 15f;
     public readonly bool DestroysDebrisOnContact = false;
-    public readonly float DamageThroughShieldsMultiplier = 1f;
+    public readonly float DamageThroughShieldsMultiplier = 0f;
     public readonly bool HitsAllIntersectingTargets = false;
     public readonly float TimeUntilBurstPattern = 0f;
     public readonly int[] BurstAngles = null;
