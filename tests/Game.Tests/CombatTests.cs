@@ -1,0 +1,383 @@
+using CombatSideType = CombatSide.CombatSideType;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Combat as the player reaches it: a quick-start game (whose first fight is fought through), then
+/// combat practice, its window opened as its solar map button does. Orders are given with the keys
+/// the game binds: R twice a turn (stay in place, autofire, commit), 1 to 3 to pick the direct-fire
+/// weapon, 4 to 9 for the other flagship abilities, the period key for combat speed and Escape to
+/// leave a concluded fight.
+/// </summary>
+public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
+{
+    /// <summary>Other test classes expect the main menu: the game is quit to it after these tests.</summary>
+    public class BackToMainMenu : IDisposable
+    {
+        public void Dispose()
+        {
+            if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart )
+                return;
+            Game.Instance.CancelAllQueuedAbilityUses();
+            Game.Instance.QueueAbilityUse( QueuedAbilityUse.Create( AbilityType.QuitGame ) );
+            for ( int i = 0; i < 600 && Game.Instance.RunStatus != RunStatus.GameStart; i++ )
+                Program.RunFrame( GameSession.Logic );
+            GameSession.RunFrames( 10 );
+        }
+    }
+
+    [Fact]
+    public void PracticeBattleIsFoughtToAConclusionAndTheGameReturnsToTheSolarMap()
+    {
+        MetaMapNode dockedAt = ReachTheSolarMap();
+        string errorsBefore = LoggedErrors();
+
+        CombatEncounter combat = StartPractice( ShipType.Claymore, 3 );
+        Assert.Equal( ScenarioType.CombatPractice, combat.Scenario );
+        Assert.Equal( CombatSideType.Player, combat.PlayerShip.Side.SideType );
+        CombatSide enemies = combat.Sides.Find( side => side.SideType != CombatSideType.Player );
+        Assert.Equal( 3, enemies.GetCountOfShipsMatching( ship => ship.Design.TypeData.Type == ShipType.Claymore ) );
+        Assert.True( enemies.GetIsHostileTowardsPlayer() );
+        int enemyHullAtStart = EnemyHull( combat );
+        Dictionary<int, Vector2> enemyStart = new Dictionary<int, Vector2>();
+        enemies.DoForShips( ship => enemyStart[ship.PrimaryKeyID] = ship.WorldLocation );
+
+        bool sawShots = false;
+        bool enemiesMoved = false;
+        bool pickedWeapon = false;
+        FightUntil( () =>
+        {
+            sawShots |= combat.Shots.Count > 0;
+            enemies.DoForShips( ship => enemiesMoved |= ship.WorldLocation != enemyStart[ship.PrimaryKeyID] );
+            if ( combat.CurrentTurn == 3 && !pickedWeapon )
+            {
+                pickedWeapon = true;
+                PressKey( KeyCode.Alpha2 );
+            }
+            return combat.GetCombatConclusion() != ContractConclusionType.NotConcluded;
+        } );
+
+        Assert.Equal( 2f, World.Instance.CombatSpeedRequestedByPlayer );
+        Assert.True( sawShots );
+        Assert.True( enemiesMoved );
+        Assert.True( combat.Stats_PlayerShieldDamageTaken + combat.Stats_PlayerHullDamageTaken > 0 );
+        Assert.True( combat.CurrentTurn > 3 );
+        Assert.Equal( 1, World.Instance.HomeFleet.LastDirectFireWeaponIndex );
+        Assert.True( EnemyHull( combat ) < enemyHullAtStart );
+        Assert.Equal( ContractConclusionType.Won, combat.GetCombatConclusion() );
+        Assert.Equal( 0, enemies.GetCountOfShipsMatching( ship => ship.GetCurrentHullStrength() > 0 ) );
+
+        PressKey( KeyCode.Escape );
+        GameSession.RunFrames( 30 );
+        Assert.Null( World.Instance.CurrentCombat );
+        Assert.Same( dockedAt, World.Instance.GetHomeFleetDockedNode( false, false ) );
+        Assert.Equal( errorsBefore, LoggedErrors() );
+    }
+
+    [Fact]
+    public void PracticeOffersEveryShipThatCanFightAndNoPlayerOnlyOrPowerupShip()
+    {
+        ReachTheSolarMap();
+        CombatPracticeWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        List<ShipType> offered = CombatPracticeWindow.Instance.ShipTypeDropdowns[0].GetItems();
+        CombatPracticeWindow.Instance.CombatPracticeWindow_Cancel( false );
+        GameSession.RunFrames( 2 );
+
+        Assert.Equal( ShipType.None, offered[0] );
+        Assert.Contains( ShipType.AcutianExecutor, offered );
+        Assert.DoesNotContain( ShipType.AcutianExecutor_PlayerVersion, offered );
+        for ( ShipType type = ShipType.SpyProbe_Acutian; type < ShipType.Length; type++ )
+        {
+            ShipTypeData data = type.GetData();
+            if ( data.MinSpeedMultiplier <= 0 || data.IsInvalidForCombatPractice || data.CanOnlyBePlayerShip || data.IsPowerup )
+                Assert.DoesNotContain( type, offered );
+        }
+        List<string> names = offered.GetRange( 1, offered.Count - 1 ).ConvertAll( type => type.GetData().Name );
+        List<string> sorted = new List<string>( names );
+        sorted.Sort( ( left, right ) => left.CompareTo( right ) );
+        Assert.Equal( sorted, names );
+        Assert.Null( World.Instance.CurrentCombat );
+    }
+
+    [Fact]
+    public void BattleSavedWithAShotOfADestroyedShipInFlightLoadsAndIsFoughtOn()
+    {
+        ReachTheSolarMap();
+        string errorsBefore = LoggedErrors();
+        CombatEncounter combat = StartPractice( ShipType.Claymore, 3 );
+        Shot orphan = null;
+        FightUntil( () =>
+        {
+            orphan = combat.Shots.Find( shot => shot.Origin.ParentShip.Side.SideType != CombatSideType.Player );
+            return orphan != null;
+        } );
+        Ship firedBy = orphan.Origin.ParentShip;
+        firedBy.TakeDamage( firedBy.GetCurrentHullStrength(), null, null, true, false );
+        firedBy.Side.CheckForRemovedOrDestroyedObjects();
+        Assert.Null( combat.GetShipByID( firedBy.PrimaryKeyID ) );
+
+        int shotsOfShipsInPlay = combat.Shots.FindAll( shot => combat.GetShipByID( shot.Origin.ParentShip.PrimaryKeyID ) != null ).Count;
+        Assert.True( shotsOfShipsInPlay < combat.Shots.Count );
+        string saved = Serialize( combat );
+        CombatEncounter loaded = Deserialize( saved );
+
+        Assert.Same( loaded, World.Instance.CurrentCombat );
+        Assert.Equal( combat.Scenario, loaded.Scenario );
+        Assert.Equal( combat.CurrentTurn, loaded.CurrentTurn );
+        Assert.Equal( combat.PlayerShip.PrimaryKeyID, loaded.PlayerShip.PrimaryKeyID );
+        Assert.Equal( combat.PlayerShip.GetCurrentHullStrength(), loaded.PlayerShip.GetCurrentHullStrength() );
+        for ( int i = 0; i < combat.Sides.Count; i++ )
+            Assert.Equal( HullsByShipID( combat.Sides[i] ), HullsByShipID( loaded.Sides[i] ) );
+        Assert.Equal( shotsOfShipsInPlay, loaded.Shots.Count );
+        Assert.All( loaded.Shots, shot => Assert.Same( shot.Origin.ParentShip, loaded.GetShipByID( shot.Origin.ParentShip.PrimaryKeyID ) ) );
+        string resaved = Serialize( loaded );
+        Deserialize( resaved );
+        Assert.Equal( resaved, Serialize( World.Instance.CurrentCombat ) );
+
+        CombatEncounter reloaded = World.Instance.CurrentCombat;
+        FightUntil( () => reloaded.GetCombatConclusion() != ContractConclusionType.NotConcluded );
+        PressKey( KeyCode.Escape );
+        GameSession.RunFrames( 30 );
+        Assert.Null( World.Instance.CurrentCombat );
+        Assert.Equal( errorsBefore, LoggedErrors() );
+    }
+
+    [Fact]
+    public void EnemyFireTakesTheFlagshipsShieldsFirstAndTheFlagshipIsSavedFromDeathWhichEndsPracticeUndecided()
+    {
+        ReachTheSolarMap();
+        CombatEncounter combat = StartPractice( ShipType.Claymore, 1 );
+        Ship flagship = combat.PlayerShip;
+        ShipSystem gun = combat.GetFirstShipMatching( ship => ship.Design.TypeData.Type == ShipType.Claymore ).Systems
+            .Find( system => system.TypeData.Category == ShipSystemCategory.Weapon );
+        int shields = flagship.GetCurrentShieldStrength();
+        int hull = flagship.GetCurrentHullStrength();
+        Assert.True( shields > 2 );
+
+        flagship.TakeDamage( shields / 2, gun, null, true, true );
+        Assert.InRange( flagship.GetCurrentShieldStrength(), 1, shields - 1 );
+        Assert.Equal( hull, flagship.GetCurrentHullStrength() );
+
+        flagship.TakeDamage( shields + hull, gun, null, true, true );
+        Assert.Equal( 0, flagship.GetCurrentShieldStrength() );
+        Assert.Equal( 1, flagship.GetCurrentHullStrength() );
+        Assert.True( combat.WasPlayerSavedByNonPermadeath );
+        Assert.Equal( ContractConclusionType.OverButInconclusive, combat.GetCombatConclusion() );
+
+        PressKey( KeyCode.Escape );
+        GameSession.RunFrames( 30 );
+        Assert.Null( World.Instance.CurrentCombat );
+    }
+
+    [Fact]
+    public void FlagshipAbilityKeyUsesTheAbilityAndPlaysTheTurn()
+    {
+        ReachTheSolarMap();
+        GameMechanicType.CombatSpecialAbilitiesAndFlagshipCustomization.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
+        ReachTheSolarMap();
+        CombatEncounter combat = StartPractice( ShipType.Claymore, 3 );
+        FightUntil( () => combat.CurrentTurn >= 3 && combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 );
+        int slot = 3;
+        while ( slot < 9 && !GetIsReady( combat.PlayerShip.GetNthSpecialAbility( slot ) ) )
+            slot++;
+        Assert.True( slot < 9, "no ability of slots 4 to 9 is ready" );
+        ShipSystem ability = combat.PlayerShip.GetNthSpecialAbility( slot );
+        int turn = combat.CurrentTurn;
+
+        PressKey( KeyCode.Alpha1 + slot );
+        GameSession.RunFrames( 1 );
+
+        Assert.Equal( 1, combat.Stats_SpecialAbilityUsesByType[ability.TypeData.Type] );
+        Assert.Equal( turn + 1, combat.CurrentTurn );
+        Assert.True( combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn > 0 );
+        Assert.Equal( PlayerAttackMode.HoldFire, combat.PlayerCurrentAttackMode );
+        FightUntil( () => combat.GetCombatConclusion() != ContractConclusionType.NotConcluded );
+        PressKey( KeyCode.Escape );
+        GameSession.RunFrames( 30 );
+        Assert.Null( World.Instance.CurrentCombat );
+    }
+
+    /// <summary>A direct-use system or drone bay whose own check lets it be used now.</summary>
+    private static bool GetIsReady( ShipSystem Ability )
+    {
+        switch ( Ability.TypeData.Category )
+        {
+            case ShipSystemCategory.DirectUseSystem:
+                return Ability.GetCanDoDirectUseLogic( null ) == AbilityUseResultType.Unknown;
+            case ShipSystemCategory.DroneBay:
+                return Ability.GetCanDoDeployDrone( null ) == AbilityUseResultType.Unknown;
+        }
+        return false;
+    }
+
+    [Fact]
+    public void FlagshipCustomizationShowsTheLoadoutAndKeepsItButForTheSlotChanged()
+    {
+        ReachTheSolarMap();
+        GameMechanicType.CombatSpecialAbilitiesAndFlagshipCustomization.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
+        ReachTheSolarMap();
+        List<ShipSystemType> before = World.Instance.HomeFleet.SpecialAbilities.ConvertAll( ability => ability.SystemType );
+        Assert.Equal( 9, before.Count );
+
+        FlagshipCustomizationWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( FlagshipCustomizationWindow.Instance ) );
+        List<ZenmevelSingleSelectDropdown<ShipSystemType>> slots = FlagshipCustomizationWindow.Instance.SpecialAbilityDropdowns;
+        Assert.Equal( before, slots.ConvertAll( slot => slot.GetSelectedItem() ) );
+
+        ShipSystemType other = slots[3].GetItems().Find( type => type != before[3] );
+        Assert.NotEqual( ShipSystemType.None, other );
+        slots[3].SetSelectedItem( other );
+        FlagshipCustomizationWindow.Instance.FlagshipCustomizationWindow_OK( false );
+        GameSession.RunFrames( 2 );
+
+        before[3] = other;
+        Assert.Equal( before, World.Instance.HomeFleet.SpecialAbilities.ConvertAll( ability => ability.SystemType ) );
+        Assert.False( GameSession.IsDrawn( FlagshipCustomizationWindow.Instance ) );
+    }
+
+    /// <summary>
+    /// Starts a quick-start game if none is running, then plays on (reading narrative pages,
+    /// closing popups, result screens and windows left open, fighting any combat) until the fleet
+    /// is docked on the solar map with nothing open. Returns the node the fleet is docked at.
+    /// </summary>
+    private static MetaMapNode ReachTheSolarMap()
+    {
+        GameSession.StartToMainMenu();
+        if ( Game.Instance.RunStatus == RunStatus.GameStart )
+            NewGameQuickStart.Instance.StartGame();
+        int quietFrames = 0;
+        for ( int i = 0; i < 6000 && quietFrames < 30; i++ )
+        {
+            bool busy = true;
+            if ( World.Instance.QueuedNarrativePages.Count > 0 )
+                NarrativeWindow.Instance.DoOKButtonClickBehavior();
+            else if ( Popup.Instance.ShouldBeDrawnNextGUIFrame )
+                Popup.Instance.HandleOKClick( false );
+            else if ( PostContractResultsWindow.Instance.ShouldBeDrawnNextGUIFrame )
+                PostContractResultsWindow.Instance.Close();
+            else if ( CombatPracticeWindow.Instance.ShouldBeDrawnNextGUIFrame )
+                CombatPracticeWindow.Instance.Close();
+            else if ( FlagshipCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame )
+                FlagshipCustomizationWindow.Instance.Close();
+            else if ( World.Instance.CurrentCombat != null )
+                GiveOrders( World.Instance.CurrentCombat, true );
+            else
+                busy = false;
+            quietFrames = busy ? 0 : quietFrames + 1;
+            Program.RunFrame( GameSession.Logic );
+        }
+        MetaMapNode docked = World.Instance.GetHomeFleetDockedNode( false, false );
+        Assert.NotNull( docked );
+        return docked;
+    }
+
+    /// <summary>Picks the ships in the first row of the practice window and presses its OK.</summary>
+    private static CombatEncounter StartPractice( ShipType Type, int Count )
+    {
+        CombatPracticeWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( CombatPracticeWindow.Instance ) );
+        for ( int row = 0; row < CombatPracticeWindow.Instance.ShipTypeDropdowns.Count; row++ )
+        {
+            CombatPracticeWindow.Instance.QuantityDropdowns[row].SetSelectedItem( row == 0 ? Count : 0 );
+            CombatPracticeWindow.Instance.ShipTypeDropdowns[row].SetSelectedItem( row == 0 ? Type : ShipType.None );
+        }
+        CombatPracticeWindow.Instance.CombatPracticeWindow_OK( false );
+        GameSession.RunFrames( 2 );
+        Assert.NotNull( World.Instance.CurrentCombat );
+        Assert.NotNull( World.Instance.CurrentCombat.PlayerShip );
+        return World.Instance.CurrentCombat;
+    }
+
+    /// <summary>Runs frames, giving the flagship its orders each turn, until Done says so.</summary>
+    private static void FightUntil( Func<bool> Done )
+    {
+        for ( int i = 0; i < 6000; i++ )
+        {
+            if ( Done() )
+                return;
+            if ( Popup.Instance.ShouldBeDrawnNextGUIFrame )
+                Popup.Instance.HandleOKClick( false );
+            GiveOrders( World.Instance.CurrentCombat, false );
+            Program.RunFrame( GameSession.Logic );
+        }
+        Assert.Fail( "the fight did not get there" );
+    }
+
+    /// <summary>
+    /// The period key raises the combat speed to its top of 2. Between turns: R sets the flagship
+    /// to stay and autofire, R again commits the turn. A concluded combat is left with Escape when
+    /// LeaveWhenOver is set.
+    /// </summary>
+    private static void GiveOrders( CombatEncounter Combat, bool LeaveWhenOver )
+    {
+        if ( Combat.GetCombatConclusion() != ContractConclusionType.NotConcluded )
+        {
+            if ( LeaveWhenOver && leftCombat != Combat )
+            {
+                leftCombat = Combat;
+                PressKey( KeyCode.Escape );
+            }
+            return;
+        }
+        if ( World.Instance.CombatSpeedRequestedByPlayer < 2f )
+            PressKey( KeyCode.Period );
+        if ( Combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 && !Combat.NextTurn_HasSetAttack )
+            PressKey( KeyCode.R );
+    }
+
+    private static CombatEncounter leftCombat;
+
+    private static void PressKey( KeyCode Key )
+    {
+        Input.keysHeld.Add( Key );
+        Input.keysDown.Add( Key );
+        Program.RunFrame( GameSession.Logic );
+        Input.keysHeld.Remove( Key );
+    }
+
+    private static int EnemyHull( CombatEncounter Combat )
+    {
+        int hull = 0;
+        Combat.DoForSides( side =>
+        {
+            if ( side.SideType != CombatSideType.Player )
+                side.DoForShips( ship => hull += ship.GetCurrentHullStrength() );
+        } );
+        return hull;
+    }
+
+    private static List<string> HullsByShipID( CombatSide Side )
+    {
+        List<string> hulls = new List<string>();
+        Side.DoForShips( ship => hulls.Add( ship.PrimaryKeyID + ":" + ship.GetCurrentHullStrength() ) );
+        return hulls;
+    }
+
+    private static string Serialize( CombatEncounter Combat )
+    {
+        ZenmevelSerializationBuffer buffer = new ZenmevelSerializationBuffer();
+        Combat.SerializeTo( buffer, false );
+        return buffer.ToString();
+    }
+
+    private static CombatEncounter Deserialize( string Saved )
+    {
+        return CombatEncounter.DeserializeFrom( ZenmevelDeserializationBuffer.Create( Saved ), false, WorldSerializationVersion._163_ObscuraParticleCache );
+    }
+
+    /// <summary>The exceptions logged so far in the game's error files (not its notes of missing art).</summary>
+    private static string LoggedErrors()
+    {
+        string text = "";
+        foreach ( string file in new[] { "UnhandledErrors.txt", "MysteryErrors.txt" } )
+        {
+            string path = Configuration.CurrentDirectory + file;
+            if ( File.Exists( path ) )
+                text += string.Join( "\n", File.ReadAllLines( path ).Where( line => line.Contains( "Exception" ) ) );
+        }
+        return text;
+    }
+}
