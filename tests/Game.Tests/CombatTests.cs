@@ -244,9 +244,12 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
     /// </summary>
     private static MetaMapNode ReachTheSolarMap()
     {
-        GameSession.StartToMainMenu();
-        if ( Game.Instance.RunStatus == RunStatus.GameStart )
+        // The tests of this class go on in one game, which its fixture quits at the end.
+        if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart )
+        {
+            GameSession.StartToMainMenu();
             NewGameQuickStart.Instance.StartGame();
+        }
         int quietFrames = 0;
         for ( int i = 0; i < 6000 && quietFrames < 30; i++ )
         {
