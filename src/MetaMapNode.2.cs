@@ -14,7 +14,10 @@ public partial class MetaMapNode
 		metaMapNode.OverrideImageType = (NodeImageType)InputBuffer.ReadInt32();
 		metaMapNode.OverrideImageWidth = InputBuffer.ReadInt32();
 		metaMapNode.NodeID = InputBuffer.ReadString();
-		metaMapNode.Destination = World.Instance.FindMetaMapNodeByID(InputBuffer.ReadInt32());
+		// A node aimed at itself (an HQ moving by offset, a planet whose armada docked back into
+		// it) is not in the world's list yet, so the lookup alone would lose that aim.
+		int destinationID = InputBuffer.ReadInt32();
+		metaMapNode.Destination = destinationID == num ? metaMapNode : World.Instance.FindMetaMapNodeByID(destinationID);
 		metaMapNode.DestinationOffset.x = InputBuffer.ReadFloat();
 		metaMapNode.DestinationOffset.y = InputBuffer.ReadFloat();
 		if (DeserializingWorldVersion < WorldSerializationVersion.ObscuraInvasion)
