@@ -234,13 +234,15 @@ public partial class RaceState
                             return;
                         eligiblePlanets1.Add(Node);
                     });
+                    // With no allied military outpost there is no target node, which the action's
+                    // validity check and monthly logic work on: the action is abandoned.
                     if (eligiblePlanets1.Count > 0)
                     {
-                        // If no allied military outpost exists, the action still starts with no
-                        // target node.
                         newAction.TargetNode = eligiblePlanets1[Configuration.PermanentRandom.Next(0, eligiblePlanets1.Count)];
                         newAction.RelatedRaceType = newAction.TargetNode.Owner.Type;
                     }
+                    else
+                        flag = false;
                     break;
                 case RaceActionType.Andor_SpreadFederationPropaganda:
                     List<RaceType> eligibleRaces1 = new List<RaceType>();
