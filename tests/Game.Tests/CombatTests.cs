@@ -32,11 +32,15 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         MetaMapNode dockedAt = ReachTheSolarMap();
         string errorsBefore = LoggedErrors();
 
-        CombatEncounter combat = StartPractice( ShipType.Claymore, 3 );
+        // Three Claymores alone may all be shot down before one of their shots arrives, or before
+        // turn 3, by a flagship whose random loadout outranges them. The pirate flagship Raven is
+        // fast and heavily hulled: it reaches the flagship by turn 3 and lasts past it.
+        CombatEncounter combat = StartPractice( ( ShipType.Claymore, 3 ), ( ShipType.PirateFlagshipRaven, 1 ) );
         Assert.Equal( ScenarioType.CombatPractice, combat.Scenario );
         Assert.Equal( CombatSideType.Player, combat.PlayerShip.Side.SideType );
         CombatSide enemies = combat.Sides.Find( side => side.SideType != CombatSideType.Player );
         Assert.Equal( 3, enemies.GetCountOfShipsMatching( ship => ship.Design.TypeData.Type == ShipType.Claymore ) );
+        Assert.Equal( 1, enemies.GetCountOfShipsMatching( ship => ship.Design.TypeData.Type == ShipType.PirateFlagshipRaven ) );
         Assert.True( enemies.GetIsHostileTowardsPlayer() );
         int enemyHullAtStart = EnemyHull( combat );
         Dictionary<int, Vector2> enemyStart = new Dictionary<int, Vector2>();
@@ -67,7 +71,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         Assert.Equal( ContractConclusionType.Won, combat.GetCombatConclusion() );
         Assert.Equal( 0, enemies.GetCountOfShipsMatching( ship => ship.GetCurrentHullStrength() > 0 ) );
 
-        PressKey( KeyCode.Escape );
+        PressEscape();
         GameSession.RunFrames( 30 );
         Assert.Null( World.Instance.CurrentCombat );
         Assert.Same( dockedAt, World.Instance.GetHomeFleetDockedNode( false, false ) );
@@ -105,7 +109,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
     {
         ReachTheSolarMap();
         string errorsBefore = LoggedErrors();
-        CombatEncounter combat = StartPractice( ShipType.Claymore, 3 );
+        CombatEncounter combat = StartPractice( ( ShipType.Claymore, 3 ) );
         Shot orphan = null;
         FightUntil( () =>
         {
@@ -137,7 +141,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
 
         CombatEncounter reloaded = World.Instance.CurrentCombat;
         FightUntil( () => reloaded.GetCombatConclusion() != ContractConclusionType.NotConcluded );
-        PressKey( KeyCode.Escape );
+        PressEscape();
         GameSession.RunFrames( 30 );
         Assert.Null( World.Instance.CurrentCombat );
         Assert.Equal( errorsBefore, LoggedErrors() );
@@ -147,7 +151,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
     public void EnemyFireTakesTheFlagshipsShieldsFirstAndTheFlagshipIsSavedFromDeathWhichEndsPracticeUndecided()
     {
         ReachTheSolarMap();
-        CombatEncounter combat = StartPractice( ShipType.Claymore, 1 );
+        CombatEncounter combat = StartPractice( ( ShipType.Claymore, 1 ) );
         Ship flagship = combat.PlayerShip;
         ShipSystem gun = combat.GetFirstShipMatching( ship => ship.Design.TypeData.Type == ShipType.Claymore ).Systems
             .Find( system => system.TypeData.Category == ShipSystemCategory.Weapon );
@@ -165,7 +169,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         Assert.True( combat.WasPlayerSavedByNonPermadeath );
         Assert.Equal( ContractConclusionType.OverButInconclusive, combat.GetCombatConclusion() );
 
-        PressKey( KeyCode.Escape );
+        PressEscape();
         GameSession.RunFrames( 30 );
         Assert.Null( World.Instance.CurrentCombat );
     }
@@ -176,13 +180,29 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         ReachTheSolarMap();
         GameMechanicType.CombatSpecialAbilitiesAndFlagshipCustomization.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
         ReachTheSolarMap();
-        CombatEncounter combat = StartPractice( ShipType.Claymore, 3 );
-        FightUntil( () => combat.CurrentTurn >= 3 && combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 );
+        // The random loadout's abilities may find nothing to act on (no target in range, no enemy
+        // gravity weapon) and are then not spent; a drone bay deploys whenever it is charged. One
+        // that needs no gravity well is fitted through the customization window.
+        FlagshipCustomizationWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        List<ZenmevelSingleSelectDropdown<ShipSystemType>> slots = FlagshipCustomizationWindow.Instance.SpecialAbilityDropdowns;
         int slot = 3;
-        while ( slot < 9 && !GetIsReady( combat.PlayerShip.GetNthSpecialAbility( slot ) ) )
-            slot++;
-        Assert.True( slot < 9, "no ability of slots 4 to 9 is ready" );
+        ShipSystemType droneBay = ShipSystemType.None;
+        for ( ; slot < 9; slot++ )
+        {
+            droneBay = slots[slot].GetItems().Find( type => type.GetData().Category == ShipSystemCategory.DroneBay && !type.GetData().RequiresGravityWell );
+            if ( droneBay != ShipSystemType.None )
+                break;
+        }
+        Assert.True( slot < 9, "no drone bay is unlocked for slots 4 to 9" );
+        slots[slot].SetSelectedItem( droneBay );
+        FlagshipCustomizationWindow.Instance.FlagshipCustomizationWindow_OK( false );
+        GameSession.RunFrames( 2 );
+
+        CombatEncounter combat = StartPractice( ( ShipType.Claymore, 3 ) );
         ShipSystem ability = combat.PlayerShip.GetNthSpecialAbility( slot );
+        Assert.Equal( droneBay, ability.TypeData.Type );
+        FightUntil( () => combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 && ability.GetCanDoDeployDrone( null ) == AbilityUseResultType.Unknown );
         int turn = combat.CurrentTurn;
 
         PressKey( KeyCode.Alpha1 + slot );
@@ -193,22 +213,9 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         Assert.True( combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn > 0 );
         Assert.Equal( PlayerAttackMode.HoldFire, combat.PlayerCurrentAttackMode );
         FightUntil( () => combat.GetCombatConclusion() != ContractConclusionType.NotConcluded );
-        PressKey( KeyCode.Escape );
+        PressEscape();
         GameSession.RunFrames( 30 );
         Assert.Null( World.Instance.CurrentCombat );
-    }
-
-    /// <summary>A direct-use system or drone bay whose own check lets it be used now.</summary>
-    private static bool GetIsReady( ShipSystem Ability )
-    {
-        switch ( Ability.TypeData.Category )
-        {
-            case ShipSystemCategory.DirectUseSystem:
-                return Ability.GetCanDoDirectUseLogic( null ) == AbilityUseResultType.Unknown;
-            case ShipSystemCategory.DroneBay:
-                return Ability.GetCanDoDeployDrone( null ) == AbilityUseResultType.Unknown;
-        }
-        return false;
     }
 
     [Fact]
@@ -276,16 +283,16 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         return docked;
     }
 
-    /// <summary>Picks the ships in the first row of the practice window and presses its OK.</summary>
-    private static CombatEncounter StartPractice( ShipType Type, int Count )
+    /// <summary>Picks the ships in the first rows of the practice window and presses its OK.</summary>
+    private static CombatEncounter StartPractice( params (ShipType Type, int Count)[] Rows )
     {
         CombatPracticeWindow.Instance.Show();
         GameSession.RunFrames( 2 );
         Assert.True( GameSession.IsDrawn( CombatPracticeWindow.Instance ) );
         for ( int row = 0; row < CombatPracticeWindow.Instance.ShipTypeDropdowns.Count; row++ )
         {
-            CombatPracticeWindow.Instance.QuantityDropdowns[row].SetSelectedItem( row == 0 ? Count : 0 );
-            CombatPracticeWindow.Instance.ShipTypeDropdowns[row].SetSelectedItem( row == 0 ? Type : ShipType.None );
+            CombatPracticeWindow.Instance.QuantityDropdowns[row].SetSelectedItem( row < Rows.Length ? Rows[row].Count : 0 );
+            CombatPracticeWindow.Instance.ShipTypeDropdowns[row].SetSelectedItem( row < Rows.Length ? Rows[row].Type : ShipType.None );
         }
         CombatPracticeWindow.Instance.CombatPracticeWindow_OK( false );
         GameSession.RunFrames( 2 );
@@ -321,7 +328,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
             if ( LeaveWhenOver && leftCombat != Combat )
             {
                 leftCombat = Combat;
-                PressKey( KeyCode.Escape );
+                PressEscape();
             }
             return;
         }
@@ -332,6 +339,19 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
     }
 
     private static CombatEncounter leftCombat;
+
+    /// <summary>
+    /// The game ignores Escape for 200 ms (by the clock) after a window opens, so that the press
+    /// which opened it does not close it: a fight over within 200 ms of the practice window's OK
+    /// would not be left. That time is waited out first.
+    /// </summary>
+    private static void PressEscape()
+    {
+        TimeSpan wait = Game.Instance.LastTimeWindowOpened.AddMilliseconds( 201 ) - DateTime.Now;
+        if ( wait > TimeSpan.Zero )
+            Thread.Sleep( wait );
+        PressKey( KeyCode.Escape );
+    }
 
     private static void PressKey( KeyCode Key )
     {
