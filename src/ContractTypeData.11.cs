@@ -1230,8 +1230,9 @@ public partial class ContractTypeData {
                 for ( int i = 0; i < priorities.Length; i++ )
                     this.CreditCostChangesWithBoarinePriority[priorities[i]] = 1f;
             }
-            // The deals the player asks for straight out are not a CEO's or a regent's to refuse.
-            if ( this.IsDirectPlayerAction ) {
+            // Joining or founding the Federation, and the deals the player asks for straight out,
+            // are the whole race's to decide, not a CEO's or a regent's to refuse.
+            if ( this.IsDirectPlayerAction || this.IsFederationCreateNewDeal || this.IsFederationJoinExistingDeal ) {
                 this.IgnoresAcutianIndustryAndBoarinePriorityRestrictions = true;
                 if ( dealRace == RaceType.Acutian )
                     this.AcutianBaseCreditCosts[AcutianIndustryType.Communications] = PlainCreditCost;

@@ -400,12 +400,13 @@ using UnityEngine;
 
                             return true;
                         }
-                        // If no federation member is dead, the game is won. This runs only after
-                        // the loss check above has confirmed that at least one member is alive.
+                        // Once no living race stands outside the Federation, the game is won. This
+                        // runs only after the loss check above has confirmed that at least one
+                        // member is alive.
                         if ( !GetDoesAnyRaceMeet( ( state ) =>
                         {
-                            return state.CurrentAlliance == AllianceType.Federation &&
-                               !state.GetIsStillAlive( false );
+                            return state.CurrentAlliance != AllianceType.Federation &&
+                               state.GetIsStillAlive( false );
                         } ) )
                         {
                             Instance.ConclusionType = CampaignConclusionType.Won;

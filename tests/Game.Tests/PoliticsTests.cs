@@ -1,0 +1,420 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The solar map's politics as the player reaches them in a quick-start game: the contracts window
+/// at a planet, a dispatch, a deal struck in the politics window, a bribe bought and given, a
+/// technology researched with a race, the Federation founded; then the rules these rest on (which
+/// contracts a planet offers, what they cost, the influence they shift). A contract is taken the
+/// way the window's start button does it: a StartContract use carrying the choices.
+/// </summary>
+public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
+{
+    /// <summary>Other test classes expect the main menu: the game is quit to it after these tests.</summary>
+    public class BackToMainMenu : IDisposable
+    {
+        public void Dispose()
+        {
+            if ( GameSession.Logic != null )
+                NewGame.QuitToMainMenu();
+        }
+    }
+
+    [Fact]
+    public void ContractsWindowListsThePlanetsContractsAndADispatchTakenThereEarnsUntilCalledOff()
+    {
+        MetaMapNode home = AtThePlayersHomeworld();
+        long errors = NewGame.UnhandledErrorsLength();
+
+        ContractsOrPoliticalDealsWindow.Instance.Show( ContractCategory.Normal, ContractDivision.AssistLocals, true );
+        GameSession.RunFrames( 3 );
+        List<Contract> listed = ListedContracts();
+        // The friendly acts of the planet, none of them hidden by what the planet lacks.
+        Assert.NotEmpty( listed );
+        Assert.All( listed, c => Assert.Same( home, c.ParentNode ) );
+        Assert.All( listed, c => Assert.Equal( ContractDivision.AssistLocals, c.TypeData.Division ) );
+        Assert.All( listed, c => Assert.False( c.CheckForBlockingReasons( false ) ) );
+        // The dispatches that raise one of the planet's RCI bars (one an event holds back is refused).
+        List<Contract> rciDispatches = listed.FindAll( c => c.TypeData.SortAndDisplay == ContractSortAndDisplayCategory.PaidDispatch && c.TypeData.RelatedRCIType != RCIBarType.None );
+        Assert.Equal( 4, rciDispatches.Count );
+        Contract dispatch = rciDispatches.First( c => c.CheckForInvalidatingReasons( ContractCategory.Normal ).Count == 0 );
+        Assert.Equal( ContractDealExecutionType.Dispatch, dispatch.TypeData.DealExecutionType );
+        ContractsOrPoliticalDealsWindow.Instance.Close( true );
+
+        float credit = World.Instance.Credit;
+        Take( dispatch );
+        Assert.True( World.Instance.PlayerIsInDispatch );
+        for ( int i = 0; i < 3000 && dispatch.DispatchMonthsElapsed < 0.5f; i++ )
+        {
+            NewGame.DismissWindows();
+            GameSession.RunFrames( 1 );
+        }
+        // Each day (a twentieth of a month) pays a wage of 5 to 10 credits and raises the economy.
+        float days = dispatch.DispatchMonthsElapsed * 20f;
+        Assert.True( days >= 10, days + " days" );
+        Assert.Equal( dispatch.DispatchCreditGained, World.Instance.Credit - credit, 1 );
+        Assert.InRange( dispatch.DispatchCreditGained, 5f * days - 0.1f, 10f * days + 0.1f );
+        Assert.True( dispatch.DispatchRCIGained > 0 );
+
+        // Called off, the dispatch ends inconclusively and reports what it earned.
+        Game.Instance.QueueAbilityUse( QueuedAbilityUse.Create( AbilityType.AbandonContract ) );
+        for ( int i = 0; i < 30 && !PostContractResultsWindow.Instance.ShouldBeDrawnNextGUIFrame; i++ )
+            GameSession.RunFrames( 1 );
+        Assert.False( World.Instance.PlayerIsInDispatch );
+        Assert.True( PostContractResultsWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.Contains( Contract.LastCompletionLogicCall_Consequences, c => c.TypeData.Type == ConsequenceType.CreditReward );
+        Assert.Contains( Contract.LastCompletionLogicCall_Consequences, c => c.TypeData.Type == ConsequenceType.RCIBarChange_Positive );
+        NewGame.DismissWindows();
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+    }
+
+    [Fact]
+    public void DealStruckInThePoliticsWindowIsPaidForAndChangesThePlanetsTrend()
+    {
+        AtThePlayersHomeworld();
+        // The Skylaxians deal once they are spacefaring.
+        MetaMapNode skylaxians = SpacefaringAndDockedAt( RaceType.Skylaxian );
+        long errors = NewGame.UnhandledErrorsLength();
+
+        PoliticsWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( PoliticsWindow.Instance ) );
+        Assert.Contains( ContractCategory.Political_LocalPlanetIssues, skylaxians.Owner.PoliticalDealCategories );
+        ContractsOrPoliticalDealsWindow.Instance.Show( ContractCategory.Political_LocalPlanetIssues, ContractDivision.None, false );
+        GameSession.RunFrames( 3 );
+        Dictionary<ContractType, RCIBarType> trendDeals = new Dictionary<ContractType, RCIBarType>
+        {
+            { ContractType.Skylaxian_Industrialize, RCIBarType.Economic },
+            { ContractType.Skylaxian_PrioritizeTheEnvironment, RCIBarType.Environmental },
+            { ContractType.Skylaxian_InvestInMedicine, RCIBarType.Medical },
+            { ContractType.Skylaxian_CrackDownOnCrime, RCIBarType.PublicOrder },
+        };
+        List<Contract> listed = ListedContracts();
+        Assert.All( listed, c => Assert.Equal( ContractCategory.Political_LocalPlanetIssues, c.TypeData.Category ) );
+        Contract deal = listed.First( c => trendDeals.ContainsKey( c.TypeData.Type ) && c.CheckForInvalidatingReasons( ContractCategory.Political_LocalPlanetIssues ).Count == 0 );
+        Assert.Equal( ContractDealExecutionType.Immediate, deal.TypeData.DealExecutionType );
+
+        float credit = World.Instance.Credit;
+        int cost = deal.GetCreditCost();
+        int meddling = skylaxians.Owner.State.CreditCostFromPriorMeddling;
+        Assert.True( cost > 0 );
+        Take( deal );
+        Assert.Equal( credit - cost, World.Instance.Credit, 1 );
+        Assert.Equal( trendDeals[deal.TypeData.Type], skylaxians.TrendingRCIValue );
+        Assert.True( skylaxians.TrendingPositive );
+        // Each deal leaves the race's later deals dearer.
+        Assert.Equal( meddling + deal.TypeData.AddedCreditCostFromMeddling, skylaxians.Owner.State.CreditCostFromPriorMeddling );
+        // A deal stays open for more once it is struck, so the window is still up.
+        Assert.True( ContractsOrPoliticalDealsWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        ContractsOrPoliticalDealsWindow.Instance.Close( true );
+        PoliticsWindow.Instance.Close();
+        NewGame.DismissWindows();
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+    }
+
+    [Fact]
+    public void BribeBoughtAtARacesPlanetIsGivenToItsCEO()
+    {
+        MetaMapNode home = AtThePlayersHomeworld();
+        long errors = NewGame.UnhandledErrorsLength();
+        Contract purchase = Offered( home, ContractType.BuyBribeItem_Acutians );
+        Assert.Equal( ContractSortAndDisplayCategory.BribePurchasing, purchase.TypeData.SortAndDisplay );
+
+        // Two books at the item's price, paid when bought.
+        float credit = World.Instance.Credit;
+        int held = World.Instance.PlayerBribeItems[BribeType.BookOfCael];
+        Take( purchase, use =>
+        {
+            use.RelatedBribeType = BribeType.BookOfCael;
+            use.RelatedContractQuantity = 2;
+        } );
+        Assert.Equal( credit - 2 * BribeType.BookOfCael.GetData().BuyPrice, World.Instance.Credit, 1 );
+        Assert.Equal( held + 2, World.Instance.PlayerBribeItems[BribeType.BookOfCael] );
+        NewGame.DismissWindows();
+
+        // Given to a CEO from the bribes window, as clicking the item does.
+        Alien ceo = home.AcutianCEOs[0];
+        int points = ceo.BribePoints;
+        BribesWindow.Instance.Show( ceo );
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( BribesWindow.Instance ) );
+        QueuedAbilityUse bribe = QueuedAbilityUse.Create( AbilityType.Bribe );
+        bribe.OriginPoint.X = (int)BribeType.BookOfCael;
+        bribe.TargetPoint.X = ceo.PrimaryKeyID;
+        Game.Instance.QueueAbilityUse( bribe );
+        RunQueuedUses();
+        Assert.Equal( held + 1, World.Instance.PlayerBribeItems[BribeType.BookOfCael] );
+        Assert.Equal( Math.Min( 1000, points + BribeType.BookOfCael.GetData().Effectiveness[RaceType.Acutian] ), ceo.BribePoints );
+        BribesWindow.Instance.Close();
+        PoliticsWindow.Instance.Close();
+        NewGame.DismissWindows();
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+    }
+
+    [Fact]
+    public void TechnologyResearchedWithARaceIsAcquiredByBothAndShownInTheTechnologyWindow()
+    {
+        MetaMapNode home = AtThePlayersHomeworld();
+        long errors = NewGame.UnhandledErrorsLength();
+        Contract research = Offered( home, ContractType.CooperativeResearchTechnology );
+        // The quickest tech the race may research with the player, whose prerequisites the player
+        // holds (the player gains it only then).
+        TechType tech = TechTypeData.SortedByGameMode[(int)World.Instance.GameMode].Select( t => t.Type )
+            .OrderBy( t => t.GetData().GetExpectedTechDispatchDurationWithScientists( home.Owner.Type, home.TypeData.Type ) ).First( t =>
+            t.GetData().GetDoesPlayerHavePrerequisites() &&
+            research.TypeData.GetIsTechSelectionValidForDisplay( home, RaceType.None, t.GetData() ) &&
+            research.TypeData.GetIsTechSelectionValidForExecution( home, t.GetData() ).Count == 0 );
+        Assert.False( World.Instance.PlayerTechs[tech] );
+
+        Take( research, use => use.RelatedTech = tech );
+        Assert.True( World.Instance.PlayerIsInDispatch );
+        for ( int i = 0; i < 24 && World.Instance.PlayerIsInDispatch; i++ )
+            NewGame.RunMonths( 1 );
+        Assert.False( World.Instance.PlayerIsInDispatch );
+        Assert.True( World.Instance.PlayerTechs[tech] );
+        Assert.True( home.Owner.State.ResearchedTechs[tech] );
+        Assert.Contains( Contract.LastCompletionLogicCall_Consequences, c => c.TypeData.Type == ConsequenceType.HelpResearch );
+        NewGame.DismissWindows();
+
+        TechnologyWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( TechnologyWindow.Instance ) );
+        TechnologyWindow.Instance.Close();
+        GameSession.RunFrames( 2 );
+        Assert.False( GameSession.IsDrawn( TechnologyWindow.Instance ) );
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+    }
+
+    [Fact]
+    public void FederationIsFoundedThroughItsDealOnceBothRacesThinkWellEnoughOfEachOther()
+    {
+        AtThePlayersHomeworld();
+        if ( World.Instance.HasFederationFormed )
+            return;
+        // The Skylaxians found it with the Boarines, both made spacefaring as delivering them the
+        // technology does, and neither in another alliance.
+        MetaMapNode skylaxians = SpacefaringAndDockedAt( RaceType.Skylaxian );
+        RaceState founder = skylaxians.Owner.State;
+        RaceState partner = Homeworld( RaceType.Boarine ).Owner.State;
+        if ( !partner.IsSpacefaring )
+            partner.DoGainedSpacefaringLogic( false, false, true );
+        Assert.Equal( AllianceType.None, founder.CurrentAlliance );
+        Assert.Equal( AllianceType.None, partner.CurrentAlliance );
+        long errors = NewGame.UnhandledErrorsLength();
+        Contract founding = Offered( skylaxians, ContractType.Skylaxian_CreateFederationWithOtherRace );
+        Assert.True( founding.TypeData.IsFederationCreateNewDeal );
+        Assert.Equal( ContractCategory.Political_Federation, founding.TypeData.Category );
+
+        FederationWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( FederationWindow.Instance ) );
+        FederationWindow.Instance.Close();
+        // Founding asks an attitude of 100 each way, and of the Skylaxians the influence their
+        // Federation deals ask.
+        founding.RelatedFirstRace = partner.Type;
+        List<AbilityUseResultType> reasons = founding.CheckForInvalidatingReasons( ContractCategory.None );
+        Assert.Contains( AbilityUseResultType.CV_RaceAttitudeTowardOtherTooLowForFederationCreation, reasons );
+        founder.ShiftAttitude( partner.Type, AttitudeFactorType.CommercePartner, 150f );
+        partner.ShiftAttitude( founder.Type, AttitudeFactorType.CommercePartner, 150f );
+        if ( founder.Influence < founding.GetInfluenceRequired( RaceType.None ) )
+        {
+            Assert.Contains( AbilityUseResultType.CV_InsufficientInfluence_General, founding.CheckForInvalidatingReasons( ContractCategory.None ) );
+            founder.ShiftInfluence( InfluenceFactorType.BenevolentDiplomacy, founding.GetInfluenceRequired( RaceType.None ) - founder.Influence + 1f );
+        }
+        Assert.Empty( founding.CheckForInvalidatingReasons( ContractCategory.None ) );
+        founding.RelatedFirstRace = RaceType.None;
+
+        Take( founding, use => use.RelatedFirstRace = partner.Type );
+        Assert.True( World.Instance.HasFederationFormed );
+        Assert.Equal( AllianceType.Federation, founder.CurrentAlliance );
+        Assert.Equal( AllianceType.Federation, partner.CurrentAlliance );
+        NewGame.DismissWindows();
+        // Now the window shows the members' standing.
+        FederationWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( FederationWindow.Instance ) );
+        FederationWindow.Instance.Close();
+        ContractsOrPoliticalDealsWindow.Instance.Close( true );
+        PoliticsWindow.Instance.Close();
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+    }
+
+    [Fact]
+    public void AnInformantOpensTheCovertActsThatNeedOneAndSabotageCostsTheRacesInfluence()
+    {
+        AtThePlayersHomeworld();
+        // At a homeworld with a building to sabotage, of a race no other test here deals with.
+        MetaMapNode home = DockAt( new[] { RaceType.Andor, RaceType.Thoraxian, RaceType.Burlust, RaceType.Peltian, RaceType.Evuck }.Select( Homeworld )
+            .First( n => Enumerable.Range( (int)NodeBuildingType.SolarShield, NodeBuildingType.Length - NodeBuildingType.SolarShield )
+                .Any( b => n.Buildings[(NodeBuildingType)b] > 0 && ( (NodeBuildingType)b ).GetData().CanBeSabotaged ) ) );
+        long errors = NewGame.UnhandledErrorsLength();
+        if ( !home.HasPlayerInformant )
+        {
+            // Without an informant the saboteurs are not even offered.
+            Assert.Null( Offered( home, ContractType.HireSaboteurs, false ) );
+            Assert.Contains( AbilityUseResultType.CV_RequiresLocalInformant, ContractType.HireSaboteurs.GetData().CheckForInvalidatingReasons( home, RaceType.None, RaceType.None, -1, AndorPartyType.None, -10000, BribeType.None, true ) );
+            Contract informant = Offered( home, ContractType.BuyInformant );
+            Assert.Equal( ContractDivision.HinderLocals, informant.TypeData.Division );
+            float credit = World.Instance.Credit;
+            int cost = informant.GetCreditCost();
+            Take( informant );
+            Assert.Equal( credit - cost, World.Instance.Credit, 1 );
+            Assert.True( home.HasPlayerInformant );
+            NewGame.DismissWindows();
+        }
+        // A planet where the player has an informant offers no second one.
+        Assert.Null( Offered( home, ContractType.BuyInformant, false ) );
+
+        Contract sabotage = Offered( home, ContractType.HireSaboteurs );
+        NodeBuildingType building = NodeBuildingType.SolarShield;
+        while ( building < NodeBuildingType.Length && !( home.Buildings[building] > 0 && building.GetData().CanBeSabotaged ) )
+            building++;
+        Assert.True( building < NodeBuildingType.Length, "no building to sabotage" );
+        int standing = home.Buildings[building];
+        float influence = home.Owner.State.Influence;
+        float terror = home.Owner.State.InfluenceFactors[InfluenceFactorType.ActsOfTerrorism];
+        float months = World.Instance.RemainingMonthsToSuperFastForwardAfterContract;
+        Take( sabotage, use =>
+        {
+            use.RelatedBuilding = building;
+            use.RelatedContractQuantity = 1;
+        } );
+        Assert.Equal( standing - 1, home.Buildings[building] );
+        // The planet's race takes it as an act of terror, 20 points at the least.
+        Assert.True( home.Owner.State.InfluenceFactors[InfluenceFactorType.ActsOfTerrorism] >= terror + 20f );
+        Assert.True( home.Owner.State.Influence < influence );
+        // The saboteurs' work takes a month a saboteur.
+        Assert.True( World.Instance.RemainingMonthsToSuperFastForwardAfterContract >= months + 1 - 0.1f );
+        NewGame.DismissWindows();
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+    }
+
+    [Fact]
+    public void PricesFallWithInfluenceButNotBelowTheirFloorAndAreChargedOnlyWhenAffordable()
+    {
+        // An Acutian deal is priced by the CEOs whose industry takes it up; with none, at its floor
+        // (plus what earlier deals left behind), and it says why.
+        MetaMapNode home = AtThePlayersHomeworld();
+        World.Instance.RepopulateContracts();
+        Contract orphan = home.Contracts.FirstOrDefault( c => c.TypeData.Category == ContractCategory.Political_GeneralAgenda &&
+            !c.TypeData.IgnoresAcutianIndustryAndBoarinePriorityRestrictions &&
+            home.AcutianCEOs.All( ceo => c.TypeData.AcutianBaseCreditCosts[ceo.AcutianCEOIndustry] <= 0 ) );
+        Assert.NotNull( orphan );
+        Assert.Equal( orphan.TypeData.CreditMinimum + home.Owner.State.CreditCostFromPriorMeddling, orphan.GetCreditCost() );
+        Assert.Contains( AbilityUseResultType.CV_NoSuitableAcutianCEOInPowerOnPlanet, orphan.CheckForInvalidatingReasons( ContractCategory.None ) );
+
+        // A friendly contract costs its base times the race's influence multiplier.
+        // (At the planet of a race in no alliance, which could hold its influence back.)
+        RaceType unallied = new[] { RaceType.Skylaxian, RaceType.Boarine, RaceType.Evuck, RaceType.Peltian }.First( r => r.GetData().State.CurrentAlliance == AllianceType.None );
+        MetaMapNode skylaxians = SpacefaringAndDockedAt( unallied );
+        RaceState race = skylaxians.Owner.State;
+        ContractTypeData hire = ContractType.HireDiplomat.GetData();
+        int Price() => hire.GetCreditCost( skylaxians, RaceType.None, RaceType.None, -1, AndorPartyType.None, TechType.None, null );
+        Assert.Equal( Mathf.RoundToInt( hire.CreditCost * race.GetInfluenceMultiplier() ), Price() );
+        int before = Price();
+        race.ShiftInfluence( InfluenceFactorType.Gifts, 60f );
+        Assert.True( Price() < before );
+        Assert.True( Price() >= hire.CreditMinimum );
+
+        // Short of credit, a contract stays listed but cannot be started.
+        Contract diplomat = Offered( skylaxians, ContractType.HireDiplomat, false );
+        if ( diplomat != null )
+        {
+            World.Instance.Credit = Price() - 1;
+            Assert.Contains( AbilityUseResultType.CV_InsufficientCredit, diplomat.CheckForInvalidatingReasons( ContractCategory.None ) );
+            Assert.False( diplomat.CheckForBlockingReasons( false ) );
+            World.Instance.Credit = Price();
+            Assert.Empty( diplomat.CheckForInvalidatingReasons( ContractCategory.None ) );
+        }
+    }
+
+    #region Helpers
+    private static string GameOfThisClass;
+
+    /// <summary>
+    /// The tests of this class go on in one quick-start game, which the fixture quits at the end: it
+    /// is started here when not running yet. The home fleet is brought back to the player's
+    /// homeworld, with credit to spend and no dispatch or fight going on.
+    /// </summary>
+    private static MetaMapNode AtThePlayersHomeworld()
+    {
+        if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.UniqueGameIdentifier != GameOfThisClass )
+        {
+            NewGame.StartQuickGameToTheSolarMap();
+            GameOfThisClass = World.Instance.UniqueGameIdentifier;
+        }
+        if ( World.Instance.PlayerIsInDispatch )
+            Game.Instance.QueueAbilityUse( QueuedAbilityUse.Create( AbilityType.AbandonContract ) );
+        RunQueuedUses();
+        Assert.Null( World.Instance.CurrentCombat );
+        MetaMapNode home = DockAt( Homeworld( World.Instance.PlayerRace ) );
+        World.Instance.Credit = 100000;
+        return home;
+    }
+
+    /// <summary>
+    /// Makes the race spacefaring, as delivering it the technology does, and docks the home fleet at
+    /// its homeworld.
+    /// </summary>
+    private static MetaMapNode SpacefaringAndDockedAt( RaceType Race )
+    {
+        MetaMapNode homeworld = Homeworld( Race );
+        if ( !homeworld.Owner.State.IsSpacefaring )
+            homeworld.Owner.State.DoGainedSpacefaringLogic( false, false, true );
+        return DockAt( homeworld );
+    }
+
+    private static MetaMapNode DockAt( MetaMapNode Node )
+    {
+        World.Instance.MoveHomeFleet( Node, false, false, false );
+        RunQueuedUses();
+        Assert.Same( Node, World.Instance.GetHomeFleetDockedNode( false, false ) );
+        return Node;
+    }
+
+    private static MetaMapNode Homeworld( RaceType Race )
+    {
+        return World.Instance.AllPlanets.Single( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner.Type == Race );
+    }
+
+    /// <summary>The contract of that type the planet offers now (refreshed as the window refreshes them).</summary>
+    private static Contract Offered( MetaMapNode Node, ContractType Type, bool MustBeOffered = true )
+    {
+        World.Instance.RepopulateContracts();
+        Contract found = Node.Contracts.FirstOrDefault( c => c.TypeData.Type == Type );
+        if ( MustBeOffered )
+            Assert.True( found != null, Type + " is not offered at " + Node.IndividualName );
+        return found;
+    }
+
+    /// <summary>Starts the contract as the window's start button does, with the choices Fill sets.</summary>
+    private static void Take( Contract Taken, Action<QueuedAbilityUse> Fill = null )
+    {
+        QueuedAbilityUse use = QueuedAbilityUse.Create( AbilityType.StartContract );
+        use.IntMagnitude = Taken.PrimaryKeyID;
+        use.RelatedTech = Taken.RelatedTechType;
+        Fill?.Invoke( use );
+        Game.Instance.QueueAbilityUse( use );
+        RunQueuedUses();
+    }
+
+    /// <summary>Runs frames until the queued uses are processed, reading past story pages and popups.</summary>
+    private static void RunQueuedUses()
+    {
+        for ( int i = 0; i < 60 && ( i < 3 || Game.Instance.GetHasQueuedAbilityUses() ); i++ )
+        {
+            NewGame.DismissWindows();
+            GameSession.RunFrames( 1 );
+        }
+    }
+
+    /// <summary>The lines of the contracts window.</summary>
+    private static List<Contract> ListedContracts()
+    {
+        FieldInfo field = typeof( ContractsOrPoliticalDealsWindow ).GetField( "ContractButtons", BindingFlags.NonPublic | BindingFlags.Instance );
+        ZenmevelCustomDrawButtons<ContractDisplayLineItem> lines = (ZenmevelCustomDrawButtons<ContractDisplayLineItem>)field.GetValue( ContractsOrPoliticalDealsWindow.Instance );
+        return lines.GetItems().Select( line => line.C ).ToList();
+    }
+    #endregion
+}
