@@ -308,7 +308,9 @@ public partial class ContractTypeData {
                 this.Category = ContractCategory.Normal;
                 this.Division = ContractDivision.HinderLocals;
                 this.SortAndDisplay = ContractSortAndDisplayCategory.AttackLocalSpaceForces;
+                // A destroyed planet docks like an outpost but is none.
                 this.RequiresOutpost = true;
+                this.NeverForDestroyedPlanets = true;
                 this.RequiresNotPlayerOwned = true;
                 switch ( this.BaseType ) {
                     case ContractType.AttackScienceOutpostDefensiveArmadas:
@@ -449,6 +451,7 @@ public partial class ContractTypeData {
                     this.RequiresOutpost = true;
                 else
                     this.RequiresMajorDockableNode = true;
+                this.NeverForDestroyedPlanets = true;
                 if ( this.BaseType == ContractType.HelpDefendAgainstInvaderArmadas_PlayerPlanet )
                     this.RequiresPlayerOwned = true;
                 if ( this.BaseType == ContractType.HoldOffOverwhelmingAttack )
@@ -607,6 +610,7 @@ public partial class ContractTypeData {
                 this.SortAndDisplay = ContractSortAndDisplayCategory.Diplomacy;
                 this.IsNonCombatMission = true;
                 this.RequiresOutpost = true;
+                this.NeverForDestroyedPlanets = true;
                 this.RequiresPlayerOwned = true;
                 // The race that receives it.
                 this.RequiresFirstRaceSelection = true;
@@ -652,6 +656,7 @@ public partial class ContractTypeData {
                 this.SortAndDisplay = ContractSortAndDisplayCategory.Diplomacy;
                 this.IsNonCombatMission = true;
                 this.RequiresOutpost = true;
+                this.NeverForDestroyedPlanets = true;
                 this.CreditCost = PlainCreditCost;
                 this.CreditMinimum = PlainCreditMinimum;
                 this.NumberOfMonthsToSuperFastForwardAfterContractComplete = 1;
@@ -729,6 +734,7 @@ public partial class ContractTypeData {
                 this.IsNonCombatMission = true;
                 if ( this.BaseType == ContractType.HireSecurity_AtMyOutpost ) {
                     this.RequiresOutpost = true;
+                    this.NeverForDestroyedPlanets = true;
                     this.RequiresPlayerOwned = true;
                 } else {
                     this.RequiresMajorDockableNode = true;
