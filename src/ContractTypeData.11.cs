@@ -923,7 +923,7 @@ public partial class ContractTypeData {
                 // each day.
                 this.Category = ContractCategory.Normal;
                 this.Division = ContractDivision.HinderLocals;
-                this.SortAndDisplay = this.BaseType == ContractType.OrbitalBombing || this.RelatedRCIType != RCIBarType.None ? ContractSortAndDisplayCategory.DamagePlanet : ContractSortAndDisplayCategory.HostileIntervention;
+                this.SortAndDisplay = ContractSortAndDisplayCategory.HostileIntervention;
                 this.IsDispatch = true;
                 this.RequiresMajorDockableNode = true;
                 this.NeverForDestroyedPlanets = true;
