@@ -253,15 +253,13 @@ using System;
                     // calendar and the text block. Each later row steps down 34 pixels, and each
                     // button steps right 130 pixels.
                     iconY += 34 + 34; //moved down
-                    Helper_AddNonSystemButton( R, iconX, iconY, 64, 17, 126, 32, imgButtonLogbook, ColorMath.White, delegate( ZenmevelMouseInput input )
-                    {
-                        return true;
-                    }, DrawLayer.GUI_ButtonsUnsorted );
+                    // The toolbar handlers anchor their tooltips where the solar map anchors its own.
+                    ToolbarButtonHandlers toolbarHandlers = new ToolbarButtonHandlers();
+                    toolbarHandlers.tooltipX = SolarMapTooltipX;
+                    toolbarHandlers.tooltipY = SolarMapTooltipY;
+                    Helper_AddNonSystemButton( R, iconX, iconY, 64, 17, 126, 32, imgButtonLogbook, ColorMath.White, toolbarHandlers.HandleLogbookButton, DrawLayer.GUI_ButtonsUnsorted );
                     iconX += 130;
-                    Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonAdviser, ColorMath.White, delegate( ZenmevelMouseInput input )
-                    {
-                        return true;
-                    }, DrawLayer.GUI_ButtonsUnsorted );
+                    Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonAdviser, ColorMath.White, toolbarHandlers.HandleAdviserButton, DrawLayer.GUI_ButtonsUnsorted );
                     
                     iconX += 130;
                     
@@ -284,10 +282,7 @@ using System;
                     {
                         if ( GameMechanicType.AlliancesIncludingFederation.GetData().GetIsEnabled() )
                         {
-                            Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonFederation, ColorMath.White, delegate( ZenmevelMouseInput input )
-                            {
-                                return true;
-                            }, DrawLayer.GUI_ButtonsUnsorted );
+                            Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonFederation, ColorMath.White, toolbarHandlers.HandleFederationButton, DrawLayer.GUI_ButtonsUnsorted );
                         }
                     }
                     else
@@ -315,6 +310,11 @@ using System;
                         {
                             Helper_AddNonSystemButton( R, iconX, iconY, 64, 17, 126, 32, imgButtonArmadaManagement, ColorMath.White, delegate( ZenmevelMouseInput input )
                             {
+                                Instance.ButtonImageToDrawTwice = imgButtonArmadaManagement;
+                                Instance.SolarMapTooltipTextForStandardAnchoring = Language.Current.GetValue( "ArmadaManagementButtonTooltip" );
+                                if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+                                    return true;
+                                ArmadaManagementWindow.Instance.Show();
                                 return true;
                             }, DrawLayer.GUI_ButtonsUnsorted );
                         }
@@ -323,12 +323,22 @@ using System;
                     iconY += 34; //moved down
                     Helper_AddNonSystemButton( R, iconX, iconY, 64, 17, 126, 32, imgButtonRacialPowerGrid, ColorMath.White, delegate( ZenmevelMouseInput input )
                     {
+                        Instance.ButtonImageToDrawTwice = imgButtonRacialPowerGrid;
+                        Instance.SolarMapTooltipTextForStandardAnchoring = Language.Current.GetValue( "RacialPowerGridTooltip" );
+                        if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+                            return true;
+                        RacialPowerGridWindow.Instance.Show();
                         return true;
                     }, DrawLayer.GUI_ButtonsUnsorted );
                     
                     iconX += 130;
                     Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonRaceRelations, ColorMath.White, delegate( ZenmevelMouseInput input )
                     {
+                        Instance.ButtonImageToDrawTwice = imgButtonRaceRelations;
+                        Instance.SolarMapTooltipTextForStandardAnchoring = Language.Current.GetValue( "RaceRelationsTooltip" );
+                        if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+                            return true;
+                        RaceRelationsWindow.Instance.Show();
                         return true;
                     }, DrawLayer.GUI_ButtonsUnsorted );
 
@@ -339,6 +349,11 @@ using System;
                     {
                         Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonTechProgress, ColorMath.White, delegate( ZenmevelMouseInput input )
                         {
+                            Instance.ButtonImageToDrawTwice = imgButtonTechProgress;
+                            Instance.SolarMapTooltipTextForStandardAnchoring = Language.Current.GetValue( "TechnologyGridTooltip" );
+                            if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+                                return true;
+                            TechnologyWindow.Instance.Show();
                             return true;
                         }, DrawLayer.GUI_ButtonsUnsorted );
                     }
