@@ -298,10 +298,11 @@ using System;
                         }
                         else if ( World.Instance.GameMode == GameModeType.TechRace_EXP2 )
                         {
-                            // Unlike the toggle buttons, this one opens the window on any input
-                            // event the button receives, not only on the first left mouse-down.
                             Helper_AddNonSystemButton( R, iconX, iconY, 64, 17, 126, 32, imgTechRace, ColorMath.White, delegate( ZenmevelMouseInput input )
                             {
+                                Instance.ButtonImageToDrawTwice = imgTechRace;
+                                if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+                                    return true;
                                 CurrentTechRaceWindow_EXP2.Instance.Show();
                                 return true;
                             }, DrawLayer.GUI_ButtonsUnsorted );
@@ -404,12 +405,18 @@ using System;
                     {
                         Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonArmadaGraphs, ColorMath.White, delegate( ZenmevelMouseInput input )
                         {
+                            Instance.ButtonImageToDrawTwice = imgButtonArmadaGraphs;
+                            if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+                                return true;
                             FleetGraphWindow.Instance.Show();
                             return true;
                         }, DrawLayer.GUI_ButtonsUnsorted );
                         iconX += 130;
                         Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonPopulationGraphs, ColorMath.White, delegate( ZenmevelMouseInput input )
                         {
+                            Instance.ButtonImageToDrawTwice = imgButtonPopulationGraphs;
+                            if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+                                return true;
                             PopulationGraphWindow.Instance.Show();
                             return true;
                         }, DrawLayer.GUI_ButtonsUnsorted );
@@ -418,6 +425,9 @@ using System;
                         {
                             Helper_AddNonSystemButton(R, iconX, iconY, 64, 17, 126, 32, imgButtonPlanetHealthGraphs, ColorMath.White, delegate( ZenmevelMouseInput input )
                             {
+                                Instance.ButtonImageToDrawTwice = imgButtonPlanetHealthGraphs;
+                                if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+                                    return true;
                                 PlanetaryHealthGraphWindow.Instance.Show( null );
                                 return true;
                             }, DrawLayer.GUI_ButtonsUnsorted );
