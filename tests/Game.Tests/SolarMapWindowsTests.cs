@@ -38,6 +38,7 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
     [InlineData( "Graphs" )]
     [InlineData( "CurrentTechRace" )]
     [InlineData( "EscapeMenuAndSettings" )]
+    [InlineData( "MessageLog" )]
     [InlineData( "DeveloperBindings" )]
     public void WindowOpensRendersAndCloses( string Window )
     {
@@ -296,6 +297,23 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                 PressCancel();
                 PressCancel();
                 break;
+            case "MessageLog":
+            {
+                // Its binding steps the log through its four scales, each announced in the log.
+                MessageLogScale scale = ZenmevelGUIManager.Instance.CurrentMessageLogScale;
+                string binding = Game.Instance.GameSettings.GetHumanReadableBindingDescription( KeyBind.MarkAllLocalMessagesAsNew );
+                for ( int i = 0; i < 4; i++ )
+                {
+                    NewGame.Press( KeyBind.MarkAllLocalMessagesAsNew );
+                    GameSession.RunFrames( 2 );
+                    string announced = string.Format( Language.Current.GetValue( ZenmevelGUIManager.Instance.CurrentMessageLogScale + "MessageLog" ), binding );
+                    // The newest line comes first, after the time it was added (wrapped to the log's width).
+                    Assert.EndsWith( announced, ZenmevelGUIManager.Instance.LocalMessages[0].DrawnText.Replace( '\n', ' ' ) );
+                    HoverItems( Control<ZenmevelButtonTextlineSet>( MessagesWindow.Instance ) );
+                }
+                Assert.Equal( scale, ZenmevelGUIManager.Instance.CurrentMessageLogScale );
+                break;
+            }
             case "DeveloperBindings":
                 // The hue shifting and the debug menu are for developer mode only.
                 NewGame.Press( KeyBind.ToggleHueShiftingMode );
@@ -327,11 +345,13 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
             Pause();
         }
         DismissPopups();
-        // A window or the detailed tab a failed test left open is closed.
-        if ( OpenWindows().Length > 0 || Game.Instance.CurrentSolarMapInfoPanel_IfNotWideEnough != SolarMapInfoPanel.BasicInfo )
+        // A window, the detailed tab or the full message log a failed test left open is closed.
+        if ( OpenWindows().Length > 0 || Game.Instance.CurrentSolarMapInfoPanel_IfNotWideEnough != SolarMapInfoPanel.BasicInfo ||
+            ZenmevelGUIManager.Instance.CurrentMessageLogScale == MessageLogScale.Full )
         {
             ZenmevelGUIManager.Instance.HideAllWindows( true );
             Game.Instance.CurrentSolarMapInfoPanel_IfNotWideEnough = SolarMapInfoPanel.BasicInfo;
+            ZenmevelGUIManager.Instance.CurrentMessageLogScale = MessageLogScale.Disappears;
             GameSession.RunFrames( 2 );
         }
         return World.Instance.GetHomeFleetDockedNode( false, false );
