@@ -699,10 +699,10 @@ public static class Ability
                     // that check.
                     if (Result != null && !Result.IsBeingGeneratedByThisProcess && Result.ResultType == AbilityUseResultType.SystemNotFound)
                         return AbilityUseResultType.SystemNotFound;
-                    // The system's own check decides whether it can deploy: it answers Unknown when
-                    // nothing blocks it, and any other result is passed on unchanged.
+                    // The system's own check decides whether it can deploy. Any result other than
+                    // Success is passed on unchanged.
                     AbilityUseResultType returnResult = system.GetCanDoDeployDrone(Result);
-                    if (returnResult != AbilityUseResultType.Unknown)
+                    if (returnResult != AbilityUseResultType.Success)
                         return returnResult;
                     World.Instance.CurrentCombat.ClearCurrentPlayerShipOrdersAndSetAttackModeIfNotDuringTurnAndSetNextTurnTime(PlayerAttackMode.HoldFire);
                     World.Instance.CurrentCombat.StartAbilityExplosion();
@@ -728,7 +728,7 @@ public static class Ability
                     if (Result != null && !Result.IsBeingGeneratedByThisProcess && Result.ResultType == AbilityUseResultType.SystemNotFound)
                         return AbilityUseResultType.SystemNotFound;
                     AbilityUseResultType returnResult = system.GetCanDoDirectUseLogic(Result);
-                    if (returnResult != AbilityUseResultType.Unknown)
+                    if (returnResult != AbilityUseResultType.Success)
                         return returnResult;
                     World.Instance.CurrentCombat.ClearCurrentPlayerShipOrdersAndSetAttackModeIfNotDuringTurnAndSetNextTurnTime(PlayerAttackMode.HoldFire);
                     World.Instance.CurrentCombat.StartAbilityExplosion();
@@ -771,7 +771,7 @@ public static class Ability
                     if (Result != null && !Result.IsBeingGeneratedByThisProcess && Result.ResultType == AbilityUseResultType.SystemNotFound)
                         return AbilityUseResultType.SystemNotFound;
                     AbilityUseResultType returnResult = system.GetCanBeFired(Result, false);
-                    if (returnResult != AbilityUseResultType.Unknown)
+                    if (returnResult != AbilityUseResultType.Success)
                         return returnResult;
                     World.Instance.CurrentCombat.ClearCurrentPlayerShipOrdersAndSetAttackModeIfNotDuringTurnAndSetNextTurnTime(PlayerAttackMode.HoldFire);
                     World.Instance.CurrentCombat.StartAbilityExplosion();

@@ -1,13 +1,15 @@
 /// <summary>
 /// Unknown is 0 and is what the validity checks return when nothing blocks an action, so an unset
-/// field reads as no reason. Success means the ability went through. The CV_ values are the reasons
+/// field reads as no reason; the callers of those checks read that same answer as Success, which no
+/// line returns, so Success and None are other names for it. The CV_ values are the reasons
 /// a contract is not valid, shown through the language keys ContractInvalidatingReason_ plus the
 /// name. Sent over the network as an int.
 /// </summary>
 public enum AbilityUseResultType
 {
     Unknown,
-    Success,
+    Success = Unknown,
+    None = Unknown,
     CV_Unspecified,
     CV_UnspecifiedBlocking,
     NodeOwnerIsAtWar,

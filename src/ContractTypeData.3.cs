@@ -1054,7 +1054,7 @@ public partial class ContractTypeData
                     // This is Unknown when no stopper exists. Any other value is added as the reason
                     // itself.
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.Unknown)
+                    if (reason != AbilityUseResultType.None)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.Environmental && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1063,7 +1063,7 @@ public partial class ContractTypeData
             case ContractType.Skylaxian_Industrialize:
                 {
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.Unknown)
+                    if (reason != AbilityUseResultType.None)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.Economic && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1072,7 +1072,7 @@ public partial class ContractTypeData
             case ContractType.Skylaxian_InvestInMedicine:
                 {
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.Unknown)
+                    if (reason != AbilityUseResultType.None)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.Medical && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1081,7 +1081,7 @@ public partial class ContractTypeData
             case ContractType.Skylaxian_CrackDownOnCrime:
                 {
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.Unknown)
+                    if (reason != AbilityUseResultType.None)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.PublicOrder && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);
@@ -1090,7 +1090,7 @@ public partial class ContractTypeData
             case ContractType.Skylaxian_HugeTaxBreaks:
                 {
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
-                    if (reason != AbilityUseResultType.Unknown)
+                    if(reason != AbilityUseResultType.None)
                         WhyThisIsInvalidList.Add(reason);
                     if (Node.TrendingRCIValue == RCIBarType.Economic && Node.TrendingPositive)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_PlanetAlreadyHasThatTrend);

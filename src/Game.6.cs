@@ -173,7 +173,7 @@ public partial class Game {
           bool weaponUsesAmmo = !( system.TypeData.FlagshipAbilityType == PlayerFlagshipAbilityType.DirectFireWeapon );
 
           bool isGenerallyDisabled = false;
-          if ( system.GetCanBeFired( null, true ) != AbilityUseResultType.Unknown )
+          if ( system.GetCanBeFired( null, true ) != AbilityUseResultType.Success )
             isGenerallyDisabled = true;
 
 

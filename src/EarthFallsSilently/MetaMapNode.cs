@@ -526,7 +526,7 @@ using UnityEngine;
 					}
 
 				// A trend stopper clears any active trend and blocks new ones.
-				if ( this.GetHasTrendStopper() != AbilityUseResultType.Unknown ) {
+				if ( this.GetHasTrendStopper() != AbilityUseResultType.None ) {
 					this.TrendingRCIValue = RCIBarType.None;
 					this.TrendingPositive = false;
 					this.TrendRemainingMonths = 0;
