@@ -327,6 +327,7 @@ public partial class Game
                     {
                         World.Instance.CampaignRealSecondsPlayed += 1;
                         Instance.CurrentLocalPlayerProfile.TotalGameSecondsPlayed += 1;
+                        StatisticSet.RecordSecondPlayed( 1 );
                         World.Instance.CampaignRealSecondPartial -= 1.0f;
                     }
                 }

@@ -96,6 +96,7 @@ public class SaveLoadTests : IDisposable
             GameSession.RunFrames( 1 );
         }
         Assert.True( profile.TotalGameSecondsPlayed > secondsPlayed );
+        Assert.Equal( World.Instance.CampaignRealSecondsPlayed, World.Instance.InGameStatistics.SecondsPlayed );
         Assert.Contains( World.Instance.UniqueGameIdentifier, profile.UniqueFullGameIdentifiersPlayed );
         // Trial mode earns no achievement; what the statistics hold of one is kept with its date.
         Achievement.ImmediatelyMarkComplete( AchievementType.EightDiseasesIn1game );
