@@ -329,6 +329,32 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
         }
     }
 
+    [Fact]
+    public void AnAssassinatedRegentsBoarinesTurnOnTheWeakestRaceAttackingThem()
+    {
+        AtThePlayersHomeworld();
+        MetaMapNode boarines = SpacefaringAndDockedAt( RaceType.Boarine );
+        // Two races attack a Boarine planet (set straight into their actions: the rules of war
+        // would hold new spacefarers back for months).
+        List<RaceState> attackers = new[] { RaceType.Acutian, RaceType.Skylaxian }.Select( r => r.GetData().State ).ToList();
+        foreach ( RaceState attacker in attackers )
+        {
+            RaceAction attack = RaceAction.Create( attacker, RaceActionType.Attack_LowAttitude );
+            attack.TargetNode = boarines;
+            attacker.CurrentMilitaryActions.Add( attack );
+        }
+        RaceState weakest = attackers.OrderBy( r => r.GetTotalEffectiveArmadaPower() ).First();
+        Assert.NotEqual( attackers[0].GetTotalEffectiveArmadaPower(), weakest.GetTotalEffectiveArmadaPower() );
+
+        // Its outcome, as the contracts window previews it.
+        Contract assassination = Contract.CreateNewOnServerOnly( boarines, ContractType.AssassinateBoarineRegent );
+        assassination.DoCompletionLogic( ContractConclusionType.Won, false, true, ConsequenceType.None );
+        Consequence backlash = Contract.LastCompletionLogicCall_Consequences.Single( c => c.TypeData.Type == ConsequenceType.AttackAnotherRace );
+        Assert.Equal( weakest.TypeData.Name, backlash.FormatParameters[1] );
+        foreach ( RaceState attacker in attackers )
+            attacker.CurrentMilitaryActions.RemoveAll( a => a.TargetNode == boarines );
+    }
+
     #region Helpers
     private static string GameOfThisClass;
 

@@ -1740,7 +1740,7 @@ using UnityEngine;
                             if ( !State.GetIsStillAlive( false ) ) return;
 
                             if ( State.GetIsAttacking( ParentNode.Owner.State ) )
-                                if ( State.TypeData.IsWeakerForceStrength( bestTargetSoFar.TypeData ) )
+                                if ( bestTargetSoFar == null || State.TypeData.IsWeakerForceStrength( bestTargetSoFar.TypeData ) )
                                     bestTargetSoFar = State;
                         } );
 
