@@ -412,6 +412,8 @@ public partial class Game
                 return;
             if (Instance.GameSettings.Bindings != null)
             {
+                Instance.ClearKeyDownsForBeginningOfNewStep();
+                CustomAxisInternalData.CheckAllAxes();
                 // The five contexts are rebuilt from scratch every frame. Global is always active.
                 for (int i = 0; i < 5; i++)
                 {

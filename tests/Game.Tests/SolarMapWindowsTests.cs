@@ -40,6 +40,7 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
     [InlineData( "EscapeMenuAndSettings" )]
     [InlineData( "MessageLog" )]
     [InlineData( "DeveloperBindings" )]
+    [InlineData( "ZoomKey" )]
     public void WindowOpensRendersAndCloses( string Window )
     {
         MetaMapNode home = ReachTheSolarMap();
@@ -314,6 +315,20 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                 Assert.Equal( scale, ZenmevelGUIManager.Instance.CurrentMessageLogScale );
                 break;
             }
+            case "ZoomKey":
+            {
+                // The map zooms out while the key is held and stops once it is let go; the other
+                // key zooms back in, as far as the map allows.
+                float zoom = Game.Instance.zoom;
+                HoldKey( KeyCode.Minus, 10 );
+                Assert.True( Game.Instance.zoom < zoom );
+                float zoomedOut = Game.Instance.zoom;
+                GameSession.RunFrames( 10 );
+                Assert.Equal( zoomedOut, Game.Instance.zoom );
+                HoldKey( KeyCode.Equals, 30 );
+                Assert.Equal( zoom, Game.Instance.zoom );
+                break;
+            }
             case "DeveloperBindings":
                 // The hue shifting and the debug menu are for developer mode only.
                 NewGame.Press( KeyBind.ToggleHueShiftingMode );
@@ -355,6 +370,15 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
             GameSession.RunFrames( 2 );
         }
         return World.Instance.GetHomeFleetDockedNode( false, false );
+    }
+
+    private static void HoldKey( KeyCode Key, int Frames )
+    {
+        Input.keysDown.Add( Key );
+        Input.keysHeld.Add( Key );
+        GameSession.RunFrames( Frames );
+        Input.keysHeld.Remove( Key );
+        GameSession.RunFrames( 1 );
     }
 
     /// <summary>Paused, as the pause button does, so that nothing comes up while the windows are tried.</summary>
