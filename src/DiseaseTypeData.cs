@@ -98,7 +98,7 @@ public class DiseaseTypeData
 
     /// <summary>
     /// Infects the planet with this disease: one infected to start with, the month count reset,
-    /// and the disease remembered for later relapses.
+    /// the disease remembered for later relapses and counted in the game's statistics.
     /// </summary>
     public void DoDiseaseStartLogic( MetaMapNode Node )
     {
@@ -109,6 +109,7 @@ public class DiseaseTypeData
             Node.Stockpile[StockpileItemType.InfectedPopulation] = 1;
         if ( !Node.HasHadDiseases.Contains( this.Type ) )
             Node.HasHadDiseases.Add( this.Type );
+        StatisticSet.RecordDiseaseStarted( this.Type );
         NotificationTypeData.Hook_DiseaseStarts( Node.Owner.Type, this.Type, Node );
     }
 

@@ -104,6 +104,10 @@ public class SaveLoadTests : IDisposable
         StatisticSet.AddAchievement( AchievementType.Defeat4Burlust );
         DateTime earned = Game.Instance.GameSettings.AllTimeStatistics.Achievements[AchievementType.Defeat4Burlust];
 
+        // A disease that breaks out is counted in the game's statistics.
+        DiseaseType disease = World.Instance.AllPlanets.Select( n => n.InfectWithRandomEligibleDisease() ).First( d => d != DiseaseType.None );
+        Assert.Contains( disease, World.Instance.InGameStatistics.DiseasesStarted );
+
         SaveGameWindow.Instance.DoSave( "Profiled", false, false );
         string savedProfile = SerializeProfile( profile );
         string savedWorldStatistics = SerializeStatistics( World.Instance.InGameStatistics );
