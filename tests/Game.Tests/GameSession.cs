@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,41 @@ public static class GameSession
     {
         Rect r = button.lastAdjustedScreenBounds;
         Program.Click( Logic, new Vector2( r.x + r.width / 2, r.y + r.height / 2 ) );
+    }
+
+    /// <summary>Clicks the window's visible button that shows the text of the language id.</summary>
+    public static void ClickButton( AbstractZenmevelWindow Window, string LanguageId )
+    {
+        Assert.True( IsDrawn( Window ), Window.GetType().Name + " is not drawn" );
+        string text = Language.Current.GetValue( LanguageId );
+        List<ZenmevelButton> buttons = Controls( Window ).OfType<ZenmevelButton>().Where( b => b.IsVisible && b.lastAdjustedScreenBounds.width > 0 ).ToList();
+        ZenmevelButton button = buttons.Find( b => b.GetText() == text );
+        Assert.True( button != null, LanguageId + " is not among " + string.Join( ", ", buttons.ConvertAll( b => b.GetText() ) ) + "; drawn: " + string.Join( ", ", Program.DrawnWindows() ) );
+        Click( button );
+        RunFrames( 2 );
+    }
+
+    public static List<AbstractZenmevelControl> Controls( AbstractZenmevelWindow Window )
+    {
+        return (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow ).GetField( "Controls", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Window );
+    }
+
+    public static T Field<T>( object Owner, string Name )
+    {
+        return (T)Owner.GetType().GetField( Name, BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Owner );
+    }
+
+    /// <summary>What the game has written to its error file and its missing-text log so far.</summary>
+    public static string ErrorFiles()
+    {
+        string all = "";
+        foreach ( string file in new[] { "UnhandledErrors.txt", "LocalizationMissingErrors.txt" } )
+        {
+            string path = Configuration.GetLocalApplicationDataFolder() + file;
+            if ( File.Exists( path ) )
+                all += File.ReadAllText( path );
+        }
+        return all;
     }
 
     /// <summary>

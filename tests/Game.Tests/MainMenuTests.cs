@@ -22,51 +22,51 @@ public class MainMenuTests
     public void WindowOpensAndClosesFromTheMainMenu( string Window )
     {
         GameSession.StartToMainMenu();
-        string errorsBefore = ErrorFiles();
+        string errorsBefore = GameSession.ErrorFiles();
         switch ( Window )
         {
             case "Settings":
                 ClickMainMenuSettings();
                 Assert.True( GameSession.IsDrawn( SettingsMenu.Instance ) );
                 foreach ( string tab in new[] { "GraphicsSettings", "AudioSettings", "ExtrasSettings", "GameSettings" } )
-                    ClickButton( SettingsMenu.Instance, tab );
-                ClickButton( SettingsMenu.Instance, "Cancel" );
+                    GameSession.ClickButton( SettingsMenu.Instance, tab );
+                GameSession.ClickButton( SettingsMenu.Instance, "Cancel" );
                 break;
             case "InputBindings":
                 ClickMainMenuSettings();
-                ClickButton( SettingsMenu.Instance, "ViewControls" );
+                GameSession.ClickButton( SettingsMenu.Instance, "ViewControls" );
                 Assert.True( GameSession.IsDrawn( InputBindingsMenu.Instance ) );
                 foreach ( string tab in new[] { "InGameSolarMap", "InGameCombat", "UtilityAnytime", "InGameBasics" } )
-                    ClickButton( InputBindingsMenu.Instance, "InputBindingsWindowTab_Name_" + tab );
-                ClickButton( InputBindingsMenu.Instance, "EditInputBinding" );
+                    GameSession.ClickButton( InputBindingsMenu.Instance, "InputBindingsWindowTab_Name_" + tab );
+                GameSession.ClickButton( InputBindingsMenu.Instance, "EditInputBinding" );
                 Assert.True( GameSession.IsDrawn( EditInputBindingWindow.Instance ) );
-                ClickButton( EditInputBindingWindow.Instance, "Cancel" );
-                ClickButton( InputBindingsMenu.Instance, "Back" );
-                ClickButton( SettingsMenu.Instance, "Cancel" );
+                GameSession.ClickButton( EditInputBindingWindow.Instance, "Cancel" );
+                GameSession.ClickButton( InputBindingsMenu.Instance, "Back" );
+                GameSession.ClickButton( SettingsMenu.Instance, "Cancel" );
                 break;
             case "LoadGame":
                 // The play panel's buttons sit below the screen without their art, so the
                 // button's own action is taken.
                 LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
                 GameSession.RunFrames( 3 );
-                ClickButton( LoadGameMenu.Instance, "SortByDate" );
-                ClickButton( LoadGameMenu.Instance, "Cancel" );
+                GameSession.ClickButton( LoadGameMenu.Instance, "SortByDate" );
+                GameSession.ClickButton( LoadGameMenu.Instance, "Cancel" );
                 break;
             case "Profiles":
                 ProfileStatisticsWindow.Instance.Show();
                 GameSession.RunFrames( 3 );
-                ClickButton( ProfileStatisticsWindow.Instance, "ViewAllProfiles" );
+                GameSession.ClickButton( ProfileStatisticsWindow.Instance, "ViewAllProfiles" );
                 Assert.True( GameSession.IsDrawn( LoadProfileWindow.Instance ) );
-                ClickButton( LoadProfileWindow.Instance, "Cancel" );
-                ClickButton( ProfileStatisticsWindow.Instance, "Close" );
+                GameSession.ClickButton( LoadProfileWindow.Instance, "Cancel" );
+                GameSession.ClickButton( ProfileStatisticsWindow.Instance, "Close" );
                 break;
             case "Achievements":
                 ClickMainMenuZone( 196, -198 );
-                ClickButton( AchievementsWindow.Instance, "OK" );
+                GameSession.ClickButton( AchievementsWindow.Instance, "OK" );
                 break;
             case "Credits":
                 ClickMainMenuZone( 260, -198 );
-                ClickButton( CreditsWindow.Instance, "Close" );
+                GameSession.ClickButton( CreditsWindow.Instance, "Close" );
                 break;
             case "Tips":
                 // The news ticker along the bottom opens the tips before a game starts.
@@ -79,17 +79,17 @@ public class MainMenuTests
             case "QuickStart":
                 MainMenu.Instance.DoStartNewWorldPopup( false );
                 GameSession.RunFrames( 3 );
-                ClickButton( NewGameQuickStart.Instance, "Cancel" );
+                GameSession.ClickButton( NewGameQuickStart.Instance, "Cancel" );
                 break;
             case "AdvancedStart":
                 MainMenu.Instance.DoStartNewWorldPopup( true );
                 GameSession.RunFrames( 3 );
-                ClickButton( NewGameAdvancedStart.Instance, "Cancel" );
+                GameSession.ClickButton( NewGameAdvancedStart.Instance, "Cancel" );
                 break;
         }
         // The message log comes and goes with its messages.
         Assert.Equal( new[] { "MainMenu" }, Array.FindAll( Program.DrawnWindows(), w => w != "MessagesWindow" ) );
-        Assert.Equal( errorsBefore, ErrorFiles() );
+        Assert.Equal( errorsBefore, GameSession.ErrorFiles() );
     }
 
     [Theory]
@@ -100,13 +100,13 @@ public class MainMenuTests
         GameSession.StartToMainMenu();
         MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
         GameSession.RunFrames( 3 );
-        ClickButton( MultiplayerWindow.Instance, ButtonKey );
+        GameSession.ClickButton( MultiplayerWindow.Instance, ButtonKey );
         Assert.True( Game.Instance.IsTrialModeEffective );
         Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Explanation" ), PopupContent() );
         Assert.False( GameSession.IsDrawn( DirectConnectWindow.Instance ) );
         Assert.False( GameSession.IsDrawn( FindLANGameWindow.Instance ) );
         Popup.Instance.Close( false );
-        ClickButton( MultiplayerWindow.Instance, "Cancel" );
+        GameSession.ClickButton( MultiplayerWindow.Instance, "Cancel" );
         Assert.True( GameSession.IsDrawn( MainMenu.Instance ) );
     }
 
@@ -116,12 +116,12 @@ public class MainMenuTests
         GameSession.StartToMainMenu();
         MainMenu.Instance.DoStartNewWorldPopup( true );
         GameSession.RunFrames( 3 );
-        ZenmevelToggle multiplayer = Field<ZenmevelToggle>( NewGameAdvancedStart.Instance, "multiplayerToggle" );
+        ZenmevelToggle multiplayer = GameSession.Field<ZenmevelToggle>( NewGameAdvancedStart.Instance, "multiplayerToggle" );
         Click( multiplayer );
         Assert.False( multiplayer.GetIsOn() );
         Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Explanation" ), PopupContent() );
         Popup.Instance.Close( false );
-        ClickButton( NewGameAdvancedStart.Instance, "Cancel" );
+        GameSession.ClickButton( NewGameAdvancedStart.Instance, "Cancel" );
     }
 
     [Fact]
@@ -133,10 +133,10 @@ public class MainMenuTests
         settings.SoundVolume = 0;
         bool showPlanetNames = settings.ShowPlanetNames;
         ClickMainMenuSettings();
-        Click( Field<ZenmevelToggle>( SettingsMenu.Instance, "chkShowPlanetNames" ) );
-        ClickButton( SettingsMenu.Instance, "AudioSettings" );
-        ClickButton( SettingsMenu.Instance, "SetDefaultLevels" );
-        ClickButton( SettingsMenu.Instance, "Save" );
+        Click( GameSession.Field<ZenmevelToggle>( SettingsMenu.Instance, "chkShowPlanetNames" ) );
+        GameSession.ClickButton( SettingsMenu.Instance, "AudioSettings" );
+        GameSession.ClickButton( SettingsMenu.Instance, "SetDefaultLevels" );
+        GameSession.ClickButton( SettingsMenu.Instance, "Save" );
         Assert.False( GameSession.IsDrawn( SettingsMenu.Instance ) );
 
         GameSettings read = GameSettings.LoadFromDisk();
@@ -151,10 +151,10 @@ public class MainMenuTests
         GameSession.StartToMainMenu();
         Game.Instance.GameSettings.MusicVolume = 0;
         ClickMainMenuSettings();
-        ClickButton( SettingsMenu.Instance, "AudioSettings" );
-        ClickButton( SettingsMenu.Instance, "SetDefaultLevels" );
+        GameSession.ClickButton( SettingsMenu.Instance, "AudioSettings" );
+        GameSession.ClickButton( SettingsMenu.Instance, "SetDefaultLevels" );
         Assert.Equal( 70, Game.Instance.GameSettings.MusicVolume );
-        ClickButton( SettingsMenu.Instance, "Cancel" );
+        GameSession.ClickButton( SettingsMenu.Instance, "Cancel" );
         Assert.Equal( 0, Game.Instance.GameSettings.MusicVolume );
     }
 
@@ -165,16 +165,16 @@ public class MainMenuTests
     {
         GameSession.StartToMainMenu();
         ClickMainMenuSettings();
-        ClickButton( SettingsMenu.Instance, "GraphicsSettings" );
-        Field<ZenmevelTextbox>( SettingsMenu.Instance, "gameWindowWidthTextbox" ).SetText( Width );
-        Field<ZenmevelTextbox>( SettingsMenu.Instance, "gameWindowHeightTextbox" ).SetText( Height );
-        ClickButton( SettingsMenu.Instance, "Save" );
+        GameSession.ClickButton( SettingsMenu.Instance, "GraphicsSettings" );
+        GameSession.Field<ZenmevelTextbox>( SettingsMenu.Instance, "gameWindowWidthTextbox" ).SetText( Width );
+        GameSession.Field<ZenmevelTextbox>( SettingsMenu.Instance, "gameWindowHeightTextbox" ).SetText( Height );
+        GameSession.ClickButton( SettingsMenu.Instance, "Save" );
         Assert.Equal( Language.Current.GetValue( MessageKey ), PopupContent() );
         Assert.True( GameSession.IsDrawn( SettingsMenu.Instance ) );
         Assert.NotEqual( 100, Game.Instance.GameSettings.WindowWidth );
         Assert.NotEqual( 100, Game.Instance.GameSettings.WindowHeight );
         Popup.Instance.Close( false );
-        ClickButton( SettingsMenu.Instance, "Cancel" );
+        GameSession.ClickButton( SettingsMenu.Instance, "Cancel" );
     }
 
     [Fact]
@@ -182,21 +182,21 @@ public class MainMenuTests
     {
         GameSession.StartToMainMenu();
         ClickMainMenuSettings();
-        ClickButton( SettingsMenu.Instance, "ViewControls" );
-        ClickButton( InputBindingsMenu.Instance, "EditInputBinding" );
+        GameSession.ClickButton( SettingsMenu.Instance, "ViewControls" );
+        GameSession.ClickButton( InputBindingsMenu.Instance, "EditInputBinding" );
         InputBindings.InputKeyBinding binding = EditInputBindingWindow.Instance.bindingToEdit;
         Assert.NotEqual( KeyCode.F9, binding.KeyboardKey1 );
 
         // The key button starts the mapping; the next key pressed becomes the binding's key.
-        Click( Field<ZenmevelButton>( EditInputBindingWindow.Instance, "primaryKeyboardChangeButton" ) );
+        Click( GameSession.Field<ZenmevelButton>( EditInputBindingWindow.Instance, "primaryKeyboardChangeButton" ) );
         Input.keysDown.Add( KeyCode.F9 );
         GameSession.RunFrames( 2 );
         Assert.Equal( KeyCode.F9, binding.KeyboardKey1 );
-        ClickButton( EditInputBindingWindow.Instance, "Save" );
+        GameSession.ClickButton( EditInputBindingWindow.Instance, "Save" );
 
         Assert.Equal( KeyCode.F9, GameSettings.LoadFromDisk().Bindings.Bindings[binding.Bind].KeyboardKey1 );
-        ClickButton( InputBindingsMenu.Instance, "Back" );
-        ClickButton( SettingsMenu.Instance, "Cancel" );
+        GameSession.ClickButton( InputBindingsMenu.Instance, "Back" );
+        GameSession.ClickButton( SettingsMenu.Instance, "Cancel" );
     }
 
     [Theory]
@@ -211,10 +211,10 @@ public class MainMenuTests
         int profiles = Directory.GetFiles( Configuration.CurrentDirectory + "Save/", "*.profile" ).Length;
         ProfileStatisticsWindow.Instance.Show();
         GameSession.RunFrames( 3 );
-        ClickButton( ProfileStatisticsWindow.Instance, "ViewAllProfiles" );
-        ClickButton( LoadProfileWindow.Instance, "AddNew" );
-        Field<ZenmevelTextbox>( TextboxInputPopupDark.Instance, "txtInput" ).SetText( Name );
-        GameSession.Click( Field<ZenmevelButton>( TextboxInputPopupDark.Instance, "btnConfirm" ) );
+        GameSession.ClickButton( ProfileStatisticsWindow.Instance, "ViewAllProfiles" );
+        GameSession.ClickButton( LoadProfileWindow.Instance, "AddNew" );
+        GameSession.Field<ZenmevelTextbox>( TextboxInputPopupDark.Instance, "txtInput" ).SetText( Name );
+        GameSession.Click( GameSession.Field<ZenmevelButton>( TextboxInputPopupDark.Instance, "btnConfirm" ) );
 
         string expected = Language.Current.GetValue( MessageKey );
         if ( MessageKey == "ProfileTooLong" )
@@ -225,9 +225,9 @@ public class MainMenuTests
         Assert.Equal( profiles, Directory.GetFiles( Configuration.CurrentDirectory + "Save/", "*.profile" ).Length );
 
         Popup.Instance.Close( false );
-        GameSession.Click( Field<ZenmevelButton>( TextboxInputPopupDark.Instance, "btnCancel" ) );
-        ClickButton( LoadProfileWindow.Instance, "Cancel" );
-        ClickButton( ProfileStatisticsWindow.Instance, "Close" );
+        GameSession.Click( GameSession.Field<ZenmevelButton>( TextboxInputPopupDark.Instance, "btnCancel" ) );
+        GameSession.ClickButton( LoadProfileWindow.Instance, "Cancel" );
+        GameSession.ClickButton( ProfileStatisticsWindow.Instance, "Close" );
     }
 
     private static void ClickMainMenuSettings()
@@ -255,18 +255,6 @@ public class MainMenuTests
         GameSession.RunFrames( 2 );
     }
 
-    /// <summary>Clicks the window's visible button that shows the text of the language id.</summary>
-    private static void ClickButton( AbstractZenmevelWindow Window, string LanguageId )
-    {
-        string text = Language.Current.GetValue( LanguageId );
-        List<AbstractZenmevelControl> controls = (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow )
-            .GetField( "Controls", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Window );
-        ZenmevelButton button = (ZenmevelButton)controls.Find( c => c is ZenmevelButton b && b.IsVisible && b.GetText() == text );
-        Assert.NotNull( button );
-        GameSession.Click( button );
-        GameSession.RunFrames( 2 );
-    }
-
     private static void Click( AbstractZenmevelControl Control )
     {
         Rect r = (Rect)Control.GetType().GetField( "lastAdjustedScreenBounds", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic ).GetValue( Control );
@@ -274,27 +262,9 @@ public class MainMenuTests
         GameSession.RunFrames( 2 );
     }
 
-    private static T Field<T>( object Owner, string Name )
-    {
-        return (T)Owner.GetType().GetField( Name, BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Owner );
-    }
-
     private static string PopupContent()
     {
         Assert.True( GameSession.IsDrawn( Popup.Instance ) );
-        return Field<string>( Popup.Instance, "content" );
-    }
-
-    /// <summary>What the game has written to its error files and its missing-text log so far.</summary>
-    private static string ErrorFiles()
-    {
-        string all = "";
-        foreach ( string file in new[] { "UnhandledErrors.txt", "LocalizationMissingErrors.txt" } )
-        {
-            string path = Configuration.GetLocalApplicationDataFolder() + file;
-            if ( File.Exists( path ) )
-                all += File.ReadAllText( path );
-        }
-        return all;
+        return GameSession.Field<string>( Popup.Instance, "content" );
     }
 }

@@ -159,9 +159,7 @@ public class NetworkTests
 
     private static ZenmevelButton[] Buttons( AbstractZenmevelWindow window )
     {
-        List<AbstractZenmevelControl> controls = (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow )
-            .GetField( "Controls", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( window );
-        return controls.OfType<ZenmevelButton>().ToArray();
+        return GameSession.Controls( window ).OfType<ZenmevelButton>().ToArray();
     }
 
     private static int StartServerOnFreePort()

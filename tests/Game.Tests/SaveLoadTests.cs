@@ -27,8 +27,8 @@ public class SaveLoadTests : IDisposable
 
         SaveGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
         GameSession.RunFrames( 2 );
-        Field<ZenmevelTextbox>( SaveGameWindow.Instance, "saveNameTextbox" ).SetText( "Midgame" );
-        ClickButton( SaveGameWindow.Instance, "Save" );
+        GameSession.Field<ZenmevelTextbox>( SaveGameWindow.Instance, "saveNameTextbox" ).SetText( "Midgame" );
+        GameSession.ClickButton( SaveGameWindow.Instance, "Save" );
         Assert.False( GameSession.IsDrawn( SaveGameWindow.Instance ) );
         Assert.True( File.Exists( SavePath( "Midgame" ) ) );
         Assert.Equal( "Midgame", Game.Instance.GameSettings.LastSavegame );
@@ -117,13 +117,13 @@ public class SaveLoadTests : IDisposable
 
         ProfileStatisticsWindow.Instance.Show();
         GameSession.RunFrames( 2 );
-        ClickButton( ProfileStatisticsWindow.Instance, "ViewAllProfiles" );
-        ZenmevelButtonToggleSet<string> profiles = Field<ZenmevelButtonToggleSet<string>>( LoadProfileWindow.Instance, "profileToggleSet" );
+        GameSession.ClickButton( ProfileStatisticsWindow.Instance, "ViewAllProfiles" );
+        ZenmevelButtonToggleSet<string> profiles = GameSession.Field<ZenmevelButtonToggleSet<string>>( LoadProfileWindow.Instance, "profileToggleSet" );
         profiles.AddSelectedItem( profile.ProfileName );
-        ClickButton( LoadProfileWindow.Instance, "Load" );
+        GameSession.ClickButton( LoadProfileWindow.Instance, "Load" );
         Assert.NotSame( profile, Game.Instance.CurrentLocalPlayerProfile );
         Assert.Equal( savedProfile, SerializeProfile( Game.Instance.CurrentLocalPlayerProfile ) );
-        ClickButton( ProfileStatisticsWindow.Instance, "Close" );
+        GameSession.ClickButton( ProfileStatisticsWindow.Instance, "Close" );
 
         StatisticSet allTime = GameSettings.LoadFromDisk().AllTimeStatistics;
         Assert.Equal( savedAllTimeStatistics, SerializeStatistics( allTime ) );
@@ -159,7 +159,7 @@ public class SaveLoadTests : IDisposable
         // The escape menu's save and quit asks for no name.
         EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         GameSession.RunFrames( 2 );
-        ClickButton( EscapeMenu.Instance, "EscapeMen_SaveAndQuit" );
+        GameSession.ClickButton( EscapeMenu.Instance, "EscapeMen_SaveAndQuit" );
         for ( int i = 0; i < 600 && !GameSession.IsDrawn( MainMenu.Instance ); i++ )
             GameSession.RunFrames( 1 );
         Assert.Equal( RunStatus.GameStart, Game.Instance.RunStatus );
@@ -195,7 +195,7 @@ public class SaveLoadTests : IDisposable
         string expected = Language.Current.GetValue( MessageKey );
         if ( MessageKey == "CannotLoadLaterVersionSave" )
             expected = string.Format( expected, GameVersionName, Game.GameVersionString );
-        Assert.Equal( expected, Field<string>( Popup.Instance, "content" ) );
+        Assert.Equal( expected, GameSession.Field<string>( Popup.Instance, "content" ) );
         Assert.Equal( RunStatus.GameStart, Game.Instance.RunStatus );
         Popup.Instance.Close( false );
     }
@@ -246,30 +246,30 @@ public class SaveLoadTests : IDisposable
         Game.Instance.GameSettings.LastShowSaveLoadByDate = false;
         LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         GameSession.RunFrames( 2 );
-        ZenmevelButtonFileDataSet list = Field<ZenmevelButtonFileDataSet>( LoadGameMenu.Instance, "saveGameToggleSet" );
+        ZenmevelButtonFileDataSet list = GameSession.Field<ZenmevelButtonFileDataSet>( LoadGameMenu.Instance, "saveGameToggleSet" );
         Assert.Equal( new[] { "Alpha", "Bravo", "Charlie", "Delta" }, list.GetItems().Select( f => f.Filename ).OrderBy( n => n ) );
 
         // Newest first; saves written at the same time go by name.
-        ClickButton( LoadGameMenu.Instance, "SortByDate" );
+        GameSession.ClickButton( LoadGameMenu.Instance, "SortByDate" );
         Assert.True( Game.Instance.GameSettings.LastShowSaveLoadByDate );
         Assert.Equal( new[] { "Bravo", "Delta", "Charlie", "Alpha" }, list.GetItems().Select( f => f.Filename ) );
 
         // Two selected: nothing is deleted, the player is told to pick one.
         list.AddSelectedItem( list.GetItems()[0] );
         list.AddSelectedItem( list.GetItems()[1] );
-        ClickButton( LoadGameMenu.Instance, "Delete" );
-        Assert.Equal( Language.Current.GetValue( "DeleteNoSaveSelected" ), Field<string>( Popup.Instance, "content" ) );
+        GameSession.ClickButton( LoadGameMenu.Instance, "Delete" );
+        Assert.Equal( Language.Current.GetValue( "DeleteNoSaveSelected" ), GameSession.Field<string>( Popup.Instance, "content" ) );
         Popup.Instance.Close( false );
         Assert.Equal( 4, Directory.GetFiles( folder, "*.save" ).Length );
 
         list.ClearSelection();
         list.AddSelectedItem( list.GetItems().Single( f => f.Filename == "Charlie" ) );
-        ClickButton( LoadGameMenu.Instance, "Delete" );
+        GameSession.ClickButton( LoadGameMenu.Instance, "Delete" );
         ConfirmPopup.Instance.HandleConfirmClick( false );
         GameSession.RunFrames( 2 );
         Assert.False( File.Exists( SavePath( "Charlie" ) ) );
         Assert.Equal( new[] { "Bravo", "Delta", "Alpha" }, list.GetItems().Select( f => f.Filename ) );
-        ClickButton( LoadGameMenu.Instance, "Cancel" );
+        GameSession.ClickButton( LoadGameMenu.Instance, "Cancel" );
     }
 
     [Theory]
@@ -308,10 +308,10 @@ public class SaveLoadTests : IDisposable
     {
         LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         GameSession.RunFrames( 2 );
-        ZenmevelButtonFileDataSet list = Field<ZenmevelButtonFileDataSet>( LoadGameMenu.Instance, "saveGameToggleSet" );
+        ZenmevelButtonFileDataSet list = GameSession.Field<ZenmevelButtonFileDataSet>( LoadGameMenu.Instance, "saveGameToggleSet" );
         list.ClearSelection();
         list.AddSelectedItem( list.GetItems().Single( f => f.Filename == Name ) );
-        ClickButton( LoadGameMenu.Instance, "Load" );
+        GameSession.ClickButton( LoadGameMenu.Instance, "Load" );
     }
 
     /// <summary>The world as a save holds it, but for the news ticker's offset, which scrolls every frame.</summary>
@@ -368,22 +368,5 @@ public class SaveLoadTests : IDisposable
     private static string SavePath( string Name )
     {
         return Configuration.CurrentDirectory + "Save/" + Name + ".save";
-    }
-
-    /// <summary>Clicks the window's visible button that shows the text of the language id.</summary>
-    private static void ClickButton( AbstractZenmevelWindow Window, string LanguageId )
-    {
-        string text = Language.Current.GetValue( LanguageId );
-        List<AbstractZenmevelControl> controls = (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow )
-            .GetField( "Controls", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Window );
-        ZenmevelButton button = (ZenmevelButton)controls.Find( c => c is ZenmevelButton b && b.IsVisible && b.GetText() == text );
-        Assert.NotNull( button );
-        GameSession.Click( button );
-        GameSession.RunFrames( 2 );
-    }
-
-    private static T Field<T>( object Owner, string Name )
-    {
-        return (T)Owner.GetType().GetField( Name, BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Owner );
     }
 }

@@ -44,7 +44,7 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
     public void WindowOpensRendersAndCloses( string Window )
     {
         MetaMapNode home = ReachTheSolarMap();
-        string errorsBefore = ErrorFiles();
+        string errorsBefore = GameSession.ErrorFiles();
         switch ( Window )
         {
             case "RaceRelations":
@@ -99,7 +99,7 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                     DismissPopups();
                     Assert.True( GameSession.IsDrawn( PoliticsWindow.Instance ) );
                     // Its lists explain themselves on the pointer (their clicks lead to deals).
-                    foreach ( AbstractZenmevelControl list in Controls( PoliticsWindow.Instance ).FindAll( c => c is ZenmevelButtonTextlineSet || c is ZenmevelFlowButtons ) )
+                    foreach ( AbstractZenmevelControl list in GameSession.Controls( PoliticsWindow.Instance ).FindAll( c => c is ZenmevelButtonTextlineSet || c is ZenmevelFlowButtons ) )
                         HoverItems( list );
                     PressCancel();
                 }
@@ -144,7 +144,7 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                 Assert.True( GameSession.IsDrawn( AlienBleatsWindow.Instance ) );
                 PressCancel();
                 Assert.True( GameSession.IsDrawn( AliensWindow.Instance ) );
-                ClickButton( AliensWindow.Instance, "OK" );
+                GameSession.ClickButton( AliensWindow.Instance, "OK" );
                 break;
             }
             case "Logbook":
@@ -171,9 +171,9 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                     Assert.True( GameSession.IsDrawn( Popup.Instance ) );
                     DismissPopups();
                 }
-                ClickButton( AdviserWindow.Instance, "PlayerNotes" );
+                GameSession.ClickButton( AdviserWindow.Instance, "PlayerNotes" );
                 Assert.True( GameSession.IsDrawn( PlayerNotesWindow.Instance ) );
-                ClickButton( PlayerNotesWindow.Instance, "Cancel" );
+                GameSession.ClickButton( PlayerNotesWindow.Instance, "Cancel" );
                 PressCancel();
                 break;
             }
@@ -268,31 +268,31 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                 // The HUD offers it in the tech race mode only: what its button calls.
                 CurrentTechRaceWindow_EXP2.Instance.Show();
                 GameSession.RunFrames( 2 );
-                ClickButton( CurrentTechRaceWindow_EXP2.Instance, "Close" );
+                GameSession.ClickButton( CurrentTechRaceWindow_EXP2.Instance, "Close" );
                 break;
             case "EscapeMenuAndSettings":
                 // The menu offers the notification history once notifications are in play.
                 GameMechanicType.NotificationsSidebar.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
                 DismissPopups();
                 OpenTheEscapeMenu();
-                ClickButton( EscapeMenu.Instance, "MainMen_btnSetting" );
+                GameSession.ClickButton( EscapeMenu.Instance, "MainMen_btnSetting" );
                 foreach ( string tab in new[] { "GraphicsSettings", "AudioSettings", "ExtrasSettings", "GameSettings" } )
-                    ClickButton( SettingsMenu.Instance, tab );
-                ClickButton( SettingsMenu.Instance, "Cancel" );
-                ClickButton( EscapeMenu.Instance, "MainMen_btnAchievements" );
+                    GameSession.ClickButton( SettingsMenu.Instance, tab );
+                GameSession.ClickButton( SettingsMenu.Instance, "Cancel" );
+                GameSession.ClickButton( EscapeMenu.Instance, "MainMen_btnAchievements" );
                 Assert.True( GameSession.IsDrawn( AchievementsWindow.Instance ) );
                 // Cancel goes back to the menu.
                 PressCancel();
-                ClickButton( EscapeMenu.Instance, "EscapeMen_btnExit" );
-                ClickButton( EscapeMenu.Instance, "EscapeMen_btnBackToEscapeMenu" );
-                ClickButton( EscapeMenu.Instance, "EscapeMen_btnBackToGame" );
+                GameSession.ClickButton( EscapeMenu.Instance, "EscapeMen_btnExit" );
+                GameSession.ClickButton( EscapeMenu.Instance, "EscapeMen_btnBackToEscapeMenu" );
+                GameSession.ClickButton( EscapeMenu.Instance, "EscapeMen_btnBackToGame" );
                 Assert.False( GameSession.IsDrawn( EscapeMenu.Instance ) );
                 OpenTheEscapeMenu();
-                ClickButton( EscapeMenu.Instance, "MainMen_btnShowYourLogbook" );
+                GameSession.ClickButton( EscapeMenu.Instance, "MainMen_btnShowYourLogbook" );
                 Assert.True( GameSession.IsDrawn( LogbookWindow.Instance ) );
                 PressCancel();
                 OpenTheEscapeMenu();
-                ClickButton( EscapeMenu.Instance, "MainMen_btnNotificationHistory" );
+                GameSession.ClickButton( EscapeMenu.Instance, "MainMen_btnNotificationHistory" );
                 Assert.True( GameSession.IsDrawn( NotificationHistoryWindow.Instance ) );
                 // One Cancel for the history, one for the menu.
                 PressCancel();
@@ -340,7 +340,7 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                 break;
         }
         Assert.Equal( "", string.Join( ", ", OpenWindows() ) );
-        Assert.Equal( errorsBefore, ErrorFiles() );
+        Assert.Equal( errorsBefore, GameSession.ErrorFiles() );
     }
 
     /// <summary>
@@ -535,30 +535,14 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
         DismissPopups();
     }
 
-    /// <summary>Clicks the window's visible button that shows the text of the language id.</summary>
-    private static void ClickButton( AbstractZenmevelWindow Window, string LanguageId )
-    {
-        Assert.True( GameSession.IsDrawn( Window ), Window.GetType().Name + " is not drawn" );
-        string text = Language.Current.GetValue( LanguageId );
-        ZenmevelButton button = Buttons( Window ).Find( b => b.GetText() == text );
-        Assert.True( button != null, LanguageId + " is not among " + string.Join( ", ", Buttons( Window ).ConvertAll( b => b.GetText() ) ) + "; drawn: " + string.Join( ", ", Program.DrawnWindows() ) );
-        GameSession.Click( button );
-        GameSession.RunFrames( 2 );
-    }
-
     private static List<ZenmevelButton> Buttons( AbstractZenmevelWindow Window )
     {
-        return Controls( Window ).OfType<ZenmevelButton>().Where( b => b.IsVisible && b.lastAdjustedScreenBounds.width > 0 ).ToList();
+        return GameSession.Controls( Window ).OfType<ZenmevelButton>().Where( b => b.IsVisible && b.lastAdjustedScreenBounds.width > 0 ).ToList();
     }
 
     private static T Control<T>( AbstractZenmevelWindow Window )
     {
-        return Controls( Window ).OfType<T>().First();
-    }
-
-    private static List<AbstractZenmevelControl> Controls( AbstractZenmevelWindow Window )
-    {
-        return (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow ).GetField( "Controls", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Window );
+        return GameSession.Controls( Window ).OfType<T>().First();
     }
 
     /// <summary>Where the list control drew its item at the index in the last frame.</summary>
@@ -571,18 +555,5 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
     private static string[] OpenWindows()
     {
         return Array.FindAll( Program.DrawnWindows(), w => w != "MessagesWindow" && w != "NotificationSidebar" );
-    }
-
-    /// <summary>What the game has written to its error file and its missing-text log so far.</summary>
-    private static string ErrorFiles()
-    {
-        string all = "";
-        foreach ( string file in new[] { "UnhandledErrors.txt", "LocalizationMissingErrors.txt" } )
-        {
-            string path = Configuration.GetLocalApplicationDataFolder() + file;
-            if ( File.Exists( path ) )
-                all += File.ReadAllText( path );
-        }
-        return all;
     }
 }
