@@ -6,18 +6,12 @@ using UnityEngine;
 /// Scrolling list of TextLines, one under the other, each as tall as its (already wrapped) text.
 /// A line can be clicked and hovered: its own delegates run first, then the set's.
 /// </summary>
-public class ZenmevelButtonTextlineSet : AbstractZenmevelControl
+public class ZenmevelButtonTextlineSet : AbstractZenmevelTextLineSet
 {
     /// <summary>
     /// Room kept at the left of every line.
     /// </summary>
     public const int TEXT_PADDING_LEFT = 5;
-
-    private readonly List<TextLine> items = new List<TextLine>();
-    private readonly List<Rect> lastAdjustedScreenBoundsPerItem = new List<Rect>();
-
-    private ZenmevelButtonSetItemClicked<TextLine> itemClickedDelegate = null;
-    private ZenmevelButtonSetItemMouseoverDelegate<TextLine> itemMouseoverDelegate = null;
 
     public bool CenterTextHorizontally = true;
     public int SpacingBetweenItems = 0;
@@ -40,25 +34,8 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl
     /// Added to a line's width when it is drawn, so text already wrapped is not wrapped again.
     /// </summary>
     public int AddedWidthOnTextDraw = 100;
-    /// <summary>
-    /// Height of all the lines together at the last draw.
-    /// </summary>
-    public float LastMaxInnerY = 0;
 
-    public ZenmevelScrollbarVertical Scrollbar;
     private bool resetScrollPositionNext = false;
-    private Rect lastAdjustedScreenBounds;
-    private float lastClicked = 0;
-
-    public ZenmevelButtonTextlineSet()
-    {
-        this.Scrollbar = new ZenmevelScrollbarVertical();
-    }
-
-    public void AddItem( TextLine Item )
-    {
-        this.items.Add( Item );
-    }
 
     public void SetItems( IEnumerable<TextLine> Items )
     {
@@ -70,11 +47,6 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl
     public List<TextLine> GetItems()
     {
         return this.items;
-    }
-
-    public void ClearItems()
-    {
-        this.items.Clear();
     }
 
     /// <summary>
@@ -89,65 +61,12 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl
             this.items.Add( new TextLine( lines[i], FontType, CharacterSize, ColorMath.White, Mathf.RoundToInt( Width ) ) );
     }
 
-    public void SetItemClickedDelegate( ZenmevelButtonSetItemClicked<TextLine> NewItemClickedDelegate )
-    {
-        this.itemClickedDelegate = NewItemClickedDelegate;
-    }
-
-    public void SetItemMouseoverDelegate( ZenmevelButtonSetItemMouseoverDelegate<TextLine> NewItemMouseoverDelegate )
-    {
-        this.itemMouseoverDelegate = NewItemMouseoverDelegate;
-    }
-
     /// <summary>
     /// Scrolls back to the top on the next draw.
     /// </summary>
     public void ResetScrollPosition()
     {
         this.resetScrollPositionNext = true;
-    }
-
-    public override void OnPreShow()
-    {
-        this.Scrollbar.OnPreShow();
-    }
-
-    public override void OnInput( Vector3 MousePositionFromTopLeft )
-    {
-        this.Scrollbar.OnInput( MousePositionFromTopLeft );
-        if ( !this.IsEnabled || !this.lastAdjustedScreenBounds.Contains( MousePositionFromTopLeft ) )
-            return;
-        if ( !this.TryMouseoverEvent( this.lastAdjustedScreenBounds, MousePositionFromTopLeft, false ) )
-            return;
-
-        Event currentEvent = ZenmevelMouseInput.Instance.ExtendedUseEvent;
-        bool isMouseDown = this.CanReceiveMouseInput && currentEvent.isMouse && currentEvent.type == EventType.MouseDown;
-        bool isRapidMouseClick = Time.time - this.lastClicked < 0.3f;
-        for ( int i = 0; i < this.items.Count && i < this.lastAdjustedScreenBoundsPerItem.Count; i++ )
-        {
-            if ( !this.lastAdjustedScreenBoundsPerItem[i].Contains( MousePositionFromTopLeft ) )
-                continue;
-            TextLine item = this.items[i];
-            if ( item.MouseoverDelegate != null )
-                item.MouseoverDelegate();
-            if ( this.itemMouseoverDelegate != null )
-                this.itemMouseoverDelegate( item );
-
-            if ( !isMouseDown )
-                continue;
-            bool isRightClick = ZenmevelMouseInput.Instance.ForGUI_GetClickType() == ClickType.Right;
-            if ( item.ClickDelegate != null )
-            {
-                ZenmevelMouseInput.Instance.ConsumeMouseDownEvent();
-                ZenmevelGUIManager.Instance.SetClickDelegateToBeCalled( item.ClickDelegate, isRightClick );
-            }
-            else if ( this.itemClickedDelegate != null )
-            {
-                ZenmevelMouseInput.Instance.ConsumeMouseDownEvent();
-                ZenmevelGUIManager.Instance.SetClickDelegateToBeCalled<TextLine>( this.itemClickedDelegate, item, isRapidMouseClick, isRightClick );
-            }
-            this.lastClicked = Time.time;
-        }
     }
 
     public override void RenderNonGUI( UnityRenderer R, DrawLayer DrawLayer, Color DrawColor, Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft )
@@ -238,23 +157,5 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl
                 Mathf.RoundToInt( currentRect.height ) + this.AddedWidthOnTextDraw, item.DrawnFontCharacterSize, item.InnerColor * lineColor, item.DrawnFontType, DrawIn.ScreenUnits, DrawLayer );
         }
         this.LastMaxInnerY = curY;
-    }
-
-    public override void Render( Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft )
-    {
-        //drawn only in RenderNonGUI
-    }
-
-    public override bool HandleMouseWheel( float MouseWheelDelta, Vector2 MousePositionFromTopLeftIncludingScrollOffsetCurrent )
-    {
-        if ( !this.lastAdjustedScreenBounds.Contains( MousePositionFromTopLeftIncludingScrollOffsetCurrent ) )
-            return false;
-        this.Scrollbar.HandleMouseWheel( MouseWheelDelta );
-        return true;
-    }
-
-    public override void HandleMouseWheel( float MouseWheelDelta )
-    {
-        this.Scrollbar.HandleMouseWheel( MouseWheelDelta );
     }
 }

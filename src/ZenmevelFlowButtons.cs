@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,18 +5,11 @@ using UnityEngine;
 /// then down. Each button shows its line's image (scaled by ImageScale, hue shifted when the line
 /// asks) and its text.
 /// </summary>
-public class ZenmevelFlowButtons : AbstractZenmevelControl
+public class ZenmevelFlowButtons : AbstractZenmevelTextLineSet
 {
-    private readonly List<TextLine> items = new List<TextLine>();
-    private readonly List<Rect> lastAdjustedScreenBoundsPerItem = new List<Rect>();
-
-    private ZenmevelButtonSetItemClicked<TextLine> itemClickedDelegate = null;
-    private ZenmevelButtonSetItemMouseoverDelegate<TextLine> itemMouseoverDelegate = null;
-
     public int ItemWidth = 64;
     public int ItemHeight = 64;
     public int TopOffsetY = 12;
-    public float LastMaxInnerY = 0;
 
     public Sprite9PartMeshDefinition BackgroundStyle = Game.defPanelTextWhite;
     public Sprite9PartMeshDefinition HighlightedItemStyle = Game.defButtonHighlighted;
@@ -28,78 +20,6 @@ public class ZenmevelFlowButtons : AbstractZenmevelControl
     public float ImageScale = 1f;
     public bool CenterTextHorizontally = true;
     public bool CenterTextVertically = false;
-
-    public ZenmevelScrollbarVertical Scrollbar;
-    public Rect lastAdjustedScreenBounds;
-    private float lastClicked = 0;
-
-    public ZenmevelFlowButtons()
-    {
-        this.Scrollbar = new ZenmevelScrollbarVertical();
-    }
-
-    public void AddItem( TextLine Item )
-    {
-        this.items.Add( Item );
-    }
-
-    public void ClearItems()
-    {
-        this.items.Clear();
-    }
-
-    public void SetItemClickedDelegate( ZenmevelButtonSetItemClicked<TextLine> NewItemClickedDelegate )
-    {
-        this.itemClickedDelegate = NewItemClickedDelegate;
-    }
-
-    public void SetItemMouseoverDelegate( ZenmevelButtonSetItemMouseoverDelegate<TextLine> NewItemMouseoverDelegate )
-    {
-        this.itemMouseoverDelegate = NewItemMouseoverDelegate;
-    }
-
-    public override void OnPreShow()
-    {
-        this.Scrollbar.OnPreShow();
-    }
-
-    public override void OnInput( Vector3 MousePositionFromTopLeft )
-    {
-        this.Scrollbar.OnInput( MousePositionFromTopLeft );
-        if ( !this.IsEnabled || !this.lastAdjustedScreenBounds.Contains( MousePositionFromTopLeft ) )
-            return;
-        if ( !this.TryMouseoverEvent( this.lastAdjustedScreenBounds, MousePositionFromTopLeft, false ) )
-            return;
-
-        Event currentEvent = ZenmevelMouseInput.Instance.ExtendedUseEvent;
-        bool isMouseDown = this.CanReceiveMouseInput && currentEvent.isMouse && currentEvent.type == EventType.MouseDown;
-        bool isRapidMouseClick = Time.time - this.lastClicked < 0.3f;
-        for ( int i = 0; i < this.items.Count && i < this.lastAdjustedScreenBoundsPerItem.Count; i++ )
-        {
-            if ( !this.lastAdjustedScreenBoundsPerItem[i].Contains( MousePositionFromTopLeft ) )
-                continue;
-            TextLine item = this.items[i];
-            if ( item.MouseoverDelegate != null )
-                item.MouseoverDelegate();
-            if ( this.itemMouseoverDelegate != null )
-                this.itemMouseoverDelegate( item );
-
-            if ( !isMouseDown )
-                continue;
-            bool isRightClick = ZenmevelMouseInput.Instance.ForGUI_GetClickType() == ClickType.Right;
-            if ( item.ClickDelegate != null )
-            {
-                ZenmevelMouseInput.Instance.ConsumeMouseDownEvent();
-                ZenmevelGUIManager.Instance.SetClickDelegateToBeCalled( item.ClickDelegate, isRightClick );
-            }
-            else if ( this.itemClickedDelegate != null )
-            {
-                ZenmevelMouseInput.Instance.ConsumeMouseDownEvent();
-                ZenmevelGUIManager.Instance.SetClickDelegateToBeCalled<TextLine>( this.itemClickedDelegate, item, isRapidMouseClick, isRightClick );
-            }
-            this.lastClicked = Time.time;
-        }
-    }
 
     public override void RenderNonGUI( UnityRenderer R, DrawLayer DrawLayer, Color DrawColor, Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft )
     {
@@ -184,23 +104,5 @@ public class ZenmevelFlowButtons : AbstractZenmevelControl
                 item.InnerColor * buttonColor, item.DrawnFontType, DrawIn.ScreenUnits, DrawLayer );
         }
         this.LastMaxInnerY += this.TopOffsetY;
-    }
-
-    public override void Render( Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft )
-    {
-        //drawn only in RenderNonGUI
-    }
-
-    public override bool HandleMouseWheel( float MouseWheelDelta, Vector2 MousePositionFromTopLeftIncludingScrollOffsetCurrent )
-    {
-        if ( !this.lastAdjustedScreenBounds.Contains( MousePositionFromTopLeftIncludingScrollOffsetCurrent ) )
-            return false;
-        this.Scrollbar.HandleMouseWheel( MouseWheelDelta );
-        return true;
-    }
-
-    public override void HandleMouseWheel( float MouseWheelDelta )
-    {
-        this.Scrollbar.HandleMouseWheel( MouseWheelDelta );
     }
 }

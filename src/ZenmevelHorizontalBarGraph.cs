@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,7 +5,7 @@ using UnityEngine;
 /// LabelAreaWidth pixels, then a bar (drawn with the point's LineImage) as long as its value in
 /// proportion to the largest value, then the value itself.
 /// </summary>
-public class ZenmevelHorizontalBarGraph : AbstractZenmevelControl
+public class ZenmevelHorizontalBarGraph : AbstractZenmevelScrollingItemSet<BarGraphDataPoint>
 {
     public const int ROW_HEIGHT = 24;
     public const int BAR_THICKNESS = 14;
@@ -15,42 +14,9 @@ public class ZenmevelHorizontalBarGraph : AbstractZenmevelControl
     /// </summary>
     public const int VALUE_TEXT_WIDTH = 50;
 
-    private readonly List<BarGraphDataPoint> items = new List<BarGraphDataPoint>();
-    private readonly List<Rect> lastAdjustedScreenBoundsPerItem = new List<Rect>();
-    private ZenmevelButtonSetItemMouseoverDelegate<BarGraphDataPoint> itemMouseoverDelegate = null;
-
     public int LabelAreaWidth = 200;
     public BitmapFontType ValueFontType = BitmapFontType.ZektonWhiteBold;
     public float ValueCharacterSize = 14f;
-    public float LastMaxInnerY = 0;
-
-    public ZenmevelScrollbarVertical Scrollbar;
-    private Rect lastAdjustedScreenBounds;
-
-    public ZenmevelHorizontalBarGraph()
-    {
-        this.Scrollbar = new ZenmevelScrollbarVertical();
-    }
-
-    public void AddItem( BarGraphDataPoint Item )
-    {
-        this.items.Add( Item );
-    }
-
-    public void ClearItems()
-    {
-        this.items.Clear();
-    }
-
-    public void SetItemMouseoverDelegate( ZenmevelButtonSetItemMouseoverDelegate<BarGraphDataPoint> NewItemMouseoverDelegate )
-    {
-        this.itemMouseoverDelegate = NewItemMouseoverDelegate;
-    }
-
-    public override void OnPreShow()
-    {
-        this.Scrollbar.OnPreShow();
-    }
 
     public override void OnInput( Vector3 MousePositionFromTopLeft )
     {
@@ -116,23 +82,5 @@ public class ZenmevelHorizontalBarGraph : AbstractZenmevelControl
                 this.ValueFontType, this.ValueCharacterSize, false, true, rowColor, DrawLayer );
         }
         this.LastMaxInnerY = curY;
-    }
-
-    public override void Render( Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft )
-    {
-        //drawn only in RenderNonGUI
-    }
-
-    public override bool HandleMouseWheel( float MouseWheelDelta, Vector2 MousePositionFromTopLeftIncludingScrollOffsetCurrent )
-    {
-        if ( !this.lastAdjustedScreenBounds.Contains( MousePositionFromTopLeftIncludingScrollOffsetCurrent ) )
-            return false;
-        this.Scrollbar.HandleMouseWheel( MouseWheelDelta );
-        return true;
-    }
-
-    public override void HandleMouseWheel( float MouseWheelDelta )
-    {
-        this.Scrollbar.HandleMouseWheel( MouseWheelDelta );
     }
 }
