@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// knowing all the technologies it needs first. Each row is the same "TechRaceListItem" line as
 /// the tech race button's tooltip.
 /// </summary>
-public class CurrentTechRaceWindow_EXP2 : AbstractZenmevelWindow
+public class CurrentTechRaceWindow_EXP2 : AbstractCenteredWindow
 {
     /// <summary>
     /// Single shared instance. The constructor is private.
@@ -15,17 +15,12 @@ public class CurrentTechRaceWindow_EXP2 : AbstractZenmevelWindow
 
     private ZenmevelFlowButtons list = null;
 
-    private CurrentTechRaceWindow_EXP2() : base()
+    private CurrentTechRaceWindow_EXP2()
     {
-        this.AllowsDragging = false;
         this.DrawLayer = DrawLayer.PreGUI_LowestWorldMapPopups;
         this.OverrideBackgroundStyle = Game.defPanelTextWhite;
         this.ToolbarTextCharacterSize = 14;
         this.ToolbarTextFont = BitmapFontType.ZektonWhiteBold;
-    }
-
-    protected override void SubclassReinitializeForNewGame()
-    {
     }
 
     protected override void SubclassInit()
@@ -51,11 +46,6 @@ public class CurrentTechRaceWindow_EXP2 : AbstractZenmevelWindow
             this.Init();
         this.PopulateData();
         this.ShouldBeDrawnNextGUIFrame = true;
-    }
-
-    public void Close()
-    {
-        this.ShouldBeDrawnNextGUIFrame = false;
     }
 
     private void PopulateData()
@@ -95,19 +85,5 @@ public class CurrentTechRaceWindow_EXP2 : AbstractZenmevelWindow
                 (100f - (float)row.RightItem.LeftItem / (float)row.RightItem.RightItem * 100f).ToString("0"));
             this.list.AddItem(new TextLine(text, BitmapFontType.ZektonWhiteBoldForParagraphsTight, 12.5f, ColorMath.White, -1));
         }
-    }
-
-    protected override bool CustomHandleKeyboard(KeyBind Bind)
-    {
-        if (Bind != KeyBind.Cancel)
-            return false;
-        this.Close();
-        return true;
-    }
-
-    protected override bool SubclassPreRender()
-    {
-        this.CenterWindow();
-        return base.SubclassPreRender();
     }
 }

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// Last* fields, then handed to MainMenu.StartGameButton_HandleClick, which generates the world
 /// and starts it.
 /// </summary>
-public class NewGameAdvancedStart : AbstractZenmevelWindow
+public class NewGameAdvancedStart : AbstractCenteredWindow
 {
     public static NewGameAdvancedStart Instance = new NewGameAdvancedStart();
 
@@ -28,11 +28,6 @@ public class NewGameAdvancedStart : AbstractZenmevelWindow
     private readonly List<RefPair<ConductType, ZenmevelToggle>> conductToggles = new List<RefPair<ConductType, ZenmevelToggle>>();
 
     private NewGameAdvancedStart()
-    {
-        this.AllowsDragging = false;
-    }
-
-    protected override void SubclassReinitializeForNewGame()
     {
     }
 
@@ -130,8 +125,7 @@ public class NewGameAdvancedStart : AbstractZenmevelWindow
         this.BeginRow();
         this.AddButton(140, RowHeight, Language.Current.GetValue("Cancel"), delegate (bool WasRightClick)
         {
-            this.ShouldBeDrawnNextGUIFrame = false;
-            MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+            this.Close();
         });
         this.AddLabel(LabelWidth + ControlWidth - 280, RowHeight, "");
         this.AddButton(140, RowHeight, Language.Current.GetValue("NewGame_StartGame"), delegate (bool WasRightClick)
@@ -242,18 +236,12 @@ public class NewGameAdvancedStart : AbstractZenmevelWindow
             isMultiplayer, isIronman, startingYears, solarMapBackground, gameMode);
     }
 
-    protected override bool CustomHandleKeyboard(KeyBind Bind)
+    /// <summary>
+    /// Hides the window and shows the main menu again.
+    /// </summary>
+    public override void Close()
     {
-        if (Bind != KeyBind.Cancel)
-            return false;
-        this.ShouldBeDrawnNextGUIFrame = false;
+        base.Close();
         MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-        return true;
-    }
-
-    protected override bool SubclassPreRender()
-    {
-        this.CenterWindow();
-        return true;
     }
 }

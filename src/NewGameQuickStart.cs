@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// that GameSettings starts with. Start hands them to MainMenu.StartGameButton_HandleClick, which
 /// generates the world and starts it.
 /// </summary>
-public class NewGameQuickStart : AbstractZenmevelWindow
+public class NewGameQuickStart : AbstractCenteredWindow
 {
     public static NewGameQuickStart Instance = new NewGameQuickStart();
 
@@ -22,11 +22,6 @@ public class NewGameQuickStart : AbstractZenmevelWindow
     private ZenmevelSingleSelectDropdown<CombatDifficultyType> combatDifficultyDropdown = null;
 
     private NewGameQuickStart()
-    {
-        this.AllowsDragging = false;
-    }
-
-    protected override void SubclassReinitializeForNewGame()
     {
     }
 
@@ -48,8 +43,7 @@ public class NewGameQuickStart : AbstractZenmevelWindow
         this.BeginRow();
         this.AddButton(140, 26, Language.Current.GetValue("Cancel"), delegate (bool WasRightClick)
         {
-            this.ShouldBeDrawnNextGUIFrame = false;
-            MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+            this.Close();
         });
         this.AddLabel(220, 26, "");
         this.AddButton(140, 26, Language.Current.GetValue("NewGame_StartGame"), delegate (bool WasRightClick)
@@ -106,18 +100,12 @@ public class NewGameQuickStart : AbstractZenmevelWindow
             null, false, false, DEFAULT_STARTING_YEARS, DEFAULT_SOLAR_MAP_BACKGROUND, DEFAULT_GAME_MODE);
     }
 
-    protected override bool CustomHandleKeyboard(KeyBind Bind)
+    /// <summary>
+    /// Hides the window and shows the main menu again.
+    /// </summary>
+    public override void Close()
     {
-        if (Bind != KeyBind.Cancel)
-            return false;
-        this.ShouldBeDrawnNextGUIFrame = false;
+        base.Close();
         MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-        return true;
-    }
-
-    protected override bool SubclassPreRender()
-    {
-        this.CenterWindow();
-        return true;
     }
 }
