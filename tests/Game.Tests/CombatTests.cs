@@ -56,7 +56,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
             if ( combat.CurrentTurn == 3 && !pickedWeapon )
             {
                 pickedWeapon = true;
-                PressKey( KeyCode.Alpha2 );
+                GameSession.PressKey( KeyCode.Alpha2 );
             }
             return combat.GetCombatConclusion() != ContractConclusionType.NotConcluded;
         } );
@@ -205,7 +205,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         FightUntil( () => combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 && ability.GetCanDoDeployDrone( null ) == AbilityUseResultType.Unknown );
         int turn = combat.CurrentTurn;
 
-        PressKey( KeyCode.Alpha1 + slot );
+        GameSession.PressKey( KeyCode.Alpha1 + slot );
         GameSession.RunFrames( 1 );
 
         Assert.Equal( 1, combat.Stats_SpecialAbilityUsesByType[ability.TypeData.Type] );
@@ -333,9 +333,9 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
             return;
         }
         if ( World.Instance.CombatSpeedRequestedByPlayer < 2f )
-            PressKey( KeyCode.Period );
+            GameSession.PressKey( KeyCode.Period );
         if ( Combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 && !Combat.NextTurn_HasSetAttack )
-            PressKey( KeyCode.R );
+            GameSession.PressKey( KeyCode.R );
     }
 
     private static CombatEncounter leftCombat;
@@ -350,15 +350,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         TimeSpan wait = Game.Instance.LastTimeWindowOpened.AddMilliseconds( 201 ) - DateTime.Now;
         if ( wait > TimeSpan.Zero )
             Thread.Sleep( wait );
-        PressKey( KeyCode.Escape );
-    }
-
-    private static void PressKey( KeyCode Key )
-    {
-        Input.keysHeld.Add( Key );
-        Input.keysDown.Add( Key );
-        Program.RunFrame( GameSession.Logic );
-        Input.keysHeld.Remove( Key );
+        GameSession.PressKey( KeyCode.Escape );
     }
 
     private static int EnemyHull( CombatEncounter Combat )

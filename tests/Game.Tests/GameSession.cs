@@ -29,6 +29,15 @@ public static class GameSession
         Program.Click( Logic, new Vector2( r.x + r.width / 2, r.y + r.height / 2 ) );
     }
 
+    /// <summary>Presses the key and holds it down for the frames given.</summary>
+    public static void PressKey( KeyCode Key, int Frames = 1 )
+    {
+        Input.keysHeld.Add( Key );
+        Input.keysDown.Add( Key );
+        RunFrames( Frames );
+        Input.keysHeld.Remove( Key );
+    }
+
     /// <summary>Clicks the window's visible button that shows the text of the language id.</summary>
     public static void ClickButton( AbstractZenmevelWindow Window, string LanguageId )
     {

@@ -320,12 +320,14 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                 // The map zooms out while the key is held and stops once it is let go; the other
                 // key zooms back in, as far as the map allows.
                 float zoom = Game.Instance.zoom;
-                HoldKey( KeyCode.Minus, 10 );
+                GameSession.PressKey( KeyCode.Minus, 10 );
+                GameSession.RunFrames( 1 );
                 Assert.True( Game.Instance.zoom < zoom );
                 float zoomedOut = Game.Instance.zoom;
                 GameSession.RunFrames( 10 );
                 Assert.Equal( zoomedOut, Game.Instance.zoom );
-                HoldKey( KeyCode.Equals, 30 );
+                GameSession.PressKey( KeyCode.Equals, 30 );
+                GameSession.RunFrames( 1 );
                 Assert.Equal( zoom, Game.Instance.zoom );
                 break;
             }
@@ -370,15 +372,6 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
             GameSession.RunFrames( 2 );
         }
         return World.Instance.GetHomeFleetDockedNode( false, false );
-    }
-
-    private static void HoldKey( KeyCode Key, int Frames )
-    {
-        Input.keysDown.Add( Key );
-        Input.keysHeld.Add( Key );
-        GameSession.RunFrames( Frames );
-        Input.keysHeld.Remove( Key );
-        GameSession.RunFrames( 1 );
     }
 
     /// <summary>Paused, as the pause button does, so that nothing comes up while the windows are tried.</summary>
