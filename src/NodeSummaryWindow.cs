@@ -7,7 +7,7 @@ using UnityEngine;
 /// stays open at full height while this window shows; this window draws the node's backdrop, name
 /// and RCI bars, and leads to the notification history of the node or of its owner.
 /// </summary>
-public class NodeSummaryWindow : AbstractZenmevelWindow
+public class NodeSummaryWindow : AbstractCenteredWindow
 {
     /// <summary>
     /// Single shared instance. The constructor is private.
@@ -19,9 +19,8 @@ public class NodeSummaryWindow : AbstractZenmevelWindow
     /// </summary>
     public MetaMapNode RelatedNode = null;
 
-    private NodeSummaryWindow() : base()
+    private NodeSummaryWindow()
     {
-        this.AllowsDragging = false;
         this.DrawLayer = DrawLayer.PreGUI_LowestWorldMapPopups;
         this.OverrideBackgroundStyle = Game.defPanelTextWhite;
         this.ShouldDrawUnderlyingBox = false;
@@ -70,32 +69,14 @@ public class NodeSummaryWindow : AbstractZenmevelWindow
         this.ShouldBeDrawnNextGUIFrame = true;
     }
 
-    public void Close()
-    {
-        this.ShouldBeDrawnNextGUIFrame = false;
-    }
-
-    protected override bool CustomHandleKeyboard(KeyBind Bind)
-    {
-        switch (Bind)
-        {
-            case KeyBind.Cancel:
-                this.Close();
-                return true;
-            default:
-                break;
-        }
-        return false;
-    }
-
     protected override bool SubclassPreRender()
     {
         // The buttons sit centred near the bottom of the 1024x720 area, below the node's name and
         // RCI bars.
-        this.CenterWindow();
+        base.SubclassPreRender();
         ZenmevelPoint point = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 660);
         this.SetY(point.Y);
-        return base.SubclassPreRender();
+        return true;
     }
 
     /// <summary>
