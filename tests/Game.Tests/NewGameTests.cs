@@ -171,13 +171,16 @@ public static class NewGame
 
     /// <summary>
     /// Plays the running battle as a player in a hurry: reads past story pages and popups, speeds
-    /// the combat up, fires at will every turn, and leaves once it is decided.
+    /// the combat up, fires at will every turn, and leaves once it is decided. Stops at once, with
+    /// what that frame showed left open, when Until is given and holds after a frame.
     /// </summary>
-    public static void PlayFirstBattle()
+    public static void PlayFirstBattle( Func<bool> Until = null )
     {
         for ( int i = 0; i < 5000 && World.Instance.CurrentCombat != null; i++ )
         {
             GameSession.RunFrames( 1 );
+            if ( Until != null && Until() )
+                return;
             DismissWindows();
             CombatEncounter combat = World.Instance.CurrentCombat;
             if ( combat == null || NarrativeWindow.Instance.ShouldBeDrawnNextGUIFrame || Game.Instance.GetHasQueuedAbilityUses() )
