@@ -50,8 +50,12 @@ public static class Program
         return logic;
     }
 
-    /// <summary>The update check goes to this machine, where no update server runs.</summary>
-    public static string UpdateCheckURLBase = "http://127.0.0.1:1/";
+    /// <summary>
+    /// The update check and the web services go to this machine, to the port where the README
+    /// starts the server stand-in (stubs/ServerStandIn).
+    /// </summary>
+    public static string UpdateCheckURLBase = "http://127.0.0.1:53231/";
+    public static string WebServiceTarget = "http://127.0.0.1:53231/MainTarget.aspx";
 
     /// <summary>
     /// One frame: Update, then OnGUI with a Layout event, each given input event (each after its
@@ -60,7 +64,10 @@ public static class Program
     public static void RunFrame( MainCameraLogic logic, params Event[] inputEvents )
     {
         if ( Game.Instance != null && Game.Instance.GameSettings != null )
+        {
             Game.Instance.GameSettings.UpdateCheckURLBase = UpdateCheckURLBase;
+            Game.Instance.GameSettings.WebServiceTarget = WebServiceTarget;
+        }
         Time.deltaTime = 1f / 60f;
         Time.time += Time.deltaTime;
         Call( logic, "Update" );

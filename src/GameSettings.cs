@@ -169,6 +169,7 @@ public class GameSettings {
 	public string UpdateCheckURLBase = Default_UpdateCheckURLBase;
 	public const string Default_UpdateCheckFilenameWithoutExtension = "TLFUpdatesList";
 	public string UpdateCheckFilenameWithoutExtension = Default_UpdateCheckFilenameWithoutExtension;
+	public string WebServiceTarget = ZenmevelWebServices.ACTUAL_WEBSERVICE_TARGET;
 
 	//working buffers
 	public float EffectiveSoundVolume = 0f;

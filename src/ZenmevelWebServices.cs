@@ -17,9 +17,9 @@ public class ZenmevelWebServices {
     private const string DEPLOYED_WEBSERVICE_TARGET = "http://services.example/GameWebServices/MainTarget.aspx";
     private const bool USE_LOCAL_WEBSERVICE_TARGET = false;
     /// <summary>
-    /// Chosen at compile time, so switching to the local server requires a rebuild.
+    /// Chosen at compile time; it is the default of GameSettings.WebServiceTarget, where requests go.
     /// </summary>
-    private const string ACTUAL_WEBSERVICE_TARGET = USE_LOCAL_WEBSERVICE_TARGET ? LOCAL_WEBSERVICE_TARGET : DEPLOYED_WEBSERVICE_TARGET;
+    public const string ACTUAL_WEBSERVICE_TARGET = USE_LOCAL_WEBSERVICE_TARGET ? LOCAL_WEBSERVICE_TARGET : DEPLOYED_WEBSERVICE_TARGET;
     
     private ZenmevelWebServices() { }
 
@@ -52,7 +52,7 @@ public class ZenmevelWebServices {
             }
         }
 
-        using ( WWW wwwInstance = new WWW( ACTUAL_WEBSERVICE_TARGET, form ) ) {
+        using ( WWW wwwInstance = new WWW( Game.Instance.GameSettings != null ? Game.Instance.GameSettings.WebServiceTarget : ACTUAL_WEBSERVICE_TARGET, form ) ) {
             LoadedWebServiceWWWs++;
             // Incremented before the yield and decremented after the popup, so it counts requests
             // still in flight.
