@@ -1,25 +1,33 @@
 // Stand-in for the Unity engine's WWW, WWWForm and Resources (UnityEngine namespace): not the
-// engine. WWW reads local files (plain paths and file:// URLs) at once; any other URL gets an
-// error answer and no network call is made. Resources reads sound files under
-// Application.dataPath + "/Resources/".
+// engine. WWW reads local files (plain paths and file:// URLs) at once; any other URL is fetched
+// (or its form posted) over HTTP in the background, done when the answer or an error is in.
+// Resources reads sound files under Application.dataPath + "/Resources/".
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
     public sealed class WWW : IDisposable
     {
+        private static readonly HttpClient client = new HttpClient();
         private readonly string url;
-        private readonly byte[] data;
+        private byte[] data;
+        private readonly Task request;
 
-        public WWW( string url )
+        public WWW( string url ) : this( url, null ) { }
+
+        /// <summary>A GET of the URL, or a POST of the form when one is given; a local file is read at once.</summary>
+        public WWW( string url, WWWForm form )
         {
             this.url = url;
             string path = LocalPathOf( url );
             if ( path == null )
-                error = "Network access is not available: " + url;
+                request = Fetch( form );
             else if ( !File.Exists( path ) )
                 error = "Couldn't open file " + path;
             else
@@ -29,11 +37,28 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A POST of the form; it is never sent, so a local URL is read and any other gets an error.</summary>
-        public WWW( string url, WWWForm form ) : this( url ) { }
+        private async Task Fetch( WWWForm form )
+        {
+            try
+            {
+                ByteArrayContent body = null;
+                if ( form != null )
+                {
+                    body = new ByteArrayContent( form.data );
+                    body.Headers.ContentType = new MediaTypeHeaderValue( "application/x-www-form-urlencoded" );
+                }
+                using ( HttpResponseMessage response = form == null ? await client.GetAsync( url ) : await client.PostAsync( url, body ) )
+                {
+                    data = await response.Content.ReadAsByteArrayAsync();
+                    if ( !response.IsSuccessStatusCode )
+                        error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                }
+            }
+            catch ( Exception e ) { error = e.Message; }
+        }
 
-        /// <summary>Always true: the file was read (or failed) in the constructor.</summary>
-        public bool isDone { get { return true; } }
+        /// <summary>True once the HTTP answer or its error is in; a local file was read (or failed) in the constructor.</summary>
+        public bool isDone { get { return request == null || request.IsCompleted; } }
 
         /// <summary>Null on success.</summary>
         public string error { get; private set; }
