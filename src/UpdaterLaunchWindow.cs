@@ -49,6 +49,7 @@ public class UpdaterLaunchWindow : AbstractZenmevelWindow
     }));
     this.AddButton(450, 26, Language.Current.GetValue("Cancel"), delegate(bool a)
     {
+      this.ShouldBeDrawnNextGUIFrame = false;
       MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
     });
     this.SetFromControls();
