@@ -18,6 +18,20 @@ public static class GameSession
             Program.RunFrame( Logic );
     }
 
+    /// <summary>Runs frames (about 200 a second) until the condition holds or the seconds have passed.</summary>
+    public static bool RunUntil( Func<bool> condition, double seconds )
+    {
+        DateTime until = DateTime.Now.AddSeconds( seconds );
+        while ( !condition() )
+        {
+            if ( DateTime.Now >= until )
+                return false;
+            RunFrames( 1 );
+            Thread.Sleep( 5 );
+        }
+        return true;
+    }
+
     public static bool IsDrawn( AbstractZenmevelWindow window )
     {
         return Array.IndexOf( Program.DrawnWindows(), window.GetType().Name ) >= 0;

@@ -18,15 +18,15 @@ public class NetworkTests
         {
             NetworkClientWrapper.Instance.ConnectClient( "127.0.0.1", port );
             // The host asks the new client who it is; answering makes this process a multiplayer client.
-            Assert.True( RunUntil( () => Game.Instance.ProcessMode == ProcessMode.MultiplayerClient, 5 ) );
+            Assert.True( GameSession.RunUntil( () => Game.Instance.ProcessMode == ProcessMode.MultiplayerClient, 5 ) );
             Assert.NotEqual( -1.0, NetworkServerWrapper.Instance.GetRoundTripTimeByConnectionIndex( NetworkServerWrapper.ConnectionIndex, -1 ) );
 
             NetworkServerWrapper.Instance.ShutDown( false );
             // A drop is given ten seconds to recover before the client gives up and says so.
             DateTime dropped = DateTime.Now;
-            RunUntil( () => false, 1 );
+            GameSession.RunUntil( () => false, 1 );
             Assert.Equal( ProcessMode.MultiplayerClient, Game.Instance.ProcessMode );
-            Assert.True( RunUntil( () => Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost, 15 ) );
+            Assert.True( GameSession.RunUntil( () => Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost, 15 ) );
             Assert.True( ( DateTime.Now - dropped ).TotalSeconds >= 10 );
             Assert.True( Game.Instance.DisconnectedFromServer );
             Assert.False( NetworkClientWrapper.Instance.IsClientRunning );
@@ -47,11 +47,11 @@ public class NetworkTests
         try
         {
             NetworkClientWrapper.Instance.ConnectClient( "127.0.0.1", port );
-            Assert.True( RunUntil( () => Game.Instance.ProcessMode == ProcessMode.MultiplayerClient, 5 ) );
+            Assert.True( GameSession.RunUntil( () => Game.Instance.ProcessMode == ProcessMode.MultiplayerClient, 5 ) );
             int connectionIndex = NetworkServerWrapper.ConnectionIndex;
 
             NetworkClientWrapper.Instance.ShutDown( false );
-            Assert.True( RunUntil( () => NetworkServerWrapper.Instance.GetRoundTripTimeByConnectionIndex( connectionIndex, -1 ) == -1, 5 ) );
+            Assert.True( GameSession.RunUntil( () => NetworkServerWrapper.Instance.GetRoundTripTimeByConnectionIndex( connectionIndex, -1 ) == -1, 5 ) );
             Assert.True( NetworkServerWrapper.Instance.IsServerRunning );
             AssertNoNetworkErrorsLogged();
         }
@@ -88,7 +88,7 @@ public class NetworkTests
             NetworkServerWrapper.Instance.SendPerConnectionIndexMessage( false, NetworkMessageType.C_NotifyOfRefusedLoginDueToVersionMismatch,
                 "0.100,0.200," + tail, NetworkServerWrapper.ConnectionIndex );
 
-            Assert.True( RunUntil( () => !NetworkClientWrapper.Instance.IsClientRunning, 5 ) );
+            Assert.True( GameSession.RunUntil( () => !NetworkClientWrapper.Instance.IsClientRunning, 5 ) );
             Assert.Equal( ProcessMode.SinglePlayerOrMultiplayerHost, Game.Instance.ProcessMode );
             Assert.True( Game.Instance.DisconnectedFromServer );
             AssertNoNetworkErrorsLogged();
@@ -173,22 +173,8 @@ public class NetworkTests
         }
         Game.Instance.GameSettings.NetworkPort = port;
         NetworkServerWrapper.Instance.StartServer();
-        Assert.True( RunUntil( () => NetworkServerWrapper.Instance.IsServerRunning, 2 ) );
+        Assert.True( GameSession.RunUntil( () => NetworkServerWrapper.Instance.IsServerRunning, 2 ) );
         return port;
-    }
-
-    /// <summary>Runs frames (about 200 a second) until the condition holds or the seconds have passed.</summary>
-    private static bool RunUntil( Func<bool> condition, double seconds )
-    {
-        DateTime until = DateTime.Now.AddSeconds( seconds );
-        while ( !condition() )
-        {
-            if ( DateTime.Now >= until )
-                return false;
-            GameSession.RunFrames( 1 );
-            Thread.Sleep( 5 );
-        }
-        return true;
     }
 
     private static void AssertNoNetworkErrorsLogged()

@@ -1,0 +1,82 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Xunit;
+
+/// <summary>
+/// The game's internet game list and update check against the server stand-in
+/// (stubs/ServerStandIn), started here on a free loopback port with the README's example
+/// advertisements and updates; the host's settings point the game at it for each test.
+/// </summary>
+public class ServerStandInTests : IDisposable
+{
+    private readonly HttpListener server;
+    private readonly string examples = Path.Combine( GameSession.RepoRoot(), "stubs", "ServerStandIn" );
+    private readonly string updateCheckURLBase = Program.UpdateCheckURLBase;
+    private readonly string webServiceTarget = Program.WebServiceTarget;
+
+    public ServerStandInTests()
+    {
+        TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
+        probe.Start();
+        int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
+        probe.Stop();
+        server = ServerStandIn.Start( port, Path.Combine( examples, "HostAdvertisements.txt" ), Path.Combine( examples, "Updates" ) );
+        Program.UpdateCheckURLBase = "http://127.0.0.1:" + port + "/";
+        Program.WebServiceTarget = "http://127.0.0.1:" + port + "/MainTarget.aspx";
+    }
+
+    public void Dispose()
+    {
+        server.Close();
+        Program.UpdateCheckURLBase = updateCheckURLBase;
+        Program.WebServiceTarget = webServiceTarget;
+        ZenmevelAsyncFile.OfficialUpdates.Clear();
+        ZenmevelAsyncFile.BetaUpdates.Clear();
+    }
+
+    [Fact]
+    public void FindInternetGamesListsTheAdvertisedGamesAndTheNameFilterNarrowsThem()
+    {
+        GameSession.StartToMainMenu();
+        // Nothing in the menus opens the window yet: it is shown as its callers show a window.
+        FindInternetGames.Instance.ShouldBeDrawnNextGUIFrame = true;
+        Assert.True( GameSession.RunUntil( () => ListedGames().Count > 0, 5 ) );
+        Assert.Equal( new[] { "Loopback frontier", "Full house", "Older version outpost" }, ListedGames() );
+
+        GameSession.Field<ZenmevelTextbox>( FindInternetGames.Instance, "serverNameFilterTextbox" ).SetText( "HOUSE" );
+        GameSession.ClickButton( FindInternetGames.Instance, "TryAgain" );
+        Assert.True( GameSession.RunUntil( () => !GameSession.Field<bool>( FindInternetGames.Instance, "GetInternetServersWaitingOnResult" ), 5 ) );
+        Assert.Equal( new[] { "Full house" }, ListedGames() );
+    }
+
+    [Fact]
+    public void UpdateCheckListsAnOfficialAndABetaUpdateAndDownloadWritesTheOfficialOne()
+    {
+        GameSession.StartToMainMenu();
+        // The game checks once a run; this run checks again, now that the stand-in answers.
+        typeof( ZenmevelAsyncFile ).GetField( "hasUpdateCheckCompleted", BindingFlags.Static | BindingFlags.NonPublic ).SetValue( null, false );
+        Assert.True( GameSession.RunUntil( () => ZenmevelAsyncFile.BetaUpdates.Count > 0, 5 ) );
+        Assert.Equal( new[] { 3006 }, ZenmevelAsyncFile.OfficialUpdates.ConvertAll( v => v.VersionNumber ) );
+        Assert.Equal( new[] { 3007 }, ZenmevelAsyncFile.BetaUpdates.ConvertAll( v => v.VersionNumber ) );
+
+        // The updater the game starts after the download closes the game, so it counts as run already.
+        typeof( ZenmevelAsyncFile ).GetField( "hasExternalBeenRun", BindingFlags.Static | BindingFlags.NonPublic ).SetValue( null, true );
+        // What the main menu's update button does.
+        UpdaterLaunchWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+        GameSession.RunFrames( 2 );
+        GameSession.ClickButton( UpdaterLaunchWindow.Instance, "UpdateLaunchDownload" );
+        Assert.True( GameSession.RunUntil( () => File.Exists( ZenmevelAsyncFile.UpdateCacheFolder + "updatelist.txt" ), 5 ) );
+        Assert.Equal( "3006", File.ReadAllText( ZenmevelAsyncFile.UpdateCacheFolder + "updatelist.txt" ) );
+        Assert.Equal( File.ReadAllBytes( Path.Combine( examples, "Updates", "3006.txt" ) ), File.ReadAllBytes( ZenmevelAsyncFile.UpdateCacheFolder + "3006.zip" ) );
+
+        GameSession.ClickButton( UpdaterLaunchWindow.Instance, "Cancel" );
+        Assert.False( GameSession.IsDrawn( UpdaterLaunchWindow.Instance ) );
+        Assert.True( GameSession.IsDrawn( MainMenu.Instance ) );
+    }
+
+    private static List<string> ListedGames()
+    {
+        return GameSession.Field<List<ServerEntryForFindInternetGames>>( FindInternetGames.Instance, "ServerEntryList" ).ConvertAll( e => e.ServerMessage );
+    }
+}
