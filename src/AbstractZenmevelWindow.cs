@@ -860,10 +860,7 @@ public abstract class AbstractZenmevelWindow
 
     public ZenmevelSingleSelectDropdown<T> AddSingleSelect<T>( float Width, float Height, IEnumerable<T> Items )
     {
-        ZenmevelSingleSelectDropdown<T> dropdown = new ZenmevelSingleSelectDropdown<T>();
-        dropdown.SetItems( Items );
-        this.ContainsDropdown = true;
-        return this.AddControl( dropdown, Width, Height );
+        return this.AddSingleSelect<T>( Width, Height, Items, null, null );
     }
     public ZenmevelSingleSelectDropdown<T> AddSingleSelect<T>( float Width, float Height, IEnumerable<T> Items, ZenmevelSingleSelectSelectionChangedDelegate<T> SelectionChangedDelegate )
     {
@@ -873,6 +870,7 @@ public abstract class AbstractZenmevelWindow
     }
     /// <summary>
     /// ItemDelegate gives what is shown for an item, both in the closed dropdown and in its list.
+    /// Each row of the list is as high as the dropdown.
     /// </summary>
     public ZenmevelSingleSelectDropdown<T> AddSingleSelect<T>( float Width, float Height, IEnumerable<T> Items, ZenmevelSingleSelectSelectionChangedDelegate<T> SelectionChangedDelegate, ZenmevelSingleSelectItemDelegate<T> ItemDelegate )
     {
@@ -883,6 +881,8 @@ public abstract class AbstractZenmevelWindow
         dropdown.SetItemDelegatePopup( ItemDelegate );
         dropdown.SetItems( Items );
         dropdown.SetSelectionChangedDelegate( SelectionChangedDelegate );
+        dropdown.SetHeightPerItemMain( (int)Height );
+        dropdown.SetHeightPerItemPopup( (int)Height );
         this.ContainsDropdown = true;
         return this.AddControl( dropdown, Width, Height );
     }

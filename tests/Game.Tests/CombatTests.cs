@@ -235,7 +235,8 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
 
         ShipSystemType other = slots[3].GetItems().Find( type => type != before[3] );
         Assert.NotEqual( ShipSystemType.None, other );
-        slots[3].SetSelectedItem( other );
+        ClickRow( slots[3], other );
+        Assert.Equal( other, slots[3].GetSelectedItem() );
         FlagshipCustomizationWindow.Instance.FlagshipCustomizationWindow_OK( false );
         GameSession.RunFrames( 2 );
 
@@ -299,6 +300,17 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         Assert.NotNull( World.Instance.CurrentCombat );
         Assert.NotNull( World.Instance.CurrentCombat.PlayerShip );
         return World.Instance.CurrentCombat;
+    }
+
+    /// <summary>Opens the dropdown with a click, then clicks the row of Item in its list.</summary>
+    private static void ClickRow<T>( ZenmevelSingleSelectDropdown<T> Dropdown, T Item )
+    {
+        Rect box = GameSession.Field<Rect>( Dropdown, "lastAdjustedScreenBounds" );
+        Program.Click( GameSession.Logic, new Vector2( box.x + box.width / 2, box.y + box.height / 2 ) );
+        GameSession.RunFrames( 1 );
+        Rect row = GameSession.Field<List<Rect>>( GameSession.Field<object>( Dropdown, "Popup" ), "itemLastRects" )[Dropdown.GetItems().IndexOf( Item )];
+        Program.Click( GameSession.Logic, new Vector2( row.x + row.width / 2, row.y + row.height / 2 ) );
+        GameSession.RunFrames( 1 );
     }
 
     /// <summary>Runs frames, giving the flagship its orders each turn, until Done says so.</summary>
