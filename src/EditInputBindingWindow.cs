@@ -371,11 +371,13 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
     /// <summary>
-    /// This only records the binding and requests drawing. Building the controls and taking the
-    /// snapshot happen later in SubclassPreShow.
+    /// This only records the binding, hides the bindings list and requests drawing. Building the
+    /// controls and taking the snapshot happen later in SubclassPreShow; Save and Cancel show the
+    /// list again, which refreshes it.
     /// </summary>
     public void Show(InputBindings.InputKeyBinding BindingToEdit)
     {
+        InputBindingsMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
         this.ShouldBeDrawnNextGUIFrame = true;
         this.bindingToEdit = BindingToEdit;
     }

@@ -186,6 +186,8 @@ public class MainMenuTests
         GameSession.ClickButton( InputBindingsMenu.Instance, "EditInputBinding" );
         InputBindings.InputKeyBinding binding = EditInputBindingWindow.Instance.bindingToEdit;
         Assert.NotEqual( KeyCode.F9, binding.KeyboardKey1 );
+        // The list makes way for the editor, and shows again after it.
+        Assert.False( GameSession.IsDrawn( InputBindingsMenu.Instance ) );
 
         // The key button starts the mapping; the next key pressed becomes the binding's key.
         Click( GameSession.Field<ZenmevelButton>( EditInputBindingWindow.Instance, "primaryKeyboardChangeButton" ) );
@@ -195,6 +197,9 @@ public class MainMenuTests
         GameSession.ClickButton( EditInputBindingWindow.Instance, "Save" );
 
         Assert.Equal( KeyCode.F9, GameSettings.LoadFromDisk().Bindings.Bindings[binding.Bind].KeyboardKey1 );
+        InputBindingLineItemControlSet row = GameSession.Field<List<InputBindingLineItemControlSet>>( InputBindingsMenu.Instance, "visibleInputBindingControlSets" )[0];
+        Assert.Same( binding, row.Binding );
+        Assert.Contains( InputBindings.GetKeyCodeText( KeyCode.F9 ), row.CurrentBindDescriptionLabel.GetText() );
         GameSession.ClickButton( InputBindingsMenu.Instance, "Back" );
         GameSession.ClickButton( SettingsMenu.Instance, "Cancel" );
     }
