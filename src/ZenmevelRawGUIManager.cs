@@ -32,16 +32,16 @@ public class ZenmevelRawGUIManager
     }
 
     /// <summary>
-    /// Offers the mouse to the zones under it, latest enabled first; true when one used it. A zone
-    /// without a handler only blocks, and counts as having used it. Zones under a GUI window get
-    /// nothing.
+    /// Offers the mouse to the zones under it, earliest enabled first (a zone added after the
+    /// buttons only blocks what lies beneath them); true when one used it. A zone without a
+    /// handler only blocks, and counts as having used it. Zones under a GUI window get nothing.
     /// </summary>
     public bool LetZonesProcessMouseInput( ZenmevelMouseInput MouseInput )
     {
         if ( !MouseInput.InsideGameWindow || MouseInput.WindowIAmInside != null )
             return false;
         ZenmevelRawGUIActiveScreenZone zone;
-        for ( int i = this.EnabledZones.Count - 1; i >= 0; i-- )
+        for ( int i = 0; i < this.EnabledZones.Count; i++ )
         {
             zone = this.EnabledZones[i];
             if ( !zone.ScreenRectangle.ContainsPoint( MouseInput.ScreenPoint ) )
