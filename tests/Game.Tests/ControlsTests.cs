@@ -2,11 +2,23 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Controls that answer a player's click only: the combat HUD's ship-list button, a raw screen
-/// zone.
+/// Controls that answer a player's click only: the main menu's advert and the combat HUD's
+/// ship-list button, both raw screen zones.
 /// </summary>
 public class ControlsTests
 {
+    [Fact]
+    public void MainMenuAdvertOpensTheProjectWindow()
+    {
+        GameSession.StartToMainMenu();
+        // Laid out above the profile panel, at the size of its image.
+        MainMenuTests.ClickMainMenuZone( 383, -252 );
+        Assert.True( GameSession.IsDrawn( NewZenmevelProjectWindow.Instance ) );
+        GameSession.Click( GameSession.Field<ZenmevelButton>( NewZenmevelProjectWindow.Instance, "backButton" ) );
+        GameSession.RunFrames( 2 );
+        Assert.False( GameSession.IsDrawn( NewZenmevelProjectWindow.Instance ) );
+    }
+
     [Fact]
     public void ShipListButtonOfTheCombatHUDOpensTheShipDetails()
     {
