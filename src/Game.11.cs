@@ -453,7 +453,7 @@ public partial class Game
                 }
                 break;
             case ProcessMode.MultiplayerClient:
-                NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.C_ChatMessage, Buffer.ToString() );
+                NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ChatMessage, Buffer.ToString() );
                 break;
         }
     }
