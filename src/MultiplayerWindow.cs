@@ -1,7 +1,7 @@
 
 /// <summary>
-/// Menu that opens direct connect or LAN search, or goes back to the main menu. It hides itself
-/// before showing the next window.
+/// Menu that opens direct connect, LAN search or the internet game list, or goes back to the main
+/// menu. It hides itself before showing the next window.
 /// </summary>
 public class MultiplayerWindow : AbstractZenmevelWindow {
 #region Fields
@@ -19,26 +19,9 @@ public class MultiplayerWindow : AbstractZenmevelWindow {
         ToolbarText = Language.Current.GetValue("MainMen_btnMultiPlayer");
         const int MainButtonWidth = 300;
         const int MainButtonHeight = 60;
-        AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("MainMen_btnMultiPlayerServerDirectConnect"), BitmapFontType.ZektonWhiteBold,
-            (bool WasRightClick) => {
-                // Trial mode blocks both multiplayer paths with a popup, and this window stays
-                // open.
-                if (Game.Instance.IsTrialModeEffective) {
-                    Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
-                    return;
-                }
-                ShouldBeDrawnNextGUIFrame = false;
-                DirectConnectWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
-            });
-        AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("MainMen_btnMultiPlayerServerOnLAN"), BitmapFontType.ZektonWhiteBold,
-            (bool WasRightClick) => {
-                if (Game.Instance.IsTrialModeEffective) {
-                    Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
-                    return;
-                }
-                ShouldBeDrawnNextGUIFrame = false;
-                FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
-            });
+        AddJoinButton(MainButtonWidth, MainButtonHeight, "MainMen_btnMultiPlayerServerDirectConnect", DirectConnectWindow.Instance);
+        AddJoinButton(MainButtonWidth, MainButtonHeight, "MainMen_btnMultiPlayerServerOnLAN", FindLANGameWindow.Instance);
+        AddJoinButton(MainButtonWidth, MainButtonHeight, "MultiplayerMenuFindInternet", FindInternetGames.Instance);
 
         // Cancel always returns to the main menu, not to whichever window opened this one.
         AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("Cancel"), BitmapFontType.ZektonWhiteBold,
@@ -49,6 +32,28 @@ public class MultiplayerWindow : AbstractZenmevelWindow {
 
 
         SetFromControls();
+    }
+    /// <summary>
+    /// A button that opens Next in place of this window; trial mode refuses it and this window
+    /// stays open.
+    /// </summary>
+    private void AddJoinButton(int Width, int Height, string LanguageId, AbstractZenmevelWindow Next) {
+        AddButton(Width, Height, Language.Current.GetValue(LanguageId), BitmapFontType.ZektonWhiteBold,
+            (bool WasRightClick) => {
+                if (RefusedInTrialMode())
+                    return;
+                ShouldBeDrawnNextGUIFrame = false;
+                Next.ShouldBeDrawnNextGUIFrame = true;
+            });
+    }
+    /// <summary>
+    /// Trial mode blocks every multiplayer path with a popup; true when it has.
+    /// </summary>
+    public static bool RefusedInTrialMode() {
+        if (!Game.Instance.IsTrialModeEffective)
+            return false;
+        Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
+        return true;
     }
     protected override bool SubclassPreRender() {
         CenterWindow();
