@@ -277,6 +277,7 @@ public partial class Game
                     imgCredits = Game.Instance.LoadImage( "Misc/ButtonCredits", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp );
                     imgAchievements = Game.Instance.LoadImage( "Misc/ButtonAchievements", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp );
                     imgChangelog = Game.Instance.LoadImage( "Misc/ButtonChangelog", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp );
+                    imgMultiplayer = Game.Instance.LoadImage( "Misc/ButtonMultiplayer", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp );
                     imgInfo = Game.Instance.LoadImage( "Misc/Info", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
                     imgButtonAdvancedStart = Game.Instance.LoadImage( "Misc/ButtonAdvancedStart", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp );
                     imgButtonCancel = Game.Instance.LoadImage( "Misc/ButtonCancel", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp );

@@ -624,6 +624,15 @@ public partial class Game {
             System.Diagnostics.Process.Start(@"http://wiki.example/index.php?title=The_Last_Federation_Post-2.0_Release_Notes");
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
+        systemButtonX += 64;
+        this.Helper_AddNonSystemButton(R, systemButtonX, systemButtonY, 42, 20, 44, 30, Game.imgMultiplayer, ColorMath.White, delegate(ZenmevelMouseInput input) {
+            Game.Instance.ButtonImageToDrawTwice = Game.imgMultiplayer;
+            ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.Current.GetValue("MainMen_btnMultiPlayer"), TooltipLinePriorityType.Normal);
+            if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
+                return true;
+            MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+            return true;
+        }, DrawLayer.GUI_ButtonsUnsorted);
         
     }
     #endregion

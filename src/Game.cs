@@ -28,6 +28,7 @@ public partial class Game
 	public static GameImage imgSettings;
 	public static GameImage imgAchievements;
 	public static GameImage imgChangelog;
+	public static GameImage imgMultiplayer;
 	public static GameImage imgLeftFrame;
 	public static GameImage imgRightFrame;
 	public static GameImage imgPanelLarge;
