@@ -120,6 +120,19 @@ public class EscapeMenu : AbstractZenmevelWindow
             {
                 LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
             } ) );
+            //Multiplayer controls, for the host only
+            MenuDisplayControls[ (int)EscapeMenuDisplay.OuterMenu ].Add( btnManagePlayers = AddButton( buttonWidth, buttonHeight, Language.Current.GetValue( "ManagePlayers" ), delegate ( bool firstTime )
+            {
+                this.ShouldBeDrawnNextGUIFrame = false;
+                ManagePlayersMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+            } ) );
+            MenuDisplayControls[ (int)EscapeMenuDisplay.OuterMenu ].Add( btnToggleMultiplayer = AddButton( buttonWidth, buttonHeight, Language.Current.GetValue( "btnToggleMultiplayer_Off" ), delegate ( bool firstTime )
+            {
+                if ( MultiplayerWindow.RefusedInTrialMode() )
+                    return;
+                World.Instance.IsMultiplayer = !World.Instance.IsMultiplayer;
+                World.Instance.CheckForStartOrStopServerListening();
+            } ) );
             MenuDisplayControls[ (int)EscapeMenuDisplay.OuterMenu ].Add( AddButton( buttonWidth, buttonHeight, Language.Current.GetValue( "MainMen_btnShowYourLogbook" ), BitmapFontType.ZektonWhiteBold, delegate ( bool firstTime )
             {
                 LogbookWindow.Instance.Show();
@@ -269,8 +282,6 @@ public class EscapeMenu : AbstractZenmevelWindow
 
         btnSave.SetText( World.Instance.IsIronman ? Language.Current.GetValue( "EscapeMen_SaveAndQuit" ) : Language.Current.GetValue( "EscapeMen_SaveGame" ) );
 
-        // Both multiplayer buttons are never assigned in this class, so this block only runs if
-        // something else sets them.
         if ( btnToggleMultiplayer != null && btnManagePlayers != null )
         {
             btnManagePlayers.IsEnabled = btnManagePlayers.IsVisible = World.Instance.IsMultiplayer && controlsToBeVisible.Contains( btnManagePlayers ) && Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost;
