@@ -236,7 +236,7 @@ public class MainMenuTests
     }
 
     /// <summary>Clicks the main menu's button whose area starts at X and Height + YFromBottom.</summary>
-    private static void ClickMainMenuZone( int X, int YFromBottom )
+    public static void ClickMainMenuZone( int X, int YFromBottom )
     {
         int y = Game.Instance.ActualHeight + YFromBottom;
         // The menu draws its buttons once the start's loading has settled.

@@ -128,18 +128,52 @@ public class NetworkTests
         }
     }
 
+    /// <summary>
+    /// A guest in a hosted game sends its heartbeat and a chat line; the host shows the line and logs
+    /// neither as an unknown message. The host's world is this process's own, so the guest is only
+    /// let in as far as the host's request for its ID (the host then refuses its profile name, the
+    /// same as its own), and the host reads what the guest sent once the guest has sent it.
+    /// </summary>
     [Fact]
-    public void TrialModeRefusesBothWaysToJoin()
+    public void GuestsHeartbeatAndChatLineReachTheHost()
     {
-        GameSession.StartToMainMenu();
-        MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
-        GameSession.RunFrames( 2 );
+        int port = StartHostedGame();
         try
         {
-            ZenmevelButton[] buttons = Buttons( MultiplayerWindow.Instance );
-            foreach ( int i in new[] { 0, 1 } )
+            int before = NetworkServerWrapper.ConnectionIndex;
+            NetworkClientWrapper.Instance.ConnectClient( "127.0.0.1", port );
+            Assert.True( RunUntil( () => NetworkServerWrapper.ConnectionIndex != before, 5, NetworkServerWrapper.Instance.CheckServer ) );
+            Assert.True( RunUntil( () => Game.Instance.ProcessMode == ProcessMode.MultiplayerClient, 5, NetworkClientWrapper.Instance.CheckClient ) );
+            Game.Instance.SecondsSinceThisHasSentHeartbeatMessage = 3f;
+            GameSession.RunFrames( 1 );
+            Assert.Equal( 0f, Game.Instance.SecondsSinceThisHasSentHeartbeatMessage );
+            Game.Instance.ComposeAndSendIngameChat( "Hello from the guest" );
+
+            Game.Instance.SetProcessMode( ProcessMode.SinglePlayerOrMultiplayerHost );
+            Assert.True( RunUntil( () => ZenmevelGUIManager.Instance.LocalMessages.Exists( l => l.DrawnText.EndsWith( "Hello from the guest" ) ), 5, NetworkServerWrapper.Instance.CheckServer ) );
+            AssertNoNetworkErrorsLogged();
+        }
+        finally
+        {
+            NewGame.QuitToMainMenu();
+            EndNetworking();
+        }
+    }
+
+    /// <summary>
+    /// The main menu's multiplayer button opens the multiplayer window, whose three ways to join
+    /// trial mode refuses, each leaving the window open.
+    /// </summary>
+    [Fact]
+    public void MainMenuOpensTheMultiplayerWindowWhoseWaysToJoinTrialModeRefuses()
+    {
+        GameSession.StartToMainMenu();
+        MainMenuTests.ClickMainMenuZone( 388, -198 );
+        try
+        {
+            foreach ( string way in new[] { "MainMen_btnMultiPlayerServerDirectConnect", "MainMen_btnMultiPlayerServerOnLAN", "MultiplayerMenuFindInternet" } )
             {
-                GameSession.Click( buttons[i] );
+                GameSession.ClickButton( MultiplayerWindow.Instance, way );
                 Assert.True( Popup.Instance.ShouldBeDrawnNextGUIFrame );
                 Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Header" ), Popup.Instance.ToolbarText );
                 Popup.Instance.HandleOKClick( false );
@@ -148,6 +182,7 @@ public class NetworkTests
             Assert.True( GameSession.IsDrawn( MultiplayerWindow.Instance ) );
             Assert.False( GameSession.IsDrawn( DirectConnectWindow.Instance ) );
             Assert.False( GameSession.IsDrawn( FindLANGameWindow.Instance ) );
+            Assert.False( GameSession.IsDrawn( FindInternetGames.Instance ) );
             Assert.False( NetworkClientWrapper.Instance.IsClientRunning );
         }
         finally
@@ -157,14 +192,54 @@ public class NetworkTests
         }
     }
 
-    private static ZenmevelButton[] Buttons( AbstractZenmevelWindow window )
+    /// <summary>
+    /// The escape menu of a hosted game (made multiplayer behind the trial check that the new game
+    /// window keeps) opens the players' window; its listening switch is refused in trial mode.
+    /// </summary>
+    [Fact]
+    public void EscapeMenuOfAHostedGameOpensManagePlayers()
     {
-        return GameSession.Controls( window ).OfType<ZenmevelButton>().ToArray();
+        StartHostedGame();
+        try
+        {
+            EscapeMenu.Instance.Show();
+            GameSession.RunFrames( 2 );
+            GameSession.Click( GameSession.Field<ZenmevelButton>( EscapeMenu.Instance, "btnToggleMultiplayer" ) );
+            GameSession.RunFrames( 1 );
+            Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Header" ), Popup.Instance.ToolbarText );
+            Popup.Instance.HandleOKClick( false );
+            GameSession.RunFrames( 1 );
+            Assert.True( World.Instance.IsMultiplayer );
+            GameSession.ClickButton( EscapeMenu.Instance, "ManagePlayers" );
+            Assert.True( GameSession.IsDrawn( ManagePlayersMenu.Instance ) );
+            GameSession.ClickButton( ManagePlayersMenu.Instance, "Cancel" );
+        }
+        finally
+        {
+            NewGame.QuitToMainMenu();
+        }
     }
 
     private static int StartServerOnFreePort()
     {
         GameSession.StartToMainMenu();
+        return ListenOnFreePort( NetworkServerWrapper.Instance.StartServer );
+    }
+
+    /// <summary>
+    /// An observer game that its host has made multiplayer, as the escape menu's switch does behind
+    /// the trial check that refuses it, listening on a free port.
+    /// </summary>
+    private static int StartHostedGame()
+    {
+        NewGame.StartObserverGame();
+        World.Instance.IsMultiplayer = true;
+        return ListenOnFreePort( World.Instance.CheckForStartOrStopServerListening );
+    }
+
+    /// <summary>Sets a free port in the settings, has Listen start the server and waits until it runs.</summary>
+    private static int ListenOnFreePort( Action Listen )
+    {
         int port;
         using ( Socket probe = new Socket( AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp ) )
         {
@@ -172,20 +247,26 @@ public class NetworkTests
             port = ( (IPEndPoint)probe.LocalEndPoint ).Port;
         }
         Game.Instance.GameSettings.NetworkPort = port;
-        NetworkServerWrapper.Instance.StartServer();
+        Listen();
         Assert.True( RunUntil( () => NetworkServerWrapper.Instance.IsServerRunning, 2 ) );
         return port;
     }
 
-    /// <summary>Runs frames (about 200 a second) until the condition holds or the seconds have passed.</summary>
-    private static bool RunUntil( Func<bool> condition, double seconds )
+    /// <summary>
+    /// Runs frames (about 200 a second), or calls Poll instead (one side's own poll, without a frame),
+    /// until the condition holds or the seconds have passed.
+    /// </summary>
+    private static bool RunUntil( Func<bool> condition, double seconds, Action Poll = null )
     {
         DateTime until = DateTime.Now.AddSeconds( seconds );
         while ( !condition() )
         {
             if ( DateTime.Now >= until )
                 return false;
-            GameSession.RunFrames( 1 );
+            if ( Poll != null )
+                Poll();
+            else
+                GameSession.RunFrames( 1 );
             Thread.Sleep( 5 );
         }
         return true;
