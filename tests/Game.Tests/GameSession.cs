@@ -18,15 +18,21 @@ public static class GameSession
             Program.RunFrame( Logic );
     }
 
-    /// <summary>Runs frames (about 200 a second) until the condition holds or the seconds have passed.</summary>
-    public static bool RunUntil( Func<bool> condition, double seconds )
+    /// <summary>
+    /// Runs frames (about 200 a second), or calls Poll instead (one side's own poll, without a frame),
+    /// until the condition holds or the seconds have passed.
+    /// </summary>
+    public static bool RunUntil( Func<bool> condition, double seconds, Action Poll = null )
     {
         DateTime until = DateTime.Now.AddSeconds( seconds );
         while ( !condition() )
         {
             if ( DateTime.Now >= until )
                 return false;
-            RunFrames( 1 );
+            if ( Poll != null )
+                Poll();
+            else
+                RunFrames( 1 );
             Thread.Sleep( 5 );
         }
         return true;
