@@ -587,6 +587,15 @@ public partial class Game {
             Game.Instance.ForceClose();
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
+        // The multiplayer button opens the row, one step left of settings.
+        this.Helper_AddNonSystemButton(R, 26, Game.Instance.ActualHeight - 218, 42, 20, 44, 30, Game.imgMultiplayer, ColorMath.White, delegate(ZenmevelMouseInput input) {
+            Game.Instance.ButtonImageToDrawTwice = Game.imgMultiplayer;
+            ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.Current.GetValue("MainMen_btnMultiPlayer"), TooltipLinePriorityType.Normal);
+            if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
+                return true;
+            MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+            return true;
+        }, DrawLayer.GUI_ButtonsUnsorted);
         systemButtonX = 90;
         systemButtonY = Game.Instance.ActualHeight - 218;
         this.Helper_AddNonSystemButton(R, systemButtonX, systemButtonY, 42, 20, 44, 30, Game.imgSettings, ColorMath.White, delegate(ZenmevelMouseInput input) {
@@ -622,15 +631,6 @@ public partial class Game {
             // The release notes page opens through the OS shell in the default handler for the
             // URL, outside the game.
             System.Diagnostics.Process.Start(@"http://wiki.example/index.php?title=The_Last_Federation_Post-2.0_Release_Notes");
-            return true;
-        }, DrawLayer.GUI_ButtonsUnsorted);
-        systemButtonX += 64;
-        this.Helper_AddNonSystemButton(R, systemButtonX, systemButtonY, 42, 20, 44, 30, Game.imgMultiplayer, ColorMath.White, delegate(ZenmevelMouseInput input) {
-            Game.Instance.ButtonImageToDrawTwice = Game.imgMultiplayer;
-            ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.Current.GetValue("MainMen_btnMultiPlayer"), TooltipLinePriorityType.Normal);
-            if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
-                return true;
-            MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
         

@@ -168,7 +168,7 @@ public class NetworkTests
     public void MainMenuOpensTheMultiplayerWindowWhoseWaysToJoinTrialModeRefuses()
     {
         GameSession.StartToMainMenu();
-        MainMenuTests.ClickMainMenuZone( 388, -198 );
+        MainMenuTests.ClickMainMenuZone( 68, -198 );
         try
         {
             foreach ( string way in new[] { "MainMen_btnMultiPlayerServerDirectConnect", "MainMen_btnMultiPlayerServerOnLAN", "MultiplayerMenuFindInternet" } )
