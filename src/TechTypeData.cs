@@ -192,7 +192,6 @@ public class TechTypeData
             case TechType.PlanetaryIonCannon:
             case TechType.PressureDoors:
             case TechType.QuantumPower:
-            case TechType.RegionalBlastShield:
             case TechType.SaferNuclearPowerGeneration:
             case TechType.SolarShield:
             case TechType.SpaceElevator:
@@ -205,9 +204,11 @@ public class TechTypeData
                 ResearchCategory = TechResearchCategory.Normal;
                 CanBeDirectlyResearched = true;
                 break;
-            // Combat reads these two specials' values directly as turns of missile jamming.
+            // Combat reads the first two specials' values directly as turns of missile jamming, and
+            // a ship's shields read the Regional Blast Shield's, unchecked, for their bonus.
             case TechType.AntiMeteorSystem:
             case TechType.AnticipatoryCombat:
+            case TechType.RegionalBlastShield:
                 ResearchCategory = TechResearchCategory.Normal;
                 CanBeDirectlyResearched = true;
                 specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 0, 0, Expansion.None );
