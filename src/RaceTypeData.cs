@@ -6,7 +6,8 @@ using UnityEngine;
 /// Static data for one race, built once per enum value by Initialize and read through Lookup:
 /// its names and images, how it grows, fights, researches and behaves, and the link to its
 /// current RaceState. RaceType.None stands for the player: it has names and a state but no images.
-/// Where nothing in the game says a race's value, every race gets the same neutral one.
+/// Where nothing in the game says a race's value, every race gets the same plain one, chosen so
+/// that the rule reading it acts.
 /// </summary>
 public class RaceTypeData
 {
@@ -70,18 +71,18 @@ public class RaceTypeData
     /// </summary>
     public readonly float[] AngerAtGrantingSpacefaringToOtherRacesByRace = new float[(int)RaceType.Length];
     public readonly int InfluenceRequiredToLearnTechnologyFrom = 0;
-    public readonly int BetrayalFromWithinAmount = 0;
-    public readonly int FederationPointsGainedPerMonthAfterSpacefaring = 0;
-    public readonly int CreditIncreasePerTechTheft = 0;
-    public readonly int BaseChanceOfFallingForFalseEvidenceOfConspiracies = 0;
+    public readonly int BetrayalFromWithinAmount = 10;
+    public readonly int FederationPointsGainedPerMonthAfterSpacefaring = 1;
+    public readonly int CreditIncreasePerTechTheft = 50;
+    public readonly int BaseChanceOfFallingForFalseEvidenceOfConspiracies = 50;
     public readonly int AmountOfReductionOfFallingForFalseEvidenceOfConspiraciesAfterAttempt = 25;
     public readonly float MonthlyReductionOfReductionOfFallingForFalseEvidenceOfConspiracies = 10;
-    public readonly int MinimumRacesToLike = 0;
-    public readonly int MaximumRacesToLike = 0;
-    public readonly int MinimumStartingAttitudeTowardsLike = 0;
-    public readonly int MaximumStartingAttitudeTowardsLike = 0;
-    public readonly int MinimumStartingAttitudeTowardsDislike = 0;
-    public readonly int MaximumStartingAttitudeTowardsDislike = 0;
+    public readonly int MinimumRacesToLike = 1;
+    public readonly int MaximumRacesToLike = 3;
+    public readonly int MinimumStartingAttitudeTowardsLike = 25;
+    public readonly int MaximumStartingAttitudeTowardsLike = 75;
+    public readonly int MinimumStartingAttitudeTowardsDislike = 25;
+    public readonly int MaximumStartingAttitudeTowardsDislike = 75;
     public readonly bool IsHonorable = false;
     public readonly bool IsWarlikeRace = false;
     public readonly bool IsNotPiratical = false;
@@ -114,8 +115,8 @@ public class RaceTypeData
     public readonly int MaximumStartingPopulation = 1000000;
     public readonly float MinimumBirthRate = 0f;
     public readonly float MaximumBirthRate = 500f;
-    public readonly float MinimumDeathRate = 0f;
-    public readonly float MaximumDeathRate = 0f;
+    public readonly float MinimumDeathRate = 10f;
+    public readonly float MaximumDeathRate = 50f;
     public readonly bool IsRobotic = false;
     public readonly bool IsImmuneToDiseases = false;
     public readonly float ManufacturingSpeed = 1f;
@@ -125,17 +126,23 @@ public class RaceTypeData
     public readonly float TechnicalProwessMultiplier = 1f;
     public readonly float MinTechnicalStartingSkill = 1f;
     public readonly float MaxTechnicalStartingSkill = 1f;
-    public readonly int MinStartingTechs = 0;
-    public readonly int MaxStartingTechs = 0;
+    /// <summary>
+    /// The upper bound is exclusive: a race starts with 2 to 5 techs.
+    /// </summary>
+    public readonly int MinStartingTechs = 2;
+    public readonly int MaxStartingTechs = 6;
     public readonly NodeBuildingType TerraformingKit = NodeBuildingType.None;
     public readonly List<RCIBarType> BaseRCIImmuneToNegative = new List<RCIBarType>();
     public readonly List<RCIBarType> BaseRCIImmuneToPositive = new List<RCIBarType>();
-    public readonly int DesiredMilitaryOutposts = 0;
-    public readonly int DesiredScienceOutposts = 0;
-    public readonly int DesiredManufacturingOutposts = 0;
-    public readonly int DesiredMilitaryOutpostsMultiplier = 1;
-    public readonly int DesiredScienceOutpostsMultiplier = 1;
-    public readonly int DesiredManufacturingOutpostsMultiplier = 1;
+    public readonly int DesiredMilitaryOutposts = 1;
+    public readonly int DesiredScienceOutposts = 1;
+    public readonly int DesiredManufacturingOutposts = 1;
+    /// <summary>
+    /// A missing desired outpost weighs this much against the 1 of an outpost type not wanted.
+    /// </summary>
+    public readonly int DesiredMilitaryOutpostsMultiplier = 30;
+    public readonly int DesiredScienceOutpostsMultiplier = 30;
+    public readonly int DesiredManufacturingOutpostsMultiplier = 30;
     #endregion
 
     #region Military
@@ -151,17 +158,20 @@ public class RaceTypeData
     public readonly float GroundCombatStartingSkill = 1f;
     public readonly float BombingSpeedMultiplier = 1f;
     public readonly float CowardiceMultiplier = 1f;
-    public readonly float DesiredGroundSoldierPercentage = 0f;
+    public readonly float DesiredGroundSoldierPercentage = 0.1f;
     public readonly float PrisonerTakingRatio = 1f;
     public readonly float SkirmisherAndPirateFrequencyMultiplier = 1f;
-    public readonly int SurrenderThreshold = 0;
+    /// <summary>
+    /// A planet whose population is at or below this may surrender to its attacker.
+    /// </summary>
+    public readonly int SurrenderThreshold = 5;
     /// <summary>
     /// Scales the race's own power: a target stronger than this share of it is skipped.
     /// </summary>
     public readonly float AttacksOfOpportunity_MustOutnumberBy = 0.5f;
     public readonly int AttacksOfOpportunity_AttitudeCannotBeHigherThan = 0;
-    public readonly int DesiredAttackSquadronsAgainstPlayer = 0;
-    public readonly int DesiredAttackSquadronsAgainstOtherEnemies = 0;
+    public readonly int DesiredAttackSquadronsAgainstPlayer = 3;
+    public readonly int DesiredAttackSquadronsAgainstOtherEnemies = 2;
     public readonly int MinimumSquadronAttackThreshold = 0;
     public readonly int MaximumSquadronAttackThreshold = 0;
     public readonly bool NeverRaid = false;
@@ -174,8 +184,8 @@ public class RaceTypeData
     /// <summary>
     /// Chances out of 1000 per check that one prisoner of this race escapes or dies.
     /// </summary>
-    public readonly int ChanceOutOf1000OfPOWEscape = 0;
-    public readonly int ChanceOutOf1000OfPOWDying = 0;
+    public readonly int ChanceOutOf1000OfPOWEscape = 50;
+    public readonly int ChanceOutOf1000OfPOWDying = 20;
     #endregion
 
     /// <summary>
@@ -262,44 +272,79 @@ public class RaceTypeData
                 MusicType = MusicType.Acutians;
                 TerraformingKit = NodeBuildingType.TerraformingKit_Acutian;
                 SpyProbeType = ShipType.SpyProbe_Acutian;
+                ScaredOfFederationBuilding = NodeBuildingType.AcutianWarFactory;
+                // The Andor deals for "the other robotic race" require the Acutians alive.
+                IsRobotic = true;
                 break;
             case RaceType.Andor:
                 MusicType = MusicType.Andors;
                 TerraformingKit = NodeBuildingType.TerraformingKit_Andor;
                 SpyProbeType = ShipType.SpyProbe_Andor;
+                ScaredOfFederationBuilding = NodeBuildingType.AndorAssemblyLine;
+                IsRobotic = true;
+                // The utopian robots neither bombard nor invade, so a planet cannot surrender to
+                // them; everyone warms to their decency.
+                WillNotCapturePlanets = true;
+                DoesTruceInsteadOfSurrender = true;
+                IsHonorable = true;
                 break;
             case RaceType.Boarine:
                 MusicType = MusicType.Boarines;
                 TerraformingKit = NodeBuildingType.TerraformingKit_Boarine;
                 SpyProbeType = ShipType.SpyProbe_Boarine;
+                ScaredOfFederationBuilding = NodeBuildingType.BoarineFoundry;
                 break;
             case RaceType.Burlust:
                 MusicType = MusicType.Burlusts;
                 TerraformingKit = NodeBuildingType.TerraformingKit_Burlust;
                 SpyProbeType = ShipType.SpyProbe_Burlust;
+                ScaredOfFederationBuilding = NodeBuildingType.BurlustWarIncubator;
+                // The warlords are the barbarians that other races truce with.
+                IsWarlikeRace = true;
+                SuppressesBarbarianBehavior = true;
                 break;
             case RaceType.Evuck:
                 MusicType = MusicType.Evucks;
                 TerraformingKit = NodeBuildingType.TerraformingKit_Evuck;
                 SpyProbeType = ShipType.SpyProbe_Evuck;
+                ScaredOfFederationBuilding = NodeBuildingType.EvuckCrystalCity;
                 break;
             case RaceType.Peltian:
                 MusicType = MusicType.Peltians;
                 TerraformingKit = NodeBuildingType.TerraformingKit_Peltian;
                 SpyProbeType = ShipType.SpyProbe_Peltian;
+                ScaredOfFederationBuilding = NodeBuildingType.PeltianSuperBreeder;
+                // Peltians take the Andors' side, and invade with pods.
+                LikesAndor = true;
+                UsesPodsAsDirectAttack = true;
                 break;
             case RaceType.Skylaxian:
                 MusicType = MusicType.Skylaxians;
                 TerraformingKit = NodeBuildingType.TerraformingKit_Skylaxian;
                 SpyProbeType = ShipType.SpyProbe_Skylaxian;
+                ScaredOfFederationBuilding = NodeBuildingType.SkylaxianArmory;
+                // Everyone warms to their decency, as to the Andors'.
+                IsHonorable = true;
                 break;
             case RaceType.Thoraxian:
                 MusicType = MusicType.Thoraxians;
                 TerraformingKit = NodeBuildingType.TerraformingKit_Thoraxian;
                 SpyProbeType = ShipType.SpyProbe_Thoraxian;
+                ScaredOfFederationBuilding = NodeBuildingType.ThoraxianDeepTunnels;
+                // Thoraxians scour the population of the planets they take.
+                WillAttackCriticallyWeakPlanets = true;
+                NeverAllowsSurrender = true;
                 break;
             default:
                 throw new Exception( "RaceTypeData.ctor: no switch case defined for '" + this.Type.ToString() + "'!" );
+        }
+
+        // Each Federation member makes joining it dearer, and granting a race spacefaring angers
+        // the others.
+        for ( int i = 0; i < (int)RaceType.Length; i++ )
+        {
+            InfluenceAdjustmentsToJoiningFedBasedOnOtherRacesInFed[i] = 10;
+            AngerAtGrantingSpacefaringToOtherRacesByRace[i] = -10f;
         }
 
         // The player (None) needs its names too: player-owned nodes use its possessive.
