@@ -118,6 +118,13 @@ public class RaceTypeData
     public readonly float MinimumDeathRate = 10f;
     public readonly float MaximumDeathRate = 50f;
     public readonly bool IsRobotic = false;
+    /// <summary>
+    /// How well the race lives on each planet type, read by GetRawCompatibility; 1 is plainly
+    /// compatible. The living worlds, where the plant and wildlife events happen, suit a race
+    /// best. The hot worlds that the Solar Shield is built for and the cold ones that the Soletta
+    /// Array is built for suit only the robotic races as well as the rest.
+    /// </summary>
+    public readonly ZenmevelEnumIndexedArray_PlanetType<float> Compatibility = new ZenmevelEnumIndexedArray_PlanetType<float>( PlanetType.Length );
     public readonly bool IsImmuneToDiseases = false;
     public readonly float ManufacturingSpeed = 1f;
     public readonly float MiningSpeed = 1f;
@@ -339,6 +346,26 @@ public class RaceTypeData
                 throw new Exception( "RaceTypeData.ctor: no switch case defined for '" + this.Type.ToString() + "'!" );
         }
 
+        for ( PlanetType planet = PlanetType.Terrestrial; planet < PlanetType.Length; planet++ )
+        {
+            switch ( planet )
+            {
+                case PlanetType.Terrestrial:
+                case PlanetType.OverIndustrialized:
+                case PlanetType.RingWorld:
+                    Compatibility[planet] = 1.3f;
+                    break;
+                case PlanetType.HeliosalDesert:
+                case PlanetType.Molten:
+                case PlanetType.IceDwarf:
+                case PlanetType.DenseTurbulent:
+                    Compatibility[planet] = IsRobotic ? 1f : 0.6f;
+                    break;
+                default:
+                    Compatibility[planet] = 1f;
+                    break;
+            }
+        }
         // Each Federation member makes joining it dearer, and granting a race spacefaring angers
         // the others.
         for ( int i = 0; i < (int)RaceType.Length; i++ )
@@ -387,11 +414,11 @@ public class RaceTypeData
     }
 
     /// <summary>
-    /// How well the race lives on the given planet type; 1 is fully compatible.
+    /// How well the race lives on the given planet type; 1 is plainly compatible.
     /// </summary>
     public float GetRawCompatibility( PlanetType Planet )
     {
-        return 1f;
+        return this.Compatibility[Planet];
     }
 
     /// <summary>
