@@ -57,7 +57,7 @@ public class GameModeTypeData
                         NotificationTypeData.Hook_GameLostViaChosenRaceDestroyed_BetrayalMode();
                         return true;
                     }
-                    if ( !world.GetDoesAnyRaceMeet( ( state ) => state != chosen && state.TypeData.Type != RaceType.None && state.GetIsStillAlive( false ) ) )
+                    if ( !world.GetDoesAnyRaceMeet( ( state ) => state != chosen && state.GetIsStillAlive( false ) ) )
                     {
                         EndCampaign( true, NotificationTypeData.Hook_GameWon_BetrayalMode() );
                         return true;
@@ -68,7 +68,7 @@ public class GameModeTypeData
                 {
                     // No race outside the Obscura's is left: game over. The Obscura's race has no
                     // planet left: won.
-                    if ( !world.GetDoesAnyRaceMeet( ( state ) => state.TypeData.Type != RaceType.None && !state.IsObscuraInvadedRace && state.GetIsStillAlive( false ) ) )
+                    if ( !world.GetDoesAnyRaceMeet( ( state ) => !state.IsObscuraInvadedRace && state.GetIsStillAlive( false ) ) )
                     {
                         EndCampaign( false, null );
                         NotificationTypeData.Hook_GameLostViaObscuraTookAllPlanets_InvasionMode();

@@ -196,8 +196,8 @@ public class RaceTypeData
     #endregion
 
     /// <summary>
-    /// The race's state in the current game, kept in World.Races. A race without one gets a new
-    /// state, added to World.Races, on first use.
+    /// The race's state in the current game, kept in World.Races; the player's (None) is kept in
+    /// World.PlayerState instead. A race without one gets a new state there on first use.
     /// </summary>
     public RaceState State
     {
@@ -207,7 +207,10 @@ public class RaceTypeData
             if ( state == null )
             {
                 state = RaceState.Create( this );
-                World.Instance.Races.Add( state );
+                if ( this.Type == RaceType.None )
+                    World.Instance.PlayerState = state;
+                else
+                    World.Instance.Races.Add( state );
             }
             return state;
         }
@@ -218,6 +221,8 @@ public class RaceTypeData
     /// </summary>
     public RaceState GetStateButDoNotCreate()
     {
+        if ( this.Type == RaceType.None )
+            return World.Instance.PlayerState;
         List<RaceState> races = World.Instance.Races;
         for ( int i = 0; i < races.Count; i++ )
         {

@@ -55,9 +55,6 @@ public class TechnologyWindow : AbstractZenmevelWindow
             // The header and data loops both index this list, so their columns stay aligned.
             World.Instance.DoForRacesMeeting(null, delegate (RaceState race)
             {
-                // The player's state (RaceType.None) stands among the races once it is used, but
-                // the player has its own column, and None no icon.
-                if (race.TypeData.Type == RaceType.None) return;
                 this.raceList.Add(race.TypeData);
             });
             this.raceList.Sort(delegate (RaceTypeData Left, RaceTypeData Right)

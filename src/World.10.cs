@@ -37,6 +37,7 @@ public partial class World
         this.PotentialPirateSpawnPoints.Clear();
         this.RacesPlayerHasMadeOfficialContactWith.Clear();
         this.Races.Clear();
+        this.PlayerState = null;
         this.SecondsUntilNextBlackMarketSpawn = -1;
         this.PirateBases.Clear();
         this.EventSlotCooldowns.Clear();

@@ -87,9 +87,11 @@ public partial class World {
         // slot is always present and the reader never needs a presence flag for it.
         OutputBuffer.AddItem((int)(DifficultyCombat == null ? CombatDifficultyType.LowerNormal : (DifficultyCombat.Difficulty)));
         OutputBuffer.AddItem((int)(DifficultyStrategic == null ? StrategicDifficultyType.Normal : (DifficultyStrategic.Difficulty)));
-        OutputBuffer.AddItem(Races.Count);
+        // The player's state is written after the races and read back apart from them.
+        OutputBuffer.AddItem(Races.Count + 1);
         for (int i = 0; i < Races.Count; i++)
             Races[i].SerializeTo(OutputBuffer, IsForSendingOverNetwork);
+        RaceType.None.GetData().State.SerializeTo(OutputBuffer, IsForSendingOverNetwork);
         OutputBuffer.AddItem(AllAliensEver.Count);
         for (int i = 0; i < AllAliensEver.Count; i++)
             AllAliensEver[i].SerializeTo(OutputBuffer, IsForSendingOverNetwork);

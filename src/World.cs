@@ -57,6 +57,10 @@ public partial class World
     #endregion Multiplayer
     #region Races
     public readonly List<RaceState> Races = new List<RaceState>();
+    /// <summary>
+    /// The player's own state (RaceType.None), kept apart from the races in Races.
+    /// </summary>
+    public RaceState PlayerState;
 
     /// <summary>
     /// A value of -1 means no black market spawn countdown is currently running.

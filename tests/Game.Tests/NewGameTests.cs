@@ -247,7 +247,7 @@ public static class NewGame
     /// </summary>
     public static RaceState RaceFreeToShiftAttitudes( RaceState Except )
     {
-        return World.Instance.Races.First( r => r != Except && r.Type != RaceType.None && r.Type != World.Instance.PlayerRace &&
+        return World.Instance.Races.First( r => r != Except && r.Type != World.Instance.PlayerRace &&
             r.GetIsStillAlive( true ) && !r.IsObscuraInvadedRace &&
             !World.Instance.AllPlanets.Any( n => n.Owner.State == r && n.CurrentEvent != null && n.CurrentEvent.Type.GetData().PreventAttitudeChanges ) );
     }

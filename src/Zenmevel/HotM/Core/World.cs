@@ -194,7 +194,13 @@ using Ionic.Zip;
 
             int count = InputBuffer.ReadInt32();
             for ( int i = 0; i < count; i++ )
-                this.Races.Add( RaceState.DeserializeFrom( InputBuffer, IsFromTheNetwork, worldSerializationVersion ) );
+            {
+                RaceState race = RaceState.DeserializeFrom( InputBuffer, IsFromTheNetwork, worldSerializationVersion );
+                if ( race.TypeData.Type == RaceType.None )
+                    this.PlayerState = race;
+                else
+                    this.Races.Add( race );
+            }
             
             //old saves will have ship blueprints
             if (worldSerializationVersion < WorldSerializationVersion._103_Removed_CachedSolarEvents)
@@ -602,6 +608,7 @@ using Ionic.Zip;
                 this.Races[i].RecalculateHullAndShieldMultipliers( false );
                 this.Races[i].RecalculatePreCyclePerCycleStuff(  );
             }
+            RaceType.None.GetData().State.RecalculateHullAndShieldMultipliers( false );
             Instance.UpdateAllCurrentlyUnderAttackValues();
         }
         private void PerformPostWorldDeserializationRepair( WorldSerializationVersion LoadedWorldSerializationVersion )
