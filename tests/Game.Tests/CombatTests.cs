@@ -284,7 +284,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
     }
 
     /// <summary>Picks the ships in the first rows of the practice window and presses its OK.</summary>
-    private static CombatEncounter StartPractice( params (ShipType Type, int Count)[] Rows )
+    internal static CombatEncounter StartPractice( params (ShipType Type, int Count)[] Rows )
     {
         CombatPracticeWindow.Instance.Show();
         GameSession.RunFrames( 2 );

@@ -383,7 +383,7 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
     /// Makes the race spacefaring, as delivering it the technology does, and docks the home fleet at
     /// its homeworld.
     /// </summary>
-    private static MetaMapNode SpacefaringAndDockedAt( RaceType Race )
+    internal static MetaMapNode SpacefaringAndDockedAt( RaceType Race )
     {
         MetaMapNode homeworld = Homeworld( Race );
         if ( !homeworld.Owner.State.IsSpacefaring )
@@ -399,7 +399,7 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
         return Node;
     }
 
-    private static MetaMapNode Homeworld( RaceType Race )
+    internal static MetaMapNode Homeworld( RaceType Race )
     {
         return World.Instance.AllPlanets.Single( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner.Type == Race );
     }

@@ -1,0 +1,133 @@
+using CombatSideType = CombatSide.CombatSideType;
+using Xunit;
+
+/// <summary>
+/// The rules that the races' own values drive, in a quick-start game: their deaths, the squadrons
+/// their flagships send at the player, how well they live on each planet type, and the lists of
+/// races, which hold the races and not the player.
+/// </summary>
+public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
+{
+    [Fact]
+    public void ADeathRateThinsAPopulationEachMonth()
+    {
+        InARunningGame();
+        MetaMapNode planet = World.Instance.AllPlanets.First( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner.Type != World.Instance.PlayerRace );
+        RaceType guests = World.Instance.Races.First( r => r.TypeData != planet.Owner && r.CurrentState != RaceStatus.InternalWar ).TypeData.Type;
+        // Public order at 0 kills nobody, and guests as many as their hosts have no children (they
+        // do below a tenth of the population): only their death rate changes their number.
+        planet.SetRCIValue( RCIBarType.PublicOrder, 0, false );
+        int count = planet.GetTotalPopulation( true );
+        planet.AddMinorityPopulation( guests, MinorityPopulationType.Expatriate, count );
+        Assert.True( planet.CalculateMinimumDeathRate( guests, false ) > 0 );
+
+        NewGame.RunMonths( 1 );
+        Assert.True( planet.MinorityPopulation[guests][MinorityPopulationType.Expatriate] < count );
+    }
+
+    [Fact]
+    public void AFlagshipSendsItsFirstSquadronsAtThePlayerAndKeepsTheRestOnGuard()
+    {
+        InARunningGame();
+        CombatEncounter combat = CombatTests.StartPractice( ( ShipType.PirateFlagshipRaven, 1 ) );
+        CombatSide enemies = combat.Sides.Find( side => side.SideType != CombatSideType.Player );
+        Ship flagship = enemies.Flocks[0].GetLeadShip();
+        // Squadrons launched mid-fight, as an arriving armada's flagships launch theirs.
+        List<FlockBehaviorType> behaviors = new List<FlockBehaviorType>();
+        for ( int i = 0; i < 4; i++ )
+        {
+            Squadron squadron = Squadron.Create( ShipType.Interceptor, PilotType.None, enemies.Race );
+            squadron.CurrentCount = squadron.GetMaximumShipsInSquadron();
+            flagship.AddSquadron( squadron );
+            squadron.Side = enemies;
+            flagship.DeploySquadron( squadron, false );
+            behaviors.Add( enemies.Flocks[enemies.Flocks.Count - 1].Behavior );
+        }
+        Assert.Equal( new[] { FlockBehaviorType.Attacker, FlockBehaviorType.Attacker, FlockBehaviorType.Attacker, FlockBehaviorType.PerimeterGuard }, behaviors );
+        NewGame.QuitToMainMenu();
+    }
+
+    [Fact]
+    public void RacesStartWithTechsAndABlastShieldTheyKnowStrengthensTheirShipsShields()
+    {
+        InARunningGame();
+        Assert.All( World.Instance.Races, race => Assert.True( race.GetNumberOfResearchedTechs() >= 2, race.TypeData.Name ) );
+        CombatEncounter combat = CombatTests.StartPractice( ( ShipType.PirateFlagshipRaven, 1 ) );
+        CombatSide enemies = combat.Sides.Find( side => side.SideType != CombatSideType.Player );
+        Ship flagship = enemies.Flocks[0].GetLeadShip();
+        enemies.Race.GetData().State.UnlockTech( TechType.RegionalBlastShield );
+        Assert.Equal( 2 * flagship.Design.GetMaxShieldStrength( enemies, flagship.PilotType ), flagship.GetMaxShieldStrength() );
+        NewGame.QuitToMainMenu();
+    }
+
+    [Fact]
+    public void CompatibilityDiffersByPlanetTypeAndTheSolarShieldSuitsOnlyARaceTheHeatHarms()
+    {
+        InARunningGame();
+        // Planet types fall at random on the map: two homeworlds are given the types compared.
+        MetaMapNode boarines = PoliticsTests.Homeworld( RaceType.Boarine );
+        MetaMapNode acutians = PoliticsTests.Homeworld( RaceType.Acutian );
+        PlanetTypeData boarineType = boarines.PlanetTypeData, acutianType = acutians.PlanetTypeData;
+        NodeBuildingTypeData shield = NodeBuildingType.SolarShield.GetData();
+        try
+        {
+            boarines.PlanetTypeData = PlanetType.Terrestrial.GetData();
+            float living = boarines.Owner.State.GetCompatibilityFor( boarines );
+            boarines.PlanetTypeData = PlanetType.Molten.GetData();
+            float molten = boarines.Owner.State.GetCompatibilityFor( boarines );
+            Assert.True( molten < living, molten + " on a molten world, " + living + " on a terrestrial one" );
+            Assert.True( shield.GetIsValidFor( boarines, false, true, false ) );
+            // Built, the shield makes the world more livable; sabotaged, it costs its full influence.
+            boarines.Buildings[NodeBuildingType.SolarShield] = 1;
+            Assert.Equal( molten + 0.2f, boarines.Owner.State.GetCompatibilityFor( boarines ), 3 );
+            Assert.Equal( shield.InfluenceLostWhenSabotaged, shield.GetInfluenceLostWhenSabotaged( boarines ) );
+
+            // The robotic Acutians live on a molten world as on any other: no shield for them, and
+            // one they hold only takes from their compatibility and is worth little to sabotage.
+            acutians.PlanetTypeData = PlanetType.Molten.GetData();
+            float acutianMolten = acutians.Owner.State.GetCompatibilityFor( acutians );
+            Assert.Equal( AbilityUseResultType.BuildingNotValid_SolarShield, shield.GetReasonIsNotValidFor( acutians, false, true, false ) );
+            acutians.Buildings[NodeBuildingType.SolarShield] = 1;
+            Assert.Equal( acutianMolten - 0.1f, acutians.Owner.State.GetCompatibilityFor( acutians ), 3 );
+            Assert.Equal( -5, shield.GetInfluenceLostWhenSabotaged( acutians ) );
+        }
+        finally
+        {
+            boarines.PlanetTypeData = boarineType;
+            acutians.PlanetTypeData = acutianType;
+            boarines.Buildings[NodeBuildingType.SolarShield] = 0;
+            acutians.Buildings[NodeBuildingType.SolarShield] = 0;
+        }
+    }
+
+    [Fact]
+    public void TheGraphsAndThePoliticsWindowListTheRacesAndNotThePlayer()
+    {
+        InARunningGame();
+        List<string> races = World.Instance.Races.Select( r => r.TypeData.Name ).ToList();
+        Assert.DoesNotContain( RaceType.None.GetData().Name, races );
+        FleetGraphWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.Equal( races, FleetGraphWindow.Instance.Graph.Series.Select( s => s.Name ) );
+        FleetGraphWindow.Instance.Close();
+        PopulationGraphWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.Equal( races, PopulationGraphWindow.Instance.Graph.Series.Select( s => s.Name ) );
+        PopulationGraphWindow.Instance.Close();
+
+        // Docked at the Skylaxians, their attitudes towards each other race.
+        PoliticsTests.SpacefaringAndDockedAt( RaceType.Skylaxian );
+        PoliticsWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        List<TextLine> attitudes = GameSession.Field<ZenmevelButtonTextlineSet>( PoliticsWindow.Instance, "AttitudesTextlines" ).GetItems();
+        Assert.Equal( World.Instance.Races.Where( r => r.TypeData.Type != RaceType.Skylaxian ), attitudes.Skip( 1 ).Select( line => line.Tag ) );
+        PoliticsWindow.Instance.Close();
+    }
+
+    /// <summary>A quick-start game on the solar map, started unless one runs with no fight going on.</summary>
+    private static void InARunningGame()
+    {
+        if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.CurrentCombat != null )
+            NewGame.StartQuickGameToTheSolarMap();
+    }
+}
