@@ -112,7 +112,7 @@ public class TradeRoute
 
         RaceTypeData raceThatBuys = this.OriginPlanet.Owner;
         RaceTypeData raceThatSells = this.DestinationPlanet.Owner;
-        RaceState boostedRace = World.Instance.Races[ (int)RaceType.Acutian ];
+        RaceState boostedRace = RaceType.Acutian.GetData().State;
         // The tech is checked on the Acutian race, so it applies whenever either side of the route
         // is Acutian. Example: 600 tripled becomes RoundToInt(750) = 750, and 200 becomes 250.
         if ( boostedRace.ResearchedTechs[ TechType.Exp2_Acutian_FavorableTradeDeal ] )

@@ -125,6 +125,28 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     /// <summary>A quick-start game on the solar map, started unless one runs with no fight going on.</summary>
+    /// <summary>
+    /// Once the Acutians know their favourable trade deal, a month of their trade route brings their
+    /// planet a quarter more of its partner's resource (250 for 200), the partner the plain 200.
+    /// </summary>
+    [Fact]
+    public void TheAcutiansTradeDealBringsTheirSideOfARouteAQuarterMore()
+    {
+        InARunningGame();
+        MetaMapNode acutian = PoliticsTests.Homeworld( RaceType.Acutian );
+        MetaMapNode partner = World.Instance.AllPlanets.First( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner != acutian.Owner &&
+            !n.Owner.State.GetIsAttacking( acutian.Owner.State ) && !acutian.Owner.State.GetIsAttacking( n.Owner.State ) );
+        acutian.ResourceGenerationPerMonth[PlanetRawResourceType.Cesium] = 1000;
+        partner.ResourceGenerationPerMonth[PlanetRawResourceType.Uranium] = 1000;
+        acutian.Owner.State.ResearchedTechs[TechType.Exp2_Acutian_FavorableTradeDeal] = true;
+        int acutianUranium = acutian.GetStoredResourceAmount( PlanetRawResourceType.Uranium );
+        int partnerCesium = partner.GetStoredResourceAmount( PlanetRawResourceType.Cesium );
+
+        Assert.False( TradeRoute.Create( acutian, PlanetRawResourceType.Cesium, partner, PlanetRawResourceType.Uranium ).DoTradeRouteMonthLogic( 0 ) );
+        Assert.Equal( acutianUranium + 250, acutian.GetStoredResourceAmount( PlanetRawResourceType.Uranium ) );
+        Assert.Equal( partnerCesium + 200, partner.GetStoredResourceAmount( PlanetRawResourceType.Cesium ) );
+    }
+
     private static void InARunningGame()
     {
         if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.CurrentCombat != null )
