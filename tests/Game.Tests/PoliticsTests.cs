@@ -215,8 +215,9 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
         founding.RelatedFirstRace = partner.Type;
         List<AbilityUseResultType> reasons = founding.CheckForInvalidatingReasons( ContractCategory.None );
         Assert.Contains( AbilityUseResultType.CV_RaceAttitudeTowardOtherTooLowForFederationCreation, reasons );
-        founder.ShiftAttitude( partner.Type, AttitudeFactorType.CommercePartner, 150f );
-        partner.ShiftAttitude( founder.Type, AttitudeFactorType.CommercePartner, 150f );
+        // Raised past 100 from wherever the races' likes and dislikes started them.
+        founder.ShiftAttitude( partner.Type, AttitudeFactorType.CommercePartner, 150f + Math.Abs( founder.GetAttitude( partner.Type ) ) );
+        partner.ShiftAttitude( founder.Type, AttitudeFactorType.CommercePartner, 150f + Math.Abs( partner.GetAttitude( founder.Type ) ) );
         if ( founder.Influence < founding.GetInfluenceRequired( RaceType.None ) )
         {
             Assert.Contains( AbilityUseResultType.CV_InsufficientInfluence_General, founding.CheckForInvalidatingReasons( ContractCategory.None ) );
