@@ -39,7 +39,8 @@ public class ServerStandInTests : IDisposable
     public void FindInternetGamesListsTheAdvertisedGamesAndTheNameFilterNarrowsThem()
     {
         GameSession.StartToMainMenu();
-        // Nothing in the menus opens the window yet: it is shown as its callers show a window.
+        // The multiplayer window's button for it refuses in trial mode: the test begins behind that
+        // check and shows the window as the button does.
         FindInternetGames.Instance.ShouldBeDrawnNextGUIFrame = true;
         Assert.True( GameSession.RunUntil( () => ListedGames().Count > 0, 5 ) );
         Assert.Equal( new[] { "Loopback frontier", "Full house", "Older version outpost" }, ListedGames() );
