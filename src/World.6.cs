@@ -382,7 +382,7 @@ public partial class World
             {
                 if ( UnlockedTechs[type] ) //we want ones the player does NOT have
                     continue;
-                if ( Instance.Races[2].ResearchedTechs[type] == false )
+                if ( RaceType.Andor.GetData().State.ResearchedTechs[type] == false )
                     continue;
                 TechTypeData data = type.GetData();
                 if ( data.ManufacturingSpeedAddition > 0 )
