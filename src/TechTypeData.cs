@@ -163,55 +163,116 @@ public class TechTypeData
             case TechType.None:
                 proceed = false;
                 break;
+            // These techs give their building, or act through a rule of their own.
             case TechType.SolettaArray:
-            case TechType.AntiGravSuit:
             case TechType.AutomatedPersonalVehicles:
-            case TechType.BeamRifles:
-            case TechType.BombShelter:
             case TechType.DrugRehabilitationProgram:
             case TechType.EcologicalEngineering:
-            case TechType.Firebombs:
-            case TechType.GeneSplicing:
-            case TechType.GravitonGun:
-            case TechType.GravityManipulation:
-            case TechType.GroundShockBombs:
-            case TechType.HardenedHullArmor:
-            case TechType.HighAltitudeAreaExplosives:
-            case TechType.IndustrialAutomation:
-            case TechType.IndustrialTractorBeams:
-            case TechType.LabgrownMeat:
-            case TechType.MatterTransmission:
-            case TechType.MoreCompactLivingQuarters:
-            case TechType.NanoRepairBots:
-            case TechType.NonLinearMathematics:
-            case TechType.NuclearFusion:
             case TechType.PassificationGas:
-            case TechType.PersonalJetPacks:
-            case TechType.PhotonMechanics:
             case TechType.PlanetCoreCooling:
-            case TechType.PlanetaryIonCannon:
             case TechType.PressureDoors:
-            case TechType.QuantumPower:
             case TechType.SaferNuclearPowerGeneration:
             case TechType.SolarShield:
-            case TechType.SpaceElevator:
             case TechType.SpaceJunkCleaning:
-            case TechType.SuperSplicing:
-            case TechType.UndergroundTunnels:
             case TechType.VirtualReality:
-            case TechType.WarzoneGroundWeaponry:
-            case TechType.WeldingDrones:
                 ResearchCategory = TechResearchCategory.Normal;
                 CanBeDirectlyResearched = true;
                 break;
-            // Combat reads the first two specials' values directly as turns of missile jamming, and
-            // a ship's shields read the Regional Blast Shield's, unchecked, for their bonus.
-            case TechType.AntiMeteorSystem:
-            case TechType.AnticipatoryCombat:
-            case TechType.RegionalBlastShield:
+            // Their buildings (meat vats, compact housing) grow the population.
+            case TechType.LabgrownMeat:
+            case TechType.MoreCompactLivingQuarters:
                 ResearchCategory = TechResearchCategory.Normal;
                 CanBeDirectlyResearched = true;
-                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 0, 0, Expansion.None );
+                PriorityGroup = TechnologyPriorityType.PopulationGrowth;
+                break;
+            case TechType.GeneSplicing:
+            case TechType.SuperSplicing:
+                ResearchCategory = TechResearchCategory.Normal;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.PopulationGrowth;
+                BirthRateMultiplier = 1.2f;
+                if ( this.Type == TechType.SuperSplicing )
+                    AllPrerequisites.Add( TechType.GeneSplicing );
+                break;
+            case TechType.IndustrialAutomation:
+            case TechType.IndustrialTractorBeams:
+            case TechType.SpaceElevator:
+                ResearchCategory = TechResearchCategory.Normal;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.Manufacturing;
+                ManufacturingSpeedAddition = 0.2f;
+                break;
+            // Their buildings defend a planet against invaders, ships in orbit or bombs.
+            case TechType.BombShelter:
+            case TechType.PlanetaryIonCannon:
+            case TechType.UndergroundTunnels:
+                ResearchCategory = TechResearchCategory.Normal;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.GroundMilitaryAndOrbitalBombardment;
+                break;
+            case TechType.AntiGravSuit:
+            case TechType.PersonalJetPacks:
+            case TechType.WarzoneGroundWeaponry:
+                ResearchCategory = TechResearchCategory.Normal;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.GroundMilitaryAndOrbitalBombardment;
+                GroundCombatAddition = 0.5f;
+                break;
+            // The bombardment addition counts as the power of half a full armada in orbit.
+            case TechType.Firebombs:
+            case TechType.GroundShockBombs:
+            case TechType.HighAltitudeAreaExplosives:
+                ResearchCategory = TechResearchCategory.BombingUpgrades;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.GroundMilitaryAndOrbitalBombardment;
+                OrbitalBombardmentAddition = 50;
+                break;
+            // The space combat techs: each special's value is read by its rule in combat (the
+            // missile jamming and the shields read it unchecked), and its autoresolve boost counts
+            // in fights resolved off screen. The first two values are turns of missile jamming at
+            // a fight's start.
+            case TechType.AntiMeteorSystem:
+            case TechType.AnticipatoryCombat:
+                ResearchCategory = TechResearchCategory.SpaceCombat;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.SpaceMilitaryPower;
+                SpaceCombatAddition = 0.2f;
+                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 5, 0.1f, Expansion.None );
+                break;
+            // The share of its maximum hull that an undamaged ship repairs each turn.
+            case TechType.NanoRepairBots:
+            case TechType.WeldingDrones:
+                ResearchCategory = TechResearchCategory.SpaceCombat;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.SpaceMilitaryPower;
+                SpaceCombatAddition = 0.2f;
+                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 0.02f, 0.1f, Expansion.None );
+                break;
+            // Lasers put half as much again of what passes the shields onto the hull.
+            case TechType.PhotonMechanics:
+                ResearchCategory = TechResearchCategory.SpaceCombat;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.SpaceMilitaryPower;
+                SpaceCombatAddition = 0.2f;
+                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 0.5f, 0.1f, Expansion.None );
+                break;
+            // The share the tech adds to a ship's speed, turning, shield recharge, gravity damage,
+            // gravity or laser range, shot speed or shields, or takes from the hull damage of
+            // ballistic and flak shots.
+            case TechType.BeamRifles:
+            case TechType.GravitonGun:
+            case TechType.GravityManipulation:
+            case TechType.HardenedHullArmor:
+            case TechType.MatterTransmission:
+            case TechType.NonLinearMathematics:
+            case TechType.NuclearFusion:
+            case TechType.QuantumPower:
+            case TechType.RegionalBlastShield:
+                ResearchCategory = TechResearchCategory.SpaceCombat;
+                CanBeDirectlyResearched = true;
+                PriorityGroup = TechnologyPriorityType.SpaceMilitaryPower;
+                SpaceCombatAddition = 0.2f;
+                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 0.2f, 0.1f, Expansion.None );
                 break;
             // The race specials of the second expansion go to their race on their own; their sort
             // group is that race's group, which is how World maps them back to the race.
@@ -231,6 +292,10 @@ public class TechTypeData
                 OnlyForRace = RaceType.Andor;
                 RacesWillNotChooseToResearchOnTheirOwn = true;
                 expansion = Expansion.LostTechnologies;
+                // Redundant safety acts through a rule of its own; the other two speed the
+                // manufacturing of the Andors and of their allies.
+                if ( this.Type != TechType.Exp2_Andor_RedundantSafety )
+                    ManufacturingSpeedAddition = 0.2f;
                 break;
             case TechType.Exp2_Skylaxian_Conviction:
                 ResearchCategory = TechResearchCategory.RaceSpecials;

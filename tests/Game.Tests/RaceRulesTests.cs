@@ -56,7 +56,8 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
         CombatSide enemies = combat.Sides.Find( side => side.SideType != CombatSideType.Player );
         Ship flagship = enemies.Flocks[0].GetLeadShip();
         enemies.Race.GetData().State.UnlockTech( TechType.RegionalBlastShield );
-        Assert.Equal( 2 * flagship.Design.GetMaxShieldStrength( enemies, flagship.PilotType ), flagship.GetMaxShieldStrength() );
+        int shields = flagship.Design.GetMaxShieldStrength( enemies, flagship.PilotType );
+        Assert.Equal( shields + UnityEngine.Mathf.RoundToInt( shields * 1.2f ), flagship.GetMaxShieldStrength() );
         NewGame.QuitToMainMenu();
     }
 
