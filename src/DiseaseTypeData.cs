@@ -52,17 +52,45 @@ public class DiseaseTypeData
                 proceed = false;
                 break;
             case DiseaseType.MaggotPox:
+                IncreasesDeathRate = true;
+                PreventedBy = TechType.Vaccine_MaggotPox;
+                break;
             case DiseaseType.Teethworms:
+                ReducesManufacturingRate = true;
+                PreventedBy = TechType.Vaccine_Teethworms;
+                break;
             case DiseaseType.BlackBubbles:
+                IncreasesDeathRate = true;
+                ReducesEquilibriumPopulation = true;
+                PreventedBy = TechType.Vaccine_BlackBubbles;
+                break;
             case DiseaseType.Redrash:
+                ReducesGroundCombatEffectiveness = true;
+                PreventedBy = TechType.Vaccine_Redrash;
+                break;
             case DiseaseType.PlumpingTubers:
+                ReducesEquilibriumPopulation = true;
+                PreventedBy = TechType.Vaccine_PlumpingTubers;
+                break;
             case DiseaseType.i42:
+                ReducesBirthRate = true;
+                PreventedBy = TechType.Vaccine_i42;
+                break;
             case DiseaseType.LxA:
+                ReducesManufacturingRate = true;
+                ReducesGroundCombatEffectiveness = true;
+                PreventedBy = TechType.Vaccine_LxA;
+                break;
             case DiseaseType.Adai4870:
+                IncreasesDeathRate = true;
+                ReducesBirthRate = true;
+                PreventedBy = TechType.Vaccine_Adai4870;
                 break;
             case DiseaseType.TheFuzz:
                 // The fuzzy pacifism disease; it also triples the race's cowardice.
                 CausesPacifism = true;
+                ReducesGroundCombatEffectiveness = true;
+                PreventedBy = TechType.Vaccine_TheFuzz;
                 break;
             default:
                 throw new Exception("DiseaseTypeData.ctor: no switch case defined for '" + this.Type.ToString() + "'!");

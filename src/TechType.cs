@@ -58,6 +58,15 @@ public enum TechType
     Exp2_Hydral_Moxie,
     Exp2_Hydral_ResourceDiversion,
     Exp2_Skylaxian_Conviction,
+    Vaccine_MaggotPox,
+    Vaccine_Teethworms,
+    Vaccine_BlackBubbles,
+    Vaccine_Redrash,
+    Vaccine_PlumpingTubers,
+    Vaccine_i42,
+    Vaccine_LxA,
+    Vaccine_Adai4870,
+    Vaccine_TheFuzz,
     /// <summary>
     /// Length must stay last among the techs; it sizes every array indexed by tech.
     /// </summary>

@@ -251,6 +251,21 @@ public class TechTypeData
                 RacesWillNotChooseToResearchOnTheirOwn = true;
                 expansion = Expansion.LostTechnologies;
                 break;
+            // Each disease's vaccine, its PreventedBy: a race gains it from an outbreak's vaccine
+            // event, the player's vaccine deals or another race, never by research of its own.
+            case TechType.Vaccine_MaggotPox:
+            case TechType.Vaccine_Teethworms:
+            case TechType.Vaccine_BlackBubbles:
+            case TechType.Vaccine_Redrash:
+            case TechType.Vaccine_PlumpingTubers:
+            case TechType.Vaccine_i42:
+            case TechType.Vaccine_LxA:
+            case TechType.Vaccine_Adai4870:
+            case TechType.Vaccine_TheFuzz:
+                ResearchCategory = TechResearchCategory.Normal;
+                SortGroup = DisplayOnlySortGroup.Vaccines;
+                RacesWillNotChooseToResearchOnTheirOwn = true;
+                break;
             default:
                 // An unnamed value below Length is an unused slot.
                 if ( Enum.IsDefined( typeof( TechType ), this.Type ) )
