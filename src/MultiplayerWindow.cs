@@ -19,9 +19,35 @@ public class MultiplayerWindow : AbstractZenmevelWindow {
         ToolbarText = Language.Current.GetValue("MainMen_btnMultiPlayer");
         const int MainButtonWidth = 300;
         const int MainButtonHeight = 60;
-        AddJoinButton(MainButtonWidth, MainButtonHeight, "MainMen_btnMultiPlayerServerDirectConnect", DirectConnectWindow.Instance);
-        AddJoinButton(MainButtonWidth, MainButtonHeight, "MainMen_btnMultiPlayerServerOnLAN", FindLANGameWindow.Instance);
-        AddJoinButton(MainButtonWidth, MainButtonHeight, "MultiplayerMenuFindInternet", FindInternetGames.Instance);
+        AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("MainMen_btnMultiPlayerServerDirectConnect"), BitmapFontType.ZektonWhiteBold,
+            (bool WasRightClick) => {
+                // Trial mode blocks both multiplayer paths with a popup, and this window stays
+                // open.
+                if (Game.Instance.IsTrialModeEffective) {
+                    Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
+                    return;
+                }
+                ShouldBeDrawnNextGUIFrame = false;
+                DirectConnectWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+            });
+        AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("MainMen_btnMultiPlayerServerOnLAN"), BitmapFontType.ZektonWhiteBold,
+            (bool WasRightClick) => {
+                if (Game.Instance.IsTrialModeEffective) {
+                    Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
+                    return;
+                }
+                ShouldBeDrawnNextGUIFrame = false;
+                FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+            });
+        AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("MultiplayerMenuFindInternet"), BitmapFontType.ZektonWhiteBold,
+            (bool WasRightClick) => {
+                if (Game.Instance.IsTrialModeEffective) {
+                    Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
+                    return;
+                }
+                ShouldBeDrawnNextGUIFrame = false;
+                FindInternetGames.Instance.ShouldBeDrawnNextGUIFrame = true;
+            });
 
         // Cancel always returns to the main menu, not to whichever window opened this one.
         AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("Cancel"), BitmapFontType.ZektonWhiteBold,
@@ -32,19 +58,6 @@ public class MultiplayerWindow : AbstractZenmevelWindow {
 
 
         SetFromControls();
-    }
-    /// <summary>
-    /// A button that opens Next in place of this window; trial mode refuses it and this window
-    /// stays open.
-    /// </summary>
-    private void AddJoinButton(int Width, int Height, string LanguageId, AbstractZenmevelWindow Next) {
-        AddButton(Width, Height, Language.Current.GetValue(LanguageId), BitmapFontType.ZektonWhiteBold,
-            (bool WasRightClick) => {
-                if (RefusedInTrialMode())
-                    return;
-                ShouldBeDrawnNextGUIFrame = false;
-                Next.ShouldBeDrawnNextGUIFrame = true;
-            });
     }
     /// <summary>
     /// Trial mode blocks every multiplayer path with a popup; true when it has.
