@@ -123,12 +123,14 @@ public class EscapeMenu : AbstractZenmevelWindow
             //Multiplayer controls, for the host only
             MenuDisplayControls[ (int)EscapeMenuDisplay.OuterMenu ].Add( btnManagePlayers = AddButton( buttonWidth, buttonHeight, Language.Current.GetValue( "ManagePlayers" ), delegate ( bool firstTime )
             {
+                if ( MultiplayerWindow.RefusedInTrialMode() )
+                    return;
                 this.ShouldBeDrawnNextGUIFrame = false;
                 ManagePlayersMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
             } ) );
             MenuDisplayControls[ (int)EscapeMenuDisplay.OuterMenu ].Add( btnToggleMultiplayer = AddButton( buttonWidth, buttonHeight, Language.Current.GetValue( "btnToggleMultiplayer_Off" ), delegate ( bool firstTime )
             {
-                if ( MultiplayerWindow.RefusedInTrialMode() )
+                if ( !World.Instance.IsMultiplayer && MultiplayerWindow.RefusedInTrialMode() )
                     return;
                 World.Instance.IsMultiplayer = !World.Instance.IsMultiplayer;
                 World.Instance.CheckForStartOrStopServerListening();

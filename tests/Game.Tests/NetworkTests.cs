@@ -194,25 +194,33 @@ public class NetworkTests
 
     /// <summary>
     /// The escape menu of a hosted game (made multiplayer behind the trial check that the new game
-    /// window keeps) opens the players' window; its listening switch is refused in trial mode.
+    /// window keeps): trial mode refuses its Players button and its switch when it would start
+    /// listening, but lets the switch stop it.
     /// </summary>
     [Fact]
-    public void EscapeMenuOfAHostedGameOpensManagePlayers()
+    public void EscapeMenuOfAHostedGameRefusesPlayersAndListeningInTrialMode()
     {
         StartHostedGame();
         try
         {
             EscapeMenu.Instance.Show();
             GameSession.RunFrames( 2 );
-            GameSession.Click( GameSession.Field<ZenmevelButton>( EscapeMenu.Instance, "btnToggleMultiplayer" ) );
-            GameSession.RunFrames( 1 );
+            GameSession.ClickButton( EscapeMenu.Instance, "ManagePlayers" );
             Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Header" ), Popup.Instance.ToolbarText );
+            Assert.False( GameSession.IsDrawn( ManagePlayersMenu.Instance ) );
             Popup.Instance.HandleOKClick( false );
             GameSession.RunFrames( 1 );
-            Assert.True( World.Instance.IsMultiplayer );
-            GameSession.ClickButton( EscapeMenu.Instance, "ManagePlayers" );
-            Assert.True( GameSession.IsDrawn( ManagePlayersMenu.Instance ) );
-            GameSession.ClickButton( ManagePlayersMenu.Instance, "Cancel" );
+            ZenmevelButton toggle = GameSession.Field<ZenmevelButton>( EscapeMenu.Instance, "btnToggleMultiplayer" );
+            GameSession.Click( toggle );
+            GameSession.RunFrames( 1 );
+            Assert.False( Popup.Instance.ShouldBeDrawnNextGUIFrame );
+            Assert.False( World.Instance.IsMultiplayer );
+            Assert.False( NetworkServerWrapper.Instance.IsServerRunning );
+            GameSession.Click( toggle );
+            GameSession.RunFrames( 1 );
+            Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Header" ), Popup.Instance.ToolbarText );
+            Assert.False( World.Instance.IsMultiplayer );
+            Popup.Instance.HandleOKClick( false );
         }
         finally
         {
