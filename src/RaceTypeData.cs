@@ -120,9 +120,9 @@ public class RaceTypeData
     public readonly bool IsRobotic = false;
     /// <summary>
     /// How well the race lives on each planet type, read by GetRawCompatibility; 1 is plainly
-    /// compatible. The living worlds, where the plant and wildlife events happen, suit a race
-    /// best. The hot worlds that the Solar Shield is built for and the cold ones that the Soletta
-    /// Array is built for suit only the robotic races as well as the rest.
+    /// compatible. The same for every race: the living worlds, where the plant and wildlife events
+    /// happen, suit a race best (1.3); the hot worlds that the Solar Shield is built for and the
+    /// cold ones that the Soletta Array is built for suit it worst (0.6).
     /// </summary>
     public readonly ZenmevelEnumIndexedArray_PlanetType<float> Compatibility = new ZenmevelEnumIndexedArray_PlanetType<float>( PlanetType.Length );
     public readonly bool IsImmuneToDiseases = false;
@@ -295,7 +295,8 @@ public class RaceTypeData
                 ScaredOfFederationBuilding = NodeBuildingType.AndorAssemblyLine;
                 IsRobotic = true;
                 // The utopian robots neither bombard nor invade, so a planet cannot surrender to
-                // them; everyone warms to their decency.
+                // them. Honorable, they lower their attitude by 2 towards any race that starts an
+                // attack, may join the war on it, and spare a planet's population when they attack.
                 WillNotCapturePlanets = true;
                 DoesTruceInsteadOfSurrender = true;
                 IsHonorable = true;
@@ -335,7 +336,9 @@ public class RaceTypeData
                 TerraformingKit = NodeBuildingType.TerraformingKit_Skylaxian;
                 SpyProbeType = ShipType.SpyProbe_Skylaxian;
                 ScaredOfFederationBuilding = NodeBuildingType.SkylaxianArmory;
-                // Everyone warms to their decency, as to the Andors'.
+                // Honorable, as the Andors: they lower their attitude by 2 towards any race that
+                // starts an attack, may join the war on it, and spare a planet's population when
+                // they attack.
                 IsHonorable = true;
                 break;
             case RaceType.Thoraxian:
@@ -364,15 +367,16 @@ public class RaceTypeData
                 case PlanetType.Molten:
                 case PlanetType.IceDwarf:
                 case PlanetType.DenseTurbulent:
-                    Compatibility[planet] = IsRobotic ? 1f : 0.6f;
+                    Compatibility[planet] = 0.6f;
                     break;
                 default:
                     Compatibility[planet] = 1f;
                     break;
             }
         }
-        // Each Federation member makes joining it dearer, and granting a race spacefaring angers
-        // the others.
+        // Each Federation member makes joining it dearer. Granting a race spacefaring shifts the
+        // player's influence with each other spacefaring race by 10: ShiftInfluence drops the sign
+        // of -10f, and DisseminationOfSpacefaringTech is no negative factor, so the influence rises.
         for ( int i = 0; i < (int)RaceType.Length; i++ )
         {
             InfluenceAdjustmentsToJoiningFedBasedOnOtherRacesInFed[i] = 10;

@@ -61,13 +61,12 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     [Fact]
-    public void CompatibilityDiffersByPlanetTypeAndTheSolarShieldSuitsOnlyARaceTheHeatHarms()
+    public void CompatibilityDiffersByPlanetTypeAndTheSolarShieldMakesAHotWorldMoreLivable()
     {
         InARunningGame();
-        // Planet types fall at random on the map: two homeworlds are given the types compared.
+        // Planet types fall at random on the map: a homeworld is given the types compared.
         MetaMapNode boarines = PoliticsTests.Homeworld( RaceType.Boarine );
-        MetaMapNode acutians = PoliticsTests.Homeworld( RaceType.Acutian );
-        PlanetTypeData boarineType = boarines.PlanetTypeData, acutianType = acutians.PlanetTypeData;
+        PlanetTypeData boarineType = boarines.PlanetTypeData;
         NodeBuildingTypeData shield = NodeBuildingType.SolarShield.GetData();
         try
         {
@@ -81,22 +80,11 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
             boarines.Buildings[NodeBuildingType.SolarShield] = 1;
             Assert.Equal( molten + 0.2f, boarines.Owner.State.GetCompatibilityFor( boarines ), 3 );
             Assert.Equal( shield.InfluenceLostWhenSabotaged, shield.GetInfluenceLostWhenSabotaged( boarines ) );
-
-            // The robotic Acutians live on a molten world as on any other: no shield for them, and
-            // one they hold only takes from their compatibility and is worth little to sabotage.
-            acutians.PlanetTypeData = PlanetType.Molten.GetData();
-            float acutianMolten = acutians.Owner.State.GetCompatibilityFor( acutians );
-            Assert.Equal( AbilityUseResultType.BuildingNotValid_SolarShield, shield.GetReasonIsNotValidFor( acutians, false, true, false ) );
-            acutians.Buildings[NodeBuildingType.SolarShield] = 1;
-            Assert.Equal( acutianMolten - 0.1f, acutians.Owner.State.GetCompatibilityFor( acutians ), 3 );
-            Assert.Equal( -5, shield.GetInfluenceLostWhenSabotaged( acutians ) );
         }
         finally
         {
             boarines.PlanetTypeData = boarineType;
-            acutians.PlanetTypeData = acutianType;
             boarines.Buildings[NodeBuildingType.SolarShield] = 0;
-            acutians.Buildings[NodeBuildingType.SolarShield] = 0;
         }
     }
 
