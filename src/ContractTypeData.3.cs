@@ -1051,7 +1051,7 @@ public partial class ContractTypeData
                 break;
             case ContractType.Skylaxian_PrioritizeTheEnvironment:
                 {
-                    // This is Unknown when no stopper exists. Any other value is added as the reason
+                    // This is None when no stopper exists. Any other value is added as the reason
                     // itself.
                     AbilityUseResultType reason = Node.GetHasTrendStopper();
                     if (reason != AbilityUseResultType.None)

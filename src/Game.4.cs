@@ -587,8 +587,10 @@ public partial class Game {
             Game.Instance.ForceClose();
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
+        systemButtonX = 90;
+        systemButtonY = Game.Instance.ActualHeight - 218;
         // The multiplayer button opens the row, one step left of settings.
-        this.Helper_AddNonSystemButton(R, 26, Game.Instance.ActualHeight - 218, 42, 20, 44, 30, Game.imgMultiplayer, ColorMath.White, delegate(ZenmevelMouseInput input) {
+        this.Helper_AddNonSystemButton(R, systemButtonX - 64, systemButtonY, 42, 20, 44, 30, Game.imgMultiplayer, ColorMath.White, delegate(ZenmevelMouseInput input) {
             Game.Instance.ButtonImageToDrawTwice = Game.imgMultiplayer;
             ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.Current.GetValue("MainMen_btnMultiPlayer"), TooltipLinePriorityType.Normal);
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -596,8 +598,6 @@ public partial class Game {
             MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
-        systemButtonX = 90;
-        systemButtonY = Game.Instance.ActualHeight - 218;
         this.Helper_AddNonSystemButton(R, systemButtonX, systemButtonY, 42, 20, 44, 30, Game.imgSettings, ColorMath.White, delegate(ZenmevelMouseInput input) {
             Game.Instance.ButtonImageToDrawTwice = Game.imgSettings;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)

@@ -96,7 +96,7 @@ public class GameModeTypeData
                     for ( int i = 0; i < world.Races.Count; i++ )
                     {
                         RaceState state = world.Races[i];
-                        if ( state.TypeData.Type == RaceType.None || !state.GetIsStillAlive( false ) )
+                        if ( !state.GetIsStillAlive( false ) )
                             continue;
                         if ( state.GetTechnologyKnownCount_ForTechRace_EXP2() >= state.GetTechnologyNeededCount_ForTechRace_EXP2() )
                         {

@@ -112,7 +112,6 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
         PoliticsWindow.Instance.Close();
     }
 
-    /// <summary>A quick-start game on the solar map, started unless one runs with no fight going on.</summary>
     /// <summary>
     /// Once the Acutians know their favourable trade deal, a month of their trade route brings their
     /// planet a quarter more of its partner's resource (250 for 200), the partner the plain 200.
@@ -135,6 +134,7 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
         Assert.Equal( partnerCesium + 200, partner.GetStoredResourceAmount( PlanetRawResourceType.Cesium ) );
     }
 
+    /// <summary>A quick-start game on the solar map, started unless one runs with no fight going on.</summary>
     private static void InARunningGame()
     {
         if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.CurrentCombat != null )
