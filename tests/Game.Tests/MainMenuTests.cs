@@ -95,6 +95,7 @@ public class MainMenuTests
     [Theory]
     [InlineData( "MainMen_btnMultiPlayerServerDirectConnect" )]
     [InlineData( "MainMen_btnMultiPlayerServerOnLAN" )]
+    [InlineData( "MultiplayerMenuFindInternet" )]
     public void MultiplayerMenuRefusesInTrialMode( string ButtonKey )
     {
         GameSession.StartToMainMenu();
@@ -105,6 +106,7 @@ public class MainMenuTests
         Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Explanation" ), PopupContent() );
         Assert.False( GameSession.IsDrawn( DirectConnectWindow.Instance ) );
         Assert.False( GameSession.IsDrawn( FindLANGameWindow.Instance ) );
+        Assert.False( GameSession.IsDrawn( FindInternetGames.Instance ) );
         Popup.Instance.Close( false );
         GameSession.ClickButton( MultiplayerWindow.Instance, "Cancel" );
         Assert.True( GameSession.IsDrawn( MainMenu.Instance ) );

@@ -160,36 +160,13 @@ public class NetworkTests
         }
     }
 
-    /// <summary>
-    /// The main menu's multiplayer button opens the multiplayer window, whose three ways to join
-    /// trial mode refuses, each leaving the window open.
-    /// </summary>
     [Fact]
-    public void MainMenuOpensTheMultiplayerWindowWhoseWaysToJoinTrialModeRefuses()
+    public void TheMainMenusMultiplayerButtonOpensTheMultiplayerWindow()
     {
         GameSession.StartToMainMenu();
         MainMenuTests.ClickMainMenuZone( 68, -198 );
-        try
-        {
-            foreach ( string way in new[] { "MainMen_btnMultiPlayerServerDirectConnect", "MainMen_btnMultiPlayerServerOnLAN", "MultiplayerMenuFindInternet" } )
-            {
-                GameSession.ClickButton( MultiplayerWindow.Instance, way );
-                Assert.True( Popup.Instance.ShouldBeDrawnNextGUIFrame );
-                Assert.Equal( Language.Current.GetValue( "NoMultiplayerInTrialMode_Header" ), Popup.Instance.ToolbarText );
-                Popup.Instance.HandleOKClick( false );
-                GameSession.RunFrames( 1 );
-            }
-            Assert.True( GameSession.IsDrawn( MultiplayerWindow.Instance ) );
-            Assert.False( GameSession.IsDrawn( DirectConnectWindow.Instance ) );
-            Assert.False( GameSession.IsDrawn( FindLANGameWindow.Instance ) );
-            Assert.False( GameSession.IsDrawn( FindInternetGames.Instance ) );
-            Assert.False( NetworkClientWrapper.Instance.IsClientRunning );
-        }
-        finally
-        {
-            MultiplayerWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
-            MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-        }
+        Assert.True( GameSession.IsDrawn( MultiplayerWindow.Instance ) );
+        GameSession.ClickButton( MultiplayerWindow.Instance, "Cancel" );
     }
 
     /// <summary>

@@ -265,11 +265,20 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                 break;
             }
             case "CurrentTechRace":
+            {
                 // The HUD offers it in the tech race mode only: what its button calls.
                 CurrentTechRaceWindow_EXP2.Instance.Show();
                 GameSession.RunFrames( 2 );
+                // A row for the player and for each race still alive, fewest techs to go first.
+                List<string> rows = GameSession.Field<List<TextLine>>( GameSession.Field<ZenmevelFlowButtons>( CurrentTechRaceWindow_EXP2.Instance, "list" ), "items" ).ConvertAll( row => row.DrawnText );
+                Assert.Equal( 1 + World.Instance.Races.Count( race => race.GetIsStillAlive( true ) ), rows.Count );
+                List<int> toGo = rows.ConvertAll( row => int.Parse( System.Text.RegularExpressions.Regex.Match( row, @"(\d+) to go" ).Groups[1].Value ) );
+                Assert.Equal( toGo.OrderBy( count => count ), toGo );
+                RaceState player = RaceType.None.GetData().State;
+                Assert.Contains( "[#ffffff]You[#ffffff]: " + player.GetTechnologyKnownCount_ForTechRace_EXP2() + " of " + player.GetTechnologyNeededCount_ForTechRace_EXP2() + " techs known", rows.Select( row => row.Split( ',' )[0] ) );
                 GameSession.ClickButton( CurrentTechRaceWindow_EXP2.Instance, "Close" );
                 break;
+            }
             case "EscapeMenuAndSettings":
                 // The menu offers the notification history once notifications are in play.
                 GameMechanicType.NotificationsSidebar.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
