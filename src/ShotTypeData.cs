@@ -19,6 +19,12 @@ public class ShotTypeData
     /// </summary>
     public readonly IGameImage SingleImage_Friend;
     public readonly IGameImage SingleImage_Enemy;
+    /// <summary>
+    /// Two shots meet within the sum of their radii. The shots that intercept or destroy other
+    /// shots have about half the distance they and the shots they meet close in one step at 60
+    /// frames a second (interceptor missiles fly 35 a step, the shot-destroying shots up to 45, the
+    /// fastest shots they meet 62), so the two cannot pass each other between two steps.
+    /// </summary>
     public readonly int CollisionRadius = 0;
     public readonly bool IsHoming = false;
     /// <summary>
@@ -74,16 +80,16 @@ public class ShotTypeData
             case ShotType.GravityLanceWeak: UsesInstaFireAnimation = true; break;
             case ShotType.GravityLanceStrong: UsesInstaFireAnimation = true; break;
             case ShotType.DoubleLaser: UsesInstaFireAnimation = true; break;
-            case ShotType.InterceptorMissile: IsHoming = true; MaxAngularVelocityRadiansPerSecond = 3f; break;
+            case ShotType.InterceptorMissile: IsHoming = true; MaxAngularVelocityRadiansPerSecond = 3f; CollisionRadius = 48; break;
             case ShotType.Disruptor: break;
             case ShotType.Energy: break;
-            case ShotType.Concussive: break;
+            case ShotType.Concussive: CollisionRadius = 40; break;
             case ShotType.ConcussiveHoming: IsHoming = true; MaxAngularVelocityRadiansPerSecond = 3f; break;
             case ShotType.Laser: UsesInstaFireAnimation = true; break;
             case ShotType.Healing: break;
             case ShotType.OrbitalBomb: break;
             case ShotType.Ion: break;
-            case ShotType.Piercing: break;
+            case ShotType.Piercing: CollisionRadius = 40; break;
             case ShotType.CaptureBeam: UsesInstaFireAnimation = true; break;
             case ShotType.BulletDouble: break;
             case ShotType.BountyHunterShot: break;
