@@ -255,6 +255,12 @@ public class DebrisTypeData
                 throw new Exception( "DebrisTypeData.ctor: no switch case defined for '" + this.Type.ToString() + "'!" );
         }
 
+        // Junk and ice drift through the battle and are spawned anew at its edge (junk up to its
+        // cap, ice back to its level), so they are cleared once past the despawn radius. A
+        // location's asteroids are never spawned again and stay; escape pods expire after three
+        // turns.
+        RemovedIfOutsidePlayArea = IsSpaceJunk || IsIceChunk;
+
         if ( imageSize > 0 )
         {
             if ( IsEscapePod )
