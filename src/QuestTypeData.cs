@@ -52,12 +52,18 @@ public class QuestTypeData
     #endregion
 
     #region Outcomes
-    public readonly int CreditToGainOnWin = 0;
-    public readonly int FederationPointsToGainWithClientRace = 0;
-    public readonly int InfluenceToGainWithClientRaceOnWin = 0;
-    public readonly InfluenceFactorType InfluenceTypeToGainWithClientRaceOnWin = InfluenceFactorType.None;
-    public readonly int InfluenceToLoseWithClientRaceOnLoss = 0;
-    public readonly InfluenceFactorType InfluenceTypeToLoseWithClientRaceOnLoss = InfluenceFactorType.None;
+    /// <summary>
+    /// A quest is the client race's call for help: a win pays as much credit as fighting off an
+    /// AFA or assassin fleet (2300 to 3095), the client's thanks (the 10 the bioterrorist quest
+    /// pays of its own) and Federation points (five months' worth); refusing, ignoring or failing
+    /// it costs half that thanks.
+    /// </summary>
+    public readonly int CreditToGainOnWin = 2500;
+    public readonly int FederationPointsToGainWithClientRace = 5;
+    public readonly int InfluenceToGainWithClientRaceOnWin = 10;
+    public readonly InfluenceFactorType InfluenceTypeToGainWithClientRaceOnWin = InfluenceFactorType.AnsweredOurCallForHelp;
+    public readonly int InfluenceToLoseWithClientRaceOnLoss = 5;
+    public readonly InfluenceFactorType InfluenceTypeToLoseWithClientRaceOnLoss = InfluenceFactorType.RefusedOurCallForHelp;
     /// <summary>
     /// Indexed by (int)RCIBarType; each nonzero entry shifts that bar on all the client's planets
     /// when the quest fails.
@@ -112,6 +118,12 @@ public class QuestTypeData
     }
 
     private static readonly QuestType[] TransferRCIQuests = new QuestType[] { QuestType.TransferRCI_Economic, QuestType.TransferRCI_Medical, QuestType.TransferRCI_Environmental, QuestType.TransferRCI_PublicOrder };
+    /// <summary>
+    /// What each of the client's planets loses on the bar the goods were for when the Obscura keep
+    /// them: the 20 that distributing boosters, aid, technicians or entertainment adds to every
+    /// planet's bar.
+    /// </summary>
+    private const int RCILostWhenTheObscuraKeepTheGoods = -20;
     private static readonly QuestType[] StealQuests = new QuestType[] { QuestType.StealCureFromObscuraHideout, QuestType.StealGreatWealthFromObscuraHideout, QuestType.StealMedicalMarvelFromObscuraHideout, QuestType.StealEnvironmentalPurifierFromObscuraHideout, QuestType.StealEuphoriaSerumFromObscuraHideout };
 
     public QuestTypeData( QuestType Type )
@@ -132,11 +144,20 @@ public class QuestTypeData
                 break;
             case QuestType.FreighterDistressCall:
             case QuestType.ExamineHydralTechToGainNewTech:
-            case QuestType.ScientistDefection:
-            case QuestType.BioTerroristPlottingEscapeAndAttack:
             case QuestType.DeliverTerraformingSpecs:
             case QuestType.JointBombingRun:
             case QuestType.JointGroundInvasion:
+                break;
+            case QuestType.ScientistDefection:
+                // The scientist defects from the client race, which loses its techs: no thanks,
+                // and no grudge when the player leaves the scientist be.
+                FederationPointsToGainWithClientRace = 0;
+                InfluenceToGainWithClientRaceOnWin = 0;
+                InfluenceToLoseWithClientRaceOnLoss = 0;
+                break;
+            case QuestType.BioTerroristPlottingEscapeAndAttack:
+                // Its win pays the client's thanks of its own.
+                InfluenceToGainWithClientRaceOnWin = 0;
                 break;
             case QuestType.SpacefaringThroughDestruction:
                 ClientRaceMustBeNonSpacefaringEntireTime = true;
@@ -151,12 +172,18 @@ public class QuestTypeData
                 // The cure is stored against the diseases on the client's planets.
                 RequiresRaceWithDisease = true;
                 RelatedQuestTypesForTimeBetweenTakenAgainTimings = StealQuests;
+                RCIChangeOnAllRacePlanetsIfFailed[(int)RCIBarType.Medical] = RCILostWhenTheObscuraKeepTheGoods;
                 break;
             case QuestType.StealGreatWealthFromObscuraHideout:
             case QuestType.StealMedicalMarvelFromObscuraHideout:
             case QuestType.StealEnvironmentalPurifierFromObscuraHideout:
             case QuestType.StealEuphoriaSerumFromObscuraHideout:
                 RelatedQuestTypesForTimeBetweenTakenAgainTimings = StealQuests;
+                // The bar the stolen goods would raise.
+                RCIBarType bar = this.Type == QuestType.StealGreatWealthFromObscuraHideout ? RCIBarType.Economic :
+                    this.Type == QuestType.StealMedicalMarvelFromObscuraHideout ? RCIBarType.Medical :
+                    this.Type == QuestType.StealEnvironmentalPurifierFromObscuraHideout ? RCIBarType.Environmental : RCIBarType.PublicOrder;
+                RCIChangeOnAllRacePlanetsIfFailed[(int)bar] = RCILostWhenTheObscuraKeepTheGoods;
                 break;
             default:
                 throw new Exception( "QuestTypeData.ctor: no switch case defined for '" + this.Type.ToString() + "'!" );
