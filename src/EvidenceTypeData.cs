@@ -53,6 +53,11 @@ public class EvidenceTypeData
             case EvidenceType.MinorGossip:
                 BlackmailType = EvidenceBlackmailType.AnyWarlord;
                 JudgeType = EvidenceJudgeType.AnyWarlord;
+                // The graver and rarer the secret, the more it is worth. At the odds the Burlusts
+                // sell gossip (for 500 credit), a piece is worth about 165 on average, near the
+                // leverage a bribe of that price brings a warlord (2000 credit for 600).
+                BlackmailValue = this.Type == EvidenceType.WidespreadConspiracy ? 500 : this.Type == EvidenceType.EvidenceOfBetrayal ? 300 :
+                    this.Type == EvidenceType.MurderCoverup ? 200 : this.Type == EvidenceType.MateBetrayal ? 100 : 50;
                 break;
             default:
                 throw new Exception("EvidenceTypeData.ctor: no switch case defined for '" + this.Type.ToString() + "'!");
