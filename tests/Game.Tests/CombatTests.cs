@@ -256,10 +256,13 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart )
         {
             GameSession.StartToMainMenu();
+            // One world in every run: how long the practice fights last depends on it.
+            GameSession.SeedRandom( 1 );
             NewGameQuickStart.Instance.StartGame();
         }
+        // Frames the popup guard holds are not counted.
         int quietFrames = 0;
-        for ( int i = 0; i < 6000 && quietFrames < 30; i++ )
+        for ( int i = 0; i < 6000 && quietFrames < 30; i += GameSession.PopupGuardHolds() ? 0 : 1 )
         {
             bool busy = true;
             if ( World.Instance.QueuedNarrativePages.Count > 0 )
@@ -313,16 +316,20 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         GameSession.RunFrames( 1 );
     }
 
-    /// <summary>Runs frames, giving the flagship its orders each turn, until Done says so.</summary>
+    /// <summary>
+    /// Runs frames, giving the flagship its orders each turn, until Done says so. Frames the popup
+    /// guard holds are not counted.
+    /// </summary>
     private static void FightUntil( Func<bool> Done )
     {
-        for ( int i = 0; i < 6000; i++ )
+        for ( int i = 0; i < 6000; )
         {
             if ( Done() )
                 return;
             if ( Popup.Instance.ShouldBeDrawnNextGUIFrame )
                 Popup.Instance.HandleOKClick( false );
             GiveOrders( World.Instance.CurrentCombat, false );
+            i += GameSession.PopupGuardHolds() ? 0 : 1;
             Program.RunFrame( GameSession.Logic );
         }
         Assert.Fail( "the fight did not get there" );

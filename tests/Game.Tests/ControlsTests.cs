@@ -27,11 +27,11 @@ public class ControlsTests
         NewGameQuickStart.Instance.StartGame();
         Assert.NotNull( World.Instance.CurrentCombat );
         // The rightmost of the withdraw, pause and ship-list buttons, found once the story pages
-        // are read and the HUD takes the mouse again.
+        // are read and the HUD takes the mouse again (the frames the popup guard holds not counted).
         int x = 585 + 68 + 68 + 42;
         int y = Game.Instance.ActualHeight - 63 + 20;
         ZenmevelRawGUIActiveScreenZone zone = null;
-        for ( int i = 0; i < 3000 && zone == null; i++ )
+        for ( int i = 0; i < 3000 && zone == null; i += GameSession.PopupGuardHolds() ? 0 : 1 )
         {
             NewGame.DismissWindows();
             GameSession.RunFrames( 1 );

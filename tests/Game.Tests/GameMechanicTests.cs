@@ -15,7 +15,9 @@ public class GameMechanicTests : IDisposable
     public void FlagshipPowerUnlockedInTheFirstBattleShowsItsPage()
     {
         GameSession.StartToMainMenu();
-        // Below Misery the first battle hands over power management at its twelfth turn.
+        // Below Misery the first battle hands over power management at its twelfth turn; a world
+        // whose first battle lasts past it.
+        GameSession.SeedRandom( 1 );
         Game.Instance.GameSettings.LastCombatDifficulty_MainGame = CombatDifficultyType.LowerNormal;
         MainMenu.Instance.DoStartNewWorldPopup( false );
         NewGameQuickStart.Instance.StartGame();

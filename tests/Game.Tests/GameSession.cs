@@ -43,8 +43,10 @@ public static class GameSession
         return Array.IndexOf( Program.DrawnWindows(), window.GetType().Name ) >= 0;
     }
 
+    /// <summary>Clicks the button where it was drawn, asserting first that its window is drawn.</summary>
     public static void Click( ZenmevelButton button )
     {
+        Assert.True( button?.LastDrawnInWindow != null && IsDrawn( button.LastDrawnInWindow ), "the button's window is not drawn; drawn: " + string.Join( ", ", Program.DrawnWindows() ) );
         Rect r = button.lastAdjustedScreenBounds;
         Program.Click( Logic, new Vector2( r.x + r.width / 2, r.y + r.height / 2 ) );
     }
@@ -106,6 +108,7 @@ public static class GameSession
             ZenmevelGUIManager.Instance.HideAllWindows( true );
             MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
             SettleOnMainMenu();
+            ClearGuards();
             return;
         }
         string folder = Path.Combine( Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString( "N" ) );
@@ -117,6 +120,41 @@ public static class GameSession
             Program.AcceptFirstProfileName( Logic );
         }
         SettleOnMainMenu();
+        ClearGuards();
+    }
+
+    /// <summary>
+    /// Lets the guards the game times by the clock lapse, so that none the last test left stands:
+    /// the half second after a popup closed (no screen zones, no simulation), and the 200 ms after a
+    /// window opened (Cancel ignored) or a Cancel (the escape menu not shown).
+    /// </summary>
+    private static void ClearGuards()
+    {
+        typeof( ZenmevelGUIManager ).GetField( "lastTimeShouldBlockInteractionWithGame", BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( ZenmevelGUIManager.Instance, DateTime.Now.AddSeconds( -1 ) );
+        Game.Instance.LastTimeWindowOpened = DateTime.Now.AddSeconds( -1 );
+        EscapeMenu.Instance.LastTimeAWindowCanceled = DateTime.Now.AddSeconds( -1 );
+    }
+
+    /// <summary>
+    /// Whether the half second (by the clock) after a popup closed holds, in which the game holds
+    /// its simulation: a frame budget does not count the frames run then, as many more of them fit
+    /// in half a second on a fast machine than on a slow one.
+    /// </summary>
+    public static bool PopupGuardHolds()
+    {
+        bool popupOpen = Popup.Instance.ShouldBeDrawnNextGUIFrame || ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame || TriConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame;
+        return !popupOpen && ZenmevelGUIManager.Instance.GetShouldBlockInteractionWithGame();
+    }
+
+    /// <summary>
+    /// Seeds the game's random generators, which it seeds from the clock, so that the world started
+    /// next and its battles begin the same in every run: for a test whose check needs a particular
+    /// world. (Ship.anglePickingRandom, the one static generator besides, is seeded anew for each draw.)
+    /// </summary>
+    public static void SeedRandom( int Seed )
+    {
+        Configuration.PermanentRandom = new MersenneTwister( Seed );
+        Configuration.FrivolousRandom = new MersenneTwister( Seed ^ 0x5bd1e995 );
     }
 
     /// <summary>

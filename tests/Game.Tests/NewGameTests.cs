@@ -164,6 +164,8 @@ public static class NewGame
     public static void StartQuickGameToTheSolarMap()
     {
         GameSession.StartToMainMenu();
+        // One world and first battle in every run: the tests on its solar map look for what it holds.
+        GameSession.SeedRandom( 1 );
         MainMenu.Instance.DoStartNewWorldPopup( false );
         NewGameQuickStart.Instance.StartGame();
         PlayFirstBattle();
@@ -172,11 +174,12 @@ public static class NewGame
     /// <summary>
     /// Plays the running battle as a player in a hurry: reads past story pages and popups, speeds
     /// the combat up, fires at will every turn, and leaves once it is decided. Stops at once, with
-    /// what that frame showed left open, when Until is given and holds after a frame.
+    /// what that frame showed left open, when Until is given and holds after a frame. Frames the
+    /// popup guard holds are not counted.
     /// </summary>
     public static void PlayFirstBattle( Func<bool> Until = null )
     {
-        for ( int i = 0; i < 5000 && World.Instance.CurrentCombat != null; i++ )
+        for ( int i = 0; i < 5000 && World.Instance.CurrentCombat != null; i += GameSession.PopupGuardHolds() ? 0 : 1 )
         {
             GameSession.RunFrames( 1 );
             if ( Until != null && Until() )
@@ -197,19 +200,21 @@ public static class NewGame
 
     /// <summary>
     /// Runs frames until Months more whole months have begun, dismissing popups (they hold the
-    /// simulation) and unpausing; an observer's world is fast forwarded. Returns the frames run.
+    /// simulation) and unpausing; an observer's world is fast forwarded. Returns the frames run,
+    /// not counting those the popup guard holds.
     /// </summary>
     public static int RunMonths( int Months )
     {
         int target = (int)World.Instance.SolarMonths + Months;
         int frames = 0;
-        for ( ; frames < Months * 1500 && World.Instance.SolarMonths < target; frames++ )
+        while ( frames < Months * 1500 && World.Instance.SolarMonths < target )
         {
             DismissWindows();
             if ( World.Instance.SimulationSpeedSetByPlayer == 0 && !Game.Instance.GetHasQueuedAbilityUses() )
                 Game.Instance.DoPauseButtonLogic();
             if ( World.Instance.ObserverMode && World.Instance.SimulationSpeedSetByPlayer != 80f && !Game.Instance.GetHasQueuedAbilityUses() )
                 Game.Instance.DoSuperFastForwardButtonLogic_SolarMap( true );
+            frames += GameSession.PopupGuardHolds() ? 0 : 1;
             GameSession.RunFrames( 1 );
         }
         return frames;

@@ -53,7 +53,8 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
         // Each day (a twentieth of a month) pays a wage of 5 to 10 credits and raises the economy.
         float days = dispatch.DispatchMonthsElapsed * 20f;
         Assert.True( days >= 10, days + " days" );
-        Assert.Equal( dispatch.DispatchCreditGained, World.Instance.Credit - credit, 1 );
+        // The credit, near 100000, is kept to 1/128: each wage added to it is rounded by up to 1/256.
+        Assert.Equal( dispatch.DispatchCreditGained, World.Instance.Credit - credit, 0.05f );
         Assert.InRange( dispatch.DispatchCreditGained, 5f * days - 0.1f, 10f * days + 0.1f );
         Assert.True( dispatch.DispatchRCIGained > 0 );
 
