@@ -161,7 +161,7 @@ public static class GameSession
     /// Runs frames until the main menu has stood for half a second with nothing loading: images are
     /// loaded as they are first drawn, and the loading window shows while any is pending.
     /// </summary>
-    private static void SettleOnMainMenu()
+    public static void SettleOnMainMenu()
     {
         for ( int quiet = 0, i = 0; quiet < 30 && i < 1200; i++ )
         {

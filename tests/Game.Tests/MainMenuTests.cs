@@ -87,6 +87,8 @@ public class MainMenuTests
                 GameSession.ClickButton( NewGameAdvancedStart.Instance, "Cancel" );
                 break;
         }
+        // Once what the window drew has loaded.
+        GameSession.SettleOnMainMenu();
         // The message log comes and goes with its messages.
         Assert.Equal( new[] { "MainMenu" }, Array.FindAll( Program.DrawnWindows(), w => w != "MessagesWindow" ) );
         Assert.Equal( errorsBefore, GameSession.ErrorFiles() );
