@@ -290,11 +290,12 @@ public class SaveLoadTests : IDisposable
 
     /// <summary>
     /// Pauses the solar map, as the pause button does, once the fast forward that follows a
-    /// contract has run out (it runs on through a pause); a loaded world starts paused.
+    /// contract has run out (it runs on through a pause); a loaded world starts paused. Frames the
+    /// popup guard holds are not counted.
     /// </summary>
     private static void Pause()
     {
-        for ( int i = 0; i < 3000 && !World.Instance.IsSimulationPaused; i++ )
+        for ( int i = 0; i < 3000 && !World.Instance.IsSimulationPaused; i += GameSession.PopupGuardHolds() ? 0 : 1 )
         {
             NewGame.DismissWindows();
             if ( World.Instance.SimulationSpeedSetByPlayer != 0 && !Game.Instance.GetHasQueuedAbilityUses() )
