@@ -111,6 +111,8 @@ public class MainMenuTests
         Assert.False( GameSession.IsDrawn( FindInternetGames.Instance ) );
         Popup.Instance.Close( false );
         GameSession.ClickButton( MultiplayerWindow.Instance, "Cancel" );
+        // Once what the window drew has loaded.
+        GameSession.SettleOnMainMenu();
         Assert.True( GameSession.IsDrawn( MainMenu.Instance ) );
     }
 
