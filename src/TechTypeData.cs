@@ -229,36 +229,17 @@ public class TechTypeData
                 break;
             // The space combat techs: each special's value is read by its rule in combat (the
             // missile jamming and the shields read it unchecked), and its autoresolve boost counts
-            // in fights resolved off screen. The first two values are turns of missile jamming at
-            // a fight's start.
+            // in fights resolved off screen. The value is turns of missile jamming at a fight's
+            // start for the first two; the share of its maximum hull that an undamaged ship repairs
+            // each turn for the repair techs; for PhotonMechanics, lasers put half as much again of
+            // what passes the shields onto the hull; for the rest, the share the tech adds to a
+            // ship's speed, turning, shield recharge, gravity damage, gravity or laser range, shot
+            // speed or shields, or takes from the hull damage of ballistic and flak shots.
             case TechType.AntiMeteorSystem:
             case TechType.AnticipatoryCombat:
-                ResearchCategory = TechResearchCategory.SpaceCombat;
-                CanBeDirectlyResearched = true;
-                PriorityGroup = TechnologyPriorityType.SpaceMilitaryPower;
-                SpaceCombatAddition = 0.2f;
-                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 5, 0.1f, Expansion.None );
-                break;
-            // The share of its maximum hull that an undamaged ship repairs each turn.
             case TechType.NanoRepairBots:
             case TechType.WeldingDrones:
-                ResearchCategory = TechResearchCategory.SpaceCombat;
-                CanBeDirectlyResearched = true;
-                PriorityGroup = TechnologyPriorityType.SpaceMilitaryPower;
-                SpaceCombatAddition = 0.2f;
-                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 0.02f, 0.1f, Expansion.None );
-                break;
-            // Lasers put half as much again of what passes the shields onto the hull.
             case TechType.PhotonMechanics:
-                ResearchCategory = TechResearchCategory.SpaceCombat;
-                CanBeDirectlyResearched = true;
-                PriorityGroup = TechnologyPriorityType.SpaceMilitaryPower;
-                SpaceCombatAddition = 0.2f;
-                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 0.5f, 0.1f, Expansion.None );
-                break;
-            // The share the tech adds to a ship's speed, turning, shield recharge, gravity damage,
-            // gravity or laser range, shot speed or shields, or takes from the hull damage of
-            // ballistic and flak shots.
             case TechType.BeamRifles:
             case TechType.GravitonGun:
             case TechType.GravityManipulation:
@@ -272,7 +253,9 @@ public class TechTypeData
                 CanBeDirectlyResearched = true;
                 PriorityGroup = TechnologyPriorityType.SpaceMilitaryPower;
                 SpaceCombatAddition = 0.2f;
-                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), 0.2f, 0.1f, Expansion.None );
+                float specialValue = this.Type == TechType.AntiMeteorSystem || this.Type == TechType.AnticipatoryCombat ? 5 :
+                    this.Type == TechType.NanoRepairBots || this.Type == TechType.WeldingDrones ? 0.02f : this.Type == TechType.PhotonMechanics ? 0.5f : 0.2f;
+                specialAbility = new TechSpecial( Language.Current.GetValue( "TechType_Special_" + this.Type ), specialValue, 0.1f, Expansion.None );
                 break;
             // The race specials of the second expansion go to their race on their own; their sort
             // group is that race's group, which is how World maps them back to the race.
