@@ -18,7 +18,7 @@ public class CombatAndQuestDataTests : IClassFixture<PoliticsTests.BackToMainMen
     [Fact]
     public void InterceptorsAndShotDestroyingShotsStopTheShotsTheyMeet()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         CombatEncounter combat = CombatTests.StartPractice( ( ShipType.AndorSuppressor, 1 ), ( ShipType.FlagshipVelociterB, 1 ) );
         ShipSystem gun = combat.PlayerShip.Systems.First( s => s.TypeData.Category == ShipSystemCategory.PlayerDirectedWeapon && !s.TypeData.ShotType.GetData().UsesInstaFireAnimation );
         // Asteroids or ice where the fight is held would stop the shots first.
@@ -61,7 +61,7 @@ public class CombatAndQuestDataTests : IClassFixture<PoliticsTests.BackToMainMen
     [Fact]
     public void JunkAndIcePastTheDespawnRadiusAreCleared()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         CombatEncounter combat = CombatTests.StartPractice( ( ShipType.Claymore, 1 ) );
         ZenmevelPoint outside = Configuration.CombatCenter.Offset( combat.GetEffective_CombatDebrisDespawnSpawnEndRadius() + 100, 0 );
         Debris junk = Debris.Create( DebrisTypeData.SpaceJunks[0].Type, outside, null, false );
@@ -87,7 +87,7 @@ public class CombatAndQuestDataTests : IClassFixture<PoliticsTests.BackToMainMen
     [Fact]
     public void AWonQuestPaysItsClientsThanks()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         Quest quest = null;
         for ( int i = 0; i < 20 && quest == null; i++ )
             quest = Quest.TryToBlindlyCreate( QuestType.FreighterDistressCall );
@@ -139,7 +139,7 @@ public class CombatAndQuestDataTests : IClassFixture<PoliticsTests.BackToMainMen
     [Fact]
     public void BlackmailWithBoughtGossipGivesLeverageOverTheWarlord()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         MetaMapNode burlusts = PoliticsTests.SpacefaringAndDockedAt( RaceType.Burlust );
         World.Instance.Credit = 100000;
         Take( Offered( burlusts, ContractType.Burlust_BuyGossip ) );
@@ -199,11 +199,5 @@ public class CombatAndQuestDataTests : IClassFixture<PoliticsTests.BackToMainMen
             NewGame.DismissWindows();
             GameSession.RunFrames( 1 );
         }
-    }
-
-    private static void InARunningGame()
-    {
-        if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.CurrentCombat != null )
-            NewGame.StartQuickGameToTheSolarMap();
     }
 }

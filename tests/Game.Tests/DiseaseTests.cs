@@ -99,8 +99,7 @@ public class DiseaseTests : IClassFixture<PoliticsTests.BackToMainMenu>
     /// </summary>
     private static MetaMapNode ARacesHomeworld()
     {
-        if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.CurrentCombat != null )
-            NewGame.StartQuickGameToTheSolarMap();
+        NewGame.InARunningGame();
         return World.Instance.AllPlanets.First( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner.Type != World.Instance.PlayerRace &&
             !n.Owner.IsImmuneToDiseases && n.CurrentDisease == DiseaseType.None &&
             n.CalculateMaximumBirthRate( n.Owner.Type, false, false ) >= 10 && n.CalculateMaximumDeathRate( n.Owner.Type, false ) >= 1 );

@@ -158,6 +158,13 @@ public static class NewGame
         NewGameAdvancedStart.Instance.StartGame();
     }
 
+    /// <summary>A quick-start game on the solar map, started unless one runs with no fight going on.</summary>
+    public static void InARunningGame()
+    {
+        if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.CurrentCombat != null )
+            StartQuickGameToTheSolarMap();
+    }
+
     /// <summary>
     /// The quick start from the main menu, through its first battle, to the running solar map.
     /// </summary>

@@ -11,7 +11,7 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void ADeathRateThinsAPopulationEachMonth()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         MetaMapNode planet = World.Instance.AllPlanets.First( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner.Type != World.Instance.PlayerRace );
         RaceType guests = World.Instance.Races.First( r => r.TypeData != planet.Owner && r.CurrentState != RaceStatus.InternalWar ).TypeData.Type;
         // Public order at 0 kills nobody, and guests as many as their hosts have no children (they
@@ -28,7 +28,7 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void AFlagshipSendsItsFirstSquadronsAtThePlayerAndKeepsTheRestOnGuard()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         CombatEncounter combat = CombatTests.StartPractice( ( ShipType.PirateFlagshipRaven, 1 ) );
         CombatSide enemies = combat.Sides.Find( side => side.SideType != CombatSideType.Player );
         Ship flagship = enemies.Flocks[0].GetLeadShip();
@@ -50,7 +50,7 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void RacesStartWithTechsAndABlastShieldTheyKnowStrengthensTheirShipsShields()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         Assert.All( World.Instance.Races, race => Assert.True( race.GetNumberOfResearchedTechs() >= 2, race.TypeData.Name ) );
         CombatEncounter combat = CombatTests.StartPractice( ( ShipType.PirateFlagshipRaven, 1 ) );
         CombatSide enemies = combat.Sides.Find( side => side.SideType != CombatSideType.Player );
@@ -64,7 +64,7 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void CompatibilityDiffersByPlanetTypeAndTheSolarShieldMakesAHotWorldMoreLivable()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         // Planet types fall at random on the map: a homeworld is given the types compared.
         MetaMapNode boarines = PoliticsTests.Homeworld( RaceType.Boarine );
         PlanetTypeData boarineType = boarines.PlanetTypeData;
@@ -92,7 +92,7 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void TheGraphsAndThePoliticsWindowListTheRacesAndNotThePlayer()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         List<string> races = World.Instance.Races.Select( r => r.TypeData.Name ).ToList();
         Assert.DoesNotContain( RaceType.None.GetData().Name, races );
         FleetGraphWindow.Instance.Show();
@@ -120,7 +120,7 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void TheAcutiansTradeDealBringsTheirSideOfARouteAQuarterMore()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         MetaMapNode acutian = PoliticsTests.Homeworld( RaceType.Acutian );
         MetaMapNode partner = World.Instance.AllPlanets.First( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner != acutian.Owner &&
             !n.Owner.State.GetIsAttacking( acutian.Owner.State ) && !acutian.Owner.State.GetIsAttacking( n.Owner.State ) );
@@ -133,12 +133,5 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
         Assert.False( TradeRoute.Create( acutian, PlanetRawResourceType.Cesium, partner, PlanetRawResourceType.Uranium ).DoTradeRouteMonthLogic( 0 ) );
         Assert.Equal( acutianUranium + 250, acutian.GetStoredResourceAmount( PlanetRawResourceType.Uranium ) );
         Assert.Equal( partnerCesium + 200, partner.GetStoredResourceAmount( PlanetRawResourceType.Cesium ) );
-    }
-
-    /// <summary>A quick-start game on the solar map, started unless one runs with no fight going on.</summary>
-    private static void InARunningGame()
-    {
-        if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.CurrentCombat != null )
-            NewGame.StartQuickGameToTheSolarMap();
     }
 }

@@ -11,7 +11,7 @@ public class TechnologyTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void QuantumPowerSpeedsUpTheShipsOfARaceThatKnowsIt()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         CombatEncounter combat = CombatTests.StartPractice( ( ShipType.PirateFlagshipRaven, 1 ) );
         CombatSide enemies = combat.Sides.Find( side => side.SideType != CombatSideType.Player );
         Ship flagship = enemies.Flocks[0].GetLeadShip();
@@ -31,7 +31,7 @@ public class TechnologyTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void ManufacturingTechsSpeedUpARacesManufacturingAndTheAndorsThatOfTheirAllies()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         RaceState skylaxians = RaceType.Skylaxian.GetData().State, andors = RaceType.Andor.GetData().State;
         float Manufacturing() => World.Instance.GetManufacturingMultiplier( skylaxians.ResearchedTechs, RaceType.Skylaxian, false );
         skylaxians.ResearchedTechs[TechType.IndustrialAutomation] = false;
@@ -65,7 +65,7 @@ public class TechnologyTests : IClassFixture<PoliticsTests.BackToMainMenu>
     [Fact]
     public void ARacePicksASpaceCombatTechAndFinishesItAsMonthsPass()
     {
-        InARunningGame();
+        NewGame.InARunningGame();
         RaceState race = World.Instance.Races.First( r => r.GetIsStillAlive( true ) );
         NewGame.RunMonths( 1 );
         TechType tech = race.TechnologyCurrentlyBeingResearched[TechResearchCategory.SpaceCombat];
@@ -75,12 +75,5 @@ public class TechnologyTests : IClassFixture<PoliticsTests.BackToMainMenu>
         race.ProgressTowardsCurrentTechnology[TechResearchCategory.SpaceCombat] = tech.GetData().MonthsRequiredForDispatchResearch - 0.05f;
         NewGame.RunMonths( 2 );
         Assert.True( race.ResearchedTechs[tech], race.TypeData.Name + " did not finish " + tech );
-    }
-
-    /// <summary>A quick-start game on the solar map, started unless one runs with no fight going on.</summary>
-    private static void InARunningGame()
-    {
-        if ( GameSession.Logic == null || Game.Instance.RunStatus == RunStatus.GameStart || World.Instance.CurrentCombat != null )
-            NewGame.StartQuickGameToTheSolarMap();
     }
 }
