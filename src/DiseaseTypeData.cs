@@ -142,8 +142,10 @@ public class DiseaseTypeData
     }
 
     /// <summary>
-    /// Counts the months of the disease. A disease that has ended stays the planet's current one
-    /// until this next month step, where it is cleared.
+    /// Counts the months of the disease and spreads it: the infected grow while the race is not
+    /// safe from it and shrink once it is, and an outbreak left with fewer than 1 infected ends. A
+    /// disease that has ended stays the planet's current one until this next month step, where it
+    /// is cleared.
     /// </summary>
     public void DoDiseaseMonthLogic( MetaMapNode Node, int Month )
     {
@@ -155,6 +157,10 @@ public class DiseaseTypeData
             return;
         }
         Node.MonthsSinceDiseaseBegan++;
+        // Unchecked, half again are infected each month: more than the deaths take (up to a fifth
+        // of a young planet a month), while a quarantine or doctors still stamp out a small
+        // outbreak. Once the race is safe, half are cured a month, rounded up, so it ends.
+        Node.SpreadInfection( Node.Owner.State.GetIsCurrentlySafeFromThisDisease( this.Type ) ? -0.5f : 0.5f );
     }
 
     /// <summary>

@@ -74,6 +74,39 @@ public class DiseaseTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     /// <summary>
+    /// An outbreak left alone for months, as the month step runs it, infects more than the one it
+    /// started with. Once its race holds the vaccine, the outbreak ends and the planet can catch a
+    /// disease again.
+    /// </summary>
+    [Fact]
+    public void AnOutbreakSpreadsUntilItsRaceIsSafe()
+    {
+        MetaMapNode planet = ARacesHomeworld();
+        RaceState race = planet.Owner.State;
+        DiseaseType disease = planet.GetEligibleDiseases( false ).First();
+        disease.GetData().DoDiseaseStartLogic( planet );
+        try
+        {
+            for ( int month = 0; month < 6; month++ )
+                disease.GetData().DoDiseaseMonthLogic( planet, month );
+            Assert.True( planet.Stockpile[StockpileItemType.InfectedPopulation] > 1, planet.Stockpile[StockpileItemType.InfectedPopulation] + " infected" );
+
+            race.UnlockTech( disease.GetData().PreventedBy );
+            for ( int month = 6; month < 30 && planet.CurrentDisease != DiseaseType.None; month++ )
+                disease.GetData().DoDiseaseMonthLogic( planet, month );
+            Assert.Equal( DiseaseType.None, planet.CurrentDisease );
+            Assert.NotEmpty( planet.GetEligibleDiseases( false ) );
+        }
+        finally
+        {
+            race.ResearchedTechs[disease.GetData().PreventedBy] = false;
+            planet.CurrentDisease = DiseaseType.None;
+            planet.DiseaseIsInRemission = false;
+            planet.Stockpile[StockpileItemType.InfectedPopulation] = 0;
+        }
+    }
+
+    /// <summary>
     /// What a disease can worsen, each so that more is better: the planet's lowest and highest
     /// births, its lowest and highest deaths turned negative, the population it holds, and its
     /// race's manufacturing and ground combat multipliers.
