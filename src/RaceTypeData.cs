@@ -131,8 +131,13 @@ public class RaceTypeData
     public readonly float SmugglerProductionMultiplier = 1f;
     public readonly float SpyDroneProductionMultiplier = 1f;
     public readonly float TechnicalProwessMultiplier = 1f;
-    public readonly float MinTechnicalStartingSkill = 1f;
-    public readonly float MaxTechnicalStartingSkill = 1f;
+    /// <summary>
+    /// The race's science multiplier starts from the skill rolled between these, around the 9.6
+    /// that GetScienceMultiplier gives when there is no race, so each race learns techs of its own
+    /// within a few years, some faster than others.
+    /// </summary>
+    public readonly float MinTechnicalStartingSkill = 7.2f;
+    public readonly float MaxTechnicalStartingSkill = 12f;
     /// <summary>
     /// The upper bound is exclusive: a race starts with 2 to 5 techs.
     /// </summary>
