@@ -44,7 +44,7 @@ public class InfluenceFactorTypeData {
             case InfluenceFactorType.CameToOurDefense: AllowsSwappingToHelpedUsDespiteOurBeingInAHostileAlliance = true; break;
             case InfluenceFactorType.ActsOfTerrorism: IsNegative = true; IsMultipliedByDifficulty = true; AllowsEnemyOfMyEnemy = true; AllowsHarmingMyFriends = true; break;
             case InfluenceFactorType.GiftOfSpacefaringTech: break;
-            case InfluenceFactorType.DisseminationOfSpacefaringTech: break;
+            case InfluenceFactorType.DisseminationOfSpacefaringTech: IsNegative = true; IsMultipliedByDifficulty = true; break;
             case InfluenceFactorType.StoleOurTechnology: IsNegative = true; IsMultipliedByDifficulty = true; break;
             case InfluenceFactorType.StoleOurRawResources: IsNegative = true; IsMultipliedByDifficulty = true; break;
             case InfluenceFactorType.BenevolentDiplomacy: AllowsSwappingToHelpedUsDespiteOurBeingInAHostileAlliance = true; break;

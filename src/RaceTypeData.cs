@@ -374,9 +374,9 @@ public class RaceTypeData
                     break;
             }
         }
-        // Each Federation member makes joining it dearer. Granting a race spacefaring shifts the
-        // player's influence with each other spacefaring race by 10: ShiftInfluence drops the sign
-        // of -10f, and DisseminationOfSpacefaringTech is no negative factor, so the influence rises.
+        // Each Federation member makes joining it dearer. Granting a race spacefaring lowers the
+        // player's influence with each other spacefaring race by 10, scaled by difficulty:
+        // ShiftInfluence drops the sign of -10f; DisseminationOfSpacefaringTech is negative.
         for ( int i = 0; i < (int)RaceType.Length; i++ )
         {
             InfluenceAdjustmentsToJoiningFedBasedOnOtherRacesInFed[i] = 10;

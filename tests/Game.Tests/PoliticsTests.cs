@@ -357,6 +357,50 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
             attacker.CurrentMilitaryActions.RemoveAll( a => a.TargetNode == boarines );
     }
 
+    [Fact]
+    public void SpacefaringTechDeliveredCostsInfluenceWithTheSpacefaringRacesThatSawItAsItsPreviewSays()
+    {
+        AtThePlayersHomeworld();
+        // At the homeworld of a race not yet spacefaring, where the delivery is offered.
+        MetaMapNode client = DockAt( World.Instance.Races.Where( r => r.IsNotSpacefaring ).Select( r => Homeworld( r.Type ) )
+            .First( n => Offered( n, ContractType.DeliverSpacefaringTech, false ) != null ) );
+        long errors = NewGame.UnhandledErrorsLength();
+        Contract delivery = Offered( client, ContractType.DeliverSpacefaringTech );
+        // The contracts window's preview: a loss of influence with each other spacefaring race.
+        delivery.DoCompletionLogic( ContractConclusionType.Won, false, true, ConsequenceType.None );
+        List<string> losses = Contract.LastCompletionLogicCall_Consequences
+            .Where( c => c.TypeData.Type == ConsequenceType.PredictionOnly_LostInfluenceFromDisseminationOfSpacefaringTech )
+            .Select( c => c.GetPredictionString() ).ToList();
+        Dictionary<RaceState, float> influence = World.Instance.Races.ToDictionary( r => r, r => r.Influence );
+
+        Take( delivery );
+        CombatEncounter combat = World.Instance.CurrentCombat;
+        Assert.Equal( ScenarioType.DeliverSpacefaringTech, combat.Scenario );
+        // Auto-resolved as the combat HUD's button does it: its preview, then the real thing.
+        combat.CalculateAutoResolveResultsNonSim( true, out bool canBeDone );
+        Assert.True( canBeDone );
+        combat.CalculateAutoResolveResultsNonSim( false, out canBeDone );
+        for ( int i = 0; i < 300 && World.Instance.CurrentCombat != null; i++ )
+        {
+            NewGame.DismissWindows();
+            GameSession.RunFrames( 1 );
+        }
+        Assert.Null( World.Instance.CurrentCombat );
+        Assert.True( client.Owner.State.IsSpacefaring );
+        // The races whose spy probes saw the delivery lose influence, as the preview told.
+        List<RaceState> alerted = World.Instance.Races.Where( r => combat.RaceAlertedCounts[(int)r.Type] > 0 ).ToList();
+        Assert.NotEmpty( alerted );
+        foreach ( RaceState race in alerted )
+        {
+            Assert.Contains( losses, l => l.StartsWith( "Influence with the " + race.TypeData.ColorHex + race.TypeData.NamePlural + "[#ffffff]: -" ) );
+            Assert.True( race.Influence < influence[race], race.TypeData.NamePlural + ": " + influence[race] + " to " + race.Influence );
+        }
+        NewGame.DismissWindows();
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+        // The anger and the unrest it stirs stay in this game: the other tests here start afresh.
+        NewGame.QuitToMainMenu();
+    }
+
     #region Helpers
     private static string GameOfThisClass;
 
