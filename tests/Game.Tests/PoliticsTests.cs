@@ -380,7 +380,7 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
         combat.CalculateAutoResolveResultsNonSim( true, out bool canBeDone );
         Assert.True( canBeDone );
         combat.CalculateAutoResolveResultsNonSim( false, out canBeDone );
-        for ( int i = 0; i < 300 && World.Instance.CurrentCombat != null; i++ )
+        for ( int i = 0; i < 300 && World.Instance.CurrentCombat != null; i += GameSession.PopupGuardHolds() ? 0 : 1 )
         {
             NewGame.DismissWindows();
             GameSession.RunFrames( 1 );
