@@ -142,14 +142,14 @@ public class CombatAndQuestDataTests : IClassFixture<PoliticsTests.BackToMainMen
         NewGame.InARunningGame();
         MetaMapNode burlusts = PoliticsTests.SpacefaringAndDockedAt( RaceType.Burlust );
         World.Instance.Credit = 100000;
-        Take( Offered( burlusts, ContractType.Burlust_BuyGossip ) );
+        PoliticsTests.Take( PoliticsTests.Offered( burlusts, ContractType.Burlust_BuyGossip ) );
         EvidenceType evidence = EvidenceType.None + 1;
         while ( World.Instance.PlayerEvidenceItems[evidence] <= 0 )
             evidence++;
         Alien warlord = burlusts.GetPrimeBurlustWarlord();
         int leverage = warlord.Leverage;
 
-        Take( Offered( burlusts, ContractType.Burlust_BlackmailPrimaryWarlord ), use => use.RelatedEvidenceType = evidence );
+        PoliticsTests.Take( PoliticsTests.Offered( burlusts, ContractType.Burlust_BlackmailPrimaryWarlord ), use => use.RelatedEvidenceType = evidence );
         Assert.Equal( 0, World.Instance.PlayerEvidenceItems[evidence] );
         Assert.True( warlord.Leverage > leverage, evidence + " moved the leverage from " + leverage + " to " + warlord.Leverage );
     }
@@ -176,28 +176,5 @@ public class CombatAndQuestDataTests : IClassFixture<PoliticsTests.BackToMainMen
     private static float Thanks( RaceState Race )
     {
         return Race.InfluenceFactors[InfluenceFactorType.AnsweredOurCallForHelp] + Race.InfluenceFactors[InfluenceFactorType.HelpedUsDespiteOurBeingInAHostileAlliance];
-    }
-
-    /// <summary>The contract of that type the planet offers now (refreshed as the window refreshes them).</summary>
-    private static Contract Offered( MetaMapNode Node, ContractType Type )
-    {
-        World.Instance.RepopulateContracts();
-        Contract found = Node.Contracts.FirstOrDefault( c => c.TypeData.Type == Type );
-        Assert.True( found != null, Type + " is not offered at " + Node.IndividualName );
-        return found;
-    }
-
-    /// <summary>Starts the contract as the window's start button does, with the choices Fill sets.</summary>
-    private static void Take( Contract Taken, Action<QueuedAbilityUse> Fill = null )
-    {
-        QueuedAbilityUse use = QueuedAbilityUse.Create( AbilityType.StartContract );
-        use.IntMagnitude = Taken.PrimaryKeyID;
-        Fill?.Invoke( use );
-        Game.Instance.QueueAbilityUse( use );
-        for ( int i = 0; i < 60 && ( i < 3 || Game.Instance.GetHasQueuedAbilityUses() ); i++ )
-        {
-            NewGame.DismissWindows();
-            GameSession.RunFrames( 1 );
-        }
     }
 }

@@ -451,7 +451,7 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     /// <summary>The contract of that type the planet offers now (refreshed as the window refreshes them).</summary>
-    private static Contract Offered( MetaMapNode Node, ContractType Type, bool MustBeOffered = true )
+    internal static Contract Offered( MetaMapNode Node, ContractType Type, bool MustBeOffered = true )
     {
         World.Instance.RepopulateContracts();
         Contract found = Node.Contracts.FirstOrDefault( c => c.TypeData.Type == Type );
@@ -461,7 +461,7 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     /// <summary>Starts the contract as the window's start button does, with the choices Fill sets.</summary>
-    private static void Take( Contract Taken, Action<QueuedAbilityUse> Fill = null )
+    internal static void Take( Contract Taken, Action<QueuedAbilityUse> Fill = null )
     {
         QueuedAbilityUse use = QueuedAbilityUse.Create( AbilityType.StartContract );
         use.IntMagnitude = Taken.PrimaryKeyID;
