@@ -99,7 +99,7 @@ public class CombatAndQuestDataTests : IClassFixture<PoliticsTests.BackToMainMen
         float credit = World.Instance.Credit;
 
         Assert.True( quest.StartCombatFromQuest() );
-        for ( int i = 0; i < 3000 && World.Instance.CurrentCombat == null; i++ )
+        for ( int i = 0; i < 3000 && World.Instance.CurrentCombat == null; i += GameSession.PopupGuardHolds() ? 0 : 1 )
         {
             NewGame.DismissWindows();
             GameSession.RunFrames( 1 );
