@@ -184,6 +184,10 @@ public class InputBindings
                 b.KeyboardKey1 = KeyCode.F12;
                 b.KeyboardKey2 = KeyCode.Print;
                 return b;
+            case KeyBind.MarkAllLocalMessagesAsNew:
+                b = new InputKeyBinding( Bind, InputContext.UtilityAnytime, InputVisibleContext.UtilityAnytime );
+                b.KeyboardKey1 = KeyCode.F8;
+                return b;
             case KeyBind.Cancel:
                 b = new InputKeyBinding( Bind, InputContext.UtilityAnytime, InputVisibleContext.UtilityAnytime );
                 b.KeyboardKey1 = KeyCode.Escape;

@@ -309,19 +309,21 @@ public class SolarMapWindowsTests : IClassFixture<SolarMapWindowsTests.BackToMai
                 break;
             case "MessageLog":
             {
-                // Its binding steps the log through its four scales, each announced in the log.
-                MessageLogScale scale = ZenmevelGUIManager.Instance.CurrentMessageLogScale;
+                // Its default key steps the log through its four scales, from Disappears to Full
+                // first, each announced in the log with the key's name.
+                Assert.Equal( MessageLogScale.Disappears, ZenmevelGUIManager.Instance.CurrentMessageLogScale );
                 string binding = Game.Instance.GameSettings.GetHumanReadableBindingDescription( KeyBind.MarkAllLocalMessagesAsNew );
-                for ( int i = 0; i < 4; i++ )
+                Assert.Equal( InputBindings.GetKeyCodeText( KeyCode.F8 ), binding );
+                foreach ( MessageLogScale scale in new[] { MessageLogScale.Full, MessageLogScale.Off, MessageLogScale.Normal, MessageLogScale.Disappears } )
                 {
-                    NewGame.Press( KeyBind.MarkAllLocalMessagesAsNew );
-                    GameSession.RunFrames( 2 );
-                    string announced = string.Format( Language.Current.GetValue( ZenmevelGUIManager.Instance.CurrentMessageLogScale + "MessageLog" ), binding );
+                    GameSession.PressKey( KeyCode.F8 );
+                    GameSession.RunFrames( 1 );
+                    Assert.Equal( scale, ZenmevelGUIManager.Instance.CurrentMessageLogScale );
+                    string announced = string.Format( Language.Current.GetValue( scale + "MessageLog" ), binding );
                     // The newest line comes first, after the time it was added (wrapped to the log's width).
                     Assert.EndsWith( announced, ZenmevelGUIManager.Instance.LocalMessages[0].DrawnText.Replace( '\n', ' ' ) );
                     HoverItems( Control<ZenmevelButtonTextlineSet>( MessagesWindow.Instance ) );
                 }
-                Assert.Equal( scale, ZenmevelGUIManager.Instance.CurrentMessageLogScale );
                 break;
             }
             case "ZoomKey":
