@@ -41,10 +41,8 @@ public class MultiplayerWindow : AbstractZenmevelWindow {
             });
         AddButton(MainButtonWidth, MainButtonHeight, Language.Current.GetValue("MultiplayerMenuFindInternet"), BitmapFontType.ZektonWhiteBold,
             (bool WasRightClick) => {
-                if (Game.Instance.IsTrialModeEffective) {
-                    Popup.Instance.Show(Language.Current.GetValue("NoMultiplayerInTrialMode_Header"), Language.Current.GetValue("NoMultiplayerInTrialMode_Explanation"), false, OptOutType.None);
+                if (RefusedInTrialMode())
                     return;
-                }
                 ShouldBeDrawnNextGUIFrame = false;
                 FindInternetGames.Instance.ShouldBeDrawnNextGUIFrame = true;
             });
