@@ -493,7 +493,7 @@ public static class Ability
                                         // The enemy fleet's base power is never below 10.
                                         if (basePowerLevel < 10)
                                             basePowerLevel = 10;
-                                        CombatNode.PopulateAsPirateEsqueFleet(1, basePowerLevel);
+                                        CombatNode.PopulateAsPirateEsqueFleet(numberOfShips, basePowerLevel);
                                         CombatContractType = ContractType.ActualFight_AttackAFA;
                                     }
                                     break;
