@@ -313,7 +313,7 @@ public class AbilityUseResult
   {
     OutputBuffer.AddItem( (int)this.ResultType );
     if ( GeneratedTileIDs == null )
-      OutputBuffer.AddItem( '0' );
+      OutputBuffer.AddItem( 0 );
     else
     {
       OutputBuffer.AddItem( GeneratedTileIDs.Count );
