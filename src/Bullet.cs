@@ -125,6 +125,8 @@ public class Bullet
         }
         if ( DeserializingWorldVersion >= WorldSerializationVersion.Mod_111_GameVersion_109_106 )
             returnThis.DamageMultiplier = InputBuffer.ReadFloat();
+        else
+            returnThis.DamageMultiplier = 1f;
 
 
         // Each action is read in the same order it was written, so the restored CurrentActionIndex
