@@ -204,9 +204,8 @@ public partial class CombatEncounter
         for (int i = 0; i < list.Count; i++)
         {
             ShipTypeData goodieType = list[i];
-            // A type is skipped only when its count is strictly greater than the allowed amount,
-            // so a count equal to the amount still passes.
-            if (goodieType.AllowedSeedingAmount > 0 && Helper_GetNumberAlreadyIn(goodieType.Type, constellationPieces) > goodieType.AllowedSeedingAmount)
+            // A type is skipped once its count has reached the allowed amount.
+            if (goodieType.AllowedSeedingAmount > 0 && Helper_GetNumberAlreadyIn(goodieType.Type, constellationPieces) >= goodieType.AllowedSeedingAmount)
                 continue;
 
             if (goodieType.AllowedSeedingLocations.Count > 0 && !goodieType.AllowedSeedingLocations.Contains(result.Location))
