@@ -856,7 +856,7 @@ public partial class CombatEncounter
                             numberOfAlliedFlagshipsOnAttackFound--;
                             numberOfAlliedFlagshipsNotOnAttackFound++;
                         }
-                        else
+                        else if ( flock.Behavior != FlockBehaviorType.Attacker && targetNumberOfAttackingAlliedFlagships > numberOfAlliedFlagshipsOnAttackFound )
                         {
                             flock.Behavior = FlockBehaviorType.Attacker;
                             flock.ClearOrders();
@@ -1124,6 +1124,8 @@ public partial class CombatEncounter
                         if ( flock.IsHuntingPlayer && flock.IsPermanentlyAggressive )
                             return;
                         if ( flock.Side.ScenarioFlags[SideScenarioFlag.SuppressesAllNormalAI] )
+                            return;
+                        if ( flock.Behavior == FlockBehaviorType.CowardlyFlight )
                             return;
                         Ship ship = flock.GetLeadShip();
                         if ( ship == null || ship.Design.TypeData.MaxSpeedMultiplier <= 0f || ship.AIAttackTarget || ship.AIGuardTarget )
