@@ -637,7 +637,6 @@ public partial class CombatEncounter
                 // Ship types whose expansion is not enabled are left out of this list.
                 if (exp != Expansion.None && !World.Instance.GetIsExpansionEnabled(exp))
                 {
-                    World.Instance.EnabledExpansions.Add(exp);
                     ZenmevelDebugging.ZenmevelDebugLog("GetBalanceTestingShipTypeList() : had to skip " + parsed + " because this save does not have expansion " + exp + " enabled", Verbosity.Displayed);
                     continue;
                 }
