@@ -869,10 +869,9 @@ public class CombatSide {
     AutoResolve_BaseStrengthMultiplier = Race.GetData().State.GetShipAutoResolveMultiplier( group );
     AutoResolve_FullStrengthMultiplier = AutoResolve_BaseStrengthMultiplier;
 
-    // The player flagship lives outside Ships, so it is counted here by hand; DoForShips in the
-    // loop below also visits it and counts it again through the flagship branch when its type is a
-    // flagship.
-    if ( SideType == CombatSideType.Player ) {
+    // The player flagship lives outside Ships, so it is counted here by hand unless its type is a
+    // flagship, in which case DoForShips in the loop below counts it through the flagship branch.
+    if ( SideType == CombatSideType.Player && !World.Instance.CurrentCombat.PlayerShip.Design.TypeData.IsFlagshipType ) {
       AutoResolve_TotalInvolvedShips_Literal++;
       AutoResolve_TotalInvolvedShips_EffectiveForPilots += 5;
       AutoResolve_TotalInvolvedShips_EffectiveForShipKills++;
