@@ -211,8 +211,8 @@ public class ConstellationTemplate
     for ( int j = 0; j < seededDebrisToApplyConstellationAngleTo.Count; j++ )
     {
       Debris loopDebris = seededDebrisToApplyConstellationAngleTo[j];
-      // Debris is set to the center point itself, without its node offset.
-      loopDebris.SetWorldLocation( constellation.CentralPoint.X, constellation.CentralPoint.Y );
+      // Debris keeps its node offset, now relative to the center.
+      loopDebris.SetWorldLocation( loopDebris.WorldLocation.x + constellation.CentralPoint.X, loopDebris.WorldLocation.y + constellation.CentralPoint.Y );
     }
 
     // One shared random rotation, so the whole constellation turns as one piece about its center.
