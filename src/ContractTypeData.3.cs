@@ -572,7 +572,7 @@ public partial class ContractTypeData
                         if (test.TypeData.Type != World.Instance.PlayerRace && Node.GetTotalMinorityPopulation(test.TypeData.Type, MinorityPopulationType.InvadingGroundTroop) > 0)
                             foundIt = true;
                     });
-                    if (foundIt)
+                    if (!foundIt)
                         WhyThisIsInvalidList.Add(AbilityUseResultType.CV_GroundInvasionIsPurelyYourOwnTroops);
                 }
                 break;
