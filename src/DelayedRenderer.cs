@@ -76,6 +76,7 @@ public class DelayedRenderer : ISpriteDrawer {
         CurrentMatNormalDelayedIndex = -1;
         CurrentMatAdditiveIndex = -1;
         CurrentMatExperimentalIndex = -1;
+        CurrentMatExperimentalCutoffIndex = -1;
         CurrentMatInverseAdditiveIndex = -1;
         CurrentMatInverseAdditiveWithAlphaIndex = -1;
         CurrentMatInverseSubtractiveIndex = -1;
