@@ -184,6 +184,8 @@ public class FindInternetGames : AbstractZenmevelWindow
             // Copied into a local so each header's delegate keeps its own sort option.
             HostAdvertisementSortOption sortOptionForDelegate = SortOption;
             gridHeader.ClickDelegate = delegate (bool a) {
+                if (GetInternetServersWaitingOnResult)
+                    return; //this prevents us from getting confused by two in a row
                 // if last sort is the same, then switch from ascending to not ascending (or vice versa)
                 if (LastSortOption == sortOptionForDelegate)
                     LastSortUsingDescending = !LastSortUsingDescending;
@@ -461,7 +463,7 @@ public class FindInternetGames : AbstractZenmevelWindow
                             {
                                 // The first field is an IPv4 address as a signed 32-bit decimal,
                                 // passed through the long IPAddress constructor.
-                                serverAddress = (new System.Net.IPAddress((long)Convert.ToInt32(split[0]))).ToString();
+                                serverAddress = (new System.Net.IPAddress((long)(uint)Convert.ToInt32(split[0]))).ToString();
                             }
 
                             // Values outside short/int range, or non-numeric text, throw here. The
@@ -501,6 +503,7 @@ public class FindInternetGames : AbstractZenmevelWindow
             // Again and paging stay locked.
             GetInternetServersWaitingOnResult = false;
             RefreshHostListGridFromData();
+            StopDiscovery();
         });
     }
 }
