@@ -469,7 +469,7 @@ public partial class Game
                         if (existingAccount == null || existingAccount.DoNotReferenceOnClient_IsConnected == false)
                         {
                             //is the server full?
-                            if (World.Instance.AllPlayerAccounts.Count >= Game.Instance.GameSettings.LastMaxConnectedPlayers)
+                            if (World.Instance.AllPlayerAccounts.Count(a => a.DoNotReferenceOnClient_IsConnected) >= Game.Instance.GameSettings.LastMaxConnectedPlayers)
                             {
                                 NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false, NetworkMessageType.C_NotifyOfRefusedLoginDueToLackOfRoom, "", ConnectionIndex);
                                 return;
