@@ -377,7 +377,7 @@ public partial class Game
                                             #region Is Process Mode Correct 
                                             if ( commandType == AdminCommandType.kick_player )
                                             {
-                                                if ( Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost )
+                                                if ( !World.Instance.IsMultiplayer )
                                                 {
                                                     IfServerThenSendStringAsChatMessageToPlayer(
                                                                 sendingAccount,
