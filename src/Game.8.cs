@@ -559,6 +559,7 @@ public partial class Game {
 					{
 						GameImage.LoadingGameImages.RemoveAt( i );
 						i--;
+						continue;
 					}
 				}
 				else
@@ -580,8 +581,8 @@ public partial class Game {
 				}
 
 
-				// Runs after the removal above, so an image that both finished and failed is
-				// removed twice and the entry after it is skipped for this frame.
+				// Only reached when the entry was not removed above, so an image that both
+				// finished and failed is removed once.
 				if ( img.FailedToLoad || img.Data.IsNullFile )
 				{
 					GameImage.LoadingGameImages.RemoveAt( i );
