@@ -22,6 +22,7 @@ public class GameAmbientTrack
     public float FadeInIncrement = 0f; //this is used to fade in the track in coordination with other tracks
 
     public bool HasStarted = false;
+    public bool IsPaused = false;
 
     public GameAmbientTrack( string PartialFilename, float FadeInPercent, float FadeInIncrement )
     {
@@ -112,11 +113,12 @@ public class GameAmbientTrack
         if (!CheckBeforeUse())
             return;
 
-        // Play is attempted only once; after HasStarted is set, later calls return even if the
-        // source has stopped.
-        if (HasStarted)
+        // Play is attempted once, and again only to resume after Pause; a track that has played
+        // to its end is not started again.
+        if (HasStarted && !IsPaused)
             return;
         HasStarted = true;
+        IsPaused = false;
 
         IncrementFadeIn(); //don't want to start at zero volume due to a logic error somewhere
         SetVolume();
@@ -127,22 +129,22 @@ public class GameAmbientTrack
     public void SetVolume() {
         float newVal = 0f;
         // Volume follows the player's voice track setting scaled by 1.4, so a setting of 0.5 gives
-        // 0.7. FadeInPercent is not applied here.
-        newVal = Game.Instance.GameSettings.EffectiveVoiceTrackVolume * 1.4f;
+        // 0.7. FadeInPercent then scales that value.
+        newVal = Game.Instance.GameSettings.EffectiveVoiceTrackVolume * 1.4f * FadeInPercent;
         if (Source.volume != newVal)
             Source.volume = newVal;
     }
 
     /// <summary>
     /// True only once the track has been started and its source is no longer playing; a track not
-    /// yet loaded or started never counts as completed.
+    /// yet loaded or started, or paused, never counts as completed.
     /// </summary>
     public bool HasCompleted {
         get {
             if (!CheckBeforeUse())
                 return false;
 
-            if (!HasStarted)
+            if (!HasStarted || IsPaused)
                 return false;
 
             if (!Source.isPlaying)
@@ -164,6 +166,7 @@ public class GameAmbientTrack
             return;
         SetVolume();
         Source.Pause();
+        IsPaused = true;
     }
 
     public void Stop() {        
