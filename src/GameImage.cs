@@ -51,6 +51,7 @@ public class GameImage : IGameImage {
 
             if(repeatTexture == rootTexture) {
                 clampTexture = new Texture2D(rootTexture.width, rootTexture.height, rootTexture.format, false);
+                clampTexture.wrapMode = TextureWrapMode.Clamp;
                 clampTexture.SetPixels(rootTexture.GetPixels());
                 clampTexture.Apply();
             } else {
