@@ -131,6 +131,8 @@ public class GameImageIndexer : IGameImage {
             Image.HasEverFailedToReloadFailedImagePriorToFailedIndex = true;
             Image.UnloadTexture();
             Image.ForceImmediateLoadNotAsync();
+            Draw_WidthPercentage = -1f;
+            Draw_HeightPercentage = -1f;
             CheckOffsets();
         } else {
             Draw_IndexX = 0f;
