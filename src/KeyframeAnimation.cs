@@ -63,12 +63,13 @@ public class KeyframeAnimation
             }
             if (frameIndex > this.HighestFrameIndex)
                 this.HighestFrameIndex = frameIndex;
-            // A line holding only a frame number has no command part; indexing it throws outside
-            // the try, so callers must not pass such a line.
-            string command = segments[ 1 ];
+            // A line holding only a frame number has no command part; indexing it throws inside
+            // the try and is only logged.
+            string command = "";
             string argument = "";
             try
             {
+                command = segments[ 1 ];
                 argument = segments[ 2 ];
                 // Unknown commands are silently ignored, yet they still create the keyframe and
                 // can raise the highest index.
