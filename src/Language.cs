@@ -87,7 +87,7 @@ public class Language {
                     }
                 }
 			} catch ( Exception e ) {
-				Configuration.WriteToErrorFile( LanguageErrorsFile, "Node add error", "Error adding " + nXmlNode.Attributes["id"].Value + "(" + TestFile + "): " + e );
+				Configuration.WriteToErrorFile( LanguageErrorsFile, "Node add error", "Error adding " + ( nXmlNode.Attributes["id"] != null ? nXmlNode.Attributes["id"].Value : "" ) + "(" + TestFile + "): " + e );
 			}
 		}
 		
