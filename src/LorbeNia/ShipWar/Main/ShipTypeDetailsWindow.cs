@@ -126,9 +126,9 @@ using UnityEngine;
         {
           if (otherShip == World.Instance.CurrentCombat.PlayerShip)
             return;
-          // When the player ship's type is deployable, every other ship is skipped and only the
-          // player's own row appears.
-          if (!PlayerShip.Design.TypeData.IsNonDeployable)
+          // Other ships whose type is deployable are skipped; only non-deployable types are
+          // listed besides the player's own row.
+          if (!otherShip.Design.TypeData.IsNonDeployable)
             return;//our ship can't get info about deployables
           this.Helper_CheckForAddToList(otherShip, otherShip.PilotType, list);
         });
