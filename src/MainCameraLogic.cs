@@ -587,11 +587,12 @@ public class AlphanumComparator : IComparer<string>
             // If both chunks contain numeric characters, sort them numerically
             if (char.IsDigit(thisChunk[0]) && char.IsDigit(thatChunk[0]))
             {
-                // Convert.ToInt32 throws OverflowException when a digit run is beyond int range
-                // (more than 2147483647), so very long numbers in names make Compare throw.
-                // Leading zeros are dropped here, so "a01" and "a1" compare equal.
-                thisNumericChunk = Convert.ToInt32(thisChunk.ToString());
-                thatNumericChunk = Convert.ToInt32(thatChunk.ToString());
+                // Digit runs are compared by length and then digit by digit, so numbers of any
+                // length are handled. Leading zeros are dropped here, so "a01" and "a1" compare equal.
+                string thisDigits = thisChunk.ToString().TrimStart('0');
+                string thatDigits = thatChunk.ToString().TrimStart('0');
+                thisNumericChunk = thisDigits.Length != thatDigits.Length ? thisDigits.Length - thatDigits.Length : string.CompareOrdinal(thisDigits, thatDigits);
+                thatNumericChunk = 0;
 
                 if (thisNumericChunk < thatNumericChunk)
                 {
