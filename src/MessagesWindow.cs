@@ -189,11 +189,12 @@ public class MessagesWindow : AbstractZenmevelWindow {
                 TextLine line = null;
                 for (int i = 0; i < ZenmevelGUIManager.Instance.LocalMessages.Count; i++) {
                     line = ZenmevelGUIManager.Instance.LocalMessages[i];
-                    // Expired messages are skipped while any blocking window is up. This check
-                    // comes before the Disappears check, so it skips them whatever the scale.
+                    // Expired messages are kept while any blocking window is up. This check
+                    // comes before the Disappears check, so it keeps them whatever the scale.
                     if (line.DisplayUntil < Now &&
                         Game.Instance.GetBlockingWindowShowing() != null) {
                         //this is to prevent it going away while the pause window is up, say
+                        messageTextLines.Add(line);
                         continue;
                     }
                     // Only the Disappears scale drops expired messages; Normal and Full keep them.
