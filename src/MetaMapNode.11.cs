@@ -406,6 +406,7 @@ public partial class MetaMapNode {
 
             World.Instance.PlayerMustFight_Contract.DoCompletionLogic(ContractConclusionType.Won, false, false, type );
         }
+        bool wasRingWorld = this.PlanetTypeData.Type == PlanetType.RingWorld;
         if ( !Game.Instance.GameSettings.ReduceVisualStimulation )
             Game.Instance.WhiteoutSeconds = 3f;
         // The upper bound of Next is exclusive, so any entry in DestroyedTypes can be picked and
@@ -415,7 +416,7 @@ public partial class MetaMapNode {
                 Configuration.PermanentRandom.Next( 0, MetaMapNodeTypeData.DestroyedTypes.Count )
             ].Type );
 
-        if (this.PlanetTypeData.Type == PlanetType.RingWorld)
+        if (wasRingWorld)
         {
             StatisticSet.RecordRingWorldDestroyed();
         }
