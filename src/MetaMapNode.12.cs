@@ -379,7 +379,9 @@ public partial class MetaMapNode {
                 World.Instance.DoScaryMurdererAndImpressiveMurdererLogic(RaceType.Boarine, DoPredictionOnly);
             }
             if (!DoPredictionOnly) {
-                World.Instance.NumberOfAssassinatedBoarineRegents++;
+                if (WasAssassination) {
+                    World.Instance.NumberOfAssassinatedBoarineRegents++;
+                }
                 this.BoarineRegent.EnsureIsDead();
                 this.BoarineRegent = null;
             }
