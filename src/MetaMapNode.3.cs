@@ -401,9 +401,9 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
             if ( this.Destination != null )
             {
                 if ( this.Destination.TypeData.IsMajorDockableNode )
-                    text = this.IndividualName;
+                    text = this.Destination.IndividualName;
                 else
-                    text = MetaMapNodeTypeData.GetName( this, true, true );
+                    text = MetaMapNodeTypeData.GetName( this.Destination, true, true );
             }
             Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format( Language.Current.GetValue( "NodeTooltip_CollisionTarget" ), text );
         }
