@@ -710,9 +710,10 @@ public partial class MetaMapNode
                 //defensive fallback, should never trigger
                 highestDeviation = ProfessionType.GroundSoldiers;
 
-            // Takes the whole chunk from Children9 without capping it to what is there, so this
-            // count can go below zero within a pass; the check at the top of the loop only stops
-            // the next one.
+            // Takes the chunk from Children9, capped to what is there, so this count never goes
+            // below zero.
+            if ( chunkSize > Population[ProfessionType.Children9] )
+                chunkSize = Population[ProfessionType.Children9];
             Population[ProfessionType.Children9] -= chunkSize;
             Population[highestDeviation] += chunkSize;
 
@@ -1055,6 +1056,8 @@ public partial class MetaMapNode
                 int actualKillAmount = amountToKill;
                 if ( Population[targetType] < actualKillAmount )
                     actualKillAmount = Population[targetType];
+                if ( !CanKillLastPopulation && actualKillAmount > actualTotalPop - 1 )
+                    actualKillAmount = actualTotalPop - 1;
 
                 Population[targetType] -= actualKillAmount;
                 killed += actualKillAmount;
