@@ -114,8 +114,8 @@ public partial class MetaMapNode
     /// </summary>
     public bool GetIsValidSpyTarget(RaceType SpyingRace) {
         if (SpyingRace == this.Owner.Type) return false;
-        if (SpyingRace == RaceType.Evuck) return true;
         if (SpyingRace.GetData().State.CurrentAlliance != AllianceType.None && SpyingRace.GetData().State.CurrentAlliance == this.Owner.State.CurrentAlliance) return false;
+        if (SpyingRace == RaceType.Evuck) return true;
         float attitudeRequired;
         // Honorable races need a negative attitude to spy; others spy on anyone they rate below
         // 50.
@@ -699,11 +699,15 @@ public partial class MetaMapNode
         int totalPopulation = this.Inner_PartialPopDamage(amountToLose, false, false, null, Attacker, false);
         if (totalPopulation > 0)
         {
-            // Defender losses come from soldiers if any remain. This can take soldiers below zero,
-            // because the subtraction is not capped.
+            // Defender losses come from soldiers first; any loss beyond the remaining soldiers
+            // falls on the rest of the population.
             if (this.Population[ProfessionType.GroundSoldiers] > 0)
-                this.Population[ProfessionType.GroundSoldiers] -= totalPopulation;
-            else this.KillPopulation(totalPopulation, true, true, false, true);
+            {
+                int soldierLoss = Math.Min(totalPopulation, this.Population[ProfessionType.GroundSoldiers]);
+                this.Population[ProfessionType.GroundSoldiers] -= soldierLoss;
+                totalPopulation -= soldierLoss;
+            }
+            if (totalPopulation > 0) this.KillPopulation(totalPopulation, true, true, false, true);
         }
     }
 }
