@@ -469,10 +469,9 @@ public partial class MetaMapNode {
 						ReturnValue = Mathf.CeilToInt(30f * (float)(BarValue));
 					}
 					else {
-						// For MedicalDoctorsToTheRescue, any bar other than Medical returns a
-						// Boolean 0. That rules the event out, where most other events add a
-						// neutral 0 instead.
-						ImpactResult = RCIImpactResult.Boolean;
+						// For MedicalDoctorsToTheRescue, any bar other than Medical adds a
+						// neutral 0, as in most other events.
+						ImpactResult = RCIImpactResult.Additive;
 						ReturnValue = 0;
 					}
 					break;
