@@ -106,11 +106,10 @@ public partial class MetaMapNode
                     {
                         loggingBuffer.Add(Environment.NewLine).Add("for reference, original ArmadaConstructionMonthsTotalMonthsRequired: ").Add(this.ArmadaConstructionMonthsRemaining.ToString());
                     }
-                    // Unlike armada improvement, this subtracts effectiveDeltaTime a second time,
-                    // since multiplier already includes it, so construction progress scales with
-                    // the square of the step length. For example, a step of 0.5, a construction
-                    // multiplier of 1 and a 20% budget give 0.5 * 1 * 0.5 = 0.25 months per step.
-                    this.ArmadaConstructionMonthsRemaining -= (Single)rawArmadaConstructionMultiplier * effectiveDeltaTime;
+                    // Like armada improvement, this subtracts the budget-scaled multiplier, which
+                    // already includes effectiveDeltaTime. For example, a step of 0.5, a construction
+                    // multiplier of 1 and a 20% budget give 0.5 * 1 * 1 = 0.5 months per step.
+                    this.ArmadaConstructionMonthsRemaining -= (Single)rawArmadaConstructionMultiplier;
                     if (this.ArmadaConstructionMonthsRemaining <= 0)
                     {
                         // When the owner may not build more armadas, a completed construction
