@@ -247,13 +247,14 @@ public partial class MetaMapNode
     /// </summary>
     private int Autoresolve_TakePartialPowerDamage( float amountToLose, int FiringIndex, Armada ToArmada, Armada FromArmada, MetaMapNode FromNode)
     {
-        if ( DefenseArmadas.Count <= 0 ) return 0;
+        if ( DefenseArmadas.Count <= 0 && CurrentlyDefendedByAllies_Armadas.Count <= 0 ) return 0;
 
         // A target that has left both this node's own and allied lists is replaced by the first
-        // own armada, so damage is never applied to an armada that is gone.
+        // own armada (or the first allied one if there are none), so damage is never applied to
+        // an armada that is gone.
         if ( ToArmada != null && !DefenseArmadas.Contains( ToArmada ) && !CurrentlyDefendedByAllies_Armadas.Contains( ToArmada ) ) ToArmada = null;
 
-        if ( ToArmada == null ) ToArmada = DefenseArmadas[0];
+        if ( ToArmada == null ) ToArmada = DefenseArmadas.Count > 0 ? DefenseArmadas[0] : CurrentlyDefendedByAllies_Armadas[0];
 
         // Brackets past the end of the animation array all share its last slot.
         if ( FiringIndex >= NextMetaMapRemainingForActualShotAnimations.Length )
