@@ -330,12 +330,12 @@ public class MetaMapNodeTypeData
                 TheFullName = Node.Owner.NamePosessive + " ";
         }
 
-        // The individual name wins only when allowed and non-empty. Otherwise the raw type name is
-        // used, including any "{0}" slot.
+        // The individual name wins only when allowed and non-empty. Otherwise the race-free type
+        // name is used, without any "{0}" slot.
         if (AllowUseOfIndividualName && Node.IndividualName != null && Node.IndividualName.Length > 0)
             return TheFullName + Node.IndividualName;
         else
-            return TheFullName + Node.TypeData.NameInternal;
+            return TheFullName + Node.TypeData.NonRaceSpecificName;
     }
     public static string GetName(MetaMapNode Node, bool AllowUseOfIndividualName, string BaseColorString)
     {
@@ -348,7 +348,7 @@ public class MetaMapNodeTypeData
         if (AllowUseOfIndividualName && Node.IndividualName != null && Node.IndividualName.Length > 0)
             return TheFullName + Node.IndividualName;
         else
-            return TheFullName + Node.TypeData.NameInternal;
+            return TheFullName + Node.TypeData.NonRaceSpecificName;
     }
 
     /// <summary>
