@@ -237,7 +237,12 @@ public class MetaMapTypeData
             if (weightedCandidates.Count <= 0)
             {
                 // If this spacing ever goes to zero or below, the distance test can no longer
-                // reject anyone; the loop still ends once the named nodes run out.
+                // reject anyone, so lowering it further cannot help and the search stops.
+                if (minimumDistance <= 0)
+                {
+                    break;
+                }
+
                 minimumDistance -= 50;
                 continue;
             }
