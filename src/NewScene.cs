@@ -361,15 +361,16 @@ public class SceneSpriteDisplay
           CurrentSegmentSecondsElapsed -= this.Phases[i].DurationInSeconds;
         }
       }
-      if ( this.LoopsMovement )
+      if ( this.LoopsMovement && this.Phases.Exists( p => p.DurationInSeconds > 0 ) )
       {
         //flip the flag and do this whole thing again. 
         IsNowReverseMovingDueToLoop = !IsNowReverseMovingDueToLoop;
       }
       else
       {
-        // Past the end without looping, this holds on the last phase with no next one. With an
-        // empty Phases list this yields -1, which is what the -1 checks in the getters catch.
+        // Past the end without looping, or when no phase has any duration, this holds on the last
+        // phase with no next one. With an empty Phases list this yields -1, which is what the -1
+        // checks in the getters catch.
         CurrentPhaseIndex = this.Phases.Count - 1;
         NextPhaseIndex = -1;
         return;
