@@ -48,7 +48,7 @@ public class PlanetTypeData
 	{
 		// One slot per PlanetType value from None up to but not including Length; the size must be
 		// kept in step with that enum.
-		PlanetTypeData.Lookup = new PlanetTypeData[13];
+		PlanetTypeData.Lookup = new PlanetTypeData[(int)PlanetType.Length];
 		PlanetTypeData.HasInitialized = false;
 	}
 
