@@ -82,9 +82,11 @@ public class PlayerProfile
         this.SerializePlayerProfileMetadataTo( OutputBuffer );
         try
         {
-            // Appends, so this relies on the old file having been moved away above; if that move
-            // failed, new text is added after the old contents.
+            // Appends, so any old file still at the final location is removed first; if the move
+            // above failed, the old contents are replaced rather than added to.
+            if ( File.Exists( FinalLocation ) ) File.Delete( FinalLocation );
             Configuration.AppendTextToFile( FinalLocation, OutputBuffer.ToString() );
+            this.OriginalProfileName = this.ProfileName;
         }
         catch ( Exception e )
         {
