@@ -325,11 +325,6 @@ public class PoliticsWindow : AbstractZenmevelWindow
         MetaMapNode n = World.Instance.GetHomeFleetDockedNode();
         if (n == null)
             return;
-        // The window refuses to open while a Hive Queen is still due. Only a positive
-        // MonthsUntilNextHiveQueen blocks it, so zero or less lets it through.
-        if (n.MonthsUntilNextHiveQueen > 0)
-            return;
-
         // Data is populated before the window is flagged for drawing, so the first frame never
         // shows stale text from the previous race.
         PopulateData();
