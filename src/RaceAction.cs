@@ -1266,16 +1266,16 @@ public class RaceAction
                             if (foundValidOtherPlanet)
                                 isValid = true;
                         }
-
-                        if (!isValid)
-                            return;
-
-                        OtherRace.DoForPlanets(delegate (MetaMapNode planet)
-                        {
-                            for (RCIBarType type = RCIBarType.Economic; type < RCIBarType.Length; type++)
-                                planet.ShiftRCIValue(type, 0.01f, false);
-                        });
                     }
+
+                    if (!isValid)
+                        return;
+
+                    OtherRace.DoForPlanets(delegate (MetaMapNode planet)
+                    {
+                        for (RCIBarType type = RCIBarType.Economic; type < RCIBarType.Length; type++)
+                            planet.ShiftRCIValue(type, 0.01f, false);
+                    });
                 });
 				break;
 			case RaceActionType.Embargo:
@@ -1454,6 +1454,8 @@ public class RaceAction
 					int scariness = thirdRace.GetScarinessScore( race );
 					if ( scariestRace != null && scariestRaceScore >= scariness )
 						return;
+					scariestRace = thirdRace;
+					scariestRaceScore = scariness;
 				});
 
 				if ( scariestRace == null || scariestRaceScore < 100 )
