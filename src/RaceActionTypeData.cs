@@ -1100,7 +1100,7 @@ public class RaceActionTypeData
                         return 0;
                     int val = validTargetsFound;
                     val += Mathf.FloorToInt(totalNegativeAttitude / 100);
-                    return 0;
+                    return val;
                 }
             case RaceActionType.BurlustSpreadHate:
             case RaceActionType.AndorSpreadLove:
