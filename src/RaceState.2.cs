@@ -743,7 +743,7 @@ public partial class RaceState
         {
             RaceAction otherAction = CurrentCivicActions[i];
             //either the same type, or two attacks (can't stack multiple attacks on a single target)
-            if ( isAttack != otherAction.TypeData.IsAttackAction &&
+            if ( !(isAttack && otherAction.TypeData.IsAttackAction) &&
                     otherAction.TypeData.Type != Type )
                     continue;
             //must have the same target
@@ -757,7 +757,7 @@ public partial class RaceState
         {
             RaceAction otherAction = CurrentMilitaryActions[i];
             //either the same type, or two attacks (can't stack multiple attacks on a single target)
-            if (isAttack != otherAction.TypeData.IsAttackAction &&
+            if (!(isAttack && otherAction.TypeData.IsAttackAction) &&
                     otherAction.TypeData.Type != Type)
                 continue;
             //must have the same target
@@ -771,7 +771,7 @@ public partial class RaceState
         {
             RaceAction otherAction = CurrentSpecialActions[i];
             //either the same type, or two attacks (can't stack multiple attacks on a single target)
-            if (isAttack != otherAction.TypeData.IsAttackAction &&
+            if (!(isAttack && otherAction.TypeData.IsAttackAction) &&
                     otherAction.TypeData.Type != Type)
                 continue;
             //must have the same target
