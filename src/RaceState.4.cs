@@ -160,6 +160,7 @@ public partial class RaceState
         // Betrayal-controlled races start no actions, and their slots are not filled.
         if (IsBetrayalControlledRace)
             return;
+        bool isNewWar = Action.TypeData.IsAttackAction && !IsObscuraInvadedRace && !GetIsAttacking(Action.TargetNode.Owner.State) && !Action.TargetNode.Owner.State.GetIsAttacking(this);
         switch (Action.TypeData.Slot)
         {
             case RaceActionSlot.Military:
@@ -181,7 +182,7 @@ public partial class RaceState
         }
         // War is announced only for a new attack between races not already attacking each other in
         // either direction. Repeated attacks do not announce war again.
-        if (Action.TypeData.IsAttackAction && !IsObscuraInvadedRace && !GetIsAttacking(Action.TargetNode.Owner.State) && !Action.TargetNode.Owner.State.GetIsAttacking(this))
+        if (isNewWar)
         {
             Debug.Log("someone declared war on someone else");
             NotificationTypeData.Hook_DeclarationOfWar(TypeData.Type, Action.TargetNode.Owner.Type, Action.TargetNode);
