@@ -109,9 +109,10 @@ public partial class RaceState {
     }
 
     /// <summary>
-    /// Multiplier from this race's attitude toward OtherRace. A positive attitude gives attitude /
-    /// 2, capped at Cap; for example 120 gives 60. A negative attitude gives 1 - |attitude| / 100,
-    /// so -50 gives 0.5, floored at 0.01. Zero attitude or a None race gives 1.
+    /// Multiplier from this race's attitude toward OtherRace. A positive attitude gives 1 plus
+    /// attitude / 2 percent, the percent capped at Cap; for example 120 gives 1.6. A negative
+    /// attitude gives 1 - |attitude| / 100, so -50 gives 0.5, floored at 0.01. Zero attitude or a
+    /// None race gives 1.
     /// </summary>
     public float GetHappyMultiplierAgainstRace( RaceType OtherRace, int Cap ) {
         if ( OtherRace == RaceType.None )
@@ -120,11 +121,11 @@ public partial class RaceState {
         if ( attitude > 0 ) {
             //surprisingly pointy, with 200 attitude yielding 100% increase (200 / 2)
             float num = attitude / 2;
-            // The positive branch returns the raw half-attitude and not 1 plus a bonus, so a small
-            // positive attitude can come out below 1. For example, 1 gives 0.5.
+            // The positive branch returns 1 plus the half-attitude as a percent bonus, so a small
+            // positive attitude never comes out below 1. For example, 1 gives 1.005.
             if ( num > Cap )
                 num = Cap;
-            return num;
+            return 1 + num / 100;
         } else if ( attitude < 0 ) {
             //in other words, it is increasingly hard to be populated by mad races while you're still actively mad at those races
             float ret = 1 - ( (-attitude) / 100 );
@@ -136,8 +137,9 @@ public partial class RaceState {
     }
 
     /// <summary>
-    /// Mirror of GetHappyMultiplierAgainstRace. A negative attitude gives -attitude / 2, capped at
-    /// Cap. A positive attitude gives 1 - attitude / 100, so 50 gives 0.5, floored at 0.01.
+    /// Mirror of GetHappyMultiplierAgainstRace. A negative attitude gives 1 plus -attitude / 2
+    /// percent, the percent capped at Cap. A positive attitude gives 1 - attitude / 100, so 50
+    /// gives 0.5, floored at 0.01.
     /// </summary>
     public float GetMadMultiplierAgainstRace( RaceType OtherRace, int Cap ) {
         if ( OtherRace == RaceType.None )
@@ -148,7 +150,7 @@ public partial class RaceState {
             float num = -attitude / 2;
             if (num > Cap)
                 num = Cap;
-            return num;
+            return 1 + num / 100;
         } else if ( attitude > 0 ) {
             float ret = 1 - ( attitude / 100 );
             if ( ret < 0.01f )
