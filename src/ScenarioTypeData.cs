@@ -1339,7 +1339,7 @@ public class ScenarioTypeData {
                 // Once no troop ship remains, the outcome depends only on deliveries: any delivery
                 // made wins, none made loses. While troop ships remain, this check is skipped.
                 if ( ScenarioCondition.GetIsFulfilled( ScenarioConditionType.AbsenceOfShipType, false, false, ShipType.TroopShip ) ) {
-                    if ( ScenarioCondition.GetIsFulfilled( ScenarioConditionType.DeliveriesMade, true, PartialFulfillmentIsOkay ) )
+                    if ( ScenarioCondition.GetIsFulfilled( ScenarioConditionType.DeliveriesMade, PartialFulfillmentIsOkay, true ) )
                         return ContractConclusionType.Won;
                     else
                         return ContractConclusionType.Lost;
