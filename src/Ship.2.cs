@@ -227,11 +227,10 @@ public partial class Ship
 
 
         int wasAt = Combat.TurnsLeftUntilWithdrawSuccessful;
-        // The countdown moves up by one but is capped at 0. The clamp means a hit can never take
-        // the counter above zero.
-        Combat.TurnsLeftUntilWithdrawSuccessful = Math.Min(0, Combat.TurnsLeftUntilWithdrawSuccessful+1);
-        // Only the amount actually added is recorded. When the counter was already at 0 the clamp
-        // adds nothing, so nothing is reported.
+        // The countdown moves up by one and is kept at 0 or above. The clamp means a hit can never
+        // leave the counter below zero.
+        Combat.TurnsLeftUntilWithdrawSuccessful = Math.Max(0, Combat.TurnsLeftUntilWithdrawSuccessful+1);
+        // Only the amount actually added is recorded, as the difference from the old value.
         if(wasAt < Combat.TurnsLeftUntilWithdrawSuccessful) Combat.NonSimWithdrawTurnsAddedLastTurn += Combat.TurnsLeftUntilWithdrawSuccessful - wasAt;
     }
 
