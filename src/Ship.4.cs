@@ -4,6 +4,7 @@ using Lidgren.Network;
 using Ionic.Zlib;
 using UnityEngine;
 public partial class Ship {
+private bool escapePodsPopupShownNonSim;
 /// <summary>
 /// Draws this ship for one frame: the player's planning overlays, any ability blast, the per-turn
 /// popup text and then the hull with its extras. It also advances several per-frame timers, so
@@ -167,8 +168,8 @@ text += string.Format(Language.Current.GetValue("HullDamageDealth"), this.HullDa
 if (this.escapePodsAvailableAtStart && this.escapePodsAvailableAtStart != this.escapePodsAvailable) {
 if (text.Length > 0) text += "\n";
 text += string.Format(Language.Current.GetValue("EscapePodsActivated"));
-// The escape pod line shows once; clearing the start flag stops it repeating on later turns.
-this.escapePodsAvailableAtStart = false;
+// The escape pod line shows for this planning phase; the start flag is cleared once it ends, so later turns do not repeat it.
+this.escapePodsPopupShownNonSim = true;
 }
 for (int k = 0; k < this.ModifiersTriggeredByPlayerNonSim.Count; k++) {
 if (text.Length > 0) text += "\n";
@@ -196,6 +197,9 @@ if (text.Length > 0) {
 ZenmevelPoint textPoint = Game.Instance.PointToCursor(ZenmevelPoint.FromUnityVector2(this.WorldLocation));
 R.DrawSpriteTextAutosized(text, textPoint.X, textPoint.Y, 10000, 0, 0, AnchorLocation.Center, ColorMath.White, (Combat.PlayerShip == this) ? BitmapFontType.GameFontWhite24_WithBlackDropShadow : BitmapFontType.GameFontWhite20_WithBlackDropShadow, 14f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, false, null, SpriteText.Alignment_Type.Center, DrawLayer.Combat_ShipTitles);
 }
+} else if (this.escapePodsPopupShownNonSim) {
+this.escapePodsAvailableAtStart = false;
+this.escapePodsPopupShownNonSim = false;
 }
 // The hit-flash timers count down every frame, even for ships that return early below, and clamp
 // at zero.
