@@ -557,10 +557,10 @@ public partial class Ship
             TechSpecial Ability = RegionalBlastShieldTech.GetData().specialAbility;
             if (this.Side.Race.GetData().State.ResearchedTechs[RegionalBlastShieldTech] && Ability.isEnabled())
             {
-                // The bonus is From*(1+value), which is added on top of From. For example, base
-                // 100 with value 0.2 gives a bonus of 120 and a total of 220. It is cached once,
+                // The bonus is From*value, which is added on top of From. For example, base
+                // 100 with value 0.2 gives a bonus of 20 and a total of 120. It is cached once,
                 // so later changes to the base are not reflected.
-                this.bonusShieldsFromTech = Mathf.RoundToInt(From * (1 + Ability.value));
+                this.bonusShieldsFromTech = Mathf.RoundToInt(From * Ability.value);
             }
         }
 
