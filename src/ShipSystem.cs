@@ -1743,7 +1743,7 @@ public class ShipSystem
                     ship.Systems.Add(Create(ship, TypeData.AddsWeaponType));
 
                 if (TypeData.RestoresAllShieldsToAffectedTargets)
-                    ship.HullStrengthLost = 0;
+                    ship.ShieldStrengthLost = 0;
 
                 switch (TypeData.Type)
                 {
