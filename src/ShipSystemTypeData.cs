@@ -2974,7 +2974,7 @@ public class ShipSystemTypeData
             Return *= this.DamageMultiplierVsHull;
 
         // Fast targets deflect damage in proportion to speed. For example, at half top speed with
-        // a factor of 0.5, damage is ×0.25. The result is rounded to a whole number here.
+        // a factor of 0.5, damage is ×0.75. The result is rounded to a whole number here.
         if (AgainstShip.Design.TypeData.DeflectionAtSpeedFactor > 0f &&
             AgainstShip.LastEffectiveSpeed > 0)
         {
@@ -2984,7 +2984,7 @@ public class ShipSystemTypeData
             {
                 float RawPercentSpeed = AgainstShip.LastEffectiveSpeed / (float)TopSpeed;
                 float FinalPercentSpeed = RawPercentSpeed * AgainstShip.Design.TypeData.DeflectionAtSpeedFactor;
-                Return = Mathf.RoundToInt((float)Return * FinalPercentSpeed);
+                Return = Mathf.RoundToInt((float)Return * Mathf.Max(0f, 1f - FinalPercentSpeed));
             }
         }
 
