@@ -3323,6 +3323,11 @@ public class ShipTypeData
 
 
         #region after-switch processing
+        // This must come before the behavior eligibility and the image loading below, which use
+        // MayBeCenterpiece.
+        if (IsFlagshipType || IsOutpostCategory)
+            MayBeCenterpiece = true;
+
         // The loop starts at Attacker, so behavior types ordered before it stay false in
         // BehaviorEligibility.
         for (FlockBehaviorType type = FlockBehaviorType.Attacker; type < FlockBehaviorType.Length; type++)
@@ -3387,11 +3392,6 @@ public class ShipTypeData
             // both with 1.5 for Giant, Unique and Boss scales.
             SelectionRingScale = this.HullGroup == HullGroup.Normal ? 0.5f : 1f;
             if (Scale == ShipScale.Giant || Scale == ShipScale.Unique || Scale == ShipScale.Boss) SelectionRingScale = 1.5f;
-
-            // This must come before the image loading below, which uses MayBeCenterpiece to decide
-            // on prefixes and shield images.
-            if (IsFlagshipType || IsOutpostCategory)
-                MayBeCenterpiece = true;
 
             // Each firing point and drone bay point is also copied as a shootable point under the
             // same image index i. The lists stay aligned per image frame.
