@@ -721,10 +721,9 @@ public class Shot
                 CurrentVector.x = (float)(System.Math.Cos(CurrentAngleRadians) * Origin.GetShotSpeed());
                 CurrentVector.y = (float)(System.Math.Sin(CurrentAngleRadians) * Origin.GetShotSpeed());
 
-                // Sine shots subtract their whole travelled distance every step, not just this
-                // step's movement, so RangeToLive drains faster and faster.
-                RangeToLive -= (float)AmountOfThingThing;
-                RangeToNotCollideWithDebris -= (float)AmountOfThingThing;
+                // Sine shots subtract this step's movement along the origin→target line.
+                RangeToLive -= (float)(EffectiveDeltaTime * Origin.GetShotSpeed());
+                RangeToNotCollideWithDebris -= (float)(EffectiveDeltaTime * Origin.GetShotSpeed());
 
                 if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:Sine");
             }
@@ -1109,7 +1108,9 @@ public class Shot
                             // overlaps the debris disk, skipping the parent and, unless
                             // PolarityCorruption is active, its own side.
                             if (Origin.TypeData.ShotAreaOfEffect > 0)
-                                DoAOEDetonation();
+                            {
+                                //the area detonation already ran inside CheckForCollision
+                            }
                             else
                             {
                                 //Hit all ships in the vicinity of the debris
