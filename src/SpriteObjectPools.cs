@@ -190,9 +190,8 @@ public class SpriteObjectNone
 
     public void SetColor(Color Diffuse)
     {
-        // Starts at black, so a first call with black skips the write and the mesh keeps no colour
-        // array until some other colour is set.
-        if (Diffuse == lastColor) return;
+        // Skips the write only when the colour array already holds this colour.
+        if (Diffuse == lastColor && colors[0] == Diffuse) return;
         lastColor = Diffuse;
         for (int i = 0; i < colors.Length; i++)
             colors[i] = Diffuse;
@@ -319,7 +318,7 @@ public class SpriteObjectBasic
 
     public void SetColor(Color Diffuse)
     {
-        if (Diffuse == lastColor) return;
+        if (Diffuse == lastColor && colors[0] == Diffuse) return;
         lastColor = Diffuse;
         for (int i = 0; i < colors.Length; i++)
             colors[i] = Diffuse;
@@ -394,7 +393,7 @@ public class SpriteObjectExtended
 
     public void SetColor( Color Diffuse )
     {
-        if (Diffuse == lastColor) return;
+        if (Diffuse == lastColor && colors[0] == Diffuse) return;
         lastColor = Diffuse;
         for (int i = 0; i < colors.Length; i++)
             colors[ i ] = Diffuse;
