@@ -318,6 +318,9 @@ public class SpriteSeriesMesh
         // MarkDynamic marks the mesh for frequent vertex updates, because FinalizeMesh rewrites it
         // every frame it is used.
         mesh.Optimize();
+        // Optimize may reorder the vertices and indices; the original indices are set again so
+        // FinalizeMesh's writes in corner order still match them.
+        mesh.SetIndices(indices, MeshTopology.Triangles, 0);
         mesh.MarkDynamic();
 
         // The colors are set to white only after mesh.colors has already been assigned. They reach
