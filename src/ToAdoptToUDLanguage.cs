@@ -102,7 +102,7 @@ public class ZenmevelAsyncFile {
                         else
                         {
                             //reads as bytes
-                            using (MemoryStream outStream = new MemoryStream((int)resp.ContentLength))
+                            using (MemoryStream outStream = new MemoryStream(resp.ContentLength > 0 ? (int)resp.ContentLength : 0))
                             {
                                 int n;
 
