@@ -1397,6 +1397,7 @@ public class UnityRenderer
 
         FinalShaderType finalShaderType = GameImage.GetFinalShaderType(ShaderType);
 
+        DiffuseColor = ApplyDiffuseOffsets(DiffuseColor, ShaderType);
         if (this.GetUseDiffuseAlternative(Layer))
             DiffuseColor *= this.DiffuseAlternative;
 
