@@ -343,8 +343,11 @@ public class Compressor {
 
             ms.Position = 0;
             using ( GZipStream zip = new GZipStream( ms, CompressionMode.Decompress ) ) {
-                // A single Read is relied on to fill the whole buffer.
-                zip.Read( buffer, 0, buffer.Length );
+                // Reads repeat until the buffer is full or the stream ends.
+                int offset = 0;
+                int read;
+                while ( offset < buffer.Length && ( read = zip.Read( buffer, offset, buffer.Length - offset ) ) > 0 )
+                    offset += read;
                 zip.Close();
             }
 
