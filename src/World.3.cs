@@ -327,9 +327,9 @@ public partial class World
                     Configuration.Randomize(murderBag, Configuration.PermanentRandom);
                     Configuration.Randomize(murderBag, Configuration.PermanentRandom);
 
-                    for (int i = 0; i < Instance.Races.Count; i++)
+                    for (int i = 0; i < murderBag.Count; i++)
                     {
-                        RaceState raceState = Instance.Races[i];
+                        RaceState raceState = murderBag[i];
                         if (i < 4)
                             raceState.ShiftInfluence(InfluenceFactorType.ShockAtMurderOfFirstRace_Negative, Configuration.PermanentRandom.NextInclus(40, 90), false);
                         else if (i < 6)
