@@ -85,10 +85,10 @@ public partial class World
       // the highest reducible value for Bar.
       if ( race.TypeData.Type != RaceTypeToFindAntagonistOf && ( !MustNotBeInFederation || race.CurrentAlliance != AllianceType.Federation ) && (!MustNotBeObscura || !race.IsObscuraInvadedRace) && !race.IsBetrayalControlledRace && ((race.GetAttitude(RaceTypeToFindAntagonistOf) <= AntagonistCutoff || RaceTypeToFindAntagonistOf.GetData().State.GetIsAttacking(race) || race.GetIsAttacking(RaceTypeToFindAntagonistOf.GetData().State)) && race.GetTotalArmadas() >= ArmadasMustHave))
       {
-        MetaMapNode nodeWithHighestRciBarImpact = race.GetPlanetWithHighestThatCanBeReduced( Bar, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue );
+        MetaMapNode nodeWithHighestRciBarImpact = race.GetPlanetWithHighestThatCanBeReduced( Bar, Impact );
         // A race qualifies only when that planet exists and its impact on Bar is at least
         // MinValue.
-        if (nodeWithHighestRciBarImpact != null && nodeWithHighestRciBarImpact.GetRCIImpact(Bar, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) >= MinValue)
+        if (nodeWithHighestRciBarImpact != null && nodeWithHighestRciBarImpact.GetRCIImpact(Bar, Impact) >= MinValue)
           workingRaceTypes.Add( race.TypeData.Type );
       }
     }
