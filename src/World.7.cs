@@ -533,18 +533,17 @@ public partial class World {
         float leftShare = leftStrength / (leftStrength + rightStrength);
         float rightShare = rightStrength / (leftStrength + rightStrength);
         // Only the weaker side takes a loss, and that loss equals the stronger side's share
-        // subtracted from 1. In the example above, the right side would get 0.45, but here it is
-        // LeftOutcome and RightOutcome that receive those values by side. An exact tie gives both
-        // sides 0.
+        // subtracted from 1. In the example above, the right side gets 0.45 and the left side 0.
+        // An exact tie gives both sides 0.
         if (leftStrength == rightStrength) {
             LeftOutcome = 0f;
             RightOutcome = 0f;
         } else if (leftStrength > rightStrength) {
-            RightOutcome = 0f;
-            LeftOutcome = 1f - leftShare;
-        } else {
             LeftOutcome = 0f;
-            RightOutcome = 1f - rightShare;
+            RightOutcome = 1f - leftShare;
+        } else {
+            RightOutcome = 0f;
+            LeftOutcome = 1f - rightShare;
         }
     }
     public void ClearMustFightNodeAndContract(bool ShouldCheckForGotAwayMessage, string reason) {
