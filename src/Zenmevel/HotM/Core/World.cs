@@ -701,7 +701,7 @@ using Ionic.Zip;
                 {
                     try
                     {
-                        File.Copy( backupPath, path );
+                        File.Copy( backupPath, path, true );
                         isInNoHopeState = true;
                     }
                     catch { } //no biggy, probably HDD stuffs
