@@ -292,7 +292,7 @@ using UnityEngine;
                             }
                             SuccessfulRounds += UnityEngine.Mathf.RoundToInt( MaxRoundsToSafety );
                             if ( !DoPredictionOnly )
-                                CurrentTurn += SuccessfulRounds;
+                                CurrentTurn += UnityEngine.Mathf.RoundToInt( MaxRoundsToSafety );
                             break;//break out of the round early
                         }
                         else
@@ -657,7 +657,7 @@ using UnityEngine;
                     StartingFlagshipCount++;
 
                     RemainingNonFlagshipPower += arm.BasePowerLevel - UnityEngine.Mathf.CeilToInt( arm.LostInThisCombat_NonFlagshipPower );
-                    RemainingTotalPower += UnityEngine.Mathf.RoundToInt( RemainingNonFlagshipPower * arm.GetEffectivePowerMultiplier() );
+                    RemainingTotalPower += UnityEngine.Mathf.RoundToInt( ( arm.BasePowerLevel - UnityEngine.Mathf.CeilToInt( arm.LostInThisCombat_NonFlagshipPower ) ) * arm.GetEffectivePowerMultiplier() );
                 }
                 // The lost share of each side is 1 minus remaining strength over starting
                 // strength. The share is kept between 0 and 1, and a side that lost nothing is
@@ -684,7 +684,7 @@ using UnityEngine;
                 for ( int counter = 0; counter < Side.AutoResolve_ReferencedArmadas.Count; counter++ )
                 {
                     Armada arm = Side.AutoResolve_ReferencedArmadas[counter];
-                    float thisArmadaLostNonFlagshipPower = arm.LostInThisCombat_NonFlagshipPower;
+                    float thisArmadaLostNonFlagshipPower = 0f;
                     int remainingPow = arm.BasePowerLevel - UnityEngine.Mathf.CeilToInt( arm.LostInThisCombat_NonFlagshipPower );
                     if ( remainingPow > RemainingLostPower )
                     {//the armada doesn't kill the flagship, even
