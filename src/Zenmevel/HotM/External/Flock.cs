@@ -218,7 +218,7 @@ using UnityEngine;
                 savedOffsets.Add( ZenmevelPoint.Create(absoluteX, finalX) );
               } else {
                 //y below half, so we start at the middle and work our way down
-                int absoluteX = Mathf.RoundToInt((float)((shipsPerRow - y) * distancePerShip));
+                int absoluteX = Mathf.RoundToInt((float)((shipsPerRow - 1 - y) * distancePerShip));
                 int finalX = totalHeight * 2 - absoluteX;
                 if(doExtraShift) finalX += distancePerShip / 2;
                 savedOffsets.Add( ZenmevelPoint.Create(-absoluteX, finalX) );
@@ -537,12 +537,13 @@ using UnityEngine;
                   ClearOrders();
                   FlockOrder order = FlockOrder.Create_Attack(FlockOrderType.Attack, pickedTarget.PrimaryKeyID);
                   QueueOrder(order);
+                  existingOrder = order;
                 }
               }
 
               if(Game.Instance.DebugOutputOn) debugAILog.Add(":e4");
-              // This reads the order as it was before the attack queued above, so the escort move
-              // can still run and replace that fresh attack.
+              // This reads the order including any attack queued above, so a fresh attack on a
+              // threat is kept rather than replaced by the escort move.
               if(existingOrder == null || existingOrder.TypeData.Type != FlockOrderType.Move) {
                 bool needsToProtect = false;
                 if(existingOrder != null && existingOrder.TypeData.Type == FlockOrderType.Attack) {
