@@ -452,14 +452,14 @@ using UnityEngine;
             
             if (state.CurrentState == RaceStatus.InternalWar)
             {
-                // During internal war the births-based figure is only written to the breakdown;
-                // the method still returns 0, so the inner birth call here never changes the
-                // result. Passing IsForDeathRateCheck true skips the hive queen, internal war and
-                // bombing early exits that would otherwise return 0 before any multiplier runs.
+                // During internal war the death rate is the births-based figure, which is also
+                // written to the breakdown. Passing IsForDeathRateCheck true skips the hive queen,
+                // internal war and bombing early exits that would otherwise return 0 before any
+                // multiplier runs.
                 float cheatedBirths = this.CalculateInnerBirthRateFloat(RaceType, true, true, IsForMin, false) * 10.0f;
                 if (WriteString)
                     this.BirthDeathRateParts += "\n" + string.Format(Language.Current.GetValue("BirthDeath_DeathsFromInternalWar"), cheatedBirths.ToString("#,##0"));
-                return 0;
+                return cheatedBirths;
             }
 
             float finalNaturalValue = 0f;
