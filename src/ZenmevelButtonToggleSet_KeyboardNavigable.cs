@@ -55,9 +55,11 @@ public class ZenmevelButtonToggleSet_KeyboardNavigable<ItemType> : AbstractZenme
 
             if ( isControlActivated )
             {
-                // This path never clears other items, so AllowMultiSelect is not applied to
-                // keyboard toggles.
-                child.IsSelected = !child.IsSelected;
+                // In single-select mode a keyboard selection clears the other items first.
+                bool newState = !child.IsSelected;
+                if ( newState && !this.AllowMultiSelect )
+                    this.ClearSelection();
+                child.IsSelected = newState;
             }
         }
     }//OnInput
