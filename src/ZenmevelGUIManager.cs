@@ -215,7 +215,7 @@ public class ZenmevelGUIManager
                 {
                     // Reached when a later window has the same interrupt status as the current
                     // pick, so the first such window is kept.
-                    return ToReturn;
+                    continue;
                 }
             }
         }
