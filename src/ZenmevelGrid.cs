@@ -366,10 +366,12 @@ public class ZenmevelGrid : AbstractZenmevelControl
         // Rows start one scroll offset above the top. When the first row is frozen, its height
         // plus one divider pixel is skipped, so row 1 begins just under the header.
         float adjYOffset = drawRect.y - this.VerticalScrollbar.CurrentScrollingOffset;
+        Rect bodyRect = drawRect;
         if (this.FreezeFirstRow && this.Rows.Count > 0)
         {
             row = Rows[0];
             adjYOffset += row.EffectiveHeight + 1;
+            bodyRect.yMin += row.EffectiveHeight + 1;
         }
         for (int rowIndex = this.FreezeFirstRow ? 1 : 0; rowIndex < this.Rows.Count; rowIndex++)
         {
@@ -384,7 +386,7 @@ public class ZenmevelGrid : AbstractZenmevelControl
                 continue; //out of bounds
             }
 
-            row.Render(R, rowIndex, drawRect, DrawLayer, DrawColor);
+            row.Render(R, rowIndex, bodyRect, DrawLayer, DrawColor);
 
             adjYOffset += row.EffectiveHeight + 1;
         }
@@ -922,7 +924,7 @@ public class ZenmevelGridCell
 
     public void OnInput(int RowIndex, int ColumnIndex)
     {
-        if (this.ClickDelegate != null)
+        if (this.ClickDelegate != null || this.Table.OverallClickDelegate != null)
         {
             // IsMouseDown keeps a held button from re-firing the click until a MouseUp reaches
             // this cell. The down event is consumed so controls underneath do not also react.
