@@ -33,14 +33,15 @@ public class ZenmevelMouseInput
     {
         get
         {
-            // Outside an OnGUI pass Event.current can be null. A fresh Event is returned so
-            // callers never have to check for null.
+            // Outside an OnGUI pass Event.current can be null. The stored copy of the last event
+            // is returned, or a fresh Event if there is none, so callers never have to check for null.
             if ( Event.current == null )
-                return new Event();
+                return this.extendedUseEvent ?? new Event();
             return Event.current; 
         }
     }
     private Event extendedUseEvent = null;
+    private float lastClickTimerTime = 0f;
 
     /// <summary>
     /// Unlike OriginalEvent.button, this is always what you want; the corresponding button for the left action, the corresponding action for the right button, or the middle button
@@ -276,9 +277,13 @@ public class ZenmevelMouseInput
 
         this.UpdateMouseLocationFromUpdate();
 
-        // The click timers advance with game time, not real time.
-        this.SecondsSinceLastLeftClick += Game.Instance.GameDeltaTime;
-        this.SecondsSinceLastRightClick += Game.Instance.GameDeltaTime;
+        // The click timers advance by the time since the last GUI event, so the several GUI
+        // events of one frame add that frame's time only once.
+        float clickTimerNow = Time.time;
+        float clickTimerElapsed = clickTimerNow - this.lastClickTimerTime;
+        this.lastClickTimerTime = clickTimerNow;
+        this.SecondsSinceLastLeftClick += clickTimerElapsed;
+        this.SecondsSinceLastRightClick += clickTimerElapsed;
 
         this.IsLeftDoubleClick = false;
         this.IsRightDoubleClick = false;
