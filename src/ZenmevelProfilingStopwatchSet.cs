@@ -192,6 +192,8 @@ public class ZenmevelProfilingStopwatchSet
                 if (Sample.Value.RightItem != null)
                     Sample.Value.RightItem.GetSamplesAsString_Inner(Buffer, SortByMagnitudeDescending, OmitIfFewerThanThisManyMilliseconds, ClearSamples, Depth + 1);
             }
+            else if (ClearSamples && Sample.Value.RightItem != null)
+                Sample.Value.RightItem.DiscardSamples();
 
             // Reset happens even for omitted samples, so a clearing call always starts the next
             // period from zero.
