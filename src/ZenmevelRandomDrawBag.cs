@@ -78,11 +78,10 @@ public class ZenmevelRandomDrawBag<T> {
 			if ( this.internalList.Count == 0 )
 				return default( T );
 
-			// The roll covers 0 to totalCount inclusive, and the walk stops at the first entry
-			// that brings the value to 0 or below. A roll of 0 and a roll of 1 both pick the first
-			// entry, so it wins one extra time. With weights 2 and 3, rolls 0 to 2 pick the first
-			// item (3 of 6) and rolls 3 to 5 pick the second.
-			int value = RandomToUse.NextWithInclusiveUpperBound( 0, this.totalCount );
+			// The roll covers 1 to totalCount inclusive, and the walk stops at the first entry
+			// that brings the value to 0 or below. With weights 2 and 3, rolls 1 to 2 pick the first
+			// item (2 of 5) and rolls 3 to 5 pick the second.
+			int value = RandomToUse.NextWithInclusiveUpperBound( 1, this.totalCount );
 			RefPair<T, int> currentPair;
 			for ( int i = 0; i < this.internalList.Count; i++ ) {
 				currentPair = this.internalList[i];
@@ -96,13 +95,13 @@ public class ZenmevelRandomDrawBag<T> {
 		}
 
 		public T PickRandomItemAndDoNotReplace(MersenneTwister RandomToUse) {
-			//Generate random value between 0 and total count
+			//Generate random value between 1 and total count
 			if ( this.internalList.Count == 0 )
 				return default( T );
 
 			T result;
 
-			int value = RandomToUse.NextWithInclusiveUpperBound( 0, this.totalCount );
+			int value = RandomToUse.NextWithInclusiveUpperBound( 1, this.totalCount );
 			RefPair<T, int> currentPair;
 			for ( int i = 0; i < this.internalList.Count; i++ ) {
 				currentPair = this.internalList[ i ];
