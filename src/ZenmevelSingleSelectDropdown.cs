@@ -82,6 +82,15 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl {
 						if ( maxY < tex.height )
 							maxY = tex.height;
 						}
+					else if ( obj is GameImage ) {
+						GameImage oneImage = (GameImage)obj;
+						if ( oneImage.Texture != null ) {
+							if ( maxX < oneImage.Texture.width )
+								maxX = oneImage.Texture.width;
+							if ( maxY < oneImage.Texture.height )
+								maxY = oneImage.Texture.height;
+							}
+						}
 					else if ( obj is GameImage[] ) {
 						GameImage[] imgs = (GameImage[])obj;
 						if ( imgs.Length > 0 && imgs[0].Texture != null ) {
