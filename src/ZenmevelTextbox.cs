@@ -125,7 +125,7 @@ public class ZenmevelTextbox : AbstractZenmevelControl {
         // Skipped while active, because Render draws the IMGUI field in its place.
         if ( ZenmevelGUIManager.Instance.ActiveTextbox != this ) {
 			R.Draw9PartSprite(Game.defTextbox, Mathf.RoundToInt(adjustedScreenBounds.x + 7), Mathf.RoundToInt(adjustedScreenBounds.y + 8), Mathf.RoundToInt(adjustedScreenBounds.width - 16), Mathf.RoundToInt(adjustedScreenBounds.height - 16), true, DrawIn.ScreenUnits, DrawColor, DrawLayer);
-			Game.Instance.renderer.DrawSpriteText( content, (int)Mathf.Round( adjustedScreenBounds.x + 6 ), (int)Mathf.Round( adjustedScreenBounds.y - 2 ), 14, ColorMath.MenuTextColor * DrawColor, BitmapFontType.ZektonWhiteSmall, DrawIn.ScreenUnits, DrawLayer );
+			Game.Instance.renderer.DrawSpriteText( IsPasswordField ? new string( '*', content.Length ) : content, (int)Mathf.Round( adjustedScreenBounds.x + 6 ), (int)Mathf.Round( adjustedScreenBounds.y - 2 ), 14, ColorMath.MenuTextColor * DrawColor, BitmapFontType.ZektonWhiteSmall, DrawIn.ScreenUnits, DrawLayer );
             }
         }
 
