@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -139,9 +140,8 @@ public static class ZenmevelXML {
             tempList_StartRememberingRequestedAttributeNames.Add( AttributeName );
         if ( Element.HasAttribute( AttributeName ) ) {
             float result;
-            // Parses with the current culture, so a decimal point may be rejected on systems that
-            // use a comma separator.
-            if ( float.TryParse( Element.GetAttribute( AttributeName ), out result ) )
+            // Parses with the invariant culture, so a decimal point is accepted on every system.
+            if ( float.TryParse( Element.GetAttribute( AttributeName ), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result ) )
                 return result;
         }
         return DefaultValue; //an attribute that does not contain a parseable float returns the def value
@@ -154,15 +154,14 @@ public static class ZenmevelXML {
         if ( rememberingRequestedAttributeNames && !tempList_StartRememberingRequestedAttributeNames.Contains( AttributeName ) )
             tempList_StartRememberingRequestedAttributeNames.Add( AttributeName );
         if ( Element.HasAttribute( AttributeName ) ) {
-            // Splits on commas, so this list format does not work with locales that use a comma as
-            // the decimal separator.
+            // Splits on commas; each value is read with a decimal point, whatever the locale.
             string[] split = Element.GetAttribute( AttributeName ).Split( new char[] { ',' } );
             float[] toReturn = new float[split.Length];
             for ( int i = 0; i < split.Length; i++ ) {
                 float val;
                 // A single bad element fails the whole list; an empty entry such as in "1,,2" does
                 // this too.
-                if ( float.TryParse( split[i], out val ) )
+                if ( float.TryParse( split[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val ) )
                     toReturn[ i ] = val;
                 else
                     return null;
