@@ -57,7 +57,7 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
         Ship flagship = enemies.Flocks[0].GetLeadShip();
         enemies.Race.GetData().State.UnlockTech( TechType.RegionalBlastShield );
         int shields = flagship.Design.GetMaxShieldStrength( enemies, flagship.PilotType );
-        Assert.Equal( shields + UnityEngine.Mathf.RoundToInt( shields * 1.2f ), flagship.GetMaxShieldStrength() );
+        Assert.Equal( shields + UnityEngine.Mathf.RoundToInt( shields * 0.2f ), flagship.GetMaxShieldStrength() );
         NewGame.QuitToMainMenu();
     }
 
