@@ -167,6 +167,18 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         Assert.Equal( 0, flagship.GetCurrentShieldStrength() );
         Assert.Equal( 1, flagship.GetCurrentHullStrength() );
         Assert.True( combat.WasPlayerSavedByNonPermadeath );
+        // The saving hit starts the withdrawal and adds a turn to it: the fight ends once that
+        // turn has been played.
+        Assert.Equal( 1, combat.TurnsLeftUntilWithdrawSuccessful );
+        Assert.Equal( ContractConclusionType.NotConcluded, combat.GetCombatConclusion() );
+        // Meanwhile the flagship holds its fire (Backspace: stay, hold fire, commit), so the fight
+        // is not won instead.
+        FightUntil( () =>
+        {
+            for ( int i = 0; i < 3 && combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 && !combat.NextTurn_HasSetAttack; i++ )
+                GameSession.PressKey( KeyCode.Backspace );
+            return combat.GetCombatConclusion() != ContractConclusionType.NotConcluded;
+        } );
         Assert.Equal( ContractConclusionType.OverButInconclusive, combat.GetCombatConclusion() );
 
         PressEscape();
