@@ -187,6 +187,33 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
     }
 
     [Fact]
+    public void AnInterceptorDeflectsMoreOfAHitTheFasterItFlies()
+    {
+        ReachTheSolarMap();
+        CombatEncounter combat = StartPractice( ( ShipType.Interceptor, 1 ) );
+        Ship interceptor = combat.GetFirstShipMatching( ship => ship.Design.TypeData.Type == ShipType.Interceptor );
+        Assert.Equal( 0.5f, interceptor.Design.TypeData.DeflectionAtSpeedFactor );
+        CombatSide player = combat.PlayerShip.Side;
+        ShipSystemTypeData gun = combat.PlayerShip.Systems.Find( system => system.TypeData.Category == ShipSystemCategory.Weapon
+            && system.TypeData.ApplyShipSpecificMultipliersToAttackPower( player, interceptor, 1000 ) > 0 ).TypeData;
+        float HitAt( float ShareOfTopSpeed )
+        {
+            interceptor.LastEffectiveSpeed = ShareOfTopSpeed * interceptor.GetMaxVelocity( false, false );
+            return gun.ApplyShipSpecificMultipliersToAttackPower( player, interceptor, 1000 );
+        }
+
+        float still = HitAt( 0 );
+        // At a tenth of its top speed it turns a twentieth of the hit aside, at top speed half.
+        Assert.Equal( still * 0.95f, HitAt( 0.1f ), still * 0.01f );
+        Assert.Equal( still * 0.5f, HitAt( 1 ), still * 0.01f );
+
+        FightUntil( () => combat.GetCombatConclusion() != ContractConclusionType.NotConcluded );
+        PressEscape();
+        GameSession.RunFrames( 30 );
+        Assert.Null( World.Instance.CurrentCombat );
+    }
+
+    [Fact]
     public void FlagshipAbilityKeyUsesTheAbilityAndPlaysTheTurn()
     {
         ReachTheSolarMap();
