@@ -25,6 +25,54 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
         Assert.True( planet.MinorityPopulation[guests][MinorityPopulationType.Expatriate] < count );
     }
 
+    /// <summary>
+    /// A race in an internal war has no births, and its people die at the rate that the breakdown
+    /// shows as deaths from the war.
+    /// </summary>
+    [Fact]
+    public void AnInternalWarKillsARacesPeople()
+    {
+        NewGame.InARunningGame();
+        MetaMapNode planet = World.Instance.AllPlanets.First( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner.Type != World.Instance.PlayerRace &&
+            n.CalculateMaximumBirthRate( n.Owner.Type, false, false ) >= 10 );
+        RaceState race = planet.Owner.State;
+        RaceStatus state = race.CurrentState;
+        try
+        {
+            race.CurrentState = RaceStatus.InternalWar;
+            Assert.Equal( 0, planet.CalculateMaximumBirthRate( race.Type, false, false ) );
+            Assert.True( planet.CalculateMaximumDeathRate( race.Type, false ) > 0, planet.CalculateMaximumDeathRate( race.Type, false ) + " deaths" );
+        }
+        finally
+        {
+            race.CurrentState = state;
+        }
+    }
+
+    /// <summary>
+    /// Killing more people than a planet holds, with its last person spared, leaves that one alive.
+    /// </summary>
+    [Fact]
+    public void KillingMoreThanAPlanetHoldsSparesItsLastPersonWhenAsked()
+    {
+        NewGame.InARunningGame();
+        MetaMapNode planet = World.Instance.AllPlanets.First( n => n.TypeData.Type == MetaMapNodeType.RacialHomeworld && n.Owner.Type != World.Instance.PlayerRace );
+        int[] people = Enumerable.Range( 0, (int)ProfessionType.Length ).Select( p => planet.Population[(ProfessionType)p] ).ToArray();
+        try
+        {
+            for ( ProfessionType p = ProfessionType.None; p < ProfessionType.Length; p++ )
+                planet.Population[p] = 0;
+            planet.Population[ProfessionType.Civilians] = 10;
+            Assert.Equal( 9, planet.KillPopulation( 1000, false, false, false, false ) );
+            Assert.Equal( 1, planet.GetTotalPopulation( false ) );
+        }
+        finally
+        {
+            for ( ProfessionType p = ProfessionType.None; p < ProfessionType.Length; p++ )
+                planet.Population[p] = people[(int)p];
+        }
+    }
+
     [Fact]
     public void AFlagshipSendsItsFirstSquadronsAtThePlayerAndKeepsTheRestOnGuard()
     {
