@@ -331,6 +331,33 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
         }
     }
 
+    /// <summary>
+    /// Supporting a ground invasion by others' troops is refused as purely the player's own troops
+    /// only while no other race's troops invade the planet.
+    /// </summary>
+    [Fact]
+    public void SupportForAGroundInvasionByOthersIsRefusedOnlyWhenThePlayersTroopsAloneInvade()
+    {
+        AtThePlayersHomeworld();
+        MetaMapNode planet = Homeworld( RaceType.Boarine );
+        RaceType invader = RaceType.Skylaxian;
+        ContractTypeData support = ContractType.SupportGroundInvasion_NotPlayerTroops.GetData();
+        bool PurelyTheirOwn() => support.CheckForInvalidatingReasons( planet, RaceType.None, RaceType.None, -1, AndorPartyType.None, 0, BribeType.None, false )
+            .Contains( AbilityUseResultType.CV_GroundInvasionIsPurelyYourOwnTroops );
+        try
+        {
+            planet.AddMinorityPopulation( World.Instance.PlayerRace, MinorityPopulationType.InvadingGroundTroop, 100 );
+            Assert.True( PurelyTheirOwn() );
+            planet.AddMinorityPopulation( invader, MinorityPopulationType.InvadingGroundTroop, 100 );
+            Assert.False( PurelyTheirOwn() );
+        }
+        finally
+        {
+            planet.MinorityPopulation[World.Instance.PlayerRace][MinorityPopulationType.InvadingGroundTroop] = 0;
+            planet.MinorityPopulation[invader][MinorityPopulationType.InvadingGroundTroop] = 0;
+        }
+    }
+
     [Fact]
     public void AnAssassinatedRegentsBoarinesTurnOnTheWeakestRaceAttackingThem()
     {
