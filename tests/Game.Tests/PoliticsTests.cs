@@ -115,6 +115,28 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     [Fact]
+    public void PoliticsWindowOpensAtAThoraxianWorldAwaitingANewQueenAndSaysWhenSheWillRise()
+    {
+        AtThePlayersHomeworld();
+        MetaMapNode thoraxians = SpacefaringAndDockedAt( RaceType.Thoraxian );
+        long errors = NewGame.UnhandledErrorsLength();
+        // An assassinated queen leaves the hive waiting 80 months for the next one.
+        thoraxians.DoHiveQueenDeathLogic( true, false );
+        Assert.Null( thoraxians.HiveQueen );
+        Assert.True( thoraxians.MonthsUntilNextHiveQueen >= 5 );
+
+        PoliticsWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( PoliticsWindow.Instance ) );
+        FieldInfo summary = typeof( PoliticsWindow ).GetField( "summaryLabel", BindingFlags.NonPublic | BindingFlags.Instance );
+        Assert.Equal( "A new queen will rise in a while.", ( (ZenmevelLabel)summary.GetValue( PoliticsWindow.Instance ) ).GetText() );
+        PoliticsWindow.Instance.Close();
+        thoraxians.DoHiveQueenInstallationLogic();
+        NewGame.DismissWindows();
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+    }
+
+    [Fact]
     public void BribeBoughtAtARacesPlanetIsGivenToItsCEO()
     {
         MetaMapNode home = AtThePlayersHomeworld();
