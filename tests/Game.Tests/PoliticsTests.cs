@@ -381,6 +381,26 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     [Fact]
+    public void AngerAtTheRaceDealtWithRaisesTheDealsPriceByAtMostItsCap()
+    {
+        // Soothing a race's warlust costs more the angrier it is at the race dealt with: up to half
+        // again (its cap of 50 percent) for a race at -300, and as at neutral for one at about 0.
+        AtThePlayersHomeworld();
+        RaceType unallied = new[] { RaceType.Skylaxian, RaceType.Boarine, RaceType.Evuck, RaceType.Peltian }.First( r => r.GetData().State.CurrentAlliance == AllianceType.None );
+        MetaMapNode planet = Homeworld( unallied );
+        RaceState angry = NewGame.RaceFreeToShiftAttitudes( planet.Owner.State );
+        ContractTypeData soothe = ContractType.SootheWarlust.GetData();
+        int Price() => soothe.GetCreditCost( planet, angry.Type, RaceType.None, -1, AndorPartyType.None, TechType.None, null );
+        float attitude = angry.GetAttitude( unallied );
+        angry.ShiftAttitude( unallied, attitude < 0 ? AttitudeFactorType.CommercePartner : AttitudeFactorType.War, Math.Abs( attitude ) );
+        Assert.Equal( 0f, angry.GetAttitude( unallied ), 1 );
+        int neutral = Price();
+        Assert.True( neutral > soothe.CreditMinimum * 2, neutral + " against a floor of " + soothe.CreditMinimum );
+        angry.ShiftAttitude( unallied, AttitudeFactorType.War, 300f );
+        Assert.InRange( Price(), neutral * 1.5f - 1f, neutral * 1.5f + 1f );
+    }
+
+    [Fact]
     public void AnAssassinatedRegentsBoarinesTurnOnTheWeakestRaceAttackingThem()
     {
         AtThePlayersHomeworld();
