@@ -94,6 +94,31 @@ public class MainMenuTests
         Assert.Equal( errorsBefore, GameSession.ErrorFiles() );
     }
 
+    [Fact]
+    public void MessageLogKeepsAnOldMessageWhileTheCreditsCoverTheMenu()
+    {
+        GameSession.StartToMainMenu();
+        MessageLogScale scale = ZenmevelGUIManager.Instance.CurrentMessageLogScale;
+        try
+        {
+            // The log keeps every message on the Normal scale; this one's ten seconds have passed.
+            ZenmevelGUIManager.Instance.CurrentMessageLogScale = MessageLogScale.Normal;
+            ZenmevelGUIManager.Instance.AddLocalMessage( "An old message", ColorMath.White );
+            TextLine line = ZenmevelGUIManager.Instance.LocalMessages[0];
+            GameSession.RunFrames( 2 );
+            line.DisplayUntil = DateTime.Now.AddSeconds( -1 );
+            ClickMainMenuZone( 260, -198 );
+            Assert.True( GameSession.IsDrawn( CreditsWindow.Instance ) );
+            Assert.True( GameSession.IsDrawn( MessagesWindow.Instance ) );
+            Assert.Contains( line, GameSession.Controls( MessagesWindow.Instance ).OfType<ZenmevelButtonTextlineSet>().Single().GetItems() );
+            GameSession.ClickButton( CreditsWindow.Instance, "Close" );
+        }
+        finally
+        {
+            ZenmevelGUIManager.Instance.CurrentMessageLogScale = scale;
+        }
+    }
+
     [Theory]
     [InlineData( "MainMen_btnMultiPlayerServerDirectConnect" )]
     [InlineData( "MainMen_btnMultiPlayerServerOnLAN" )]
