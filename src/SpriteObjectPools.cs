@@ -157,11 +157,14 @@ public class SpriteObjectNone
         MeshNone.vertices = vertices;
         MeshNone.uv = uvs;
         MeshNone.triangles = faces;
-        // Needs MeshNone already assigned, since it writes the UVs straight into the mesh.
-        SetUVsMeshNone();
 
         //we need to set these since we are not calling update()
         MeshNone.Optimize();
+        // Optimize may reorder the vertices; the indices and UVs are set again in the corner order
+        // that later writes use.
+        MeshNone.triangles = faces;
+        // Needs MeshNone already assigned, since it writes the UVs straight into the mesh.
+        SetUVsMeshNone();
         MeshNone.MarkDynamic();
     }
 
@@ -254,9 +257,10 @@ public class SpriteObjectBasic
         MeshBasic.vertices = vertices;
         MeshBasic.uv = uvs;
         MeshBasic.triangles = faces;
-        SetUVsMeshBasic();
         //we need to set these since we are not calling update()
         MeshBasic.Optimize();
+        MeshBasic.triangles = faces;
+        SetUVsMeshBasic();
         MeshBasic.MarkDynamic();
     }
 
@@ -388,6 +392,7 @@ public class SpriteObjectExtended
         MeshExtended.triangles = faces;
         //we need to set these since we are not calling update()
         MeshExtended.Optimize();
+        MeshExtended.triangles = faces;
         MeshExtended.MarkDynamic();
     }
 
