@@ -51,6 +51,38 @@ public class ServerStandInTests : IDisposable
         Assert.Equal( new[] { "Full house" }, ListedGames() );
     }
 
+    /// <summary>
+    /// The directory sends an address as a signed 32-bit number whose lowest byte is the first one,
+    /// so a host at 127.0.0.200 comes as a negative number. Once the reply is in, the window says the
+    /// search is done.
+    /// </summary>
+    [Fact]
+    public void FindInternetGamesListsAHostWhoseLastAddressByteIsHighAndSaysTheSearchIsDone()
+    {
+        string ads = Path.GetTempFileName();
+        File.WriteAllText( ads, "-939523969|144|1|4|12|30|High byte host|8888|0|0|0\n" );
+        TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
+        probe.Start();
+        int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
+        probe.Stop();
+        using ( HttpListener other = ServerStandIn.Start( port, ads, Path.Combine( examples, "Updates" ) ) )
+        {
+            Program.WebServiceTarget = "http://127.0.0.1:" + port + "/MainTarget.aspx";
+            GameSession.StartToMainMenu();
+            FindInternetGames.Instance.ShouldBeDrawnNextGUIFrame = true;
+            GameSession.RunFrames( 1 );
+            Assert.True( GameSession.RunUntil( () => !GameSession.Field<bool>( FindInternetGames.Instance, "GetInternetServersWaitingOnResult" ), 5 ) );
+            // The name filter is kept from an earlier search.
+            GameSession.Field<ZenmevelTextbox>( FindInternetGames.Instance, "serverNameFilterTextbox" ).SetText( "" );
+            GameSession.ClickButton( FindInternetGames.Instance, "TryAgain" );
+            Assert.True( GameSession.RunUntil( () => !GameSession.Field<bool>( FindInternetGames.Instance, "GetInternetServersWaitingOnResult" ), 5 ) );
+            List<ServerEntryForFindInternetGames> listed = GameSession.Field<List<ServerEntryForFindInternetGames>>( FindInternetGames.Instance, "ServerEntryList" );
+            Assert.Equal( new[] { "127.0.0.200" }, listed.ConvertAll( e => e.ServerName ) );
+            Assert.Equal( Language.Current.GetValue( "SearchComplete" ), GameSession.Field<ZenmevelLabel>( FindInternetGames.Instance, "lblMessage" ).GetText() );
+        }
+        File.Delete( ads );
+    }
+
     [Fact]
     public void UpdateCheckListsAnOfficialAndABetaUpdateAndDownloadWritesTheOfficialOne()
     {
