@@ -160,6 +160,28 @@ public class NetworkTests
         }
     }
 
+    /// <summary>
+    /// The host's kick_player chat command drops a connected guest of a hosted game and says so.
+    /// </summary>
+    [Fact]
+    public void HostsKickCommandDropsAConnectedGuest()
+    {
+        StartHostedGame();
+        try
+        {
+            PlayerAccount guest = PlayerAccount.CreateBrandNew( "Guest" );
+            guest.SetIsConnected( true );
+            Game.Instance.ComposeAndSendIngameChat( "cmd:kick_player " + guest.PlayerPrimaryKeyID );
+            Assert.False( guest.DoNotReferenceOnClient_IsConnected );
+            Assert.Contains( ZenmevelGUIManager.Instance.LocalMessages, l => l.DrawnText.EndsWith( Language.Current.GetValue( "CmdResponse_kick_player_Success" ) ) );
+        }
+        finally
+        {
+            NewGame.QuitToMainMenu();
+            EndNetworking();
+        }
+    }
+
     [Fact]
     public void TheMainMenusMultiplayerButtonOpensTheMultiplayerWindow()
     {
