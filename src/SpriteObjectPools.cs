@@ -157,11 +157,14 @@ public class SpriteObjectNone
         MeshNone.vertices = vertices;
         MeshNone.uv = uvs;
         MeshNone.triangles = faces;
-        // Needs MeshNone already assigned, since it writes the UVs straight into the mesh.
-        SetUVsMeshNone();
 
         //we need to set these since we are not calling update()
         MeshNone.Optimize();
+        // Optimize may reorder the vertices; the indices and UVs are set again in the corner order
+        // that later writes use.
+        MeshNone.triangles = faces;
+        // Needs MeshNone already assigned, since it writes the UVs straight into the mesh.
+        SetUVsMeshNone();
         MeshNone.MarkDynamic();
     }
 
@@ -190,9 +193,8 @@ public class SpriteObjectNone
 
     public void SetColor(Color Diffuse)
     {
-        // Starts at black, so a first call with black skips the write and the mesh keeps no colour
-        // array until some other colour is set.
-        if (Diffuse == lastColor) return;
+        // Skips the write only when the colour array already holds this colour.
+        if (Diffuse == lastColor && colors[0] == Diffuse) return;
         lastColor = Diffuse;
         for (int i = 0; i < colors.Length; i++)
             colors[i] = Diffuse;
@@ -255,9 +257,10 @@ public class SpriteObjectBasic
         MeshBasic.vertices = vertices;
         MeshBasic.uv = uvs;
         MeshBasic.triangles = faces;
-        SetUVsMeshBasic();
         //we need to set these since we are not calling update()
         MeshBasic.Optimize();
+        MeshBasic.triangles = faces;
+        SetUVsMeshBasic();
         MeshBasic.MarkDynamic();
     }
 
@@ -319,7 +322,7 @@ public class SpriteObjectBasic
 
     public void SetColor(Color Diffuse)
     {
-        if (Diffuse == lastColor) return;
+        if (Diffuse == lastColor && colors[0] == Diffuse) return;
         lastColor = Diffuse;
         for (int i = 0; i < colors.Length; i++)
             colors[i] = Diffuse;
@@ -389,12 +392,13 @@ public class SpriteObjectExtended
         MeshExtended.triangles = faces;
         //we need to set these since we are not calling update()
         MeshExtended.Optimize();
+        MeshExtended.triangles = faces;
         MeshExtended.MarkDynamic();
     }
 
     public void SetColor( Color Diffuse )
     {
-        if (Diffuse == lastColor) return;
+        if (Diffuse == lastColor && colors[0] == Diffuse) return;
         lastColor = Diffuse;
         for (int i = 0; i < colors.Length; i++)
             colors[ i ] = Diffuse;

@@ -167,8 +167,47 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
         Assert.Equal( 0, flagship.GetCurrentShieldStrength() );
         Assert.Equal( 1, flagship.GetCurrentHullStrength() );
         Assert.True( combat.WasPlayerSavedByNonPermadeath );
+        // The saving hit starts the withdrawal and adds a turn to it: the fight ends once that
+        // turn has been played.
+        Assert.Equal( 1, combat.TurnsLeftUntilWithdrawSuccessful );
+        Assert.Equal( ContractConclusionType.NotConcluded, combat.GetCombatConclusion() );
+        // Meanwhile the flagship holds its fire (Backspace: stay, hold fire, commit), so the fight
+        // is not won instead.
+        FightUntil( () =>
+        {
+            for ( int i = 0; i < 3 && combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 && !combat.NextTurn_HasSetAttack; i++ )
+                GameSession.PressKey( KeyCode.Backspace );
+            return combat.GetCombatConclusion() != ContractConclusionType.NotConcluded;
+        } );
         Assert.Equal( ContractConclusionType.OverButInconclusive, combat.GetCombatConclusion() );
 
+        PressEscape();
+        GameSession.RunFrames( 30 );
+        Assert.Null( World.Instance.CurrentCombat );
+    }
+
+    [Fact]
+    public void AnInterceptorDeflectsMoreOfAHitTheFasterItFlies()
+    {
+        ReachTheSolarMap();
+        CombatEncounter combat = StartPractice( ( ShipType.Interceptor, 1 ) );
+        Ship interceptor = combat.GetFirstShipMatching( ship => ship.Design.TypeData.Type == ShipType.Interceptor );
+        Assert.Equal( 0.5f, interceptor.Design.TypeData.DeflectionAtSpeedFactor );
+        CombatSide player = combat.PlayerShip.Side;
+        ShipSystemTypeData gun = combat.PlayerShip.Systems.Find( system => system.TypeData.Category == ShipSystemCategory.Weapon
+            && system.TypeData.ApplyShipSpecificMultipliersToAttackPower( player, interceptor, 1000 ) > 0 ).TypeData;
+        float HitAt( float ShareOfTopSpeed )
+        {
+            interceptor.LastEffectiveSpeed = ShareOfTopSpeed * interceptor.GetMaxVelocity( false, false );
+            return gun.ApplyShipSpecificMultipliersToAttackPower( player, interceptor, 1000 );
+        }
+
+        float still = HitAt( 0 );
+        // At a tenth of its top speed it turns a twentieth of the hit aside, at top speed half.
+        Assert.Equal( still * 0.95f, HitAt( 0.1f ), still * 0.01f );
+        Assert.Equal( still * 0.5f, HitAt( 1 ), still * 0.01f );
+
+        FightUntil( () => combat.GetCombatConclusion() != ContractConclusionType.NotConcluded );
         PressEscape();
         GameSession.RunFrames( 30 );
         Assert.Null( World.Instance.CurrentCombat );

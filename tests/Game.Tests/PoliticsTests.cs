@@ -115,6 +115,28 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     [Fact]
+    public void PoliticsWindowOpensAtAThoraxianWorldAwaitingANewQueenAndSaysWhenSheWillRise()
+    {
+        AtThePlayersHomeworld();
+        MetaMapNode thoraxians = SpacefaringAndDockedAt( RaceType.Thoraxian );
+        long errors = NewGame.UnhandledErrorsLength();
+        // An assassinated queen leaves the hive waiting 80 months for the next one.
+        thoraxians.DoHiveQueenDeathLogic( true, false );
+        Assert.Null( thoraxians.HiveQueen );
+        Assert.True( thoraxians.MonthsUntilNextHiveQueen >= 5 );
+
+        PoliticsWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        Assert.True( GameSession.IsDrawn( PoliticsWindow.Instance ) );
+        FieldInfo summary = typeof( PoliticsWindow ).GetField( "summaryLabel", BindingFlags.NonPublic | BindingFlags.Instance );
+        Assert.Equal( "A new queen will rise in a while.", ( (ZenmevelLabel)summary.GetValue( PoliticsWindow.Instance ) ).GetText() );
+        PoliticsWindow.Instance.Close();
+        thoraxians.DoHiveQueenInstallationLogic();
+        NewGame.DismissWindows();
+        Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+    }
+
+    [Fact]
     public void BribeBoughtAtARacesPlanetIsGivenToItsCEO()
     {
         MetaMapNode home = AtThePlayersHomeworld();
@@ -329,6 +351,53 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
             World.Instance.Credit = Price();
             Assert.Empty( diplomat.CheckForInvalidatingReasons( ContractCategory.None ) );
         }
+    }
+
+    /// <summary>
+    /// Supporting a ground invasion by others' troops is refused as purely the player's own troops
+    /// only while no other race's troops invade the planet.
+    /// </summary>
+    [Fact]
+    public void SupportForAGroundInvasionByOthersIsRefusedOnlyWhenThePlayersTroopsAloneInvade()
+    {
+        AtThePlayersHomeworld();
+        MetaMapNode planet = Homeworld( RaceType.Boarine );
+        RaceType invader = RaceType.Skylaxian;
+        ContractTypeData support = ContractType.SupportGroundInvasion_NotPlayerTroops.GetData();
+        bool PurelyTheirOwn() => support.CheckForInvalidatingReasons( planet, RaceType.None, RaceType.None, -1, AndorPartyType.None, 0, BribeType.None, false )
+            .Contains( AbilityUseResultType.CV_GroundInvasionIsPurelyYourOwnTroops );
+        try
+        {
+            planet.AddMinorityPopulation( World.Instance.PlayerRace, MinorityPopulationType.InvadingGroundTroop, 100 );
+            Assert.True( PurelyTheirOwn() );
+            planet.AddMinorityPopulation( invader, MinorityPopulationType.InvadingGroundTroop, 100 );
+            Assert.False( PurelyTheirOwn() );
+        }
+        finally
+        {
+            planet.MinorityPopulation[World.Instance.PlayerRace][MinorityPopulationType.InvadingGroundTroop] = 0;
+            planet.MinorityPopulation[invader][MinorityPopulationType.InvadingGroundTroop] = 0;
+        }
+    }
+
+    [Fact]
+    public void AngerAtTheRaceDealtWithRaisesTheDealsPriceByAtMostItsCap()
+    {
+        // Soothing a race's warlust costs more the angrier it is at the race dealt with: up to half
+        // again (its cap of 50 percent) for a race at -300, and as at neutral for one at about 0.
+        AtThePlayersHomeworld();
+        RaceType unallied = new[] { RaceType.Skylaxian, RaceType.Boarine, RaceType.Evuck, RaceType.Peltian }.First( r => r.GetData().State.CurrentAlliance == AllianceType.None );
+        MetaMapNode planet = Homeworld( unallied );
+        RaceState angry = NewGame.RaceFreeToShiftAttitudes( planet.Owner.State );
+        ContractTypeData soothe = ContractType.SootheWarlust.GetData();
+        int Price() => soothe.GetCreditCost( planet, angry.Type, RaceType.None, -1, AndorPartyType.None, TechType.None, null );
+        float attitude = angry.GetAttitude( unallied );
+        angry.ShiftAttitude( unallied, attitude < 0 ? AttitudeFactorType.CommercePartner : AttitudeFactorType.War, Math.Abs( attitude ) );
+        Assert.Equal( 0f, angry.GetAttitude( unallied ), 1 );
+        int neutral = Price();
+        Assert.True( neutral > soothe.CreditMinimum * 2, neutral + " against a floor of " + soothe.CreditMinimum );
+        angry.ShiftAttitude( unallied, AttitudeFactorType.War, 300f );
+        Assert.InRange( Price(), neutral * 1.5f - 1f, neutral * 1.5f + 1f );
     }
 
     [Fact]
