@@ -5,8 +5,8 @@ public partial class MetaMapNode
 	public static MetaMapNode DeserializeFrom(ZenmevelDeserializationBuffer InputBuffer, bool IsLoadingFromNetwork, WorldSerializationVersion DeserializingWorldVersion)
 	{
 		MetaMapNodeType type = (MetaMapNodeType)InputBuffer.ReadInt32();
-		int num = InputBuffer.ReadInt32();
-		MetaMapNode metaMapNode = new MetaMapNode(num, type);
+		int primaryKeyID = InputBuffer.ReadInt32();
+		MetaMapNode metaMapNode = new MetaMapNode(primaryKeyID, type);
 		metaMapNode.IndividualName = InputBuffer.ReadString();
 		metaMapNode.Location.x = InputBuffer.ReadFloat();
 		metaMapNode.Location.y = InputBuffer.ReadFloat();
@@ -17,7 +17,7 @@ public partial class MetaMapNode
 		// A node aimed at itself (an HQ moving by offset, a planet whose armada docked back into
 		// it) is not in the world's list yet, so the lookup alone would lose that aim.
 		int destinationID = InputBuffer.ReadInt32();
-		metaMapNode.Destination = destinationID == num ? metaMapNode : World.Instance.FindMetaMapNodeByID(destinationID);
+		metaMapNode.Destination = destinationID == primaryKeyID ? metaMapNode : World.Instance.FindMetaMapNodeByID(destinationID);
 		metaMapNode.DestinationOffset.x = InputBuffer.ReadFloat();
 		metaMapNode.DestinationOffset.y = InputBuffer.ReadFloat();
 		if (DeserializingWorldVersion < WorldSerializationVersion.ObscuraInvasion)
@@ -127,7 +127,7 @@ public partial class MetaMapNode
 		{
 			metaMapNode.ScheduledAutoResovleStartedOnGameSecond = InputBuffer.ReadInt32();
 			metaMapNode.PlayerOutpostsOnly_AutoresolveProgressTowardsTakingPowerDamage = InputBuffer.ReadFloat();
-			metaMapNode.AutoresolveProgressTowardsTakingPopulationDamage = (double)InputBuffer.ReadFloat();
+			metaMapNode.AutoresolveProgressTowardsTakingPopulationDamage = InputBuffer.ReadFloat();
 		}
 		if (DeserializingWorldVersion >= WorldSerializationVersion.FluffierBagData)
 		{
@@ -167,50 +167,50 @@ public partial class MetaMapNode
 		{
 			metaMapNode.LastDateOfAttackDuringDispatchNotification = InputBuffer.ReadFloat();
 		}
-		int num6 = InputBuffer.ReadInt32();
-		for (int i = 0; i < num6; i++)
+		int count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			metaMapNode.Contracts.Add(Contract.DeserializeFrom(metaMapNode, InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion));
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int j = 0; j < num6; j++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			metaMapNode.DefenseArmadas.Add(Armada.DeserializeFrom(metaMapNode, InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion));
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int k = 0; k < num6; k++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.Population[(ProfessionType)k] = InputBuffer.ReadInt32();
+			metaMapNode.Population[(ProfessionType)i] = InputBuffer.ReadInt32();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int l = 0; l < num6; l++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.Stockpile[(StockpileItemType)l] = InputBuffer.ReadFloat();
+			metaMapNode.Stockpile[(StockpileItemType)i] = InputBuffer.ReadFloat();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int m = 0; m < num6; m++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			if (!InputBuffer.ReadBool())
 			{
 				continue;
 			}
-			metaMapNode.MinorityPopulation[(RaceType)m] = new ZenmevelEnumIndexedArray_MinorityPopulationType<int>(MinorityPopulationType.Length);
-			int num7 = InputBuffer.ReadInt32();
-			for (int n = 0; n < num7; n++)
+			metaMapNode.MinorityPopulation[(RaceType)i] = new ZenmevelEnumIndexedArray_MinorityPopulationType<int>(MinorityPopulationType.Length);
+			int minorityTypeCount = InputBuffer.ReadInt32();
+			for (int j = 0; j < minorityTypeCount; j++)
 			{
-				metaMapNode.MinorityPopulation[(RaceType)m][(MinorityPopulationType)n] = InputBuffer.ReadInt32();
+				metaMapNode.MinorityPopulation[(RaceType)i][(MinorityPopulationType)j] = InputBuffer.ReadInt32();
 			}
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num8 = 0; num8 < num6; num8++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			if (DeserializingWorldVersion >= WorldSerializationVersion.ExplorationPhase2)
 			{
-				metaMapNode.doNotDirectlyReference_RCIValues[(RCIBarType)num8] = InputBuffer.ReadFloat();
+				metaMapNode.doNotDirectlyReference_RCIValues[(RCIBarType)i] = InputBuffer.ReadFloat();
 			}
 			else
 			{
-				metaMapNode.doNotDirectlyReference_RCIValues[(RCIBarType)num8] = InputBuffer.ReadInt32();
+				metaMapNode.doNotDirectlyReference_RCIValues[(RCIBarType)i] = InputBuffer.ReadInt32();
 			}
 		}
 		if (InputBuffer.ReadBool())
@@ -219,14 +219,14 @@ public partial class MetaMapNode
 		}
 		if (DeserializingWorldVersion < WorldSerializationVersion.Empathy)
 		{
-			num6 = InputBuffer.ReadInt32();
-			for (int num9 = 0; num9 < num6; num9++)
+			count = InputBuffer.ReadInt32();
+			for (int i = 0; i < count; i++)
 			{
 				NodeEvent.DeserializeFrom(InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion);
 			}
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num10 = 0; num10 < num6; num10++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			metaMapNode.HasHadDiseases.Add((DiseaseType)InputBuffer.ReadInt32());
 		}
@@ -234,87 +234,87 @@ public partial class MetaMapNode
 		{
 			metaMapNode.OutsourcedContract = Contract.DeserializeFrom(metaMapNode, InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion);
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num11 = 0; num11 < num6; num11++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.Buildings[(NodeBuildingType)num11] = InputBuffer.ReadInt32();
+			metaMapNode.Buildings[(NodeBuildingType)i] = InputBuffer.ReadInt32();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num12 = 0; num12 < num6; num12++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.ResourceStoresInternal[(PlanetRawResourceType)num12] = InputBuffer.ReadInt32();
+			metaMapNode.ResourceStoresInternal[(PlanetRawResourceType)i] = InputBuffer.ReadInt32();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num13 = 0; num13 < num6; num13++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.ResourceGenerationPerMonth[(PlanetRawResourceType)num13] = InputBuffer.ReadInt32();
+			metaMapNode.ResourceGenerationPerMonth[(PlanetRawResourceType)i] = InputBuffer.ReadInt32();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num14 = 0; num14 < num6; num14++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.ColonizedMoonsForResources[(PlanetRawResourceType)num14] = InputBuffer.ReadInt32();
+			metaMapNode.ColonizedMoonsForResources[(PlanetRawResourceType)i] = InputBuffer.ReadInt32();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num15 = 0; num15 < num6; num15++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			metaMapNode.TariffedPlanetIDs.Add(InputBuffer.ReadInt32());
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num16 = 0; num16 < num6; num16++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.HiveQueenDealCostMultipliers[(ContractType)num16] = InputBuffer.ReadFloat();
+			metaMapNode.HiveQueenDealCostMultipliers[(ContractType)i] = InputBuffer.ReadFloat();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num17 = 0; num17 < num6; num17++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.BudgetPriorities[(PlanetaryBudgetCategory)num17] = (PlanetaryBudgetPriority)InputBuffer.ReadInt32();
+			metaMapNode.BudgetPriorities[(PlanetaryBudgetCategory)i] = (PlanetaryBudgetPriority)InputBuffer.ReadInt32();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num18 = 0; num18 < num6; num18++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.BudgetPercentages[(PlanetaryBudgetCategory)num18] = InputBuffer.ReadFloat();
+			metaMapNode.BudgetPercentages[(PlanetaryBudgetCategory)i] = InputBuffer.ReadFloat();
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num19 = 0; num19 < num6; num19++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			metaMapNode.AcutianCEOs.Add(World.Instance.FindAlienByID(InputBuffer.ReadInt32()));
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num20 = 0; num20 < num6; num20++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			metaMapNode.BurlustWarlords.Add(World.Instance.FindAlienByID(InputBuffer.ReadInt32()));
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num21 = 0; num21 < num6; num21++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			int num22 = InputBuffer.ReadInt32();
-			for (int num23 = 0; num23 < num22; num23++)
+			int dataPointCount = InputBuffer.ReadInt32();
+			for (int j = 0; j < dataPointCount; j++)
 			{
-				metaMapNode.HistoricalRCIData[(RCIBarType)num21].Add(HistoricalDataPoint.DeserializeFrom(InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion));
+				metaMapNode.HistoricalRCIData[(RCIBarType)i].Add(HistoricalDataPoint.DeserializeFrom(InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion));
 			}
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num24 = 0; num24 < num6; num24++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			metaMapNode.Modifiers.Add(MetagameModifier.DeserializeFrom(InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion));
 		}
-		num6 = InputBuffer.ReadInt32();
-		for (int num25 = 0; num25 < num6; num25++)
+		count = InputBuffer.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
-			metaMapNode.SpyProbesByRace[(RaceType)num25] = InputBuffer.ReadInt32();
+			metaMapNode.SpyProbesByRace[(RaceType)i] = InputBuffer.ReadInt32();
 		}
 		if (DeserializingWorldVersion >= WorldSerializationVersion.ExplorationPhase1)
 		{
-			num6 = InputBuffer.ReadInt32();
-			for (int num26 = 0; num26 < num6; num26++)
+			count = InputBuffer.ReadInt32();
+			for (int i = 0; i < count; i++)
 			{
 				if (DeserializingWorldVersion < WorldSerializationVersion.AverageVictory)
 				{
-					metaMapNode.PartialConstructionDispatchProgress[(NodeBuildingType)num26] = InputBuffer.ReadInt32();
+					metaMapNode.PartialConstructionDispatchProgress[(NodeBuildingType)i] = InputBuffer.ReadInt32();
 				}
 				else
 				{
-					metaMapNode.PartialConstructionDispatchProgress[(NodeBuildingType)num26] = InputBuffer.ReadFloat();
+					metaMapNode.PartialConstructionDispatchProgress[(NodeBuildingType)i] = InputBuffer.ReadFloat();
 				}
 			}
 		}
@@ -324,16 +324,16 @@ public partial class MetaMapNode
 		}
 		if (DeserializingWorldVersion >= WorldSerializationVersion.StalenessChance)
 		{
-			num6 = InputBuffer.ReadInt32();
-			for (int num27 = 0; num27 < num6; num27++)
+			count = InputBuffer.ReadInt32();
+			for (int i = 0; i < count; i++)
 			{
-				metaMapNode.AutoresolveProgressTowardsTakingResistanceFighterAndInvadingTroopDamage[(RaceType)num27] = (double)InputBuffer.ReadFloat();
+				metaMapNode.AutoresolveProgressTowardsTakingResistanceFighterAndInvadingTroopDamage[(RaceType)i] = InputBuffer.ReadFloat();
 			}
 		}
 		if (DeserializingWorldVersion >= WorldSerializationVersion.TwoForFive)
 		{
-			num6 = InputBuffer.ReadInt32();
-			for (int num28 = 0; num28 < num6; num28++)
+			count = InputBuffer.ReadInt32();
+			for (int i = 0; i < count; i++)
 			{
 				metaMapNode.RecentBuildingDestructions.Add(Pair<NodeBuildingType, float>.Create((NodeBuildingType)InputBuffer.ReadInt32(), InputBuffer.ReadFloat()));
 			}
@@ -351,8 +351,8 @@ public partial class MetaMapNode
 
 	public void CleanUpRaceStuff()
 	{
-		bool flag = Owner.State.IsObscuraInvadedRace || Owner.State.IsBetrayalControlledRace;
-		if (Owner.Type != RaceType.Thoraxian || flag)
+		bool isObscuraOrBetrayalControlled = Owner.State.IsObscuraInvadedRace || Owner.State.IsBetrayalControlledRace;
+		if (Owner.Type != RaceType.Thoraxian || isObscuraOrBetrayalControlled)
 		{
 			if (MonthsUntilNextHiveQueen > 0)
 			{
@@ -368,7 +368,7 @@ public partial class MetaMapNode
 				HiveQueenMonthsUntilNextMoodSwing = 0;
 			}
 		}
-		if (Owner.Type != RaceType.Acutian || flag)
+		if (Owner.Type != RaceType.Acutian || isObscuraOrBetrayalControlled)
 		{
 			if (MonthsUntilNextAcutianIndustryQuorum > 0)
 			{
@@ -386,7 +386,7 @@ public partial class MetaMapNode
 			ExtraAcutianIndustrialBuildingTotalMonthsRequired = 0f;
 			ExtraAcutianIndustrialBuildingUnderConstruction = NodeBuildingType.None;
 		}
-		if (Owner.Type != RaceType.Boarine || flag)
+		if (Owner.Type != RaceType.Boarine || isObscuraOrBetrayalControlled)
 		{
 			if (BoarineRegent != null)
 			{
@@ -394,7 +394,7 @@ public partial class MetaMapNode
 				BoarineRegent = null;
 			}
 		}
-		if (Owner.Type != RaceType.Burlust || flag)
+		if (Owner.Type != RaceType.Burlust || isObscuraOrBetrayalControlled)
 		{
 			if (BurlustWarlords.Count > 0)
 			{
@@ -405,11 +405,11 @@ public partial class MetaMapNode
 				BurlustWarlords.Clear();
 			}
 		}
-		if (Owner.Type != RaceType.Peltian || flag)
+		if (Owner.Type != RaceType.Peltian || isObscuraOrBetrayalControlled)
 		{
 			PeltianVotingProxies = 0.0;
 		}
-		if (flag)
+		if (isObscuraOrBetrayalControlled)
 		{
 			ExtraConstructionProjectMonthsRemaining = 0f;
 			ExtraConstructionProjectTotalMonthsRequired = 0f;
@@ -422,7 +422,7 @@ public partial class MetaMapNode
 				HasTripledShipConstructionRateForXMonthsOutOfFearOfHydral = 0;
 			}
 		}
-		if (Owner.ImmuneToAFA || flag)
+		if (Owner.ImmuneToAFA || isObscuraOrBetrayalControlled)
 		{
 			Stockpile[StockpileItemType.AntiFederationDemonstrators] = 0f;
 			Stockpile[StockpileItemType.AntiFederationInsurgents] = 0f;
@@ -485,15 +485,6 @@ public partial class MetaMapNode
 
 	public bool GetShouldRenderIconsHigh()
 	{
-		bool result = false;
-		if (PlanetTypeData != null && (int)PlanetTypeData.Type != 0)
-		{
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return PlanetTypeData != null && PlanetTypeData.Type != PlanetType.None;
 	}
 }
