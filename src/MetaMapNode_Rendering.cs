@@ -60,15 +60,15 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
 
 
         Color color = ColorMath.White;
-        ZenmevelPoint board = ZenmevelPoint.ZeroZeroPoint;
+        ZenmevelPoint shakeOffset = ZenmevelPoint.ZeroZeroPoint;
         if ( this.RemainingShakeTime > 0 )
         {
             // The two sine frequencies differ, so the jitter on each axis moves out of step. On X,
             // sin(t*30) rounds to -1, 0 or 1 pixel.
             double x = Math.Sin( this.RemainingShakeTime * 30.0 );
             double y = Math.Sin( this.RemainingShakeTime * 9.0 );
-            board.X = Mathf.RoundToInt( (float)x * 1f );
-            board.Y = Mathf.RoundToInt( (float)y * 0.5f );
+            shakeOffset.X = Mathf.RoundToInt( (float)x * 1f );
+            shakeOffset.Y = Mathf.RoundToInt( (float)y * 0.5f );
             // The shake timer counts down only while this node is being rendered. The offset above
             // is taken from the value before this frame's decrement.
             this.RemainingShakeTime -= Game.Instance.GameDeltaTime;
@@ -93,7 +93,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
             GameImage image = DefenseArmadas[0].GetImage();
             SetHueVariables();
             R.NextHueShift = this.nextHueShift;
-            R.DrawImageScaled( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, color, useHSV ? ShaderType.HSV : ShaderType.Normal, angle, 0, scale, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, TypeData.IsFleetNode ? DrawLayer.MetaMapFleetNodeUnderlaysBySeries : DrawLayer.MetaMapNodeUnderlaysBySeries );
+            R.DrawImageScaled( image, this.Bounds.CenterX + shakeOffset.X, this.Bounds.CenterY + shakeOffset.Y, color, useHSV ? ShaderType.HSV : ShaderType.Normal, angle, 0, scale, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, TypeData.IsFleetNode ? DrawLayer.MetaMapFleetNodeUnderlaysBySeries : DrawLayer.MetaMapNodeUnderlaysBySeries );
             if ( this.ScheduledAutoResolveCombatBlockingMovement )
             {
                 const float bounceAmount = 0.2f;
@@ -101,7 +101,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
                 // times per second (8 rad/s). It is drawn in half-alpha red over the fleet while
                 // an auto-resolve is blocking its movement.
                 float bounceScale = 1.5f + Mathf.Sin( Time.time * 8 ) * bounceAmount;
-                R.DrawImageScaled( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, ColorMath.FromAlphaAndColor( ColorMath.Red, 0.5f ), ShaderType.Experimental, angle, 0, bounceScale, DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeUnderlaysBySeries );
+                R.DrawImageScaled( image, this.Bounds.CenterX + shakeOffset.X, this.Bounds.CenterY + shakeOffset.Y, ColorMath.FromAlphaAndColor( ColorMath.Red, 0.5f ), ShaderType.Experimental, angle, 0, bounceScale, DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeUnderlaysBySeries );
             }
         }
         else if ( this.TypeData.IsHQNode ) //special icon and text rendering only
@@ -148,7 +148,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
 
             //we actually don't use the shader because we ALWAYS use the default gray until the player knows
             //draw the non-scaled version...
-            R.DrawImage( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, color, ShaderType.Normal, effectiveAngle, 0, DrawFrom.CenterGameUnits, TypeData.IsFleetNode ? DrawLayer.MetaMapFleetNodeUnderlaysBySeries : DrawLayer.MetaMapNodeUnderlaysBySeries );
+            R.DrawImage( image, this.Bounds.CenterX + shakeOffset.X, this.Bounds.CenterY + shakeOffset.Y, color, ShaderType.Normal, effectiveAngle, 0, DrawFrom.CenterGameUnits, TypeData.IsFleetNode ? DrawLayer.MetaMapFleetNodeUnderlaysBySeries : DrawLayer.MetaMapNodeUnderlaysBySeries );
 
             // Faction icons are skipped for market-dockable and colliding nodes. The black market
             // is the one exception and always gets the pirate icon.
@@ -162,7 +162,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
                 if ( factionIcon != null )
                 {
                     ZenmevelPoint screenPoint = Bounds.CalculateCenterPoint();
-                    screenPoint.Y -= (int)GetEffectiveRadius();
+                    screenPoint.Y -= GetEffectiveRadius();
                     ZenmevelPoint iconScreenPoint = Game.Instance.PointToCursor( screenPoint );
                     // The button is placed in screen space with zoom turned off.
                     // ApplyZoomTransform must follow once it has been added, or later draws this
@@ -209,14 +209,14 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
                     // The hover highlight scale is 1.1 ± 0.05, ranging from 1.05 to 1.15, drawn in
                     // half-alpha yellow.
                     float bounceScale = 1.1f + Mathf.Sin( Time.time * 8 ) * bounceAmount;
-                    R.DrawImageScaled( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, ColorMath.FromAlphaAndColor( ColorMath.Yellow, 0.5f ), ShaderType.Experimental, effectiveAngle, 0, bounceScale, DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeUnderlaysBySeries );
+                    R.DrawImageScaled( image, this.Bounds.CenterX + shakeOffset.X, this.Bounds.CenterY + shakeOffset.Y, ColorMath.FromAlphaAndColor( ColorMath.Yellow, 0.5f ), ShaderType.Experimental, effectiveAngle, 0, bounceScale, DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeUnderlaysBySeries );
                 }
                 //and home fleet
                 if ( this == World.Instance.GetHomeFleetDockedNode( false, false ) ) //count the defenses separately, and draw the highlight ahead of the defense ships
                 {
                     const float bounceAmount = 0.05f;
                     float bounceScale = 1.1f + Mathf.Sin( Time.time * 8 ) * bounceAmount;
-                    R.DrawImageScaled( image, this.Bounds.CenterX + board.X, this.Bounds.CenterY + board.Y, ColorMath.WhiteHalfA, ShaderType.Experimental, effectiveAngle, 0, bounceScale, DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeUnderlaysBySeries );
+                    R.DrawImageScaled( image, this.Bounds.CenterX + shakeOffset.X, this.Bounds.CenterY + shakeOffset.Y, ColorMath.WhiteHalfA, ShaderType.Experimental, effectiveAngle, 0, bounceScale, DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeUnderlaysBySeries );
                 }
 
                 //and defense fleet
@@ -353,7 +353,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
         Game.Instance.SolarMapTooltipTextForStandardAnchoring += this.Owner.Description;
         // Betrayal-controlled races have no influence line.
         if ( !this.Owner.State.IsBetrayalControlledRace )
-            Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format( Language.Current.GetValue( "InfluenceWithRace" ), (object)this.Owner.State.GetInfluenceString() );
+            Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format( Language.Current.GetValue( "InfluenceWithRace" ), this.Owner.State.GetInfluenceString() );
         Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + Language.Current.GetValue( "SolarMap_RightClick" );
     }
 
@@ -391,7 +391,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
             if ( this.Owner.State.CurrentAlliance != AllianceType.None )
                 Game.Instance.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format( Language.Current.GetValue( "NodeTooltip_Alliance" ), this.Owner.State.CurrentAlliance.GetData().Name );
             if ( !this.Owner.State.IsBetrayalControlledRace )
-                Game.Instance.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format( Language.Current.GetValue( "InfluenceWithRace" ), (object)this.Owner.State.GetInfluenceString() );
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format( Language.Current.GetValue( "InfluenceWithRace" ), this.Owner.State.GetInfluenceString() );
         }
         if ( this.TypeData.UsesCollisionInsteadDockingLogic )
         {
@@ -435,24 +435,24 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
             if ( this.GetIsPlayerOwned( false ) )
             {
                 if ( World.Instance.PlayerContractedSecurity > 0 )
-                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format( Language.Current.GetValue( "PlayerOutpostProtectedBy" ), (object)World.Instance.PlayerContractedSecurity );
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format( Language.Current.GetValue( "PlayerOutpostProtectedBy" ), World.Instance.PlayerContractedSecurity );
             }
             else
             {
                 if ( this.GetIsPlayerOwned( true ) )
-                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format( Language.Current.GetValue( "PlayerOutpostProtectedBy" ), (object)World.Instance.PlayerContractedSecurity );
-                int num1 = 0;
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format( Language.Current.GetValue( "PlayerOutpostProtectedBy" ), World.Instance.PlayerContractedSecurity );
+                int defensePower = 0;
                 if ( this.DefenseArmadas.Count > 0 )
                 {
                     for ( int index = 0; index < this.DefenseArmadas.Count; ++index )
-                        num1 += this.DefenseArmadas[index].GetEffectivePowerLevel();
+                        defensePower += this.DefenseArmadas[index].GetEffectivePowerLevel();
                 }
-                string str = string.Format( Language.Current.GetValue( "NodeTooltip_DefenseInfo" ), this.DefenseArmadas.Count, num1 );
+                string str = string.Format( Language.Current.GetValue( "NodeTooltip_DefenseInfo" ), this.DefenseArmadas.Count, defensePower );
                 int armadasAttackingMe = this.GetNumberOfArmadasAttackingMe();
                 if ( armadasAttackingMe > 0 )
                 {
-                    int num2 = armadasAttackingMe <= 0 ? 0 : this.GetEffectivePowerLevelOfArmadasAttackingMe();
-                    str = str + "\n" + string.Format( Language.Current.GetValue( "NodeTooltip_AttackedByInfo" ), armadasAttackingMe, num2 );
+                    int attackingPower = armadasAttackingMe <= 0 ? 0 : this.GetEffectivePowerLevelOfArmadasAttackingMe();
+                    str = str + "\n" + string.Format( Language.Current.GetValue( "NodeTooltip_AttackedByInfo" ), armadasAttackingMe, attackingPower );
                 }
                 Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + str;
             }
@@ -463,9 +463,9 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
             Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n[#999999]" + Language.Current.GetValue( "PlanetaryInventoryField_Population" ) + ":[#ffffff] " + Configuration.GetNumberFormattedMillionsBillions( totalPopulation, true );
             if ( GameMechanicType.RCIData.GetData().GetIsEnabled() && !World.Instance.EnabledConducts.Contains( ConductType.DisableRCICompletely ) )
             {
-                // This walks the RCIBarType values from Economic while the integer value is below
-                // 5. It assumes the enum values are consecutive.
-                for ( RCIBarType rciBarType = RCIBarType.Economic; (int)rciBarType < 5; ++rciBarType )
+                // This walks the RCIBarType values from Economic up to Length.
+                // It assumes the enum values are consecutive.
+                for ( RCIBarType rciBarType = RCIBarType.Economic; rciBarType < RCIBarType.Length; ++rciBarType )
                 {
                     Game.Instance.SolarMapTooltipTextForStandardAnchoring += "  [#999999]" + rciBarType.GetData().Name;
                     if ( this.TrendingRCIValue == rciBarType )
@@ -496,7 +496,7 @@ public partial class MetaMapNode //Non-simulated at the point of any logic in th
 
             if ( this.Buildings[buildType.Type] <= 0 )
                 continue;
-            building += (int)this.Buildings[buildType.Type];
+            building += this.Buildings[buildType.Type];
         }
         return building;
     }
