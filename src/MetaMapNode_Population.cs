@@ -208,7 +208,7 @@ public partial class MetaMapNode
             return 0;
 
         // Centers the strip on figsCenterX. Example: width 121 centered at 400 starts at 340.
-        int startingX = (int)( figsCenterX - (int)( totalWidth / 2 ) );
+        int startingX = figsCenterX - totalWidth / 2;
 
         //draw a filler behind the figures
         R.Draw9PartSprite( Game.defPanelTextDarker, startingX, figsIconY, Mathf.RoundToInt( (float)totalWidth ), Mathf.RoundToInt( (float)tallestIcon ), false, DrawIn.ScreenUnits, ColorMath.White, DrawLayer );
