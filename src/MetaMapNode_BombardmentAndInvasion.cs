@@ -269,16 +269,16 @@ public partial class MetaMapNode
         // Population is killed only after the minority counts were credited to the old owner, and
         // before the owner changes.
         this.KillPopulation(popTotal, true, true, false, false);
-        RaceType Jummer = this.Owner.Type;
-        DoActualPlanetTakeoverLogic(Attacker.Owner.Type, Jummer, this);
+        RaceType losingRace = this.Owner.Type;
+        DoActualPlanetTakeoverLogic(Attacker.Owner.Type, losingRace, this);
 
-        RaceAction action = RaceAction.Create(Jummer.GetData().State, RaceActionType.SurrenderedPlanet);
+        RaceAction action = RaceAction.Create(losingRace.GetData().State, RaceActionType.SurrenderedPlanet);
         action.TargetNode = this;
         action.RelatedRaceType = Attacker.Owner.Type;
-        Jummer.GetData().State.PassiveLogAction(action);
+        losingRace.GetData().State.PassiveLogAction(action);
         action = RaceAction.Create(Attacker.Owner.State, RaceActionType.CapturedPlanet);
         action.TargetNode = this;
-        action.RelatedRaceType = Jummer;
+        action.RelatedRaceType = losingRace;
         Attacker.Owner.State.PassiveLogAction(action);
         return true;
     }
@@ -317,7 +317,7 @@ public partial class MetaMapNode
             }
             else
             {
-                if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Orbital Bombardment");
+                if (World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Orbital Bombardment");
                 double rawStrength = this.GetOrbitalBombardmentStrength();
                 double divisor = World.Instance.DifficultyStrategic.AutoresolveRateOfChangeDivisor_Bombing;
                 // Scales by the difficulty divisor and the race's bombing speed, then by the
@@ -339,7 +339,7 @@ public partial class MetaMapNode
                                                                .Add(Environment.NewLine).Add("orbitalBombardmentStrength /= resistance = ").Add(orbitalBombardmentStrength.ToString());
                 }
                 Target.Autoresolve_TakePartialPopulationDamageFromOrbitalBombardment(orbitalBombardmentStrength, this);
-                if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Orbital Bombardment");
+                if (World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Orbital Bombardment");
             }
 
             if (Target.GetTotalPopulation(false) <= 1 && !this.Owner.WillNotCapturePlanets)
@@ -365,10 +365,10 @@ public partial class MetaMapNode
         RaceType originalOwner = Target.OriginalOwner;
 
         RaceType capturingRace;
-        ZenmevelEnumIndexedArray_RaceType<int> pathogenResistance = new ZenmevelEnumIndexedArray_RaceType<int>(RaceType.Length);
+        ZenmevelEnumIndexedArray_RaceType<int> groundStrength = new ZenmevelEnumIndexedArray_RaceType<int>(RaceType.Length);
         bool haveAllyWithOriginalAttitude = false;
-        RaceType highestPathogenResistance = RaceType.None;
-        int highestPathogenResistanceValue = 0;
+        RaceType strongestGroundRace = RaceType.None;
+        int strongestGroundStrength = 0;
         for (RaceType type = RaceType.Acutian; type < RaceType.Length; type++)
         {
             if (type == Target.Owner.Type) continue;
@@ -376,7 +376,7 @@ public partial class MetaMapNode
             if (total <= 0) continue;
             // Ground strength here is the count of fighters and troops times the race's ground
             // combat multiplier, rounded up.
-            pathogenResistance[type] = Mathf.CeilToInt((float)total * type.GetData().State.GetGlobalGroundCombatMultiplier());
+            groundStrength[type] = Mathf.CeilToInt((float)total * type.GetData().State.GetGlobalGroundCombatMultiplier());
             if (type.GetData().IsHonorable && originalOwner != RaceType.None && 
              type.GetData().State.GetAttitude(originalOwner) >= 0 &&
              originalOwner.GetData().State.GetAttitude(type) >= 0)
@@ -384,10 +384,10 @@ public partial class MetaMapNode
                 haveAllyWithOriginalAttitude = true;
             }
             // Ties keep the earliest race in enum order.
-            if (highestPathogenResistance == RaceType.None || highestPathogenResistanceValue < pathogenResistance[type])
+            if (strongestGroundRace == RaceType.None || strongestGroundStrength < groundStrength[type])
             {
-                highestPathogenResistance = type;
-                highestPathogenResistanceValue = pathogenResistance[type];
+                strongestGroundRace = type;
+                strongestGroundStrength = groundStrength[type];
             }
         }
 
@@ -399,14 +399,14 @@ public partial class MetaMapNode
         }
         else if (originalOwner != RaceType.None &&
             originalOwner != Target.Owner.Type &&
-            pathogenResistance[originalOwner] > 0)
+            groundStrength[originalOwner] > 0)
         {
             capturingRace = originalOwner;
         }
-        else if (highestPathogenResistance != RaceType.None &&
-            highestPathogenResistance != Target.Owner.Type)
+        else if (strongestGroundRace != RaceType.None &&
+            strongestGroundRace != Target.Owner.Type)
         {
-            capturingRace = highestPathogenResistance;
+            capturingRace = strongestGroundRace;
         }
         else
         {
@@ -505,7 +505,7 @@ public partial class MetaMapNode
                     // costs one personnel transport from the planet with the most soldiers.
                     int maxNumberOfInvadersHere = CurrentlyUnderGroundInvasiontBy_ArmadaCount[AttackingRace] * 10;
                     int numberNeeded = maxNumberOfInvadersHere - this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop];
-                    if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Troop/Transport Supply");
+                    if (World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Troop/Transport Supply");
                     for (; this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] < maxNumberOfInvadersHere; this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] += 1)
                     {
                         MetaMapNode bestPlanetToDrawFrom = null;
@@ -517,8 +517,7 @@ public partial class MetaMapNode
                             bestPlanetToDrawFrom = planet;
                         });
                         if (bestPlanetToDrawFrom == null) break; //No available planets to draw from...
-                        float WhereToGrab = 1;
-                        if (WhereToGrab > 0) bestPlanetToDrawFrom.Stockpile[StockpileItemType.PersonnelTransports] -= WhereToGrab;
+                        bestPlanetToDrawFrom.Stockpile[StockpileItemType.PersonnelTransports] -= 1;
                         if (bestPlanetToDrawFrom.CurrentDisease != DiseaseType.None && bestPlanetToDrawFrom.Stockpile[StockpileItemType.InfectedPopulation] >= 1 && bestPlanetToDrawFrom.CurrentDisease.GetData().GetIsEligibleFor(this, true)) {//If we have a disease, and transports have been infected by such a disease...
                             //This might be a little complicated, but this applies a disease to the planet under attack if there's already a disease on it...
                             if (this.CurrentDisease == bestPlanetToDrawFrom.CurrentDisease)
@@ -536,7 +535,7 @@ public partial class MetaMapNode
                             break;
                         }
                     }
-                    if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Troop/Transport Supply");
+                    if (World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Troop/Transport Supply");
                 }
             }
             if (this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] > 0) {
@@ -560,7 +559,7 @@ public partial class MetaMapNode
                                                         .Add(" (owner=").Add(this.Owner.Type.ToString())
                                                         .Add(") by attacker ").Add(AttackingRace.ToString());
             }
-            if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Ground Invasion");
+            if (World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("Ground Invasion");
             if (this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] > 0)
             {
                 this.SolarDateOfLastGroundAttack = (float)World.Instance.SolarMonths;
@@ -591,7 +590,7 @@ public partial class MetaMapNode
             }
             else
             {
-                float rangerBonus = 1;
+                float attackerBonus = 1;
                 float defenderBonus = 1;
 
                 // Each extra attacking armada adds 1 to the attacker bonus, up to 3. Each extra
@@ -600,27 +599,27 @@ public partial class MetaMapNode
                 int numberOfAttackersDifferenceFromDefenders = this.CurrentlyUnderAttackBy_Armadas.Count - this.DefenseArmadas.Count;
                 if (numberOfAttackersDifferenceFromDefenders > 0)
                 {
-                    rangerBonus += numberOfAttackersDifferenceFromDefenders;
-                    if (rangerBonus > 3f) rangerBonus = 3f;
+                    attackerBonus += numberOfAttackersDifferenceFromDefenders;
+                    if (attackerBonus > 3f) attackerBonus = 3f;
                 }
                 else if (numberOfAttackersDifferenceFromDefenders < 0)
                 {
                     defenderBonus += -numberOfAttackersDifferenceFromDefenders;
                     if (defenderBonus > 10f) defenderBonus = 10f;
                 }
-                rangerBonus *= currentContractBonusMulti;
+                attackerBonus *= currentContractBonusMulti;
 
-                float firePowerOfArea = rangerBonus * RaceState.GetGlobalGroundCombatMultiplier();
+                float firePowerOfArea = attackerBonus * RaceState.GetGlobalGroundCombatMultiplier();
                 float firePowerOfPlanet = this.GetLocalGroundCombatMultiplier(true, false);
 
                 //how many can we kill from our current forces?
                 float ourForcesKillsPlanetRawValue = firePowerOfArea / firePowerOfPlanet;
                 float ourForcesKillsPlanet = ourForcesKillsPlanetRawValue * value;
 
-                int localProfessionJummers = this.Population[ProfessionType.GroundSoldiers];
+                int localGroundSoldiers = this.Population[ProfessionType.GroundSoldiers];
                 // Kills are capped at the local soldier count, and attacker losses are scaled back
                 // to match, so an attacker never loses more than it used.
-                if (ourForcesKillsPlanet > localProfessionJummers) ourForcesKillsPlanet = localProfessionJummers;
+                if (ourForcesKillsPlanet > localGroundSoldiers) ourForcesKillsPlanet = localGroundSoldiers;
                 float localProfChangeToOurAggressor = ourForcesKillsPlanet / ourForcesKillsPlanetRawValue;
                 if (localProfChangeToOurAggressor > value) localProfChangeToOurAggressor = value;
                 if (localProfChangeToOurAggressor < 0) localProfChangeToOurAggressor = 0;
@@ -658,7 +657,7 @@ public partial class MetaMapNode
                 planetFlipped = true;
             }
 
-            if ((int)World.DoProfilingLevel >= 3) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Ground Invasion");
+            if (World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Ground Invasion");
             if (Logging)
             {
                 loggingBuffer.Add(Environment.NewLine).Add("done checking ground attack, planetFlipped = ").Add(planetFlipped);
