@@ -71,7 +71,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(-0.1f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.1f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.SplinterFactionsAttacking:
@@ -80,7 +80,7 @@ public partial class MetaMapNode {
 						if(BarValue >= -300)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.5f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.5f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.CitizensTurnAgainstSoldiers:
@@ -89,7 +89,7 @@ public partial class MetaMapNode {
 						if(BarValue >= -500)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.5f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.5f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.Coup:
@@ -98,7 +98,7 @@ public partial class MetaMapNode {
 						if(BarValue >= -500)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.5f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.5f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.WorkersTurnAgainstTheQueen:
@@ -107,7 +107,7 @@ public partial class MetaMapNode {
 						if(BarValue >= -1000)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.25f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.25f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.SoldierInfightingBrawl:
@@ -116,7 +116,7 @@ public partial class MetaMapNode {
 						if(BarValue >= -1000)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.25f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.25f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.StockMarketBoom:
@@ -127,7 +127,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else
 						
-						ReturnValue = Mathf.CeilToInt(0.2f * (float)(BarValue - 25)); 
+						ReturnValue = Mathf.CeilToInt(0.2f * (BarValue - 25)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.StockMarketCrash:
@@ -140,8 +140,8 @@ public partial class MetaMapNode {
 						// There are two stacked terms here. The first grows as the bar falls below
 						// 50. The second adds more only once the bar goes negative. For example, a
 						// bar of -20 gives ceil(14) + ceil(5) = 19.
-						float Output = Mathf.CeilToInt(0.2f * (float)(50 - BarValue));
-						if(BarValue < 0) Output += Mathf.CeilToInt(-0.25f * (float)(BarValue));
+						float Output = Mathf.CeilToInt(0.2f * (50 - BarValue));
+						if(BarValue < 0) Output += Mathf.CeilToInt(-0.25f * BarValue);
 						ReturnValue = Output;
 					}
 					else ReturnValue = 0;
@@ -154,7 +154,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else
 						
-						ReturnValue = Mathf.CeilToInt(0.1f * (float)(BarValue - 25)); 
+						ReturnValue = Mathf.CeilToInt(0.1f * (BarValue - 25)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.AgroSharesCrash:
@@ -164,8 +164,8 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else {
-						float Output = Mathf.CeilToInt(0.2f * (float)(50 - BarValue));
-						if(BarValue < 0) Output += Mathf.CeilToInt(-0.25f * (float)(BarValue));
+						float Output = Mathf.CeilToInt(0.2f * (50 - BarValue));
+						if(BarValue < 0) Output += Mathf.CeilToInt(-0.25f * BarValue);
 						ReturnValue = Output;
 					}
 					else ReturnValue = 0;
@@ -178,7 +178,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else
 						
-						ReturnValue = Mathf.CeilToInt(0.083f * (float)(BarValue - 25)); 
+						ReturnValue = Mathf.CeilToInt(0.083f * (BarValue - 25)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.BacklashAgainstCasinos:
@@ -188,8 +188,8 @@ public partial class MetaMapNode {
 						ImpactResult = RCIImpactResult.Boolean;
 						ReturnValue = 0f;
 					} else {
-						float Output = Mathf.CeilToInt(0.2f * (float)(50 - BarValue));
-						if(BarValue < 0) Output += Mathf.CeilToInt(-0.25f * (float)(BarValue));
+						float Output = Mathf.CeilToInt(0.2f * (50 - BarValue));
+						if(BarValue < 0) Output += Mathf.CeilToInt(-0.25f * BarValue);
 						ReturnValue = Output;
 					}
 					else ReturnValue = 0;
@@ -201,7 +201,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(-0.05f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.05f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.BlueCollarWorkersWidespreadStrike:
@@ -211,7 +211,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(-0.2f * ((float)BarValue + 25f));
+						ReturnValue = Mathf.CeilToInt(-0.2f * (BarValue + 25f));
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.PlagueOfLocusts:
@@ -219,14 +219,14 @@ public partial class MetaMapNode {
 					switch(Bar){
 					case RCIBarType.Economic:
 						if(BarValue >= 0) ReturnValue = 0;
-						else ReturnValue = Mathf.CeilToInt(-0.1f * (float)BarValue);
+						else ReturnValue = Mathf.CeilToInt(-0.1f * BarValue);
 						break;
 					case RCIBarType.Environmental:
 						if(BarValue >= 0){
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(-0.1f * (float)BarValue);
+						ReturnValue = Mathf.CeilToInt(-0.1f * BarValue);
 						break;
 					default:
 						ReturnValue = 0;
@@ -243,7 +243,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(0.3f * (float)BarValue);
+						ReturnValue = Mathf.CeilToInt(0.3f * BarValue);
 						break;
 					default:
 						ReturnValue = 0;
@@ -285,7 +285,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(0.2f * (float)BarValue);
+						ReturnValue = Mathf.CeilToInt(0.2f * BarValue);
 						break;
 					default:
 						ReturnValue = 0;
@@ -298,7 +298,7 @@ public partial class MetaMapNode {
 						if(BarValue >= 0)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.1f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.1f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.GlobalFactoryMalfunction:
@@ -307,7 +307,7 @@ public partial class MetaMapNode {
 						if(BarValue >= 0)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.1f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.1f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.NuclearPlantAccident:
@@ -316,7 +316,7 @@ public partial class MetaMapNode {
 						if(BarValue >= -200)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.4f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.4f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.BiologicalWeaponTestGoneWrong:
@@ -332,7 +332,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(-0.05f * (float)BarValue);
+						ReturnValue = Mathf.CeilToInt(-0.05f * BarValue);
 						break;
 						default:
 						ReturnValue = 0;
@@ -347,11 +347,11 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						if(BarValue < 0) ReturnValue = Mathf.CeilToInt(-0.034f * (float)BarValue);
+						if(BarValue < 0) ReturnValue = Mathf.CeilToInt(-0.034f * BarValue);
 						else ReturnValue = 0;
 						break;
 					case RCIBarType.PublicOrder:
-						if(BarValue < 0) ReturnValue = Mathf.CeilToInt(-0.1f * (float)BarValue);
+						if(BarValue < 0) ReturnValue = Mathf.CeilToInt(-0.1f * BarValue);
 						else ReturnValue = 0;
 						break;
 					default:
@@ -368,7 +368,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						if(BarValue < -200) ReturnValue = Mathf.CeilToInt(-0.2f * (float)BarValue);
+						if(BarValue < -200) ReturnValue = Mathf.CeilToInt(-0.2f * BarValue);
 						else ReturnValue = 0;
 						break;
 					default:
@@ -384,7 +384,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						if(BarValue < -800) ReturnValue = Mathf.CeilToInt(-0.1f * (float)BarValue);
+						if(BarValue < -800) ReturnValue = Mathf.CeilToInt(-0.1f * BarValue);
 						else ReturnValue = 0;
 						break;
 					case RCIBarType.Environmental:
@@ -392,7 +392,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						 if(BarValue < -200) ReturnValue = Mathf.CeilToInt(-0.4f * (float)BarValue);
+						 if(BarValue < -200) ReturnValue = Mathf.CeilToInt(-0.4f * BarValue);
 						else ReturnValue = 0;
 						break;
 					default:
@@ -406,7 +406,7 @@ public partial class MetaMapNode {
 						if(BarValue >= 0)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.2f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.2f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.GeneralRiseInSuicideRate:
@@ -415,7 +415,7 @@ public partial class MetaMapNode {
 						if(BarValue >= 0)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.2f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.2f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.MassRiots:
@@ -424,7 +424,7 @@ public partial class MetaMapNode {
 						if(BarValue >= 0)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.2f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.2f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.MassBrawls:
@@ -434,7 +434,7 @@ public partial class MetaMapNode {
 						ImpactResult = RCIImpactResult.Boolean;
 						ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(-0.2f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.2f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.DiseaseAppears:
@@ -444,8 +444,8 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else {
-							float Output = Mathf.CeilToInt(0.1f * (float)(50 - BarValue));
-							if(BarValue < 0) Output += Mathf.CeilToInt(-0.33f * (float)(BarValue));
+							float Output = Mathf.CeilToInt(0.1f * (50 - BarValue));
+							if(BarValue < 0) Output += Mathf.CeilToInt(-0.33f * BarValue);
 							ReturnValue = Output;
 						}
 					else ReturnValue = 0;
@@ -457,7 +457,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt(10f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(10f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.MedicalDoctorsToTheRescue:
@@ -466,7 +466,7 @@ public partial class MetaMapNode {
 						if(BarValue <= 0)
 							ReturnValue = 0f;
 						else
-						ReturnValue = Mathf.CeilToInt(30f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(30f * BarValue);
 					}
 					else {
 						// For MedicalDoctorsToTheRescue, any bar other than Medical adds a
@@ -482,7 +482,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.RoundToInt(-(float)(BarValue));
+						ReturnValue = Mathf.RoundToInt(-BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.TechnologyResearchStagnation:
@@ -491,7 +491,7 @@ public partial class MetaMapNode {
 						if(BarValue >= 0)
 						ReturnValue = 0;
 					else
-						ReturnValue = Mathf.CeilToInt(-0.125f * (float)(BarValue));
+						ReturnValue = Mathf.CeilToInt(-0.125f * BarValue);
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.Wildfires:
@@ -505,7 +505,7 @@ public partial class MetaMapNode {
 							// 1. Below 0 the weight is the bar divided by 20, rounded up. A bar of
 							// -45 gives 3.
 							if(BarValue >= 0) ReturnValue = 1;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 20f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 20f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -520,7 +520,7 @@ public partial class MetaMapNode {
 							// the bar divided by 20 and rounded up, so a bar of 0 gives 0 and a
 							// bar of 30 gives 2.
 							if(BarValue < 0) ReturnValue = 2;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * ((1 / 20f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * ((1 / 20f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -532,7 +532,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else {
 							if(BarValue >= 0) ReturnValue = 1;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 20f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 20f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -544,7 +544,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else {
 							if(BarValue < 0) ReturnValue = 2;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * ((1 / 20f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * ((1 / 20f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -556,7 +556,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else {
 							if(BarValue >= 0) ReturnValue = 1;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 15f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 15f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -568,7 +568,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else {
 							if(BarValue >= 0) ReturnValue = 1;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 20f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 20f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -580,7 +580,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else {
 							if(BarValue >= 0) ReturnValue = 1;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 20f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 20f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -592,7 +592,7 @@ public partial class MetaMapNode {
 							ReturnValue = 0f;
 						} else {
 							if(BarValue >= 0) ReturnValue = 1;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 20f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 20f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -609,10 +609,10 @@ public partial class MetaMapNode {
 							// every 50 points past -100. For example, a bar of -230 gives 1 +
 							// round(2.6) = 4. The sign flip only matters for rounding right at the
 							// edge.
-							int i = Mathf.RoundToInt(((float)(-BarValue) - 100) / 50); if(i < 0)i = -i;
+							int i = Mathf.RoundToInt((-BarValue - 100) / 50); if(i < 0)i = -i;
 							ReturnValue = 1 + i; 
 						} else
-							ReturnValue = Mathf.CeilToInt((float)(BarValue) * (1f / 20f)); 
+							ReturnValue = Mathf.CeilToInt(BarValue * (1f / 20f)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.GeneticTestingLeadsToASuperBreed:
@@ -622,7 +622,7 @@ public partial class MetaMapNode {
 						ImpactResult = RCIImpactResult.Boolean;
 						ReturnValue = 0f;
 					} else
-						ReturnValue = Mathf.CeilToInt((float)(BarValue - 25) * (1f / 5f)); 
+						ReturnValue = Mathf.CeilToInt((BarValue - 25) * (1f / 5f)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.WidespreadFlooding:
@@ -633,7 +633,7 @@ public partial class MetaMapNode {
 						ReturnValue = 0f;
 					} else {
 						if(BarValue >= 0) ReturnValue = 1;
-						else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 20f)));
+						else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 20f)));
 					}
 					else ReturnValue = 0;
 					break;
@@ -644,7 +644,7 @@ public partial class MetaMapNode {
 						ImpactResult = RCIImpactResult.Boolean;
 						ReturnValue = 0f;
 					} else
-						ReturnValue = Mathf.CeilToInt((float)(BarValue - 40) * (1f / 10f)); 
+						ReturnValue = Mathf.CeilToInt((BarValue - 40) * (1f / 10f)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.ResourceMotherloadFound:
@@ -654,7 +654,7 @@ public partial class MetaMapNode {
 						ImpactResult = RCIImpactResult.Boolean;
 						ReturnValue = 0f;
 					} else
-						ReturnValue = Mathf.CeilToInt((float)(BarValue) * (1f / 10f)); 
+						ReturnValue = Mathf.CeilToInt(BarValue * (1f / 10f)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.PollutionOvertakesPlanet:
@@ -664,11 +664,11 @@ public partial class MetaMapNode {
 						ImpactResult = RCIImpactResult.Boolean;
 						ReturnValue = 0f;
 					} else
-						if(BarValue >= -20) ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1f / 10f))); 	//rarest between -20 and 0, very change to not to occur
+						if(BarValue >= -20) ReturnValue = Mathf.CeilToInt(BarValue * (-(1f / 10f))); 	//rarest between -20 and 0, very change to not to occur
 							else
-						if(BarValue >= -70) ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1f / 7f))); //rare between -70 and -21
+						if(BarValue >= -70) ReturnValue = Mathf.CeilToInt(BarValue * (-(1f / 7f))); //rare between -70 and -21
 							else
-						ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1f / 5f))); //every other bit, reasonable chance.
+						ReturnValue = Mathf.CeilToInt(BarValue * (-(1f / 5f))); //every other bit, reasonable chance.
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.SignificantMedicalBreakthrough:
@@ -678,7 +678,7 @@ public partial class MetaMapNode {
 						ImpactResult = RCIImpactResult.Boolean;
 						ReturnValue = 0f;
 					} else
-						ReturnValue = Mathf.CeilToInt((float)(BarValue) * (1f / 5f)); 
+						ReturnValue = Mathf.CeilToInt(BarValue * (1f / 5f)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.IncreasedVolcanicActivity:
@@ -689,7 +689,7 @@ public partial class MetaMapNode {
 						ReturnValue = 0f;
 					} else {
 						if(BarValue >= 0) ReturnValue = 1;
-						else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 20f)));
+						else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 20f)));
 					}
 					else ReturnValue = 0;
 					break;
@@ -700,7 +700,7 @@ public partial class MetaMapNode {
 						ImpactResult = RCIImpactResult.Boolean;
 						ReturnValue = 0f;
 					} else
-						ReturnValue = Mathf.CeilToInt(((float)(BarValue + 50) * (1f / 5f))); 
+						ReturnValue = Mathf.CeilToInt(((BarValue + 50) * (1f / 5f))); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.DrugResearchGoneBadKillsMillions:
@@ -709,7 +709,7 @@ public partial class MetaMapNode {
 					case RCIBarType.Economic:
 					case RCIBarType.Environmental:
 						if(BarValue <= 0) ReturnValue = 0;
-						else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (1f / 12f));
+						else ReturnValue = Mathf.CeilToInt(BarValue * (1f / 12f));
 						break;
 						default:
 						ReturnValue = 0;
@@ -723,7 +723,7 @@ public partial class MetaMapNode {
 							ImpactResult = RCIImpactResult.Boolean;
 							ReturnValue = 0f;
 						} else
-						ReturnValue = Mathf.CeilToInt((float)(BarValue - 20) * (1f / 8f)); 
+						ReturnValue = Mathf.CeilToInt((BarValue - 20) * (1f / 8f)); 
 					else ReturnValue = 0;
 					break;
 				case NodeEventType.Drought:
@@ -734,7 +734,7 @@ public partial class MetaMapNode {
 						ReturnValue = 0f;
 						} else {
 							if(BarValue >= 0) ReturnValue = 1;
-							else ReturnValue = Mathf.CeilToInt((float)(BarValue) * (-(1 / 20f)));
+							else ReturnValue = Mathf.CeilToInt(BarValue * (-(1 / 20f)));
 						}
 					else ReturnValue = 0;
 					break;
@@ -801,7 +801,7 @@ public partial class MetaMapNode {
 					if(BarValue >= 0)
 						ReturnValue = 0;
 					else
-						ReturnValue = (float)BarValue / -20f;
+						ReturnValue = BarValue / -20f;
 				else ReturnValue = 0;
 				break;
 			case RCIImpact.ChanceToDamageOrbitingArmadas:
@@ -810,7 +810,7 @@ public partial class MetaMapNode {
 					if(BarValue >= 0)
 						ReturnValue = 0;
 					else
-						ReturnValue = (float)BarValue / -4f;
+						ReturnValue = BarValue / -4f;
 				else ReturnValue = 0;
 				break;
 			case RCIImpact.ReducesNeighborAttitude:
@@ -819,7 +819,7 @@ public partial class MetaMapNode {
 					if(BarValue >= -50)
 						ReturnValue = 0;
 					else
-						ReturnValue = ((float)BarValue + 50f) / -150f;
+						ReturnValue = (BarValue + 50f) / -150f;
 				else ReturnValue = 0;
 				break;
 			case RCIImpact.TrendingPositiveRateMultiplier:
@@ -927,7 +927,7 @@ public partial class MetaMapNode {
 				ImpactResult = RCIImpactResult.Additive;
 				if(Bar == RCIBarType.PublicOrder)
 					if(BarValue < 0)
-						ReturnValue = Mathf.RoundToInt((float)(-BarValue)/47f);
+						ReturnValue = Mathf.RoundToInt(-BarValue/47f);
 					else
 						ReturnValue = 0;
 				else ReturnValue = 0;
@@ -1056,7 +1056,7 @@ public partial class MetaMapNode {
 					if(BarValue > 50)
 						ReturnValue = (BarValue - 50f) / 50f;
 					else if(BarValue < 0)
-						ReturnValue = (float)BarValue / 50f;
+						ReturnValue = BarValue / 50f;
 					else ReturnValue = 0;
 				}
 				else ReturnValue = 0;
