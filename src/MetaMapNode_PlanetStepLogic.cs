@@ -188,9 +188,8 @@ public partial class MetaMapNode
                 this.NormalConstructionProjectMonthsRemaining = 0;
             }
             
-            // The value 20 is the number of seconds per solar month, so this converts the step
-            // into months.
-            Double multiplier = effectiveDeltaTime / 20d;
+            // This converts the step into solar months.
+            Double multiplier = effectiveDeltaTime / (double)Configuration.SECONDS_PER_SOLAR_MONTH;
             if ( loggingBuildingConstruction )
             {
               loggingBuffer.Add( Environment.NewLine ).Add("multiplier = effectiveDeltaTime / Configuration.SECONDS_PER_SOLAR_MONTH = " ).Add(multiplier.ToString());
@@ -267,7 +266,7 @@ public partial class MetaMapNode
             // construction multiplier.
             if (this.Owner.Type == RaceType.Acutian && !this.Owner.State.IsBetrayalControlledRace && !this.Owner.State.IsObscuraInvadedRace ) //no need for manufacturing control stuff here
             {
-                Double acutianmultiplier = effectiveDeltaTime / 20d;
+                Double acutianmultiplier = effectiveDeltaTime / (double)Configuration.SECONDS_PER_SOLAR_MONTH;
                 acutianmultiplier *= this.GetBuildingConstructionMultiplier( false );
                 if (acutianmultiplier > 0)
                 {
@@ -312,7 +311,7 @@ public partial class MetaMapNode
         // game pauses if a pause was requested.
         if (World.Instance.AnimatingMetamapMovement_DistanceRemaining > 0)
         {
-            World.Instance.AnimatingMetamapMovement_DistanceRemaining -= (Single)effectiveDeltaTime * 200;
+            World.Instance.AnimatingMetamapMovement_DistanceRemaining -= effectiveDeltaTime * 200;
             if (World.Instance.AnimatingMetamapMovement_DistanceRemaining <= 0)
             {
                 if (World.Instance.PauseAfterAnimationOfPlayerMovement)
