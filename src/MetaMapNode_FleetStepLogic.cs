@@ -6,20 +6,20 @@ public partial class MetaMapNode {
         if( !TypeData.IsFleetNode )
             return;
         if( ScheduledAutoResolveCombatWithNodeID != -1 ) {
-            if( (int)World.DoProfilingLevel >= 2 )
+            if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("Processing Autoresolve");
-            if( (int)World.DoProfilingLevel >= 3 )
+            if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("Finding Node");
             MetaMapNode OpponentNode = GetNodeIsAutoresolvingAgainst();
-            if( (int)World.DoProfilingLevel >= 3 )
+            if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Finding Node");
             bool StopAutoresolve = true;
             if( OpponentNode != null ) {
-                if( (int)World.DoProfilingLevel >= 3 )
+                if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                     World.ProfilingStopwatchSet.StartRecordingAgainstSample("Checking for must-be-friendly");
                 if( !GetMustBeFriendlyTowards( OpponentNode ) )
                     StopAutoresolve = false; //we're clear
-                if( (int)World.DoProfilingLevel >= 3 )
+                if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                     World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Checking for must-be-friendly");
             }
             if( StopAutoresolve ) {
@@ -36,7 +36,7 @@ public partial class MetaMapNode {
                         //that resolves nearly instantly and might wind up hitting a unit repeatedly
                         OpponentNode.GameSecondOfLastDefensiveBuildingFire = World.Instance.GetGameSecond();
                         if( OpponentNode.Owner.State.RemainingMonthsOfBurlustTurmoil <= 0 ) { //while in Burlust Turmoil, no defensive buildings can fire
-                            if( (int)World.DoProfilingLevel >= 3 )
+                            if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("Checking For Planetary Defensive Fire");
                             float TotalDamage = 0;
                             //First find out if the location has defensive buildings to fire
@@ -62,7 +62,7 @@ public partial class MetaMapNode {
                                 // planetary fire do not take part in the day's fleet combat below.
                                 World.Instance.CleanUpShipLists(false);
                             }
-                            if( (int)World.DoProfilingLevel >= 3 )
+                            if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Checking For Planetary Defensive Fire");
                         }
                     }
@@ -73,10 +73,10 @@ public partial class MetaMapNode {
                         // When the opponent has no defending or allied armadas, there is no fleet
                         // fight and this fleet counts as still present.
                         if( OpponentNode.GetTotalAutoresolveDefendingArmadaCount() > 0 ) { //first check to see if they even have a fleet to fight
-                            if( (int)World.DoProfilingLevel >= 3 )
+                            if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoOneDayOfAutoresolveCombatAgainst");
                             StillHaveFleetAtEnd = DoOneDayOfAutoresolveCombatAgainst(OpponentNode);
-                            if( (int)World.DoProfilingLevel >= 3 )
+                            if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoOneDayOfAutoresolveCombatAgainst");
                         }
                         if( StillHaveFleetAtEnd ) {
@@ -85,7 +85,7 @@ public partial class MetaMapNode {
                             // began. Before that, only ship-on-ship damage happens.
                             if( World.Instance.GetGameSecond() - ScheduledAutoResovleStartedOnGameSecond > World.Instance.DifficultyStrategic.AutoresolveDaysUntilMajorChangesCanStart ) {
                                 if( OpponentNode.GetIsPlayerOwned(true) && World.Instance.PlayerContractedSecurity > 0 ) {
-                                    if( (int)World.DoProfilingLevel >= 3 )
+                                    if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                         World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoOneDayOfAutoresolveCombatAgainstPlayerSecurityGoons");
                                     DoOneDayOfAutoresolveCombatAgainstPlayerSecurityGoons(OpponentNode);
                                     // The player is credited with a successful defense only once
@@ -93,10 +93,10 @@ public partial class MetaMapNode {
                                     // fight.
                                     if( OpponentNode.GetFirstAttackingFleet() == null )
                                         OpponentNode.LastDateSuccessfullyDefendedByPlayer = (float)World.Instance.SolarMonths;
-                                    if( (int)World.DoProfilingLevel >= 3 )
+                                    if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                         World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoOneDayOfAutoresolveCombatAgainstPlayerSecurityGoons");
                                 } else if( OpponentNode.TypeData.IsMajorDockableNode && this.TypeData.Type == MetaMapNodeType.AttackFleet ) {
-                                    if( (int)World.DoProfilingLevel >= 3 )
+                                    if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                         World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoOneDayOfGroundAttackAgainst");
                                     // Surrender is checked before bombardment. When bombardment
                                     // returns false, surrender is checked once more, so a planet
@@ -106,7 +106,7 @@ public partial class MetaMapNode {
                                     if( !DidSurrender )
                                         if( !DoOneDayOfOrbitalBombardment(OpponentNode) )
                                             OpponentNode.CheckForSurrender(this);
-                                    if( (int)World.DoProfilingLevel >= 3 )
+                                    if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                         World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoOneDayOfGroundAttackAgainst");
                                 } else {
                                     // Neither a player outpost with security nor a planet under
@@ -117,10 +117,10 @@ public partial class MetaMapNode {
                                     // again.
                                     DisengageFromScheduledAutoResolve();
                                     SetDestination(OpponentNode);
-                                    if( (int)World.DoProfilingLevel >= 3 )
+                                    if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                         World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoArrivalLogic");
                                     DoArrivalLogic(OpponentNode.DefenseArmadas.Count <= 0);
-                                    if( (int)World.DoProfilingLevel >= 3 )
+                                    if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                                         World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoArrivalLogic");
                                 }
                             }
@@ -131,7 +131,7 @@ public partial class MetaMapNode {
                 // node returns here and does no movement this tick.
                 if( ScheduledAutoResolveCombatWithNodeID != -1 ) {
                     //this is outside of the intermittent consequence updates so that it happens every frame
-                    if( (int)World.DoProfilingLevel >= 3 )
+                    if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                         World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoDecorationStep");
                     OpponentNode.ScheduledAutoResolveCombatBlockingMovement = true;
                     // Decorations are stepped only on the first loop, so several loops in one
@@ -142,14 +142,14 @@ public partial class MetaMapNode {
                             DefenseArmadas[i].Decoration.DoDecorationStep( effectiveDeltaTime, 30, 1.57079637f, OpponentNode.TypeData.IsDockableNode );
                         }
                     }
-                    if( (int)World.DoProfilingLevel >= 3 )
+                    if( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
                         World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoDecorationStep");
-                    if( (int)World.DoProfilingLevel >= 2 )
+                    if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                         World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Processing Autoresolve");
                     return;
                 }
             }
-            if( (int)World.DoProfilingLevel >= 2 )
+            if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Processing Autoresolve");
         }
         // The opponent side of an autoresolve gets ScheduledAutoResolveCombatBlockingMovement set
@@ -180,7 +180,7 @@ public partial class MetaMapNode {
             if( TypeData.Type == MetaMapNodeType.AttackFleet && DefenseArmadas.Count > 0 && HaveNewRoundOfOrders ) {
                 if( DefenseArmadas[0].GetPriority( this ) == ShipPriorityType.Picket &&
                     ( Destination == null || !Destination.TypeData.IsFleetNode || Destination.Owner == Owner ) ) {
-                    if( (int)World.DoProfilingLevel >= 2 )
+                    if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                         World.ProfilingStopwatchSet.StartRecordingAgainstSample("Picket Checking For New Orders");
                     MetaMapNode PotentialFleetNode = World.Instance.GetRandomNodeThatMeets( delegate ( MetaMapNode Node ) {
                         if( !Node.TypeData.IsFleetNode )
@@ -204,7 +204,7 @@ public partial class MetaMapNode {
                     } );
                     if( PotentialFleetNode != null )
                         SetDestination( PotentialFleetNode );
-                    if( (int)World.DoProfilingLevel >= 2 )
+                    if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                         World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Picket Checking For New Orders");
                 }
             }
@@ -225,10 +225,10 @@ public partial class MetaMapNode {
             // that just arrived or lost its target picks a new one right away, without waiting for
             // an orders round.
             if( Destination == null && ( HaveNewRoundOfOrders || IsValidDestination ) ) {
-                if( (int)World.DoProfilingLevel >= 2 )
+                if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                     World.ProfilingStopwatchSet.StartRecordingAgainstSample("Getting New Destination");
                 GetNewFleetDestination();
-                if( (int)World.DoProfilingLevel >= 2 )
+                if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                     World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Getting New Destination");
             }
 
@@ -285,7 +285,7 @@ public partial class MetaMapNode {
                 }
             }
             else {
-                if( (int)World.DoProfilingLevel >= 2 )
+                if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                     World.ProfilingStopwatchSet.StartRecordingAgainstSample("Node Movement");
                 //MOVEEEE
                 double Angle = Mat.AngleBetweenPointsRadiansDouble( Location.x, Location.y, Dest.x, Dest.y );
@@ -301,17 +301,17 @@ public partial class MetaMapNode {
                         NewAngle = Mat.SetAngleAndEnsureWithinRange( Angle, System.Math.PI * 2 );
                     }
                     else {
-                        double HalfCircleRadians = System.Math.PI * 2;
+                        double FullCircleRadians = System.Math.PI * 2;
                         double DistanceToTravelCCW;
                         if( CurrentAngleRadians <= Angle )
                             DistanceToTravelCCW = Angle - CurrentAngleRadians;
                         else
-                            DistanceToTravelCCW = HalfCircleRadians - CurrentAngleRadians + Angle;
+                            DistanceToTravelCCW = FullCircleRadians - CurrentAngleRadians + Angle;
                         double DistanceToTravelCW;
                         if( CurrentAngleRadians >= Angle )
                             DistanceToTravelCW = CurrentAngleRadians - Angle;
                         else
-                            DistanceToTravelCW = CurrentAngleRadians + ( HalfCircleRadians - Angle );
+                            DistanceToTravelCW = CurrentAngleRadians + ( FullCircleRadians - Angle );
 
                         // Picks the shorter way round. On a tie, counter-clockwise wins.
                         bool IsCCW = DistanceToTravelCCW <= DistanceToTravelCW;
@@ -336,7 +336,7 @@ public partial class MetaMapNode {
                         if( !IsCCW )
                             AngleThisFrame = -AngleThisFrame;
 
-                        NewAngle =  Mat.SetAngleAndEnsureWithinRange(CurrentAngleRadians + AngleThisFrame, HalfCircleRadians);
+                        NewAngle =  Mat.SetAngleAndEnsureWithinRange(CurrentAngleRadians + AngleThisFrame, FullCircleRadians);
 
                         double AbsDistTotravel = System.Math.Abs( DistanceToTravel );
                         double TurnFactorToUse;
@@ -412,7 +412,7 @@ public partial class MetaMapNode {
                         closestPlanet.Owner.State.PassiveLogAction(action);
                     }
                 }
-                if( (int)World.DoProfilingLevel >= 2 )
+                if( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
                     World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Node Movement");
             }
         }
