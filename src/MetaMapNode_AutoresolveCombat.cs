@@ -297,14 +297,14 @@ public partial class MetaMapNode
     #region Helper Stuffz
     public void TransferAllPopulationAndStockpileTo( MetaMapNode Other )
     {
-        // Only the profession and stockpile values below the hard-coded bounds are moved; the
-        // source is zeroed so nothing is counted twice.
-        for ( ProfessionType type = ProfessionType.Children1; (int)type < 12; type++ )
+        // Every profession from Children1 and every stockpile item from UncolonizedMoons is
+        // moved; the source is zeroed so nothing is counted twice.
+        for ( ProfessionType type = ProfessionType.Children1; type < ProfessionType.Length; type++ )
         {
             Other.Population[type] += this.Population[type];
             this.Population[type] = 0;
         }
-        for ( StockpileItemType type = StockpileItemType.UncolonizedMoons; (int)type < 7; type++ )
+        for ( StockpileItemType type = StockpileItemType.UncolonizedMoons; type < StockpileItemType.Length; type++ )
         {
             Other.Stockpile[type] += this.Stockpile[type];
             this.Stockpile[type] = 0;
