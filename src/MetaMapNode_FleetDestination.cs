@@ -313,7 +313,7 @@ public partial class MetaMapNode
                         });
                         if (asteroid != null) return asteroid;
                         //that wasn't a valid node, so we'll look for fleets we can beat
-                        MetaMapNode roguefleet = World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
+                        MetaMapNode beatableFleet = World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
                         {
                             if (!Node.TypeData.IsFleetNode) return false;
                             if (Node.TypeData.IsRogueFleet) return false;
@@ -321,7 +321,7 @@ public partial class MetaMapNode
                             if (!GetAmIStrongerThan(Node)) return false;
                             return true;
                         });
-                        if (roguefleet != null) return roguefleet;
+                        if (beatableFleet != null) return beatableFleet;
 
                         //nothing to raid, so just wander about near our own dockable nodes
                         return World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
@@ -418,7 +418,7 @@ public partial class MetaMapNode
             // Rogue asteroids pick any fleet or dockable except home fleets and black markets,
             // without checking owner or destruction.
             case MetaMapNodeType.RogueAsteroid:
-                MetaMapNode target = World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
+                return World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
                 {
                     switch (Node.TypeData.Type)
                     {
@@ -431,7 +431,6 @@ public partial class MetaMapNode
 
                     return true;
                 });
-                return target;
 
             case MetaMapNodeType.PirateFleet:
             case MetaMapNodeType.SkirmisherFleet:
@@ -469,7 +468,7 @@ public partial class MetaMapNode
             case MetaMapNodeType.AFAFleet:
                 // AFA, assassin and hunter fleets all target a random living home fleet. In
                 // observer mode none qualify, so they get null.
-                MetaMapNode targerNode2 = World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
+                return World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
                 {
                     if (Node.GetHasBeenDestroyed())
                         return false;
@@ -477,9 +476,8 @@ public partial class MetaMapNode
                         return true;
                     return false;
                 });
-                return targerNode2;
             case MetaMapNodeType.AssassinFleet:
-                MetaMapNode targerNode3 = World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
+                return World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
                 {
                     if (Node.GetHasBeenDestroyed())
                         return false;
@@ -487,9 +485,8 @@ public partial class MetaMapNode
                         return true;
                     return false;
                 });
-                return targerNode3;
             case MetaMapNodeType.ThoraxianHunterFleet:
-                MetaMapNode targerNode4 = World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
+                return World.Instance.GetRandomNodeThatMeets(delegate (MetaMapNode Node)
                 {
                     if (Node.GetHasBeenDestroyed())
                         return false;
@@ -497,7 +494,6 @@ public partial class MetaMapNode
                         return true;
                     return false;
                 });
-                return targerNode4;
             // Targets a site near the most compatible owned planet. Returns null if there is no
             // such planet or no such site.
             case MetaMapNodeType.OutpostBuildingFleet:
@@ -505,9 +501,9 @@ public partial class MetaMapNode
                 MetaMapNode port = Owner.State.GetMostCompatibleOwnedPlanet();
                 if (port != null)
                 {
-                    MetaMapNode target2 = port.GetNearbyNodeToBuildNewOutpost();
-                    if (target2 != null)
-                        return target2;
+                    MetaMapNode target = port.GetNearbyNodeToBuildNewOutpost();
+                    if (target != null)
+                        return target;
                 }
                 return null;
             default:
