@@ -62,7 +62,7 @@ public partial class MetaMapNode {
             oldOwner.Type != NewOwnerType &&
             NewOwnerType.GetData().State.IsObscuraInvadedRace )
             World.Instance.HaveObscuraCapturedPlanet = true;
-        bool wasHiveQueenUpstartRace = false;
+        bool mustRepopulateEvuckCouncil = false;
         // Projects, smuggling and unrest stockpiles, and infection belong to the old regime and
         // are zeroed before the node changes hands.
         if ( this.TypeData.IsMajorDockableNode ) {
@@ -124,7 +124,7 @@ public partial class MetaMapNode {
                     } );
                 }
                 World.Instance.EvuckCouncilMembers.Clear();
-                wasHiveQueenUpstartRace = true;
+                mustRepopulateEvuckCouncil = true;
             }
             // Party speakers die when the Andor lose any major planet, not only their homeworld.
             if ( oldOwner.Type == RaceType.Andor ) {
@@ -247,7 +247,7 @@ public partial class MetaMapNode {
 
                 NotificationTypeData.Hook_RaceLostPlanet( oldOwner.Type, Owner.Type, this );
             }
-            if ( wasHiveQueenUpstartRace ) World.Instance.RepopulateEvuckCouncilMembers();
+            if ( mustRepopulateEvuckCouncil ) World.Instance.RepopulateEvuckCouncilMembers();
             this.PeltianVotingProxies = 0;
             // The loop starts at SolarShield, so None is never examined.
             for ( NodeBuildingType i = NodeBuildingType.SolarShield ; i < NodeBuildingType.Length ; i++ ) {
