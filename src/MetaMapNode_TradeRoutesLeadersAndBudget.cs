@@ -66,7 +66,7 @@ public partial class MetaMapNode {
                 if (refineryCount > mineCount) {
                     refineryCount = mineCount;
                 }
-                incomeBeforeOtherBoni += SPACING_FOR_RCI_TEXT * refineryCount;
+                incomeBeforeOtherBoni += 40 * refineryCount;
                 mineCount -= refineryCount;
             }
             if (mineCount > 0) {
@@ -207,7 +207,7 @@ public partial class MetaMapNode {
         if (!(tempStatic_OtherSideResources.Count > 0)) {
             invalidityReasons.Add(AbilityUseResultType.CV_Trade_OtherPlanetNothingToTradeAway);
         }
-        bool hasAnyie = false;
+        bool foundAny = false;
         int bestTotalIncome = 0;
         for (int first = 0; first < tempStatic_FirstSideResources.Count; ++first) {
             PlanetRawResourceType firstResource = tempStatic_FirstSideResources[first];
@@ -220,17 +220,17 @@ public partial class MetaMapNode {
                 // Keeps the pair with the lowest combined direct income, not the highest, so the
                 // first valid pair seeds the search and later pairs replace it only when their
                 // total is strictly smaller.
-                if (!hasAnyie || income < bestTotalIncome) {
+                if (!foundAny || income < bestTotalIncome) {
                     bestTotalIncome = income;
                     OutgoingResource = firstResource;
                     IncomingResource = secondResource;
-                    hasAnyie = true;
+                    foundAny = true;
                 }
             }
         }
         // NoEligibleTrades is added only when no earlier reason was recorded, so it never sits
         // beside a more specific reason.
-        if (!hasAnyie && !(invalidityReasons.Count > 0)) {
+        if (!foundAny && !(invalidityReasons.Count > 0)) {
             invalidityReasons.Add(AbilityUseResultType.CV_Trade_NoEligibleTrades);
         }
         return invalidityReasons;
@@ -334,7 +334,7 @@ public partial class MetaMapNode {
         }
         this.HiveQueenLocalAssassinations = 0;
         // This roll is overwritten by the mood swing below, which rolls the interval again.
-        this.HiveQueenMonthsUntilNextMoodSwing = Configuration.PermanentRandom.NextInclus(SPACING_FOR_RCI_TEXT, 80);
+        this.HiveQueenMonthsUntilNextMoodSwing = Configuration.PermanentRandom.NextInclus(40, 80);
         this.HiveQueenMood = ThoraxianHiveQueenMood.Neutral;
         this.HiveQueen = Alien.CreateNewOnServerOnly(RaceType.Thoraxian, this);
         this.MonthsUntilNextHiveQueen = 0;
@@ -450,7 +450,7 @@ public partial class MetaMapNode {
     }
 
     public void DoHiveQueenMoodSwingLogic(bool IsFromInitialInstallation) {
-        this.HiveQueenMonthsUntilNextMoodSwing = Configuration.PermanentRandom.NextInclus(SPACING_FOR_RCI_TEXT, 80);
+        this.HiveQueenMonthsUntilNextMoodSwing = Configuration.PermanentRandom.NextInclus(40, 80);
 
         tempStatic_DoHiveQueenMoodSwingLogic.Clear();
         // Lower compatibility gives a higher value here, clamped at zero, and it pushes the mood
@@ -459,7 +459,7 @@ public partial class MetaMapNode {
         if (compatibility < 0f) {
             compatibility = 0f;
         }
-        float totalNegativeAttidue = 0f;
+        float totalNegativeAttitude = 0f;
         float totalPositiveAttitude = 0f;
         World.Instance.DoForRacesMeeting(null, delegate(RaceState race) {
             if (race == this.Owner.State) {
@@ -470,18 +470,18 @@ public partial class MetaMapNode {
             }
             float attitude = this.Owner.State.GetAttitude(race.TypeData.Type);
             if (attitude < 0f) {
-                totalNegativeAttidue += -attitude;
+                totalNegativeAttitude += -attitude;
             } else if (attitude > 0f) {
                 totalPositiveAttitude += attitude;
             }
         });
         // Influence is split into its positive part, which feeds Cooperative and reduces Brooding,
         // and its negative part, which feeds Contemplative.
-        float influenceBonus = (float)this.Owner.State.Influence;
+        float influenceBonus = this.Owner.State.Influence;
         if (influenceBonus < 0f) {
             influenceBonus = 0f;
         }
-        float influencePenalty = (float)this.Owner.State.Influence;
+        float influencePenalty = this.Owner.State.Influence;
         if (influencePenalty > 0f) {
             influencePenalty = 0f;
         }
@@ -493,7 +493,7 @@ public partial class MetaMapNode {
                 case ThoraxianHiveQueenMood.Warlike:
                     amount += 10;
                     amount += Mathf.CeilToInt(compatibility * 100f);
-                    amount += Mathf.CeilToInt(totalNegativeAttidue * 0.25f);
+                    amount += Mathf.CeilToInt(totalNegativeAttitude * 0.25f);
                     // Every past assassination here, plus one, makes Warlike and Cooperative less
                     // likely and Defensive and Brooding more likely.
                     amount -= (this.HiveQueenLocalAssassinations + 1) * 2;
@@ -599,7 +599,7 @@ public partial class MetaMapNode {
             case PlanetaryBudgetPriority.Normal:
                 return 20;
             case PlanetaryBudgetPriority.High:
-                return SPACING_FOR_RCI_TEXT;
+                return 40;
             default:
                 return 0;
         }
