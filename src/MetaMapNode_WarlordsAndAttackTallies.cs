@@ -8,7 +8,7 @@ using System.ComponentModel;
 public partial class MetaMapNode {
     public int GetAcutianIndustryValue( AcutianIndustryType Type ) {
         int valueSoFar = 0;
-        for ( NodeBuildingType Building = NodeBuildingType.SolarShield; ( int )Building < ( int )NodeBuildingType.Length; Building++ ) {
+        for ( NodeBuildingType Building = NodeBuildingType.SolarShield; Building < NodeBuildingType.Length; Building++ ) {
             if ( Building.GetData().RelatedAcutianIndustry != Type )
                 continue;
             valueSoFar += Building.GetData().AcutianIndustryBenefit * this.Buildings[Building];
@@ -25,13 +25,13 @@ public partial class MetaMapNode {
         if ( this.Owner.State.IsBetrayalControlledRace || this.Owner.State.IsObscuraInvadedRace )
             return;
         tempStatic_DoAcutianTakeoverLogic_Industries.Clear();
-        for ( AcutianIndustryType Industry = AcutianIndustryType.Transportation; (int)Industry < (int)AcutianIndustryType.Length; Industry++ )
+        for ( AcutianIndustryType Industry = AcutianIndustryType.Transportation; Industry < AcutianIndustryType.Length; Industry++ )
             tempStatic_DoAcutianTakeoverLogic_Industries.AddItem( Industry, 1 );
         for ( int attempt = 0; attempt < 3; attempt++ ) {
             AcutianIndustryType randomIndustry = tempStatic_DoAcutianTakeoverLogic_Industries.PickRandomItemAndDoNotReplace( Configuration.PermanentRandom );
 
             tempStatic_DoAcutianTakeoverLogic_Buildings.Clear();
-            for ( NodeBuildingType Building = NodeBuildingType.SolarShield; (int)Building < (int)NodeBuildingType.Length; Building++ ) {
+            for ( NodeBuildingType Building = NodeBuildingType.SolarShield; Building < NodeBuildingType.Length; Building++ ) {
                 if ( Building.GetData().RelatedAcutianIndustry == randomIndustry )
                     tempStatic_DoAcutianTakeoverLogic_Buildings.AddItem( Building, 1 );
             }
@@ -50,7 +50,7 @@ public partial class MetaMapNode {
 
         tempStatic_DoAcutianIndustryQuorum.Clear();
         AcutianIndustryType Industry = AcutianIndustryType.Transportation;
-        for ( ; (int)Industry < (int)AcutianIndustryType.Length; Industry++ )
+        for ( ; Industry < AcutianIndustryType.Length; Industry++ )
             tempStatic_DoAcutianIndustryQuorum.Add( Industry );
 
         tempStatic_DoAcutianIndustryQuorum.Sort( delegate ( AcutianIndustryType Left, AcutianIndustryType Right ) {
@@ -69,10 +69,10 @@ public partial class MetaMapNode {
         }
 
         for ( int i = 0; i < 3; i++ ) {
-            AcutianIndustryType Industry2 = tempStatic_DoAcutianIndustryQuorum[i];
-            if ( !this.GetHasAcutianCEOForIndustry( Industry2 ) ) {
+            AcutianIndustryType topIndustry = tempStatic_DoAcutianIndustryQuorum[i];
+            if ( !this.GetHasAcutianCEOForIndustry( topIndustry ) ) {
                 Alien CEO = Alien.CreateNewOnServerOnly( RaceType.Acutian, this );
-                CEO.AcutianCEOIndustry = Industry2;
+                CEO.AcutianCEOIndustry = topIndustry;
                 this.AcutianCEOs.Add( CEO );
             }
         }
@@ -311,7 +311,7 @@ public partial class MetaMapNode {
 
     public void EmitOnMovementParticleEffects() {
         if ( this.TypeData.OnMovementNonSimEffectSpawningProfiles != null ) {
-            int OffsetPerYear = 0;
+            int xOffset = 0;
 
             this.SetHueVariables();
 
@@ -322,9 +322,9 @@ public partial class MetaMapNode {
             for ( int i = 0; i < this.TypeData.OnMovementNonSimEffectSpawningProfiles.Count; i++ ) {
                 Profile = this.TypeData.OnMovementNonSimEffectSpawningProfiles[i];
                 if ( Profile.ShouldStayRelativeToEntity )
-                    Profile.CreateEffect( null, ZenmevelPoint.Create( OffsetPerYear, 0 ), 0, 0f, ref this.accumulatedOnMovementSeconds, true, this.useHSV, this.nextHueShift, gameDeltaTime );
+                    Profile.CreateEffect( null, ZenmevelPoint.Create( xOffset, 0 ), 0, 0f, ref this.accumulatedOnMovementSeconds, true, this.useHSV, this.nextHueShift, gameDeltaTime );
                 else
-                    Profile.CreateEffect( null, ZenmevelPoint.Create( Mathf.RoundToInt( this.Location.x ) + OffsetPerYear, Mathf.RoundToInt( this.Location.y ) ), 0, 0f, ref this.accumulatedOnMovementSeconds, false, this.useHSV, this.nextHueShift, gameDeltaTime );
+                    Profile.CreateEffect( null, ZenmevelPoint.Create( Mathf.RoundToInt( this.Location.x ) + xOffset, Mathf.RoundToInt( this.Location.y ) ), 0, 0f, ref this.accumulatedOnMovementSeconds, false, this.useHSV, this.nextHueShift, gameDeltaTime );
             }
         }
     }
@@ -342,7 +342,7 @@ public partial class MetaMapNode {
         if ( this.PlanetTypeData == null || this.PlanetTypeData.Type == PlanetType.None )
             return;
 
-        for ( RCIBarType i = 0; (int)i < (int)RCIBarType.Length; i++ ) {
+        for ( RCIBarType i = 0; i < RCIBarType.Length; i++ ) {
             if ( this.TypeData.IsDestroyedPlanet )
                 this.HistoricalRCIData[i].Add( HistoricalDataPoint.Create( -100 ) );
             else
@@ -541,7 +541,7 @@ public partial class MetaMapNode {
 
     public int GetTotalLocalSpyProbes() {
         int Total = 0;
-        for ( RaceType Race = 0; (int)Race < (int)RaceType.Length; Race += 1 ) 
+        for ( RaceType Race = 0; Race < RaceType.Length; Race += 1 ) 
             Total += this.SpyProbesByRace[Race];
         return Total;
     }
@@ -559,12 +559,12 @@ public partial class MetaMapNode {
             return; //no spamming
         this.TimeSinceLastBombed = DateTime.Now;
 
-        ZenmevelPoint Avg = this.Location.GetRandomPointWithinDistance( Configuration.PermanentRandom, 0, this.GetEffectiveRadius() - 10 );
+        ZenmevelPoint spawnPoint = this.Location.GetRandomPointWithinDistance( Configuration.PermanentRandom, 0, this.GetEffectiveRadius() - 10 );
 
         ParticlePattern effect = Configuration.MetaMapPlanetBombed_Particles[Configuration.PermanentRandom.Next( 0, Configuration.MetaMapPlanetBombed_Particles.Length )];
-        Game.Instance.DoSimpleMetamapParticle( effect, Avg, true );
+        Game.Instance.DoSimpleMetamapParticle( effect, spawnPoint, true );
         string sound = Configuration.MetaMapPlanetBombed_Sounds[Configuration.PermanentRandom.Next( 0, Configuration.MetaMapPlanetBombed_Sounds.Length )];
-        Game.Instance.PlaySound( sound, World.Instance.GetMetaMapContextualSoundMultiplier( Avg.ToVector2(), MetamapSoundType.PlanetsBombing ) );
+        Game.Instance.PlaySound( sound, World.Instance.GetMetaMapContextualSoundMultiplier( spawnPoint.ToVector2(), MetamapSoundType.PlanetsBombing ) );
         this.RemainingShakeTime = 0.2f;
     }
     public void DoOnGroundAttackedParticles() {
@@ -574,23 +574,23 @@ public partial class MetaMapNode {
             return; //no spamming
         this.TimeSinceLastGroundAttacked = DateTime.Now;
 
-        ZenmevelPoint Avg = this.Location.GetRandomPointWithinDistance( Configuration.PermanentRandom, 0, this.GetEffectiveRadius() - 10 );
+        ZenmevelPoint spawnPoint = this.Location.GetRandomPointWithinDistance( Configuration.PermanentRandom, 0, this.GetEffectiveRadius() - 10 );
 
         ParticlePattern effect = Configuration.MetaMapPlanetGroundAssault_Particles[Configuration.PermanentRandom.Next( 0, Configuration.MetaMapPlanetGroundAssault_Particles.Length )];
-        Game.Instance.DoSimpleMetamapParticle( effect, Avg, true );
+        Game.Instance.DoSimpleMetamapParticle( effect, spawnPoint, true );
         string sound = Configuration.MetaMapPlanetGroundAssault_Sounds[Configuration.PermanentRandom.Next( 0, Configuration.MetaMapPlanetGroundAssault_Sounds.Length )];
-        Game.Instance.PlaySound( sound, World.Instance.GetMetaMapContextualSoundMultiplier( Avg.ToVector2(), MetamapSoundType.PlanetGroundFighting ) );
+        Game.Instance.PlaySound( sound, World.Instance.GetMetaMapContextualSoundMultiplier( spawnPoint.ToVector2(), MetamapSoundType.PlanetGroundFighting ) );
         this.RemainingShakeTime = 0.2f;
     }
     public void DoOnOutpostDeathParticles() {
         if ( World.Instance.CurrentCombat != null )
             return;
-        ZenmevelPoint Avg = this.Location.ToZenmevelPoint();
+        ZenmevelPoint spawnPoint = this.Location.ToZenmevelPoint();
 
         ParticlePattern effect = Configuration.MetaMapOutpostDestroyed_Particles[Configuration.PermanentRandom.Next( 0, Configuration.MetaMapOutpostDestroyed_Particles.Length )];
-        Game.Instance.DoSimpleMetamapParticle( effect, Avg, false );
+        Game.Instance.DoSimpleMetamapParticle( effect, spawnPoint, false );
         string sound = Configuration.MetaMapOutpostDestroyed_Sounds[Configuration.PermanentRandom.Next( 0, Configuration.MetaMapOutpostDestroyed_Sounds.Length )];
-        Game.Instance.PlaySound( sound, World.Instance.GetMetaMapContextualSoundMultiplier( Avg.ToVector2(), MetamapSoundType.MajorExplosionEvents ) );
+        Game.Instance.PlaySound( sound, World.Instance.GetMetaMapContextualSoundMultiplier( spawnPoint.ToVector2(), MetamapSoundType.MajorExplosionEvents ) );
     }
 
     /// <summary>
@@ -605,8 +605,8 @@ public partial class MetaMapNode {
         for ( int i = 0; i < this.DefenseArmadas.Count; i++ )
             this.DefenseArmadas[i].NumberOfNPCFleetAutoresolveRoundsAlreadyFoughtThisFrame = 0;
 
-        for ( RaceType i2 = 0; (int)i2 < (int)RaceType.Length; i2++ )
-            this.CurrentlyUnderGroundInvasiontBy_ArmadaCount[i2] = 0;
+        for ( RaceType race = 0; race < RaceType.Length; race++ )
+            this.CurrentlyUnderGroundInvasiontBy_ArmadaCount[race] = 0;
         this.CurrentlyDefendedByAllies_ArmadaBasePower = 0;
         this.CurrentlyDefendedByAllies_ArmadaEffectivePower = 0;
         this.CurrentlyDefendedByAllies_Armadas.Clear();
@@ -661,7 +661,7 @@ public partial class MetaMapNode {
         // its global ground multiplier and rounded up, so 3 troops at 1.1 give 4.
         if ( this.TypeData.IsMajorDockableNode && AlternateUse_PopulateThisArrayForAttacker == null && AlternateUse_PopulateThisArrayForDefender == null ) {
             int OurPopulation;
-            for ( RaceType Race = 0; (int)Race < (int)RaceType.Length; Race++ ) {
+            for ( RaceType Race = 0; Race < RaceType.Length; Race++ ) {
                 OurPopulation = 0;
                 if ( this.MinorityPopulation[Race][MinorityPopulationType.ResistanceFighter] > 0 )
                     OurPopulation += this.MinorityPopulation[Race][MinorityPopulationType.ResistanceFighter];
