@@ -52,8 +52,8 @@ public partial class MetaMapNode {
            this.Stockpile[StockpileItemType.AntiFederationInsurgents] > population) {
             // Overflow is rounded up before subtracting, so a total of 100.4 against 100 adults
             // gives a diff of 1, not 0.
-            int diff = (int)(Mathf.CeilToInt(this.Stockpile[StockpileItemType.AntiFederationDemonstrators] +
-                                              this.Stockpile[StockpileItemType.AntiFederationInsurgents]) - population);
+            int diff = Mathf.CeilToInt(this.Stockpile[StockpileItemType.AntiFederationDemonstrators] +
+                                        this.Stockpile[StockpileItemType.AntiFederationInsurgents]) - population;
             // Demonstrators are cut first and only by as much as they hold; whatever overflow
             // remains is taken from insurgents in the next block.
             if(diff > Mathf.CeilToInt(this.Stockpile[StockpileItemType.AntiFederationDemonstrators]))
@@ -65,8 +65,8 @@ public partial class MetaMapNode {
         // demonstrators; with 10 demonstrators, 10 come off here and 10 from insurgents.
         if(this.Stockpile[StockpileItemType.AntiFederationDemonstrators] +
            this.Stockpile[StockpileItemType.AntiFederationInsurgents] > population) {
-            int diff = (int)(Mathf.CeilToInt(this.Stockpile[StockpileItemType.AntiFederationDemonstrators] +
-                                              this.Stockpile[StockpileItemType.AntiFederationInsurgents]) - population);
+            int diff = Mathf.CeilToInt(this.Stockpile[StockpileItemType.AntiFederationDemonstrators] +
+                                        this.Stockpile[StockpileItemType.AntiFederationInsurgents]) - population;
             if(diff > Mathf.CeilToInt(this.Stockpile[StockpileItemType.AntiFederationInsurgents]))
                 diff = Mathf.CeilToInt(this.Stockpile[StockpileItemType.AntiFederationInsurgents]);
             this.Stockpile[StockpileItemType.AntiFederationInsurgents] -= diff;
