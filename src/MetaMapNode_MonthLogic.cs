@@ -30,10 +30,7 @@ using UnityEngine;
 			}
 			if (this.TypeData.IsMajorDockableNode == true) {
 				var raceData = this.Owner.State;
-				// Enum iteration relies on the range from SolettaArray up to 252 covering every
-				// tech; new techs past that bound would be skipped here and in the later tech
-				// loops.
-				for (TechType TechType = TechType.SolettaArray; (int)TechType < 252; TechType++) {
+				for (TechType TechType = TechType.SolettaArray; TechType < TechType.Length; TechType++) {
 
 					if (!this.Owner.State.ResearchedTechs[TechType]){
 						continue;
@@ -43,7 +40,7 @@ using UnityEngine;
 
 				
 				}
-				for ( NodeBuildingType BuildingType = NodeBuildingType.SolarShield; (int)BuildingType < 143; BuildingType++ ) {
+				for ( NodeBuildingType BuildingType = NodeBuildingType.SolarShield; BuildingType < NodeBuildingType.Length; BuildingType++ ) {
 
 					// Building month logic runs once per copy, so a count of 3 applies the effect
 					// three times.
@@ -56,11 +53,11 @@ using UnityEngine;
 				if(this.NormalConstructionProjectMonthsRemaining <= 0)
 					this.PickNewNormalConstructionProject();
 
-				for (NodeBuildingType BuildingType = NodeBuildingType.SolarShield; (int)BuildingType < 143; BuildingType++) {
+				for (NodeBuildingType BuildingType = NodeBuildingType.SolarShield; BuildingType < NodeBuildingType.Length; BuildingType++) {
 					if (this.Buildings[BuildingType] <= 0)
 						continue;
 
-					for (RCIBarType BarType = RCIBarType.Economic; (int)BarType < 5; BarType++) {
+					for (RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.Length; BarType++) {
 						if (BuildingType.GetData().RCIMonthlyGain[BarType] == 0)
 							continue;
 						// A zero permission blocks both building and tech monthly gains for that
@@ -72,12 +69,12 @@ using UnityEngine;
 				}
 				
 
-				for (TechType TechType = TechType.SolettaArray; (int)TechType < 252; TechType++) { //add local buffs from techs
+				for (TechType TechType = TechType.SolettaArray; TechType < TechType.Length; TechType++) { //add local buffs from techs
 					if (!this.Owner.State.ResearchedTechs[TechType]) {
 						continue;
 					}
 					var Data = TechType.GetData();
-					for (RCIBarType BarType = RCIBarType.Economic; (int)BarType < 5; BarType++) {
+					for (RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.Length; BarType++) {
 						if (Data.RCIMonthlyGain[BarType] == 0)
 							continue;
 						if (this.GetRCIImpact(BarType, RCIImpact.BuildingAndTechBoostPermission) == 0)
@@ -86,14 +83,14 @@ using UnityEngine;
 					}
 				}
 
-				for (RCIBarType BarType = RCIBarType.Economic; (int)BarType < 5; BarType++) {
+				for (RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.Length; BarType++) {
 					if (this.GetRCIImpact(BarType, RCIImpact.AutomaticReductionPermission) == 0)
 						continue;
 					// Flat decay of 1 per bar per month, applied after the building and tech
 					// gains, only where the bar permits automatic reduction.
 					this.ShiftRCIValue(BarType, -1f, false);
 				}
-				for (NodeBuildingType BuildingType = NodeBuildingType.SolarShield; (int)BuildingType < 143; BuildingType++) { //attitude change for non-owner races
+				for (NodeBuildingType BuildingType = NodeBuildingType.SolarShield; BuildingType < NodeBuildingType.Length; BuildingType++) { //attitude change for non-owner races
 					if (this.Buildings[BuildingType] <= 0)
 						continue;
 					// Both the positive and negative factor types must be set, even if a building
@@ -124,7 +121,7 @@ using UnityEngine;
 						isRedrawNeeded = true;
 					}
 
-					for (RCIBarType BarType = RCIBarType.Economic; (int)BarType < 5; BarType++) {
+					for (RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.Length; BarType++) {
 						var buff = this.GetRCIImpact(BarType, RCIImpact.LowValueBoostFromBeingInFederation);
 						if (buff > 0)
 							this.ShiftRCIValue(BarType, buff, false);
@@ -148,9 +145,9 @@ using UnityEngine;
 						this.HasBeenDestroyedByMetaMapAOE = true;
 						this.Owner.State.ReevaluateAllArmadaPriorities();
 					}
-					for ( PlanetRawResourceType PlanetRawResourceType = PlanetRawResourceType.Cesium; (int)PlanetRawResourceType < 7; PlanetRawResourceType++ )
+					for ( PlanetRawResourceType PlanetRawResourceType = PlanetRawResourceType.Cesium; PlanetRawResourceType < PlanetRawResourceType.Length; PlanetRawResourceType++ )
 						this.SetStoredResourceAmount(PlanetRawResourceType, 0);
-					for ( NodeBuildingType BuildingType = NodeBuildingType.SolarShield; (int)BuildingType < 143; BuildingType++ ) {
+					for ( NodeBuildingType BuildingType = NodeBuildingType.SolarShield; BuildingType < NodeBuildingType.Length; BuildingType++ ) {
 						// The particle cache is the only building kept on an invaded world; every
 						// other building is cleared each month.
 						if (BuildingType == NodeBuildingType.ObscuraParticleCache)
@@ -195,40 +192,40 @@ using UnityEngine;
 					}
 				}
 				
-				int Deaths1 = Configuration.PermanentRandom.NextInclus ( this.CalculateMinimumDeathRate ( this.Owner.Type, false ), this.CalculateMaximumDeathRate ( this.Owner.Type, false ) );
+				int deaths = Configuration.PermanentRandom.NextInclus ( this.CalculateMinimumDeathRate ( this.Owner.Type, false ), this.CalculateMaximumDeathRate ( this.Owner.Type, false ) );
 				// The result is overwritten with what KillPopulation returns, which may differ
 				// from the rolled amount.
-				Deaths1 = this.KillPopulation ( Deaths1, false, true, false, false);
-				for ( RaceType RaceType = RaceType.Acutian; (int)RaceType < 9; RaceType++ ) {
+				deaths = this.KillPopulation ( deaths, false, true, false, false);
+				for ( RaceType RaceType = RaceType.Acutian; RaceType < RaceType.Length; RaceType++ ) {
 
 					if ( this.GetTotalMinorityPopulation(RaceType) <= 0 )
 						continue;
 
-					int Deaths2 = Configuration.PermanentRandom.NextInclus ( this.CalculateMinimumDeathRate ( RaceType, false ), this.CalculateMaximumDeathRate ( RaceType, false ) );
-					if ( Deaths2 <= 0 )
+					int minorityDeaths = Configuration.PermanentRandom.NextInclus ( this.CalculateMinimumDeathRate ( RaceType, false ), this.CalculateMaximumDeathRate ( RaceType, false ) );
+					if ( minorityDeaths <= 0 )
 						continue;
 
 					// Each minority group is clamped to its current size. Refugees and prisoners
 					// each lose half the rolled amount but at least one, so a roll of 1 still
 					// removes one from each group if present.
-					int Deaths3 = Deaths2;
-					if ( Deaths3 > this.MinorityPopulation[RaceType][MinorityPopulationType.Expatriate] )
-						Deaths3 = this.MinorityPopulation[RaceType][MinorityPopulationType.Expatriate];
-					this.MinorityPopulation[RaceType][MinorityPopulationType.Expatriate] -= Deaths3;
+					int expatriateDeaths = minorityDeaths;
+					if ( expatriateDeaths > this.MinorityPopulation[RaceType][MinorityPopulationType.Expatriate] )
+						expatriateDeaths = this.MinorityPopulation[RaceType][MinorityPopulationType.Expatriate];
+					this.MinorityPopulation[RaceType][MinorityPopulationType.Expatriate] -= expatriateDeaths;
 
-					int Deaths4 = Deaths2 / 2;
-					if ( Deaths4 < 1 )
-						Deaths4 = 1;
-					if ( Deaths4 > this.MinorityPopulation[RaceType][MinorityPopulationType.Refugee] )
-						Deaths4 = this.MinorityPopulation[RaceType][MinorityPopulationType.Refugee];
-					this.MinorityPopulation[RaceType][MinorityPopulationType.Refugee] -= Deaths4;
+					int refugeeDeaths = minorityDeaths / 2;
+					if ( refugeeDeaths < 1 )
+						refugeeDeaths = 1;
+					if ( refugeeDeaths > this.MinorityPopulation[RaceType][MinorityPopulationType.Refugee] )
+						refugeeDeaths = this.MinorityPopulation[RaceType][MinorityPopulationType.Refugee];
+					this.MinorityPopulation[RaceType][MinorityPopulationType.Refugee] -= refugeeDeaths;
 
-					int Deaths5 = Deaths2 / 2;
-					if ( Deaths5 < 1 )
-						Deaths5 = 1;
-					if ( Deaths5 > this.MinorityPopulation[RaceType][MinorityPopulationType.Prisoner] )
-						Deaths5 = this.MinorityPopulation[RaceType][MinorityPopulationType.Prisoner];
-					this.MinorityPopulation[RaceType][MinorityPopulationType.Prisoner] -= Deaths5;
+					int prisonerDeaths = minorityDeaths / 2;
+					if ( prisonerDeaths < 1 )
+						prisonerDeaths = 1;
+					if ( prisonerDeaths > this.MinorityPopulation[RaceType][MinorityPopulationType.Prisoner] )
+						prisonerDeaths = this.MinorityPopulation[RaceType][MinorityPopulationType.Prisoner];
+					this.MinorityPopulation[RaceType][MinorityPopulationType.Prisoner] -= prisonerDeaths;
 				}
 
 				this.AgeAllLowerChildren ();
@@ -238,7 +235,7 @@ using UnityEngine;
 				// All Children9 mature this month, and this happens after aging, so the children
 				// aged into that bracket just now mature right away.
 				this.MatureThisManyChildren9(this.Population[ProfessionType.Children9]);
-				for ( RaceType RaceType = RaceType.Acutian; (int)RaceType < 9; RaceType++ ) {
+				for ( RaceType RaceType = RaceType.Acutian; RaceType < RaceType.Length; RaceType++ ) {
 
 					if ( this.GetTotalMinorityPopulation(RaceType) <=0 )
 						continue;
@@ -302,24 +299,24 @@ using UnityEngine;
 							}
 						}
 
-				int NewBabies1 = this.CalculateMinimumBirthRate ( this.Owner.Type, false, false );
-				int NewBabies2 = this.CalculateMaximumBirthRate ( this.Owner.Type, false, false );
+				int minBirths = this.CalculateMinimumBirthRate ( this.Owner.Type, false, false );
+				int maxBirths = this.CalculateMaximumBirthRate ( this.Owner.Type, false, false );
 
-				float NewBabies3 = Configuration.PermanentRandom.NextInclus ( NewBabies1, NewBabies2 );
+				float births = Configuration.PermanentRandom.NextInclus ( minBirths, maxBirths );
 				// Births are capped at the room left under the max population; for example, max
 				// 1000 and population 990 allows at most 10 births.
-				int NewBabies4 = this.GetMaxPopulation() - this.GetTotalPopulation(true);
-				if ( NewBabies4 < 0 )
-					NewBabies4 = 0;
-				if ( NewBabies3 > NewBabies4 )
-					NewBabies3 = NewBabies4;
-				if ( NewBabies3 > 0 )
-					this.Population[ProfessionType.Children1] += Mathf.RoundToInt ( NewBabies3 );
+				int roomForBirths = this.GetMaxPopulation() - this.GetTotalPopulation(true);
+				if ( roomForBirths < 0 )
+					roomForBirths = 0;
+				if ( births > roomForBirths )
+					births = roomForBirths;
+				if ( births > 0 )
+					this.Population[ProfessionType.Children1] += Mathf.RoundToInt ( births );
 
 				// Minority births only happen while minorities are under 10% and the total
 				// population is below equilibrium.
 				if(this.GetTotalMinorityPopulation() * 10 < this.GetTotalPopulation(true) && this.GetTotalPopulation(true) < this.GetEquilibriumPopulation())
-				for ( RaceType RaceType = RaceType.Acutian; (int)RaceType < 9; RaceType++ ) {
+				for ( RaceType RaceType = RaceType.Acutian; RaceType < RaceType.Length; RaceType++ ) {
 
 					if ( this.GetTotalMinorityPopulation(RaceType) <= 0 )
 						continue;
@@ -341,7 +338,7 @@ using UnityEngine;
 					}
 				}
 
-				for ( PlanetRawResourceType PlanetRawResourceType = PlanetRawResourceType.Cesium; (int)PlanetRawResourceType < 7; PlanetRawResourceType++ )
+				for ( PlanetRawResourceType PlanetRawResourceType = PlanetRawResourceType.Cesium; PlanetRawResourceType < PlanetRawResourceType.Length; PlanetRawResourceType++ )
 					this.AddToStoredResourceAmount(PlanetRawResourceType, this.GetMonthlyDirectResourceIncome(PlanetRawResourceType));
 
 				this.Owner.State.DoForActions ( delegate ( RaceAction action ) {
@@ -357,11 +354,11 @@ using UnityEngine;
 						if ( cloneValue > AmountOfCloneYouCanBirth )
 							cloneValue = AmountOfCloneYouCanBirth;
 						if ( raceData.EqulibriumConsequenceState == RaceStatus.Crowded ) {
-							int NewBabies5 = this.GetMaxPopulation() - currentPopulation;
-							if ( NewBabies5 < 0 )
-								NewBabies5 = 0;
-							if ( cloneValue > NewBabies5 )
-								cloneValue = NewBabies5;
+							int roomForClones = this.GetMaxPopulation() - currentPopulation;
+							if ( roomForClones < 0 )
+								roomForClones = 0;
+							if ( cloneValue > roomForClones )
+								cloneValue = roomForClones;
 						}
 						if (cloneValue > 300)
 							cloneValue = 300;
@@ -376,14 +373,14 @@ using UnityEngine;
 					// Robotic races are rebuilt each month: everyone is pooled into Children9,
 					// then split by the desired profession portions. Flooring leaves a remainder
 					// in Children9, and that remainder is matured afterwards.
-					var TotalPopulation3 = this.GetTotalPopulation(false);
-					for ( ProfessionType ProfessionType = ProfessionType.Children1; (int)ProfessionType < 12; ProfessionType++ ) {
+					var totalPopulation = this.GetTotalPopulation(false);
+					for ( ProfessionType ProfessionType = ProfessionType.Children1; ProfessionType < ProfessionType.Length; ProfessionType++ ) {
 						this.Population[ProfessionType] = 0;
 					}
-					this.Population[ProfessionType.Children9] = TotalPopulation3;
-					for ( ProfessionType ProfessionType = ProfessionType.Children1; (int)ProfessionType < 12; ProfessionType++ ) {
+					this.Population[ProfessionType.Children9] = totalPopulation;
+					for ( ProfessionType ProfessionType = ProfessionType.Children1; ProfessionType < ProfessionType.Length; ProfessionType++ ) {
 						float DesiredPortion = this.GetDesiredPortion ( ProfessionType );
-						int DesiredPopulation = Mathf.FloorToInt ( TotalPopulation3 * DesiredPortion );
+						int DesiredPopulation = Mathf.FloorToInt ( totalPopulation * DesiredPortion );
 						// Clamping keeps the distribution from taking more than is left in the
 						// pool.
 						if ( DesiredPopulation > this.Population[ProfessionType.Children9] )
@@ -543,7 +540,7 @@ using UnityEngine;
 							trendValue *= this.GetRCIImpact ( this.TrendingRCIValue, RCIImpact.TrendingNegativeRateMultiplier );
 
 						if ( this.TrendingPositive == true ) {
-							for ( TechType TechType = TechType.SolettaArray; (int)TechType < 252; TechType++ ) {
+							for ( TechType TechType = TechType.SolettaArray; TechType < TechType.Length; TechType++ ) {
 								if ( this.Owner.State.ResearchedTechs[TechType] == false )
 									continue;
 								if ( TechType.GetData().DoublesPositiveTrends != this.TrendingRCIValue )
@@ -558,7 +555,7 @@ using UnityEngine;
 							}
 						}
 						if ( this.TrendingPositive == false ) {
-							for ( TechType TechType = TechType.SolettaArray; (int)TechType < 252; TechType++ ) {
+							for ( TechType TechType = TechType.SolettaArray; TechType < TechType.Length; TechType++ ) {
 								if ( this.Owner.State.ResearchedTechs[TechType] == false )
 									continue;
 								if ( TechType.GetData().HalvesNegativeTrendsOfThis[this.TrendingRCIValue] == false )
@@ -568,7 +565,7 @@ using UnityEngine;
 								trendValue /= 2;
 								break;
 							}
-							for ( NodeBuildingType NodeBuildingType = NodeBuildingType.SolarShield; (int)NodeBuildingType < 143; NodeBuildingType++ ) {
+							for ( NodeBuildingType NodeBuildingType = NodeBuildingType.SolarShield; NodeBuildingType < NodeBuildingType.Length; NodeBuildingType++ ) {
 								if ( this.Buildings[NodeBuildingType] <= 0 )
 									continue;
 								if ( NodeBuildingType.GetData().HalvesNegativeTrendsOfThis != this.TrendingRCIValue )
@@ -597,7 +594,7 @@ using UnityEngine;
 
 					if ( this.TrendingRCIValue == RCIBarType.None ) { //add new TrendingRCIValue
 						var viableRCITypes = new List<RCIBarType>();
-						for ( RCIBarType RCIType = RCIBarType.Economic; (int)RCIType < 5; RCIType++ ) {
+						for ( RCIBarType RCIType = RCIBarType.Economic; RCIType < RCIBarType.Length; RCIType++ ) {
 							// A bar is viable when at least one direction is still possible. The
 							// chosen direction respects immunity.
 							if ( this.GetImmuneToRCINegative ( RCIType ) == false || this.GetImmuneToRCIPositive ( RCIType ) == false )
@@ -705,7 +702,7 @@ using UnityEngine;
 
 				if ( this.Owner.State.IsBetrayalControlledRace == false && this.Owner.State.IsObscuraInvadedRace == false ) {
 					bool IsSpacefaring = this.Owner.State.IsSpacefaring;
-					for ( PlanetRawResourceType PlanetRawResourceType = PlanetRawResourceType.Cesium; (int)PlanetRawResourceType < 7; PlanetRawResourceType++ ) {
+					for ( PlanetRawResourceType PlanetRawResourceType = PlanetRawResourceType.Cesium; PlanetRawResourceType < PlanetRawResourceType.Length; PlanetRawResourceType++ ) {
 						NodeBuildingType NodeBuildingTypeToConstruct = NodeBuildingType.None;
 						// The AI only picks a building when the world has never been sabotaged or
 						// more than 20 months have passed since.
@@ -749,7 +746,7 @@ using UnityEngine;
 					}
 				}
 
-				for ( RaceType RaceType = RaceType.Acutian; (int)RaceType < 9; RaceType++ ) {
+				for ( RaceType RaceType = RaceType.Acutian; RaceType < RaceType.Length; RaceType++ ) {
 					int amountOfSPs = this.SpyProbesByRace[RaceType];
 					if ( amountOfSPs <= 0 )
 						continue;
