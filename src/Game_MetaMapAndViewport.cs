@@ -732,9 +732,9 @@ public partial class Game
       bool isInGame = (Instance.RunStatus != RunStatus.GameStart);
       bool isInCombat = World.Instance.CurrentCombat != null;
       // Re-centres on the player's ship or home fleet when the in-game or in-combat state changed
-      // since last frame; while key bind 32 is bound to anything, this runs on every call, pinning
+      // since last frame; while the center-on-flagship key is held, this runs on every call, pinning
       // the view to the player.
-      if ( ( Instance.ActiveKeyBinds[32] == InputSource.None &&
+      if ( ( Instance.ActiveKeyBinds[(int)KeyBind.CenterOnFlagship] == InputSource.None &&
             isInGame == Instance.LastFrameWasInGame ) == false ||
           isInCombat != Instance.LastFrameWasInCombat )
       {

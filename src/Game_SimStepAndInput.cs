@@ -531,9 +531,8 @@ public partial class Game
     }
     public void ClearKeyDownsForBeginningOfNewStep()
     {
-        // This assumes there are exactly 71 KeyBind slots. The previous state is copied first so
-        // that just-pressed checks can compare frames.
-        for (int i = 0; i < 71; i++)
+        // The previous state is copied first so that just-pressed checks can compare frames.
+        for (int i = 0; i < (int)KeyBind.Length; i++)
         {
             this.KeyBindsActiveLastStep[i] = this.ActiveKeyBinds[i];
             this.ActiveKeyBinds[i] = InputSource.None;

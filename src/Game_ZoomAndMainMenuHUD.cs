@@ -20,8 +20,8 @@ public partial class Game {
             return;
 
         //ok, if we're zooming with a keypress, we'll instead do direct zooming
-        bool zoomKeyIsZoomingIn = this.ActiveKeyBinds[8] == InputSource.Keyboard || this.ActiveKeyBinds[8] == InputSource.Mouse;
-        bool zoomKeyIsZoomingOut = this.ActiveKeyBinds[9] == InputSource.Keyboard || this.ActiveKeyBinds[9] == InputSource.Mouse;
+        bool zoomKeyIsZoomingIn = this.ActiveKeyBinds[(int)KeyBind.SmoothZoomIn] == InputSource.Keyboard || this.ActiveKeyBinds[(int)KeyBind.SmoothZoomIn] == InputSource.Mouse;
+        bool zoomKeyIsZoomingOut = this.ActiveKeyBinds[(int)KeyBind.SmoothZoomOut] == InputSource.Keyboard || this.ActiveKeyBinds[(int)KeyBind.SmoothZoomOut] == InputSource.Mouse;
         if (zoomKeyIsZoomingIn || zoomKeyIsZoomingOut) {
             // Key-driven zoom overrides any smooth target zoom in progress, so the target state is
             // cleared first. Otherwise the target branch would resume as soon as the key is
@@ -31,7 +31,7 @@ public partial class Game {
             this.isTargetZooming = false;
 
             float speedToZoomBy = this.GameSettings.KeyboardDirectZoomSpeed;
-            if (this.ActiveKeyBinds[61] != InputSource.None)
+            if (this.ActiveKeyBinds[(int)KeyBind.ZoomAtDoubleSpeed] != InputSource.None)
                 speedToZoomBy = speedToZoomBy * 2f;
             // Below zoom 0.5 the step is scaled down in proportion to the zoom. At zoom 0.25 the
             // speed is halved, so zooming out slows near the minimum instead of overshooting it.
