@@ -558,9 +558,9 @@ public partial class Game
     {
         System.GC.Collect();
 
-        object[] chunks = new object[MIN_WIDTH * MegabytesToAllocate];
+        object[] chunks = new object[1024 * MegabytesToAllocate];
         for ( int i = 0; i < chunks.Length; i++ )
-            chunks[i] = new byte[MIN_WIDTH];
+            chunks[i] = new byte[1024];
         chunks = null;
 
         System.GC.Collect();

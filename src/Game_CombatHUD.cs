@@ -366,7 +366,7 @@ public partial class Game {
 
     if ( isInAttackMode ) {
       int x_attack = 197;
-      int y_attack = Instance.ActualHeight - 165 - LAYER_SECONDARY;
+      int y_attack = Instance.ActualHeight - 165 - 26;
       int distance_attack = 60;
       GameImage imgForAttack_AutoFire = imgAttack_AutoFire;
       // The chosen attack mode is drawn twice as a highlight; each of the four buttons checks its

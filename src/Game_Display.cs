@@ -162,7 +162,7 @@ public partial class Game {
         else if (DoGiantSmite)
             Instance.AddNonSimLargeDebris(new NonSimLargeDebris(Img, LocationCenter.X, LocationCenter.Y, false, false, RotationDegrees, 300, 1, 0, 999)).SetToFlyOffInAnUpwardsDirection(800 * YDirection, 1600 * YDirection);
         else
-            Instance.AddNonSimLargeDebris(new NonSimLargeDebris(Img, LocationCenter.X, LocationCenter.Y, false, false, RotationDegrees, 200, 0, 0, 0.5f)).SetToFlyOffInAnUpwardsDirection(600 * YDirection, Game.MAX_OPTIMAL_HEIGHT * YDirection);
+            Instance.AddNonSimLargeDebris(new NonSimLargeDebris(Img, LocationCenter.X, LocationCenter.Y, false, false, RotationDegrees, 200, 0, 0, 0.5f)).SetToFlyOffInAnUpwardsDirection(600 * YDirection, 1200 * YDirection);
     }
 
     /// <summary>

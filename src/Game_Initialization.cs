@@ -21,10 +21,9 @@ public partial class Game
         switch ( this.CurrentMultiStageProcessStep )
         {
             #region 0
-            // Step 0 only calls StretchTheGC with VIEWPORT_SCROLL_CUTOFF before any asset is
-            // loaded.
+            // Step 0 only stretches the GC by 100 MB before any asset is loaded.
             case 0:
-                StretchTheGC(VIEWPORT_SCROLL_CUTOFF);
+                StretchTheGC(100);
                 break;
             #endregion
             #region 1

@@ -273,9 +273,9 @@
 
 
                 if (GameMechanicType.NotificationsSidebar.GetData().GetIsEnabled()) {
-                    // The notification history button is anchored a fixed MAX_INPROGRESS_WWW
-                    // pixels above the bottom edge and 200 pixels in from the right edge.
-                    int notificationsY = Game.Instance.ActualHeight - MAX_INPROGRESS_WWW;
+                    // The notification history button is anchored a fixed 140 pixels
+                    // above the bottom edge and 200 pixels in from the right edge.
+                    int notificationsY = Game.Instance.ActualHeight - 140;
 
                     this.Helper_AddNonSystemButton( R, Game.Instance.ActualWidth - 200, notificationsY, 56, 0, 90, 90, imgOlderNotificationsButton, ColorMath.White, delegate( ZenmevelMouseInput input ) {
                         Game.Instance.ButtonImageToDrawTwice = imgOlderNotificationsButton;

@@ -633,10 +633,10 @@ Layer); //End of btn add closure.
                 BleatTypeData.BLEAT_COLOR, 
                 BitmapFontType.EarthADNormal,
                 DrawIn.ScreenUnits, DrawLayer.GUI_TickerText);
-            // The next item starts after this text's width plus VIEWPORT_SCROLL_CUTOFF as a gap.
-            // For example, text 200 px wide with an icon moves the next item 34 + 200 + the cutoff
+            // The next item starts after this text's width plus a 100 px gap.
+            // For example, text 200 px wide with an icon moves the next item 34 + 200 + 100 px
             // further right.
-            xOffs += bleat.GetUnwrappedWidthForTicker() + VIEWPORT_SCROLL_CUTOFF;
+            xOffs += bleat.GetUnwrappedWidthForTicker() + 100;
         }
     }
 }

@@ -34,9 +34,9 @@ using System;
                 }, DrawLayer.GUI_ButtonsUnsorted );
 
                 // When the basic tab is drawn, this shifts the detailed tab's label right by
-                // VIEWPORT_SCROLL_CUTOFF. When it is absent, TabMod stays 0 and the detailed label
+                // 100 pixels. When it is absent, TabMod stays 0 and the detailed label
                 // takes the first tab slot.
-                TabMod = VIEWPORT_SCROLL_CUTOFF;
+                TabMod = 100;
             }
             #endregion
 
