@@ -25,20 +25,20 @@ public partial class Game
 
                         Instance.DisconnectedFromServer = false;
 
-                        string profileName;
+                        string loginMessage;
                         ZenmevelSerializationBuffer buffer = ZenmevelSerializationBuffer.AcquireTemporaryBuffer();
                         try
                         {
                             buffer.AddItem( Instance.CurrentLocalPlayerProfile.ProfileName );
                             buffer.AddItem( (int)_GameVersion );
                             buffer.AddItem( IsDeveloperMode );
-                            profileName = buffer.ToString();
+                            loginMessage = buffer.ToString();
                         }
                         finally
                         {
                             ZenmevelSerializationBuffer.ReleaseTemporaryBuffer();
                         }
-                        NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReceiveCustomerID, profileName );
+                        NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReceiveCustomerID, loginMessage );
                         break;
                     }
                 case NetworkMessageType.C_NotifyOfRefusedLoginDueToPlayerAccountAlreadyInUse:

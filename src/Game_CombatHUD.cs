@@ -198,7 +198,7 @@ public partial class Game {
               // fully charged, not disabled.
               if ( ( ammoRemaining > 0 || !weaponUsesAmmo ) && chargeTimeRemaining <= 0 && !isGenerallyDisabled )
                 ButtonImageToDrawTwice = system.TypeData.SpecialAbilityIcon;
-              string tempLowercaseName = "";
+              string tooltipHeader = "";
               // The shared temporary buffer must be released in the finally block, even if a
               // tooltip string fails to format.
               ZenmevelCharacterBuffer buffer = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
@@ -241,7 +241,7 @@ public partial class Game {
                 // With zero ammo the recharge text is left blank, since the weapon cannot fire
                 // anyway.
                 string ammoDesc = ammoRemaining == 0 ? "" : chargeTimeRemaining.ToString( "0.0" );
-                tempLowercaseName
+                tooltipHeader
                   = ( isInAttackMode ? "" : Language.Current.GetValue( "HUDTooltip_SpecialAbilityPrefix" ) ) + "[#00eddf]" + system.TypeData.Name + "     " + string.Format( Language.Current.GetValue( "HUDTooltip_HotKey" ), Instance.GameSettings.GetHumanReadableBindingDescription( kb ) );
                 // A negative value means the slot is not being replaced; 1000 or more means it is
                 // never replaced; anything else is a turn count.
@@ -263,7 +263,7 @@ public partial class Game {
                     buffer.Add( " " ).Add( string.Format( Language.Current.GetValue( "HUDTooltip_SpecialAbilityAttack" ), system.GetAttackPower( World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 ).ToString( "#,##0" ) ) );
                   buffer.Add( "\n[#ffffff]" ).Add( system.TypeData.SpecialAbilityDescription );
                 }
-                Instance.GUIStringHeaderToDrawForTooltip = tempLowercaseName;
+                Instance.GUIStringHeaderToDrawForTooltip = tooltipHeader;
                 Instance.GUIStringToDrawForTooltip = buffer.ToString();
               } finally {
                 ZenmevelCharacterBuffer.ReleaseTemporaryBuffer();

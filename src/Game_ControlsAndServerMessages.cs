@@ -485,17 +485,17 @@ public partial class Game
                             existingAccount.CurrentConnectionIndex = ConnectionIndex;
 
                             //send all clients new data for the player account (send to everyone but this guy)
-                            ZenmevelSerializationBuffer nums = ZenmevelSerializationBuffer.AcquireTemporaryBuffer();
+                            ZenmevelSerializationBuffer newAccountData = ZenmevelSerializationBuffer.AcquireTemporaryBuffer();
                             try
                             {
-                                existingAccount.SerializeTo(nums, true);
+                                existingAccount.SerializeTo(newAccountData, true);
                                 for (int i = 0; i < World.Instance.AllPlayerAccounts.Count; i++)
                                 {
-                                    PlayerAccount otherAccounts = World.Instance.AllPlayerAccounts[i];
+                                    PlayerAccount otherAccount = World.Instance.AllPlayerAccounts[i];
 
-                                    if (otherAccounts == existingAccount) continue; //don't send notice of his existence just to him; that'd be silly
+                                    if (otherAccount == existingAccount) continue; //don't send notice of his existence just to him; that'd be silly
 
-                                    otherAccounts.ServerOnlySendMessageToThisAccount(NetworkMessageType.C_NotifyOfNewPlayerAccount, nums);
+                                    otherAccount.ServerOnlySendMessageToThisAccount(NetworkMessageType.C_NotifyOfNewPlayerAccount, newAccountData);
                                 }
                             }
                             finally

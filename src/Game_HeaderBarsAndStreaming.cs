@@ -369,13 +369,13 @@ public partial class Game {
 			}
 		}
 
-		NonSimFloatingText float1;
+		NonSimFloatingText floatingText;
 		// Entries are removed during the loop, so the index is stepped back to avoid skipping the
 		// next one.
 		for ( int i = 0; i < this.NonSimFloatingTexts.Count; i++ )
 		{
-			float1 = this.NonSimFloatingTexts[i];
-			if ( !float1.UpdateNonSim() )
+			floatingText = this.NonSimFloatingTexts[i];
+			if ( !floatingText.UpdateNonSim() )
 			{
 				this.NonSimFloatingTexts.RemoveAt( i );
 				i--;

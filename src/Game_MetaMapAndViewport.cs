@@ -112,8 +112,8 @@ public partial class Game
               if ( MMN.TypeData.IsFleetNode &&
                   MMN.ScheduledAutoResolveCombatWithNodeID != -1 )
               {
-                MetaMapNode reveal = MMN.GetNodeIsAutoresolvingAgainst();
-                if ( reveal != null )
+                MetaMapNode opponent = MMN.GetNodeIsAutoresolvingAgainst();
+                if ( opponent != null )
                   continue;
               }
 
@@ -644,18 +644,18 @@ public partial class Game
     public void ClampViewportCenter()
     {
       ZenmevelPoint spot;
-      int width;
-            int height;
-            int forwardWidth;
-            int forwardHeight;
+      int reachLeft;
+            int reachRight;
+            int reachUp;
+            int reachDown;
 
             if (World.Instance.CurrentCombat == null)
             {
                 spot = ZenmevelPoint.Create(1576, 640);
-                width = 1400;
-                height = 1600;
-                forwardWidth = 700;
-                forwardHeight = 500;
+                reachLeft = 1400;
+                reachRight = 1600;
+                reachUp = 700;
+                reachDown = 500;
             }
             else
             {
@@ -668,25 +668,25 @@ public partial class Game
                 // ship.
                 if (DebugOutputOn && this.IsDeveloperMode)
                 {
-                    width = 30000;
-                    height = 30000;
-                    forwardWidth = 24000;
-                    forwardHeight = 24000;
+                    reachLeft = 30000;
+                    reachRight = 30000;
+                    reachUp = 24000;
+                    reachDown = 24000;
                 }
                 else
                 {
-                    width = 6000;
-                    height = 6000;
-                    forwardWidth = 4800;
-                    forwardHeight = 4800;
+                    reachLeft = 6000;
+                    reachRight = 6000;
+                    reachUp = 4800;
+                    reachDown = 4800;
                 }
             }
-            // Horizontal bounds use width and height, vertical bounds use the two forward values;
-            // on the map this gives X in 176..3176 and Y in 140..1140 around point (1576, 640).
-            this.MinViewportCenterX = spot.X - width;
-            this.MaxViewportCenterX = spot.X + height;
-            this.MinViewportCenterY = spot.Y - forwardWidth;
-            this.MaxViewportCenterY = spot.Y + forwardHeight;
+            // The centre may go each reach away from the spot; on the map this gives X in 176..3176
+            // and Y in 140..1140 around point (1576, 640).
+            this.MinViewportCenterX = spot.X - reachLeft;
+            this.MaxViewportCenterX = spot.X + reachRight;
+            this.MinViewportCenterY = spot.Y - reachUp;
+            this.MaxViewportCenterY = spot.Y + reachDown;
 
       if ( this.viewportCenterXActual > this.MaxViewportCenterX )
         this.viewportCenterXActual = this.MaxViewportCenterX;

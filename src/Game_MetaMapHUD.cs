@@ -8,15 +8,15 @@
             this.AddMouseBlockingZone_ThisFrameOnly(x, y + 24, 182, 208);
 
          
-            GameImage emptySpacePortrait = Game.emptySpacePortrait;
+            GameImage portrait = Game.emptySpacePortrait;
             if (dockedNode != null) {
                 // Portrait priority is the planet portrait first, then the node type portrait,
                 // then the empty-space default. That default is also used while undocked.
-                if (dockedNode.PlanetTypeData != null && dockedNode.PlanetTypeData.SmallPortraitImage != null) emptySpacePortrait = dockedNode.PlanetTypeData.SmallPortraitImage;
-                else if (dockedNode.TypeData != null && dockedNode.TypeData.SmallPortraitImage != null) emptySpacePortrait = dockedNode.TypeData.SmallPortraitImage;
+                if (dockedNode.PlanetTypeData != null && dockedNode.PlanetTypeData.SmallPortraitImage != null) portrait = dockedNode.PlanetTypeData.SmallPortraitImage;
+                else if (dockedNode.TypeData != null && dockedNode.TypeData.SmallPortraitImage != null) portrait = dockedNode.TypeData.SmallPortraitImage;
             }
 
-            R.DrawImage(emptySpacePortrait, x, y + 30, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
+            R.DrawImage(portrait, x, y + 30, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
             R.DrawImage(imgLeftFrame, x, y, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
 
 

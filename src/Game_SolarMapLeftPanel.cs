@@ -206,36 +206,36 @@ using System;
                             extraPopupText.Add( string.Format( Language.Current.GetValue( "RaceStatusText_Invasion" ), totalNumberPlayerRaces, numberInvadedNonFederationRaces ) );
                             break;
                         case GameModeType.TechRace_EXP2:
-                            int bestProgressCount_firstRace = 0;
+                            int bestTechKnownCount = 0;
                             // The starting pair 0 and 100000 gives a remaining gap of 100000, so
                             // the first living race with a smaller gap replaces it. If no race
                             // qualifies, winningRace stays RaceType.None.
-                            int bestProgressCount_secondRace = 100000;
+                            int bestTechNeededCount = 100000;
 
                             RaceType winningRace = RaceType.None;
 
 
-                            int numberPlayerRaces_ = 0;
-                            int tolalNumberPlayerRaces_ = 0;
+                            int techKnownCount = 0;
+                            int techNeededCount = 0;
                             for (int i = 0; i < World.Instance.Races.Count; i++)
                             {
                                 RaceState race = World.Instance.Races[i];
                                 if (!race.GetIsStillAlive(true))
                                     continue;
-                                numberPlayerRaces_ = race.GetTechnologyKnownCount_ForTechRace_EXP2();
-                                tolalNumberPlayerRaces_ = race.GetTechnologyNeededCount_ForTechRace_EXP2();
+                                techKnownCount = race.GetTechnologyKnownCount_ForTechRace_EXP2();
+                                techNeededCount = race.GetTechnologyNeededCount_ForTechRace_EXP2();
 
                                 // This keeps the race with the fewest technologies still needed.
                                 // The comparison is strict, so on a tie the earlier race in the
                                 // list is kept. For example, a race with 7 of 10 known has a gap
                                 // of 3 and beats one with 5 of 9, whose gap is 4.
-                                if (tolalNumberPlayerRaces_ - numberPlayerRaces_ < bestProgressCount_secondRace - bestProgressCount_firstRace)
+                                if (techNeededCount - techKnownCount < bestTechNeededCount - bestTechKnownCount)
                                 {
                                     //thats the value we want
                                     //set it as the best progress so far
                                     winningRace = race.TypeData.Type;
-                                    bestProgressCount_firstRace = numberPlayerRaces_;
-                                    bestProgressCount_secondRace = tolalNumberPlayerRaces_;
+                                    bestTechKnownCount = techKnownCount;
+                                    bestTechNeededCount = techNeededCount;
                                 }
                             }
 
@@ -243,7 +243,7 @@ using System;
                             // winner's colour hex is put directly before its plural name.
                             extraPopupText.Add(string.Format(Language.Current.GetValue("RaceStatusText_TechRace"),
                                 RaceType.None.GetData().State.GetTechnologyKnownCount_ForTechRace_EXP2(), RaceType.None.GetData().State.GetTechnologyNeededCount_ForTechRace_EXP2(),
-                                winningRace.GetData().ColorHex + winningRace.GetData().NamePlural, bestProgressCount_firstRace, bestProgressCount_secondRace));
+                                winningRace.GetData().ColorHex + winningRace.GetData().NamePlural, bestTechKnownCount, bestTechNeededCount));
                             break;
                     }
                     R.DrawSpriteText( extraPopupText.ToString(), leftFrameBarX + 32, leftFrameBarY + 14, 11f, ColorMath.White, BitmapFontType.ZektonWhiteBoldForParagraphs, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted );
