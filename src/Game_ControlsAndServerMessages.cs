@@ -191,7 +191,7 @@ public partial class Game
 
     //note, I won't make other functions with the name PointToCursor, because then I'd have to do
     //casts to avoid ambiguous calls
-    public ZenmevelPoint PointToCursor(ZenmevelPoint P) { ZenmevelPoint Point = this.PointToCursor(P.X, P.Y); return ZenmevelPoint.Create(Point.X, Point.Y); }
+    public ZenmevelPoint PointToCursor(ZenmevelPoint P) { return this.PointToCursor(P.X, P.Y); }
     public ZenmevelPoint PointToCursor(int X, int Y)
     {
         X -= this.ViewportX;

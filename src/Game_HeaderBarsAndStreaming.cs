@@ -897,8 +897,6 @@ public partial class Game {
 
 	public void SetRunStatus( RunStatus Status )
 	{
-		// oldStatus is not read.
-		RunStatus oldStatus = this.RunStatus;
 		this.RunStatus = Status;
 	}
 	

@@ -168,7 +168,7 @@ public partial class Game
         // The moving armada icon is placed back along the path from the target by the remaining
         // distance; flipping the angle by 180 points from the target toward the origin.
         float angle = world.AnimatingMetamapMovement_Origin.GetAngleToDegrees(world.AnimatingMetamapMovement_Target);
-        float flipped = (float)Mat.SafeAngleAddDegrees(angle, 180);
+        float flipped = Mat.SafeAngleAddDegrees(angle, 180);
         ZenmevelPoint showAt = world.AnimatingMetamapMovement_Target
             .GetPointAtAngleAndDistance( flipped, world.AnimatingMetamapMovement_DistanceRemaining );
         this.renderer.NextHueShift = .35f;
@@ -565,7 +565,7 @@ public partial class Game
         this.renderer
             .DrawSpriteTextAutosized( this.lastDebugText,
                 10, 10,
-                (int)Mathf.FloorToInt( (float)( this.ActualWidth - 10 ) ), 0, 0,
+                Mathf.FloorToInt( this.ActualWidth - 10 ), 0, 0,
                 AnchorLocation.DownLeft, ColorMath.LightGray,
                 BitmapFontType.SommetBlackTinyPlain, 12f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.DebugText,
                 false, defPanelTextWhite, DrawLayer.DebugText );
@@ -772,10 +772,7 @@ public partial class Game
       {
         int amount = targetRectangle.X - cursorPos.X;
         if ( amount > 0 )
-        {
-          float change = Helper_GetAmountForFastPan( amount );
-          this.viewportCenterXActual -= change;
-        }
+          this.viewportCenterXActual -= Helper_GetAmountForFastPan( amount );
 
         amount = targetRectangle.Y - cursorPos.Y;
         if ( amount > 0 )
@@ -801,13 +798,8 @@ public partial class Game
       // last rounded centre and only its size follows zoom.
       if (this.RunStatus != RunStatus.GameStart)
       {
-        float nextCenterX = this.viewportCenterXActual;
-        float nextCenterY = this.viewportCenterYActual;
-
-        this.viewportCenterXActual = nextCenterX;
-        this.viewportCenterYActual = nextCenterY;
-        this.viewportCenterXRounded = Mathf.RoundToInt( nextCenterX );
-        this.viewportCenterYRounded = Mathf.RoundToInt( nextCenterY );
+        this.viewportCenterXRounded = Mathf.RoundToInt( this.viewportCenterXActual );
+        this.viewportCenterYRounded = Mathf.RoundToInt( this.viewportCenterYActual );
       }
 
       // if there is no zoom, these end up being the same numbers, but when we zoom,
@@ -832,7 +824,7 @@ public partial class Game
       double totalTimePerWorldUnit = TotalDesiredMovement / .33f;
       if ( totalTimePerWorldUnit < 50.0 )
         totalTimePerWorldUnit = 50.0;
-      double seconds = totalTimePerWorldUnit * (double)Instance.GameDeltaTime;
+      double seconds = totalTimePerWorldUnit * Instance.GameDeltaTime;
       // Caps one frame's step at the remaining distance so the pan never overshoots the target
       // edge.
       if ( seconds > TotalDesiredMovement )

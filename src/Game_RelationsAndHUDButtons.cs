@@ -345,8 +345,8 @@ Layer); //End of btn add closure.
             shaderToUse = ShaderType.HSV;
         }
         ZenmevelRectangle ButtonArea;
-        ButtonArea.X = (int)x + clickableAreaXOffset;
-        ButtonArea.Y = (int)y + clickableAreaYOffset;
+        ButtonArea.X = x + clickableAreaXOffset;
+        ButtonArea.Y = y + clickableAreaYOffset;
         ButtonArea.Width = clickableAreaWidth;
         ButtonArea.Height = clickableAreaHeight;
         // The mouse zone lasts one frame only, so a button must be re-added on every render to
@@ -404,8 +404,8 @@ Layer); //End of btn add closure.
             shaderToUse = ShaderType.HSV;
         }
         ZenmevelRectangle ButtonArea;
-        ButtonArea.X = (int)x + clickableAreaXOffset;
-        ButtonArea.Y = (int)y + clickableAreaYOffset;
+        ButtonArea.X = x + clickableAreaXOffset;
+        ButtonArea.Y = y + clickableAreaYOffset;
         ButtonArea.Width = clickableAreaWidth;
         ButtonArea.Height = clickableAreaHeight;
         // The mouse zone is widened to the right by WidthForText so the label is clickable too.
@@ -509,8 +509,8 @@ Layer); //End of btn add closure.
             shaderToUse = ShaderType.HSV;
         }
         ZenmevelRectangle rect;
-        rect.X = (int)x + clickableAreaXOffset;
-        rect.Y = (int)y + clickableAreaYOffset;
+        rect.X = x + clickableAreaXOffset;
+        rect.Y = y + clickableAreaYOffset;
         rect.Width = clickableAreaWidth;
         rect.Height = clickableAreaHeight;
 
@@ -527,8 +527,8 @@ Layer); //End of btn add closure.
     public void Helper_AddInvisibleButton(UnityRenderer R, int x, int y, int width, int height,
         RawGUIMouseEventHandler buttonDelegate) {
         ZenmevelRectangle ButtonArea;
-        ButtonArea.X = (int)x;
-        ButtonArea.Y = (int)y;
+        ButtonArea.X = x;
+        ButtonArea.Y = y;
         ButtonArea.Width = width;
         ButtonArea.Height = height;
         AddMouseZone_ThisFrameOnly(ButtonArea, buttonDelegate);
@@ -610,8 +610,8 @@ Layer); //End of btn add closure.
             // xOffs itself.
             if (icon != null)
             {
-                R.DrawImage(icon, Mathf.RoundToInt(xOffs) + 15, Mathf.RoundToInt((float)(Game.Instance.ActualHeight 
-                            - 15)), 
+                R.DrawImage(icon, Mathf.RoundToInt(xOffs) + 15, Mathf.RoundToInt(Game.Instance.ActualHeight 
+                            - 15), 
                             ColorMath.White, ShaderType.Normal,
                             0, 0, DrawFrom.CenterScreen, 
                             DrawLayer.GUI_TickerText);
@@ -621,14 +621,14 @@ Layer); //End of btn add closure.
             // A half-alpha black copy of the text, offset 2 px right and 2 px down, is drawn
             // before the coloured text as a drop shadow.
             R.DrawSpriteText(bleat.GetUnwrappedText(), Mathf.RoundToInt(xOffs) + 2,
-                Mathf.RoundToInt((float)(Game.Instance.ActualHeight - 30)) + 2,
+                Mathf.RoundToInt(Game.Instance.ActualHeight - 30) + 2,
                  17, ColorMath.BlackHalfA, BitmapFontType.EarthADNormal, DrawIn.ScreenUnits, DrawLayer.GUI_TickerText);
                 
 
             R.DrawSpriteText(
                 bleat.GetUnwrappedText(),
                 Mathf.RoundToInt(xOffs),
-                Mathf.RoundToInt((float)(Game.Instance.ActualHeight - 30)),
+                Mathf.RoundToInt(Game.Instance.ActualHeight - 30),
                 17,
                 BleatTypeData.BLEAT_COLOR, 
                 BitmapFontType.EarthADNormal,
