@@ -191,7 +191,7 @@ public partial class Game
 
     //note, I won't make other functions with the name PointToCursor, because then I'd have to do
     //casts to avoid ambiguous calls
-    public ZenmevelPoint PointToCursor(ZenmevelPoint P) { ZenmevelPoint Point = this.PointToCursor(P.X, P.Y); return ZenmevelPoint.Create(Point.X, Point.Y); }
+    public ZenmevelPoint PointToCursor(ZenmevelPoint P) { return this.PointToCursor(P.X, P.Y); }
     public ZenmevelPoint PointToCursor(int X, int Y)
     {
         X -= this.ViewportX;
@@ -485,17 +485,17 @@ public partial class Game
                             existingAccount.CurrentConnectionIndex = ConnectionIndex;
 
                             //send all clients new data for the player account (send to everyone but this guy)
-                            ZenmevelSerializationBuffer nums = ZenmevelSerializationBuffer.AcquireTemporaryBuffer();
+                            ZenmevelSerializationBuffer newAccountData = ZenmevelSerializationBuffer.AcquireTemporaryBuffer();
                             try
                             {
-                                existingAccount.SerializeTo(nums, true);
+                                existingAccount.SerializeTo(newAccountData, true);
                                 for (int i = 0; i < World.Instance.AllPlayerAccounts.Count; i++)
                                 {
-                                    PlayerAccount otherAccounts = World.Instance.AllPlayerAccounts[i];
+                                    PlayerAccount otherAccount = World.Instance.AllPlayerAccounts[i];
 
-                                    if (otherAccounts == existingAccount) continue; //don't send notice of his existence just to him; that'd be silly
+                                    if (otherAccount == existingAccount) continue; //don't send notice of his existence just to him; that'd be silly
 
-                                    otherAccounts.ServerOnlySendMessageToThisAccount(NetworkMessageType.C_NotifyOfNewPlayerAccount, nums);
+                                    otherAccount.ServerOnlySendMessageToThisAccount(NetworkMessageType.C_NotifyOfNewPlayerAccount, newAccountData);
                                 }
                             }
                             finally

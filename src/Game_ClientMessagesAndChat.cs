@@ -25,20 +25,20 @@ public partial class Game
 
                         Instance.DisconnectedFromServer = false;
 
-                        string profileName;
+                        string loginMessage;
                         ZenmevelSerializationBuffer buffer = ZenmevelSerializationBuffer.AcquireTemporaryBuffer();
                         try
                         {
                             buffer.AddItem( Instance.CurrentLocalPlayerProfile.ProfileName );
                             buffer.AddItem( (int)_GameVersion );
                             buffer.AddItem( IsDeveloperMode );
-                            profileName = buffer.ToString();
+                            loginMessage = buffer.ToString();
                         }
                         finally
                         {
                             ZenmevelSerializationBuffer.ReleaseTemporaryBuffer();
                         }
-                        NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReceiveCustomerID, profileName );
+                        NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReceiveCustomerID, loginMessage );
                         break;
                     }
                 case NetworkMessageType.C_NotifyOfRefusedLoginDueToPlayerAccountAlreadyInUse:
@@ -558,9 +558,9 @@ public partial class Game
     {
         System.GC.Collect();
 
-        object[] chunks = new object[MIN_WIDTH * MegabytesToAllocate];
+        object[] chunks = new object[1024 * MegabytesToAllocate];
         for ( int i = 0; i < chunks.Length; i++ )
-            chunks[i] = new byte[MIN_WIDTH];
+            chunks[i] = new byte[1024];
         chunks = null;
 
         System.GC.Collect();

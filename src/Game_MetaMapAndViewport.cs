@@ -112,8 +112,8 @@ public partial class Game
               if ( MMN.TypeData.IsFleetNode &&
                   MMN.ScheduledAutoResolveCombatWithNodeID != -1 )
               {
-                MetaMapNode reveal = MMN.GetNodeIsAutoresolvingAgainst();
-                if ( reveal != null )
+                MetaMapNode opponent = MMN.GetNodeIsAutoresolvingAgainst();
+                if ( opponent != null )
                   continue;
               }
 
@@ -168,7 +168,7 @@ public partial class Game
         // The moving armada icon is placed back along the path from the target by the remaining
         // distance; flipping the angle by 180 points from the target toward the origin.
         float angle = world.AnimatingMetamapMovement_Origin.GetAngleToDegrees(world.AnimatingMetamapMovement_Target);
-        float flipped = (float)Mat.SafeAngleAddDegrees(angle, 180);
+        float flipped = Mat.SafeAngleAddDegrees(angle, 180);
         ZenmevelPoint showAt = world.AnimatingMetamapMovement_Target
             .GetPointAtAngleAndDistance( flipped, world.AnimatingMetamapMovement_DistanceRemaining );
         this.renderer.NextHueShift = .35f;
@@ -565,7 +565,7 @@ public partial class Game
         this.renderer
             .DrawSpriteTextAutosized( this.lastDebugText,
                 10, 10,
-                (int)Mathf.FloorToInt( (float)( this.ActualWidth - 10 ) ), 0, 0,
+                Mathf.FloorToInt( this.ActualWidth - 10 ), 0, 0,
                 AnchorLocation.DownLeft, ColorMath.LightGray,
                 BitmapFontType.SommetBlackTinyPlain, 12f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.DebugText,
                 false, defPanelTextWhite, DrawLayer.DebugText );
@@ -644,18 +644,18 @@ public partial class Game
     public void ClampViewportCenter()
     {
       ZenmevelPoint spot;
-      int width;
-            int height;
-            int forwardWidth;
-            int forwardHeight;
+      int reachLeft;
+            int reachRight;
+            int reachUp;
+            int reachDown;
 
             if (World.Instance.CurrentCombat == null)
             {
                 spot = ZenmevelPoint.Create(1576, 640);
-                width = 1400;
-                height = 1600;
-                forwardWidth = 700;
-                forwardHeight = 500;
+                reachLeft = 1400;
+                reachRight = 1600;
+                reachUp = 700;
+                reachDown = 500;
             }
             else
             {
@@ -668,25 +668,25 @@ public partial class Game
                 // ship.
                 if (DebugOutputOn && this.IsDeveloperMode)
                 {
-                    width = 30000;
-                    height = 30000;
-                    forwardWidth = 24000;
-                    forwardHeight = 24000;
+                    reachLeft = 30000;
+                    reachRight = 30000;
+                    reachUp = 24000;
+                    reachDown = 24000;
                 }
                 else
                 {
-                    width = 6000;
-                    height = 6000;
-                    forwardWidth = 4800;
-                    forwardHeight = 4800;
+                    reachLeft = 6000;
+                    reachRight = 6000;
+                    reachUp = 4800;
+                    reachDown = 4800;
                 }
             }
-            // Horizontal bounds use width and height, vertical bounds use the two forward values;
-            // on the map this gives X in 176..3176 and Y in 140..1140 around point (1576, 640).
-            this.MinViewportCenterX = spot.X - width;
-            this.MaxViewportCenterX = spot.X + height;
-            this.MinViewportCenterY = spot.Y - forwardWidth;
-            this.MaxViewportCenterY = spot.Y + forwardHeight;
+            // The centre may go each reach away from the spot; on the map this gives X in 176..3176
+            // and Y in 140..1140 around point (1576, 640).
+            this.MinViewportCenterX = spot.X - reachLeft;
+            this.MaxViewportCenterX = spot.X + reachRight;
+            this.MinViewportCenterY = spot.Y - reachUp;
+            this.MaxViewportCenterY = spot.Y + reachDown;
 
       if ( this.viewportCenterXActual > this.MaxViewportCenterX )
         this.viewportCenterXActual = this.MaxViewportCenterX;
@@ -732,9 +732,9 @@ public partial class Game
       bool isInGame = (Instance.RunStatus != RunStatus.GameStart);
       bool isInCombat = World.Instance.CurrentCombat != null;
       // Re-centres on the player's ship or home fleet when the in-game or in-combat state changed
-      // since last frame; while key bind 32 is bound to anything, this runs on every call, pinning
+      // since last frame; while the center-on-flagship key is held, this runs on every call, pinning
       // the view to the player.
-      if ( ( Instance.ActiveKeyBinds[32] == InputSource.None &&
+      if ( ( Instance.ActiveKeyBinds[(int)KeyBind.CenterOnFlagship] == InputSource.None &&
             isInGame == Instance.LastFrameWasInGame ) == false ||
           isInCombat != Instance.LastFrameWasInCombat )
       {
@@ -772,10 +772,7 @@ public partial class Game
       {
         int amount = targetRectangle.X - cursorPos.X;
         if ( amount > 0 )
-        {
-          float change = Helper_GetAmountForFastPan( amount );
-          this.viewportCenterXActual -= change;
-        }
+          this.viewportCenterXActual -= Helper_GetAmountForFastPan( amount );
 
         amount = targetRectangle.Y - cursorPos.Y;
         if ( amount > 0 )
@@ -801,13 +798,8 @@ public partial class Game
       // last rounded centre and only its size follows zoom.
       if (this.RunStatus != RunStatus.GameStart)
       {
-        float nextCenterX = this.viewportCenterXActual;
-        float nextCenterY = this.viewportCenterYActual;
-
-        this.viewportCenterXActual = nextCenterX;
-        this.viewportCenterYActual = nextCenterY;
-        this.viewportCenterXRounded = Mathf.RoundToInt( nextCenterX );
-        this.viewportCenterYRounded = Mathf.RoundToInt( nextCenterY );
+        this.viewportCenterXRounded = Mathf.RoundToInt( this.viewportCenterXActual );
+        this.viewportCenterYRounded = Mathf.RoundToInt( this.viewportCenterYActual );
       }
 
       // if there is no zoom, these end up being the same numbers, but when we zoom,
@@ -832,7 +824,7 @@ public partial class Game
       double totalTimePerWorldUnit = TotalDesiredMovement / .33f;
       if ( totalTimePerWorldUnit < 50.0 )
         totalTimePerWorldUnit = 50.0;
-      double seconds = totalTimePerWorldUnit * (double)Instance.GameDeltaTime;
+      double seconds = totalTimePerWorldUnit * Instance.GameDeltaTime;
       // Caps one frame's step at the remaining distance so the pan never overshoots the target
       // edge.
       if ( seconds > TotalDesiredMovement )
