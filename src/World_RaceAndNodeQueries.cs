@@ -155,9 +155,9 @@ public partial class World
   {
     for ( int index = 0; index < Instance.AllMetaMapNodes.Count; ++index )
     {
-      MetaMapNode allMetaMapNode = Instance.AllMetaMapNodes[index];
-      if ( allMetaMapNode.TypeData.Type == MetaMapNodeType.HomeFleet )
-        return allMetaMapNode;
+      MetaMapNode node = Instance.AllMetaMapNodes[index];
+      if ( node.TypeData.Type == MetaMapNodeType.HomeFleet )
+        return node;
     }
     return null;
   }
@@ -191,17 +191,17 @@ public partial class World
   {
     for ( int index = 0; index < Instance.AllMetaMapNodes.Count; ++index )
     {
-      MetaMapNode allMetaMapNode = Instance.AllMetaMapNodes[index];
-      if ( allMetaMapNode.TypeData.Type == MetaMapNodeType.DestroyedHydralPlanet )
-        return allMetaMapNode;
+      MetaMapNode node = Instance.AllMetaMapNodes[index];
+      if ( node.TypeData.Type == MetaMapNodeType.DestroyedHydralPlanet )
+        return node;
     }
     // The black market is only searched after the whole list has been checked for a destroyed
     // planet, so a destroyed planet always takes priority.
     for ( int index = 0; index < Instance.AllMetaMapNodes.Count; ++index )
     {
-      MetaMapNode allMetaMapNode = Instance.AllMetaMapNodes[index];
-      if ( allMetaMapNode.TypeData.Type == MetaMapNodeType.BlackMarket )
-        return allMetaMapNode;
+      MetaMapNode node = Instance.AllMetaMapNodes[index];
+      if ( node.TypeData.Type == MetaMapNodeType.BlackMarket )
+        return node;
     }
     return null;
   }
@@ -219,13 +219,13 @@ public partial class World
   {
     for ( int index = 0; index < Instance.AllMetaMapNodes.Count; ++index )
     {
-      MetaMapNode allMetaMapNode = Instance.AllMetaMapNodes[index];
-      for ( int i = 0; i < allMetaMapNode.Contracts.Count; ++i )
+      MetaMapNode node = Instance.AllMetaMapNodes[index];
+      for ( int i = 0; i < node.Contracts.Count; ++i )
       {
-        Contract contract = allMetaMapNode.Contracts[i];
+        Contract contract = node.Contracts[i];
         if ( contract.PrimaryKeyID == ContractID )
         {
-          ContractOrigin = allMetaMapNode;
+          ContractOrigin = node;
           return contract;
         }
       }
@@ -286,18 +286,18 @@ public partial class World
 
   public double GetRaceTopscoreD( List<RaceState> WorkingRaces, RaceState.DoubleScoreDelegate evaluator )
   {
-    double num1 = 0.0;
-    double num2 = 0.0;
+    double topScore = 0.0;
+    double score = 0.0;
     for ( int index = 0; index < WorkingRaces.Count; ++index )
     {
       RaceState workingRace = WorkingRaces[index];
-      num2 = evaluator.Invoke( workingRace );
+      score = evaluator.Invoke( workingRace );
       // The top score starts at zero, so when every race scores negative, or the list is empty,
       // this returns zero rather than the real maximum.
-      if ( num2 > num1 )
-        num1 = num2;
+      if ( score > topScore )
+        topScore = score;
     }
-    return num1;
+    return topScore;
   }
 
   public RaceState GetRaceWithBestScoreD( RaceState.DoubleScoreDelegate evaluator )
@@ -308,19 +308,19 @@ public partial class World
   public RaceState GetRaceWithBestScoreD( List<RaceState> WorkingRaces, RaceState.DoubleScoreDelegate evaluator )
   {
     RaceState raceState = (RaceState) null;
-    double num1 = 0.0;
-    double num2 = 0.0;
+    double bestScore = 0.0;
+    double score = 0.0;
     for ( int index = 0; index < WorkingRaces.Count; ++index )
     {
       RaceState workingRace = WorkingRaces[index];
-      num2 = evaluator.Invoke( workingRace );
+      score = evaluator.Invoke( workingRace );
       // Strict greater-than with a start of zero means a race scoring zero or less is never
       // picked, and the result is null when every score is at most zero; on a tie the earliest
       // race in list order wins.
-      if (num2 > num1)
+      if (score > bestScore)
       {
         raceState = workingRace;
-        num1 = num2;
+        bestScore = score;
       }
     }
     return raceState;
@@ -333,17 +333,17 @@ public partial class World
 
   public int GetRankOfRaceD( RaceState RaceToCheck, List<RaceState> WorkingRaces, RaceState.DoubleScoreDelegate evaluator )
   {
-    double num1 = evaluator.Invoke( RaceToCheck );
-    int num2 = 1;
+    double scoreOfRaceToCheck = evaluator.Invoke( RaceToCheck );
+    int rank = 1;
     for ( int index = 0; index < WorkingRaces.Count; ++index )
     {
       RaceState raceState = WorkingRaces[index];
       // Rank is one plus the number of other races scoring strictly higher, so tied races share a
       // rank: scores 9, 7, 7, 3 give ranks 1, 2, 2, 4.
-      if ( raceState != RaceToCheck && evaluator.Invoke( raceState ) > num1)
-        ++num2;
+      if ( raceState != RaceToCheck && evaluator.Invoke( raceState ) > scoreOfRaceToCheck)
+        ++rank;
     }
-    return num2;
+    return rank;
   }
 
   public void SortAndEliminateRacesByScoreD( List<RaceState> WorkingRaces, int KeepOnlyThisMany, bool SortAsc, RaceState.DoubleScoreDelegate evaluator)
@@ -379,17 +379,17 @@ public partial class World
 
   public int GetRaceTopscoreI( List<RaceState> WorkingRaces, RaceState.IntScoreDelegate evaluator )
   {
-    int num1 = 0;
-    int num2 = 0;
+    int topScore = 0;
+    int score = 0;
     for ( int index = 0; index < WorkingRaces.Count; ++index )
     {
       RaceState workingRace = WorkingRaces[index];
-      num2 = evaluator.Invoke( workingRace );
+      score = evaluator.Invoke( workingRace );
       // Starts at zero, so all-negative scores or an empty list give zero.
-      if ( num2 > num1 )
-        num1 = num2;
+      if ( score > topScore )
+        topScore = score;
     }
-    return num1;
+    return topScore;
   }
 
   public RaceState GetRaceWithBestScoreI( RaceState.IntScoreDelegate evaluator )
@@ -400,18 +400,18 @@ public partial class World
   public RaceState GetRaceWithBestScoreI( List<RaceState> WorkingRaces, RaceState.IntScoreDelegate evaluator )
   {
     RaceState raceState = (RaceState) null;
-    int num1 = 0;
-    int num2 = 0;
+    int bestScore = 0;
+    int score = 0;
     for ( int index = 0; index < WorkingRaces.Count; ++index )
     {
       RaceState workingRace = WorkingRaces[index];
-      num2 = evaluator.Invoke( workingRace );
+      score = evaluator.Invoke( workingRace );
       // As with the double version, scores of zero or less never win, so the result is null when
       // none is positive; ties go to the earliest race.
-      if (num2 > num1)
+      if (score > bestScore)
       {
         raceState = workingRace;
-        num1 = num2;
+        bestScore = score;
       }
     }
     return raceState;
@@ -424,17 +424,17 @@ public partial class World
 
   public int GetRankOfRaceI( RaceState RaceToCheck, List<RaceState> WorkingRaces, RaceState.IntScoreDelegate evaluator )
   {
-    int num1 = evaluator.Invoke( RaceToCheck );
-    int num2 = 1;
+    int scoreOfRaceToCheck = evaluator.Invoke( RaceToCheck );
+    int rank = 1;
     for ( int index = 0; index < WorkingRaces.Count; ++index )
     {
       RaceState raceState = WorkingRaces[index];
       // Same rule as the double version: ties share a rank, and rank 1 means no other race scores
       // higher.
-      if ( raceState != RaceToCheck && evaluator.Invoke( raceState ) > num1)
-        ++num2;
+      if ( raceState != RaceToCheck && evaluator.Invoke( raceState ) > scoreOfRaceToCheck)
+        ++rank;
     }
-    return num2;
+    return rank;
   }
 
   public void SortAndEliminateRacesByScoreI( List<RaceState> WorkingRaces, int KeepOnlyThisMany, bool SortAsc, RaceState.IntScoreDelegate evaluator)
@@ -462,14 +462,14 @@ public partial class World
 
   public int GetCountOfRacesMeeting( RaceState.EvaluatorDelegate evaluator )
   {
-    int num = 0;
+    int count = 0;
     for ( int index = 0; index < this.Races.Count; ++index )
     {
       RaceState race = this.Races[index];
       if ( evaluator.Invoke( race ) )
-        ++num;
+        ++count;
     }
-    return num;
+    return count;
   }
 
   public bool GetDoesAnyRaceMeet( RaceState.EvaluatorDelegate evaluator )
@@ -501,9 +501,9 @@ public partial class World
     World.tempStatic_GetNodesMeeting.Clear();
     for ( int index = 0; index < this.AllMetaMapNodes.Count; ++index )
     {
-      MetaMapNode allMetaMapNode = this.AllMetaMapNodes[index];
-      if ( Evaluator.Invoke( allMetaMapNode ) )
-        World.tempStatic_GetNodesMeeting.Add( allMetaMapNode );
+      MetaMapNode node = this.AllMetaMapNodes[index];
+      if ( Evaluator.Invoke( node ) )
+        World.tempStatic_GetNodesMeeting.Add( node );
     }
     return World.tempStatic_GetNodesMeeting;
   }
@@ -540,10 +540,10 @@ public partial class World
   {
     for ( int index = 0; index < this.AllMetaMapNodes.Count; ++index )
     {
-      MetaMapNode allMetaMapNode = this.AllMetaMapNodes[index];
+      MetaMapNode node = this.AllMetaMapNodes[index];
       // A null evaluator processes every node.
-      if ( evaluator == null || evaluator.Invoke( allMetaMapNode ) )
-        processor.Invoke( allMetaMapNode );
+      if ( evaluator == null || evaluator.Invoke( node ) )
+        processor.Invoke( node );
     }
   }
 
@@ -551,9 +551,9 @@ public partial class World
   {
     for ( int index = 0; index < this.AllMetaMapNodes.Count; ++index )
     {
-      MetaMapNode allMetaMapNode = this.AllMetaMapNodes[index];
-      if ( allMetaMapNode.NodeID == NodeID)
-        return allMetaMapNode;
+      MetaMapNode node = this.AllMetaMapNodes[index];
+      if ( node.NodeID == NodeID)
+        return node;
     }
     return (MetaMapNode) null;
   }
