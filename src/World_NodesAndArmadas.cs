@@ -51,7 +51,7 @@ public partial class World
     bool result = false;
     // Matches potential outpost locations and minor dockable nodes (not major, not market) within
     // 256 units. Once one match is found, the remaining nodes return at once.
-    Instance.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate)null, (MetaMapNode.ProcessorDelegate)(node =>
+    Instance.DoForNodesMeeting(null, node =>
     {
       if (result)
         return;
@@ -65,20 +65,20 @@ public partial class World
       if (Mat.ApproxDistanceBetweenPointsFast(point, node.Location, 256) > 256)
         return;
       result = true;
-    }));
+    });
     return result;
   }
 
   public void ClearAllStandardCombatContracts()
   {
-    DoForNodesMeeting((MetaMapNode.EvaluatorDelegate)null, (MetaMapNode.ProcessorDelegate)(node =>
+    DoForNodesMeeting(null, node =>
     {
       for (int index = 0; index < node.Contracts.Count; ++index)
       {
         if (node.Contracts[index].TypeData.IsClearedWithAllStandardCombatContracts)
           node.Contracts.RemoveAt(index--);
       }
-    }));
+    });
   }
 
   public Armada CreateNewPirateArmada(int Power)
@@ -105,7 +105,7 @@ public partial class World
     set
     {
       // Credit never goes negative. Any negative assignment is stored as 0.
-      if ((double) value < 0.0)
+      if (value < 0f)
         value = 0.0f;
       this._Credit = value;
     }
@@ -142,7 +142,7 @@ public partial class World
   /// </summary>
   public MetaMapNode GetTargetForSkirmisher(RaceType RaceLookingForTarget, MetaMapNodeType FleetTypeLookingForTarget)
   {
-    MetaMapNode Node = Instance.GetRandomNodeThatMeets((MetaMapNode.EvaluatorDelegate)(Node =>
+    MetaMapNode Node = Instance.GetRandomNodeThatMeets(Node =>
     {
       if (Node.GetHasBeenDestroyed())
         return false;
@@ -153,7 +153,7 @@ public partial class World
       if (RaceLookingForTarget.GetData().State.GetMustBeFriendlyTowards(Node.Owner.Type))
         return false;
       // Only nodes whose owner the race views at worse than -25 attitude are targets.
-      if ((double) RaceLookingForTarget.GetData().State.GetAttitude(Node.Owner.Type) >= -25.0)
+      if (RaceLookingForTarget.GetData().State.GetAttitude(Node.Owner.Type) >= -25f)
         return false;
       // Before game second 18000, nodes owned by a race in a different alliance are spared. Owners
       // with no alliance are never spared by this check.
@@ -177,7 +177,7 @@ public partial class World
             return true;
           return false;
       }
-    }));
+    });
     return Node;
   }
   
@@ -199,14 +199,14 @@ public partial class World
   {
     tempList_GetRandomPirateRace.Clear();
 
-    DoForRacesMeeting((RaceState.EvaluatorDelegate)null, (RaceState.ProcessorDelegate)(race =>
+    DoForRacesMeeting(null, race =>
     {
       // A race is eligible only if it is spacefaring, piratical, and not a side in the current
       // combat. It must also be either still alive or still holding a pirate base.
-      if (!race.IsSpacefaring || race.TypeData.IsNotPiratical || (Instance.CurrentCombat != null && Instance.CurrentCombat.GetSideForRace(race.TypeData.Type) != null) || (!race.GetIsStillAlive((bool) (true)) && !GetHasPirateBaseOfRace(race.TypeData.Type)))
+      if (!race.IsSpacefaring || race.TypeData.IsNotPiratical || (Instance.CurrentCombat != null && Instance.CurrentCombat.GetSideForRace(race.TypeData.Type) != null) || (!race.GetIsStillAlive(true) && !GetHasPirateBaseOfRace(race.TypeData.Type)))
         return;
       tempList_GetRandomPirateRace.Add(race.TypeData.Type);
-    }));
+    });
     return tempList_GetRandomPirateRace;
   }
   private static readonly List<RaceType> tempStatic_GetRandomSpacefaringPotentialPiraticalRace = new List<RaceType>();
@@ -243,16 +243,16 @@ public partial class World
   }
   public bool GetDoesPlayerHaveOutsourceableOutpostOfType(MetaMapNodeType Type)
   {
-    return Instance.GetDoesAnyNodeMeet((MetaMapNode.EvaluatorDelegate)(node =>
+    return Instance.GetDoesAnyNodeMeet(node =>
     {
       if (node.TypeData.Type != Type)
         return false;
-      if (!node.GetIsPlayerOwned((bool) (true)))
+      if (!node.GetIsPlayerOwned(true))
         return false;
       if (node.OutsourcedContract != null)
         return false;
       return true;
-    }));
+    });
   }
 
   /// <summary>
@@ -264,26 +264,26 @@ public partial class World
     bool foundAttitudeConflict;
     if (Item.CurrentAlliance != AllianceType.None)
       return false;
-    if (!Item.GetIsStillAlive((bool) (true)))
+    if (!Item.GetIsStillAlive(true))
       return false;
     if (Item.GetNumberOfOwnedPlanets(false) < 2)
       return false;
     if (!Item.GetCanJoinNonFederationAlliance(AllianceType.SolarAxisPact))
       return false;
-    if ((double) Item.InfluenceFactors[InfluenceFactorType.DislikeOfOtherMembersOfSolarAxisPact] >= 100.0)
+    if (Item.InfluenceFactors[InfluenceFactorType.DislikeOfOtherMembersOfSolarAxisPact] >= 100f)
       return false;
     foundAttitudeConflict = false;
     // Any negative attitude in either direction between this race and any current pact member
     // blocks joining.
-    DoForRacesMeeting((RaceState.EvaluatorDelegate) null, (RaceState.ProcessorDelegate) (OtherItem =>
+    DoForRacesMeeting(null, OtherItem =>
     {
       if (OtherItem.CurrentAlliance != AllianceType.SolarAxisPact)
         return;
-      if ((double) Item.GetAttitude(OtherItem.TypeData.Type) < 0.0)
+      if (Item.GetAttitude(OtherItem.TypeData.Type) < 0f)
         foundAttitudeConflict = true;
-      else if ((double) OtherItem.GetAttitude(Item.TypeData.Type) < 0.0)
+      else if (OtherItem.GetAttitude(Item.TypeData.Type) < 0f)
         foundAttitudeConflict = true;
-    }));
+    });
     if (foundAttitudeConflict)
       return false;
     return true;
@@ -291,7 +291,7 @@ public partial class World
 
   public void DoScaryMurdererAndImpressiveMurdererLogic(RaceType Victim, bool DoPredictionOnly)
   {
-    Instance.DoForRacesMeeting((RaceState.EvaluatorDelegate)null, (RaceState.ProcessorDelegate)(race =>
+    Instance.DoForRacesMeeting(null, race =>
     {
       if (race.TypeData.Type == Victim)
         return;
@@ -308,7 +308,7 @@ public partial class World
           race.ShiftInfluence(InfluenceFactorType.ImpressiveMurderer, 20f, DoPredictionOnly);
           break;
       }
-    }));
+    });
   }
 
   public AndorPartyType AndorRulingParty
@@ -338,7 +338,7 @@ public partial class World
     int numberOfPlayerOwnedNodes = 0;
 
     // Iterate over all nodes in the game.
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node =>
+    this.DoForNodesMeeting(null, node =>
     {
       // Check if the node is player-owned.
       if (node.GetIsPlayerOwned(true))
@@ -346,7 +346,7 @@ public partial class World
         // Increment the count if the node is player-owned.
         ++numberOfPlayerOwnedNodes;
       }
-    }));
+    });
 
     // Return the total number of player-owned outposts.
     return numberOfPlayerOwnedNodes;
@@ -396,9 +396,9 @@ public partial class World
   {
     if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
       World.ProfilingStopwatchSet.StartRecordingAgainstSample("UpdateAllCurrentlyUnderAttackValues");
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_PreLoopLogic()));
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_InLoopLogic((ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>) null, (ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>) null, (MetaMapNode) null)));
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_PostLoopLogic()));
+    this.DoForNodesMeeting(null, node => node.DoUpdateUnderAttackCount_PreLoopLogic());
+    this.DoForNodesMeeting(null, node => node.DoUpdateUnderAttackCount_InLoopLogic(null, null, null));
+    this.DoForNodesMeeting(null, node => node.DoUpdateUnderAttackCount_PostLoopLogic());
     if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
       World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("UpdateAllCurrentlyUnderAttackValues");
   }
@@ -409,7 +409,7 @@ public partial class World
     RaceType.None.GetData().State.RecalculateHullAndShieldMultipliers(false);
     float f = RaceType.None.GetData().State.GetShipAutoResolveMultiplier(ShipGroup.Normal);
     // Clamped to a minimum of 1.
-    if ((double) f < 1.0)
+    if (f < 1f)
       f = 1f;
     return f;
   }
@@ -442,7 +442,7 @@ public partial class World
       bool foundMatch = false;
       // A proposal is rejected if planet1 already trades this resource pair with planet2, in
       // either direction.
-      planet1.DoForTradeRoutes((MetaMapNode.TradeRouteProcessorDelegate) ((route, Other, IncomingResource, OutgoingResource) =>
+      planet1.DoForTradeRoutes((route, Other, IncomingResource, OutgoingResource) =>
       {
         if (Other != planet2)
           return ProcessorDelegateReturnType.Continue;
@@ -455,7 +455,7 @@ public partial class World
           return ProcessorDelegateReturnType.Continue;
         foundMatch = true;
         return ProcessorDelegateReturnType.Break;
-      }));
+      });
       if (foundMatch)
         return false;
     }
@@ -510,7 +510,7 @@ public partial class World
   public AbilityUseResultType GetCanPlayerCreateNewArmada(AbilityType creationType)
   {
     MetaMapNode planet;
-    AbilityUseResultType result = this.GetCanPlayerCreateNewArmada(creationType, out planet, (AbilityUseResult) null);
+    AbilityUseResultType result = this.GetCanPlayerCreateNewArmada(creationType, out planet, null);
     return result;
   }
   
@@ -538,7 +538,7 @@ public partial class World
     {
       case AbilityType.Betrayal_CreateArmadaViaCredit:
         // Creating an armada via credit needs 10000 credit.
-        if ((double) Instance.Credit < 10000.0)
+        if (Instance.Credit < 10000f)
           return AbilityUseResultType.CreditsInsufficient;
         if (ResultOrNull != null && !ResultOrNull.IsBeingGeneratedByThisProcess && ResultOrNull.ResultType == AbilityUseResultType.CreditsInsufficient)
           return AbilityUseResultType.CreditsInsufficient;
@@ -608,7 +608,7 @@ public partial class World
   {
     int num = 0;
     // Counts techs from SolettaArray up to, but not including, value 252.
-    for (TechType index = TechType.SolettaArray; (int) index < 252; ++index)
+    for (TechType index = TechType.SolettaArray; index < TechType.Length; ++index)
     {
       if (Instance.PlayerTechs[index])
         ++num;

@@ -307,7 +307,7 @@ public partial class World
 
   public RaceState GetRaceWithBestScoreD( List<RaceState> WorkingRaces, RaceState.DoubleScoreDelegate evaluator )
   {
-    RaceState raceState = (RaceState) null;
+    RaceState raceState = null;
     double bestScore = 0.0;
     double score = 0.0;
     for ( int index = 0; index < WorkingRaces.Count; ++index )
@@ -362,10 +362,10 @@ public partial class World
     }
     // SortAsc false puts the highest score first, so the trimming below keeps the top
     // KeepOnlyThisMany; with SortAsc true it keeps the lowest.
-    WorkingRaces.Sort( (Comparison<RaceState>)( (Left, Right) =>
+    WorkingRaces.Sort( (Left, Right) =>
     {
       return !SortAsc ? Right.WorkingScoreForSortOnlyD.CompareTo( Left.WorkingScoreForSortOnlyD ) : Left.WorkingScoreForSortOnlyD.CompareTo( Right.WorkingScoreForSortOnlyD );
-    } ) );
+    } );
     // Trims from the end of the sorted list; a KeepOnlyThisMany of zero or less empties the list,
     // and one at or above Count leaves it whole.
     while ( WorkingRaces.Count > KeepOnlyThisMany && WorkingRaces.Count > 0 )
@@ -399,7 +399,7 @@ public partial class World
 
   public RaceState GetRaceWithBestScoreI( List<RaceState> WorkingRaces, RaceState.IntScoreDelegate evaluator )
   {
-    RaceState raceState = (RaceState) null;
+    RaceState raceState = null;
     int bestScore = 0;
     int score = 0;
     for ( int index = 0; index < WorkingRaces.Count; ++index )
@@ -452,10 +452,10 @@ public partial class World
     }
     // The comparator reads the cached integer scores, so the evaluator runs once per race; equal
     // scores may come out in any order because List.Sort is not stable.
-    WorkingRaces.Sort( (Comparison<RaceState>)( (Left, Right) =>
+    WorkingRaces.Sort( (Left, Right) =>
     {
       return !SortAsc ? Right.WorkingScoreForSortOnlyI.CompareTo( Left.WorkingScoreForSortOnlyI ) : Left.WorkingScoreForSortOnlyI.CompareTo( Right.WorkingScoreForSortOnlyI );
-    } ) );
+    } );
     while ( WorkingRaces.Count > KeepOnlyThisMany && WorkingRaces.Count > 0 )
       WorkingRaces.RemoveAt( WorkingRaces.Count - 1 );
   }
@@ -491,7 +491,7 @@ public partial class World
       if ( evaluator.Invoke( race ) )
         return race;
     }
-    return (RaceState) null;
+    return null;
   }
 
   public List<MetaMapNode> GetNodesMeeting( MetaMapNode.EvaluatorDelegate Evaluator )
@@ -513,7 +513,7 @@ public partial class World
     // GetNodesMeeting fills and returns the shared static list, so the random pick below reads
     // that same list, and it is cleared before returning.
     List<MetaMapNode> nodesMeeting = this.GetNodesMeeting( Evaluator );
-    MetaMapNode metaMapNode = World.tempStatic_GetNodesMeeting.Count <= 0 ? (MetaMapNode) null : World.tempStatic_GetNodesMeeting[Configuration.PermanentRandom.Next( 0, World.tempStatic_GetNodesMeeting.Count )];
+    MetaMapNode metaMapNode = World.tempStatic_GetNodesMeeting.Count <= 0 ? null : World.tempStatic_GetNodesMeeting[Configuration.PermanentRandom.Next( 0, World.tempStatic_GetNodesMeeting.Count )];
     World.tempStatic_GetNodesMeeting.Clear();
     return metaMapNode;
   }
@@ -523,7 +523,7 @@ public partial class World
     // The list returned is shared; any later call to GetNodesMeeting overwrites it, so the node is
     // read out at once.
     List<MetaMapNode> nodesMeeting = this.GetNodesMeeting( Evaluator );
-    return nodesMeeting.Count <= 0 ? (MetaMapNode) null : nodesMeeting[0];
+    return nodesMeeting.Count <= 0 ? null : nodesMeeting[0];
   }
 
   public int GetCountOfNodesThatMeet( MetaMapNode.EvaluatorDelegate Evaluator )
@@ -555,11 +555,11 @@ public partial class World
       if ( node.NodeID == NodeID)
         return node;
     }
-    return (MetaMapNode) null;
+    return null;
   }
 
   public float GetScienceMultiplier( ZenmevelEnumIndexedArray_TechType<bool> UnlockedTechs, RaceType Race, bool WriteString = false )
   {
-    return this.GetScienceMultiplier( UnlockedTechs, Race, WriteString, (ZenmevelCharacterBuffer) null );
+    return this.GetScienceMultiplier( UnlockedTechs, Race, WriteString, null );
   }
 }
