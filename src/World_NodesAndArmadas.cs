@@ -359,7 +359,7 @@ public partial class World
   /// </summary>
   public float GetMetaMapContextualSoundMultiplier(Vector2 point, MetamapSoundType SoundType)
   {
-    int num1 = 500;
+    int audibleRadius = 500;
     switch (SoundType)
     {
       // Major explosion events ignore distance and always play at full volume.
@@ -367,23 +367,23 @@ public partial class World
         return 1f;
       case MetamapSoundType.PlanetsBombing:
       case MetamapSoundType.PlanetGroundFighting:
-        num1 += num1;
+        audibleRadius += audibleRadius;
         break;
       case MetamapSoundType.ShipsExploding:
-        num1 += num1 + num1;
+        audibleRadius += audibleRadius + audibleRadius;
         break;
     }
-    float val1 = 1f;
-    float num2 = 0.2f;
+    float volume = 1f;
+    float minimumVolume = 0.2f;
     int Dist = point.GetDistanceTo(ZenmevelPoint.Create(Game.Instance.ViewportCenterX, Game.Instance.ViewportCenterY), false);
     // For example, with a radius of 500 and a distance of 250: 0.2 + 0.8 * 0.5 = 0.6.
-    if (Dist < num1)
-      val1 = num2 + (1f - num2) * ((float) (num1 - Dist) / (float) num1);
+    if (Dist < audibleRadius)
+      volume = minimumVolume + (1f - minimumVolume) * ((float) (audibleRadius - Dist) / (float) audibleRadius);
     else
-      val1 = num2;
+      volume = minimumVolume;
     if (SoundType == MetamapSoundType.ShipsExploding)
-      val1 *= 0.4f;
-    return val1;
+      volume *= 0.4f;
+    return volume;
   }
 
   public static readonly ZenmevelProfilingStopwatchSet ProfilingStopwatchSet = ZenmevelProfilingStopwatchSet.Create();
@@ -407,11 +407,11 @@ public partial class World
   {
     // Multipliers are recalculated first so the value read next reflects current state.
     RaceType.None.GetData().State.RecalculateHullAndShieldMultipliers(false);
-    float f = RaceType.None.GetData().State.GetShipAutoResolveMultiplier(ShipGroup.Normal);
+    float multiplier = RaceType.None.GetData().State.GetShipAutoResolveMultiplier(ShipGroup.Normal);
     // Clamped to a minimum of 1.
-    if (f < 1f)
-      f = 1f;
-    return f;
+    if (multiplier < 1f)
+      multiplier = 1f;
+    return multiplier;
   }
 
   /// <summary>
@@ -424,14 +424,14 @@ public partial class World
       return false;
     if (originResource == destinationResource)
       return false;
-    int num = 0;
+    int extraRoute = 0;
     // For a proposed route, one extra slot is counted. For example, a planet with 2 routes and a
     // maximum of 2 fails here, but passes when checking an existing route.
     if (IsForProposedRoute)
-      ++num;
-    if (planet1.GetOutgoingTradeRouteCount(originResource) + num > planet1.GetOutgoingTradeRouteMax(originResource))
+      ++extraRoute;
+    if (planet1.GetOutgoingTradeRouteCount(originResource) + extraRoute > planet1.GetOutgoingTradeRouteMax(originResource))
       return false;
-    if (planet2.GetOutgoingTradeRouteCount(destinationResource) + num > planet2.GetOutgoingTradeRouteMax(destinationResource))
+    if (planet2.GetOutgoingTradeRouteCount(destinationResource) + extraRoute > planet2.GetOutgoingTradeRouteMax(destinationResource))
       return false;
     if (planet1.Owner.State.GetIsAttacking(planet2.Owner.State))
       return false;
@@ -606,13 +606,13 @@ public partial class World
 
   public int GetNumberOfPlayerTechs()
   {
-    int num = 0;
+    int count = 0;
     // Counts techs from SolettaArray up to, but not including, value 252.
     for (TechType index = TechType.SolettaArray; index < TechType.Length; ++index)
     {
       if (Instance.PlayerTechs[index])
-        ++num;
+        ++count;
     }
-    return num;
+    return count;
   }
 }
