@@ -142,7 +142,7 @@ public partial class World
   /// </summary>
   public MetaMapNode GetTargetForSkirmisher(RaceType RaceLookingForTarget, MetaMapNodeType FleetTypeLookingForTarget)
   {
-    MetaMapNode Node = Instance.GetRandomNodeThatMeets(Node =>
+    return Instance.GetRandomNodeThatMeets(Node =>
     {
       if (Node.GetHasBeenDestroyed())
         return false;
@@ -178,7 +178,6 @@ public partial class World
           return false;
       }
     });
-    return Node;
   }
   
   public void UnloadExcessTextures()
