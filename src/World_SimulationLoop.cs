@@ -8,7 +8,7 @@ public partial class World
 {
     public TechTypeData UnlockRandomHiddenTechnology()
     {
-        int num;
+        int index;
         TechTypeData data;
 
         List<TechTypeData> temporarilyUnchosenTechs = new List<TechTypeData>();
@@ -17,9 +17,9 @@ public partial class World
         float currentYear = Configuration.GetYearsForSolarMonths(SolarMonths);
         do
         {
-            num = Configuration.PermanentRandom.Next(0, TechTypeData.HiddenTechs.Count);
-            data = TechTypeData.HiddenTechs[num];
-            TechTypeData.HiddenTechs.RemoveAt(num);
+            index = Configuration.PermanentRandom.Next(0, TechTypeData.HiddenTechs.Count);
+            data = TechTypeData.HiddenTechs[index];
+            TechTypeData.HiddenTechs.RemoveAt(index);
             if (data.ShowsInBetrayalModeOnly && this.GameMode == GameModeType.Betrayal_EXP1)
             {
                 shouldDraw = true;
@@ -60,7 +60,7 @@ public partial class World
 
     public bool AreAvailableHiddenTechs()
     {
-        int num;
+        int index;
         TechTypeData data;
 
         List<TechTypeData> temporarilyUnchosenTechs = new List<TechTypeData>();
@@ -69,8 +69,8 @@ public partial class World
         float currentYear = Configuration.GetYearsForSolarMonths(this.SolarMonths);
         while (!success && TechTypeData.HiddenTechs.Count > 0)
         {
-            num = Configuration.PermanentRandom.Next(0, TechTypeData.HiddenTechs.Count);
-            data = TechTypeData.HiddenTechs[num];
+            index = Configuration.PermanentRandom.Next(0, TechTypeData.HiddenTechs.Count);
+            data = TechTypeData.HiddenTechs[index];
 
             if (data.ShowsInBetrayalModeOnly && this.GameMode == GameModeType.Betrayal_EXP1)
             {
@@ -91,12 +91,12 @@ public partial class World
             if (success && data.MinYearForResearchStart > currentYear)
             {
                 success = false;
-                TechTypeData.HiddenTechs.RemoveAt(num);
+                TechTypeData.HiddenTechs.RemoveAt(index);
                 temporarilyUnchosenTechs.Add(data);
             }
             else if (!success)
             {
-                TechTypeData.HiddenTechs.RemoveAt(num);
+                TechTypeData.HiddenTechs.RemoveAt(index);
                 temporarilyUnchosenTechs.Add(data);
             }
         }
@@ -273,14 +273,14 @@ public partial class World
                         //So to do that, we should figure out what this value should be to be an upper limit
                         //Which we know is 2.5f, because we start the turn by waiting the full 2.5 secs.
                         //So we just get the diff from that, 
-                        float num = 2.5f - World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn;
-                        if (num < 0.01f)
+                        float timeIntoTurnDisplay = 2.5f - World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn;
+                        if (timeIntoTurnDisplay < 0.01f)
                             extraSpeedPercent = 0.6f;
-                        else if (num < 0.05f)
+                        else if (timeIntoTurnDisplay < 0.05f)
                             extraSpeedPercent = 0.7f;
-                        else if (num < 0.1f)
+                        else if (timeIntoTurnDisplay < 0.1f)
                             extraSpeedPercent = 0.8f;
-                        else if (num < 0.15f)
+                        else if (timeIntoTurnDisplay < 0.15f)
                             extraSpeedPercent = 0.9f;
                     }
                 }
