@@ -57,25 +57,25 @@ public partial class World {
             Alien victim = EvuckCouncilMembers[Configuration.PermanentRandom.Next(0, EvuckCouncilMembers.Count)];
             // The consequence is recorded with the victim's name before the victim is removed from
             // the list.
-            Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, new string[]{victim.Name});
+            Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, victim.Name);
             victim.EnsureIsDead();
             Instance.NumberOfEvuckCouncilAssassinations++;
             EvuckCouncilMembers.Remove(victim);
             // The council is refilled to 7 straight away, so its size stays constant after an
             // assassination whenever a homeworld can be found.
             RepopulateEvuckCouncilMembers();
-        } else Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, new string[]{Language.Current.GetValue("AnEvuckCouncilMember")});
+        } else Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, Language.Current.GetValue("AnEvuckCouncilMember"));
         // The influence, murderer and attitude effects below run in both modes. DoPredictionOnly
         // is passed through so that each effect can tell a real change from a preview.
         RaceTypeExtensionMethods.GetData(RaceType.Evuck).State.ShiftInfluence(InfluenceFactorType.KillingOurCouncilMembers, 200f, DoPredictionOnly);
         Instance.DoScaryMurdererAndImpressiveMurdererLogic(RaceType.Evuck, DoPredictionOnly);
-        Instance.DoForRacesMeeting(null, new RaceState.ProcessorDelegate((RaceState race) => {
+        Instance.DoForRacesMeeting(null, (RaceState race) => {
             if (race.TypeData.Type == RaceType.Evuck) return;
             if (!race.GetIsStillAlive(true)) return;
             // Evuck raise suspicion by 10 toward every other living race they have met. Evuck
             // themselves and extinct races are skipped.
             RaceTypeExtensionMethods.GetData(RaceType.Evuck).State.ShiftAttitude(race.TypeData.Type, AttitudeFactorType.SuspicionAfterCouncilMemberKilled, 10f, DoPredictionOnly);
-        } ));
+        } );
     }
     public void AddNewBleat(RacialBleat FullyPopulatedBleat) {
         // Bleats from invaded or betrayal-controlled races are dropped. Bleats with no author, or
@@ -156,12 +156,12 @@ public partial class World {
         // "???" is never reported as taken, so any number of nodes can share that name.
         if (Name == "???") return false; else {
             foundMatch = false;
-            DoForArmadasOfRace(Race, new MetaMapNode.ProcessorDelegate((MetaMapNode Node) => {
+            DoForArmadasOfRace(Race, (MetaMapNode Node) => {
                 // Once a match is found, the remaining nodes are skipped, because the delegate
                 // cannot stop the iteration early.
                 if (foundMatch) return;
                 if (Node.IndividualName == Name) foundMatch = true;
-            } ));
+            } );
             return foundMatch;
         }
     }
@@ -169,10 +169,10 @@ public partial class World {
         bool foundMatch;
         if (Name == "???") return false; else {
             foundMatch = false;
-            DoForPlanetsAndOutposts(new MetaMapNode.ProcessorDelegate((MetaMapNode Node) => {
+            DoForPlanetsAndOutposts((MetaMapNode Node) => {
                 if (foundMatch) return;
                 if (Node.IndividualName == Name) foundMatch = true;
-            } ));
+            } );
             return foundMatch;
         }
     }
@@ -200,22 +200,22 @@ public partial class World {
     }
     public bool GetBuildingExistsOrIsUnderConstructionAnywhere(NodeBuildingType BuildingType, bool IncludeUnderConstruction = false) {
         bool foundIt = false;
-        DoForPlanets(new MetaMapNode.ProcessorDelegate((MetaMapNode planet) => {
+        DoForPlanets((MetaMapNode planet) => {
             if (foundIt) return;
             // A built copy on any planet counts. Projects in the normal or extra construction slot
             // count only when IncludeUnderConstruction is true.
             if (planet.Buildings[BuildingType] > 0) foundIt = true; else if (IncludeUnderConstruction && planet.NormalConstructionProjectType == BuildingType) foundIt = true; else if (IncludeUnderConstruction && planet.ExtraConstructionProjectType == BuildingType) foundIt = true;
-        } ));
+        } );
         return foundIt;
     }
     public RaceType GetRandomPirateRace() {
         // The list is a shared scratch buffer, cleared both before use and after the pick.
         tempList_GetRandomPirateRace.Clear();
-        DoForRacesMeeting(null, new RaceState.ProcessorDelegate((RaceState race) => {
+        DoForRacesMeeting(null, (RaceState race) => {
             if (race.TypeData.IsNotPiratical) return;
             if (race.IsNotSpacefaring) return;
             tempList_GetRandomPirateRace.Add(race.TypeData.Type);
-        } ));
+        } );
         // Returns RaceType.None when no met race is both piratical and spacefaring.
         if (!(tempList_GetRandomPirateRace.Count > 0)) return RaceType.None; else {
             RaceType pirateRace = tempList_GetRandomPirateRace[Configuration.PermanentRandom.Next(0, tempList_GetRandomPirateRace.Count)];
@@ -493,7 +493,7 @@ public partial class World {
             while (HistoricalPlayerShipsData[displayType].Count > 3000) HistoricalPlayerShipsData[displayType].RemoveAt(0);
         }
         ZenmevelEnumIndexedArray_FleetGraphWindowDisplayType<int> shipsByScale = new ZenmevelEnumIndexedArray_FleetGraphWindowDisplayType<int>(FleetGraphWindowDisplayType.Length);
-        DoForNodesMeeting(null, new MetaMapNode.ProcessorDelegate((MetaMapNode node) => {
+        DoForNodesMeeting(null, (MetaMapNode node) => {
             // Only armadas defending pirate fleet nodes are counted. ArmadaCount counts armadas,
             // not ships.
             if (!(node.TypeData.Type == MetaMapNodeType.PirateFleet)) return;
@@ -503,7 +503,7 @@ public partial class World {
                 shipsByScale[FleetGraphWindowDisplayType.BasePower] += armada.BasePowerLevel;
                 shipsByScale[FleetGraphWindowDisplayType.ArmadaCount]++;
             }
-        } ));
+        } );
         for (FleetGraphWindowDisplayType displayType = FleetGraphWindowDisplayType.EffectivePower; displayType < FleetGraphWindowDisplayType.Length; displayType++) {
             // A point is added every call, including zero totals when there are no pirate fleets,
             // so the pirate series stay in step over time.
@@ -513,10 +513,10 @@ public partial class World {
     }
     public int GetNumberOfSpacefaringRaces() {
         int result = 0;
-        DoForRacesMeeting(null, new RaceState.ProcessorDelegate((RaceState race) => {
+        DoForRacesMeeting(null, (RaceState race) => {
             if (race.IsNotSpacefaring) return;
             result++;
-        } ));
+        } );
         return result;
     }
     public void Helper_DoAutoResolveSingleRound(bool SuppressRandom, ShipDesign Left, PilotType LeftPilot, int LeftHullLost, ShipDesign Right, PilotType RightPilot, int RightHullLost, out float LeftOutcome, out float RightOutcome) {
