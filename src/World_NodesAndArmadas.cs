@@ -509,8 +509,7 @@ public partial class World
   public AbilityUseResultType GetCanPlayerCreateNewArmada(AbilityType creationType)
   {
     MetaMapNode planet;
-    AbilityUseResultType result = this.GetCanPlayerCreateNewArmada(creationType, out planet, null);
-    return result;
+    return this.GetCanPlayerCreateNewArmada(creationType, out planet, null);
   }
   
   /// <summary>
