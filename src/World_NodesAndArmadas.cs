@@ -51,7 +51,7 @@ public partial class World
     bool result = false;
     // Matches potential outpost locations and minor dockable nodes (not major, not market) within
     // 256 units. Once one match is found, the remaining nodes return at once.
-    Instance.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate)null, (MetaMapNode.ProcessorDelegate)(node =>
+    Instance.DoForNodesMeeting(null, node =>
     {
       if (result)
         return;
@@ -65,20 +65,20 @@ public partial class World
       if (Mat.ApproxDistanceBetweenPointsFast(point, node.Location, 256) > 256)
         return;
       result = true;
-    }));
+    });
     return result;
   }
 
   public void ClearAllStandardCombatContracts()
   {
-    DoForNodesMeeting((MetaMapNode.EvaluatorDelegate)null, (MetaMapNode.ProcessorDelegate)(node =>
+    DoForNodesMeeting(null, node =>
     {
       for (int index = 0; index < node.Contracts.Count; ++index)
       {
         if (node.Contracts[index].TypeData.IsClearedWithAllStandardCombatContracts)
           node.Contracts.RemoveAt(index--);
       }
-    }));
+    });
   }
 
   public Armada CreateNewPirateArmada(int Power)
@@ -105,7 +105,7 @@ public partial class World
     set
     {
       // Credit never goes negative. Any negative assignment is stored as 0.
-      if ((double) value < 0.0)
+      if (value < 0f)
         value = 0.0f;
       this._Credit = value;
     }
@@ -142,7 +142,7 @@ public partial class World
   /// </summary>
   public MetaMapNode GetTargetForSkirmisher(RaceType RaceLookingForTarget, MetaMapNodeType FleetTypeLookingForTarget)
   {
-    MetaMapNode Node = Instance.GetRandomNodeThatMeets((MetaMapNode.EvaluatorDelegate)(Node =>
+    return Instance.GetRandomNodeThatMeets(Node =>
     {
       if (Node.GetHasBeenDestroyed())
         return false;
@@ -153,7 +153,7 @@ public partial class World
       if (RaceLookingForTarget.GetData().State.GetMustBeFriendlyTowards(Node.Owner.Type))
         return false;
       // Only nodes whose owner the race views at worse than -25 attitude are targets.
-      if ((double) RaceLookingForTarget.GetData().State.GetAttitude(Node.Owner.Type) >= -25.0)
+      if (RaceLookingForTarget.GetData().State.GetAttitude(Node.Owner.Type) >= -25f)
         return false;
       // Before game second 18000, nodes owned by a race in a different alliance are spared. Owners
       // with no alliance are never spared by this check.
@@ -177,8 +177,7 @@ public partial class World
             return true;
           return false;
       }
-    }));
-    return Node;
+    });
   }
   
   public void UnloadExcessTextures()
@@ -199,14 +198,14 @@ public partial class World
   {
     tempList_GetRandomPirateRace.Clear();
 
-    DoForRacesMeeting((RaceState.EvaluatorDelegate)null, (RaceState.ProcessorDelegate)(race =>
+    DoForRacesMeeting(null, race =>
     {
       // A race is eligible only if it is spacefaring, piratical, and not a side in the current
       // combat. It must also be either still alive or still holding a pirate base.
-      if (!race.IsSpacefaring || race.TypeData.IsNotPiratical || (Instance.CurrentCombat != null && Instance.CurrentCombat.GetSideForRace(race.TypeData.Type) != null) || (!race.GetIsStillAlive((bool) (true)) && !GetHasPirateBaseOfRace(race.TypeData.Type)))
+      if (!race.IsSpacefaring || race.TypeData.IsNotPiratical || (Instance.CurrentCombat != null && Instance.CurrentCombat.GetSideForRace(race.TypeData.Type) != null) || (!race.GetIsStillAlive(true) && !GetHasPirateBaseOfRace(race.TypeData.Type)))
         return;
       tempList_GetRandomPirateRace.Add(race.TypeData.Type);
-    }));
+    });
     return tempList_GetRandomPirateRace;
   }
   private static readonly List<RaceType> tempStatic_GetRandomSpacefaringPotentialPiraticalRace = new List<RaceType>();
@@ -243,16 +242,16 @@ public partial class World
   }
   public bool GetDoesPlayerHaveOutsourceableOutpostOfType(MetaMapNodeType Type)
   {
-    return Instance.GetDoesAnyNodeMeet((MetaMapNode.EvaluatorDelegate)(node =>
+    return Instance.GetDoesAnyNodeMeet(node =>
     {
       if (node.TypeData.Type != Type)
         return false;
-      if (!node.GetIsPlayerOwned((bool) (true)))
+      if (!node.GetIsPlayerOwned(true))
         return false;
       if (node.OutsourcedContract != null)
         return false;
       return true;
-    }));
+    });
   }
 
   /// <summary>
@@ -264,26 +263,26 @@ public partial class World
     bool foundAttitudeConflict;
     if (Item.CurrentAlliance != AllianceType.None)
       return false;
-    if (!Item.GetIsStillAlive((bool) (true)))
+    if (!Item.GetIsStillAlive(true))
       return false;
     if (Item.GetNumberOfOwnedPlanets(false) < 2)
       return false;
     if (!Item.GetCanJoinNonFederationAlliance(AllianceType.SolarAxisPact))
       return false;
-    if ((double) Item.InfluenceFactors[InfluenceFactorType.DislikeOfOtherMembersOfSolarAxisPact] >= 100.0)
+    if (Item.InfluenceFactors[InfluenceFactorType.DislikeOfOtherMembersOfSolarAxisPact] >= 100f)
       return false;
     foundAttitudeConflict = false;
     // Any negative attitude in either direction between this race and any current pact member
     // blocks joining.
-    DoForRacesMeeting((RaceState.EvaluatorDelegate) null, (RaceState.ProcessorDelegate) (OtherItem =>
+    DoForRacesMeeting(null, OtherItem =>
     {
       if (OtherItem.CurrentAlliance != AllianceType.SolarAxisPact)
         return;
-      if ((double) Item.GetAttitude(OtherItem.TypeData.Type) < 0.0)
+      if (Item.GetAttitude(OtherItem.TypeData.Type) < 0f)
         foundAttitudeConflict = true;
-      else if ((double) OtherItem.GetAttitude(Item.TypeData.Type) < 0.0)
+      else if (OtherItem.GetAttitude(Item.TypeData.Type) < 0f)
         foundAttitudeConflict = true;
-    }));
+    });
     if (foundAttitudeConflict)
       return false;
     return true;
@@ -291,7 +290,7 @@ public partial class World
 
   public void DoScaryMurdererAndImpressiveMurdererLogic(RaceType Victim, bool DoPredictionOnly)
   {
-    Instance.DoForRacesMeeting((RaceState.EvaluatorDelegate)null, (RaceState.ProcessorDelegate)(race =>
+    Instance.DoForRacesMeeting(null, race =>
     {
       if (race.TypeData.Type == Victim)
         return;
@@ -308,7 +307,7 @@ public partial class World
           race.ShiftInfluence(InfluenceFactorType.ImpressiveMurderer, 20f, DoPredictionOnly);
           break;
       }
-    }));
+    });
   }
 
   public AndorPartyType AndorRulingParty
@@ -338,7 +337,7 @@ public partial class World
     int numberOfPlayerOwnedNodes = 0;
 
     // Iterate over all nodes in the game.
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node =>
+    this.DoForNodesMeeting(null, node =>
     {
       // Check if the node is player-owned.
       if (node.GetIsPlayerOwned(true))
@@ -346,7 +345,7 @@ public partial class World
         // Increment the count if the node is player-owned.
         ++numberOfPlayerOwnedNodes;
       }
-    }));
+    });
 
     // Return the total number of player-owned outposts.
     return numberOfPlayerOwnedNodes;
@@ -359,7 +358,7 @@ public partial class World
   /// </summary>
   public float GetMetaMapContextualSoundMultiplier(Vector2 point, MetamapSoundType SoundType)
   {
-    int num1 = 500;
+    int audibleRadius = 500;
     switch (SoundType)
     {
       // Major explosion events ignore distance and always play at full volume.
@@ -367,23 +366,23 @@ public partial class World
         return 1f;
       case MetamapSoundType.PlanetsBombing:
       case MetamapSoundType.PlanetGroundFighting:
-        num1 += num1;
+        audibleRadius += audibleRadius;
         break;
       case MetamapSoundType.ShipsExploding:
-        num1 += num1 + num1;
+        audibleRadius += audibleRadius + audibleRadius;
         break;
     }
-    float val1 = 1f;
-    float num2 = 0.2f;
+    float volume = 1f;
+    float minimumVolume = 0.2f;
     int Dist = point.GetDistanceTo(ZenmevelPoint.Create(Game.Instance.ViewportCenterX, Game.Instance.ViewportCenterY), false);
     // For example, with a radius of 500 and a distance of 250: 0.2 + 0.8 * 0.5 = 0.6.
-    if (Dist < num1)
-      val1 = num2 + (1f - num2) * ((float) (num1 - Dist) / (float) num1);
+    if (Dist < audibleRadius)
+      volume = minimumVolume + (1f - minimumVolume) * ((float) (audibleRadius - Dist) / (float) audibleRadius);
     else
-      val1 = num2;
+      volume = minimumVolume;
     if (SoundType == MetamapSoundType.ShipsExploding)
-      val1 *= 0.4f;
-    return val1;
+      volume *= 0.4f;
+    return volume;
   }
 
   public static readonly ZenmevelProfilingStopwatchSet ProfilingStopwatchSet = ZenmevelProfilingStopwatchSet.Create();
@@ -396,9 +395,9 @@ public partial class World
   {
     if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
       World.ProfilingStopwatchSet.StartRecordingAgainstSample("UpdateAllCurrentlyUnderAttackValues");
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_PreLoopLogic()));
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_InLoopLogic((ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>) null, (ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>) null, (MetaMapNode) null)));
-    this.DoForNodesMeeting((MetaMapNode.EvaluatorDelegate) null, (MetaMapNode.ProcessorDelegate) (node => node.DoUpdateUnderAttackCount_PostLoopLogic()));
+    this.DoForNodesMeeting(null, node => node.DoUpdateUnderAttackCount_PreLoopLogic());
+    this.DoForNodesMeeting(null, node => node.DoUpdateUnderAttackCount_InLoopLogic(null, null, null));
+    this.DoForNodesMeeting(null, node => node.DoUpdateUnderAttackCount_PostLoopLogic());
     if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
       World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("UpdateAllCurrentlyUnderAttackValues");
   }
@@ -407,11 +406,11 @@ public partial class World
   {
     // Multipliers are recalculated first so the value read next reflects current state.
     RaceType.None.GetData().State.RecalculateHullAndShieldMultipliers(false);
-    float f = RaceType.None.GetData().State.GetShipAutoResolveMultiplier(ShipGroup.Normal);
+    float multiplier = RaceType.None.GetData().State.GetShipAutoResolveMultiplier(ShipGroup.Normal);
     // Clamped to a minimum of 1.
-    if ((double) f < 1.0)
-      f = 1f;
-    return f;
+    if (multiplier < 1f)
+      multiplier = 1f;
+    return multiplier;
   }
 
   /// <summary>
@@ -424,14 +423,14 @@ public partial class World
       return false;
     if (originResource == destinationResource)
       return false;
-    int num = 0;
+    int extraRoute = 0;
     // For a proposed route, one extra slot is counted. For example, a planet with 2 routes and a
     // maximum of 2 fails here, but passes when checking an existing route.
     if (IsForProposedRoute)
-      ++num;
-    if (planet1.GetOutgoingTradeRouteCount(originResource) + num > planet1.GetOutgoingTradeRouteMax(originResource))
+      ++extraRoute;
+    if (planet1.GetOutgoingTradeRouteCount(originResource) + extraRoute > planet1.GetOutgoingTradeRouteMax(originResource))
       return false;
-    if (planet2.GetOutgoingTradeRouteCount(destinationResource) + num > planet2.GetOutgoingTradeRouteMax(destinationResource))
+    if (planet2.GetOutgoingTradeRouteCount(destinationResource) + extraRoute > planet2.GetOutgoingTradeRouteMax(destinationResource))
       return false;
     if (planet1.Owner.State.GetIsAttacking(planet2.Owner.State))
       return false;
@@ -442,7 +441,7 @@ public partial class World
       bool foundMatch = false;
       // A proposal is rejected if planet1 already trades this resource pair with planet2, in
       // either direction.
-      planet1.DoForTradeRoutes((MetaMapNode.TradeRouteProcessorDelegate) ((route, Other, IncomingResource, OutgoingResource) =>
+      planet1.DoForTradeRoutes((route, Other, IncomingResource, OutgoingResource) =>
       {
         if (Other != planet2)
           return ProcessorDelegateReturnType.Continue;
@@ -455,7 +454,7 @@ public partial class World
           return ProcessorDelegateReturnType.Continue;
         foundMatch = true;
         return ProcessorDelegateReturnType.Break;
-      }));
+      });
       if (foundMatch)
         return false;
     }
@@ -510,8 +509,7 @@ public partial class World
   public AbilityUseResultType GetCanPlayerCreateNewArmada(AbilityType creationType)
   {
     MetaMapNode planet;
-    AbilityUseResultType result = this.GetCanPlayerCreateNewArmada(creationType, out planet, (AbilityUseResult) null);
-    return result;
+    return this.GetCanPlayerCreateNewArmada(creationType, out planet, null);
   }
   
   /// <summary>
@@ -538,7 +536,7 @@ public partial class World
     {
       case AbilityType.Betrayal_CreateArmadaViaCredit:
         // Creating an armada via credit needs 10000 credit.
-        if ((double) Instance.Credit < 10000.0)
+        if (Instance.Credit < 10000f)
           return AbilityUseResultType.CreditsInsufficient;
         if (ResultOrNull != null && !ResultOrNull.IsBeingGeneratedByThisProcess && ResultOrNull.ResultType == AbilityUseResultType.CreditsInsufficient)
           return AbilityUseResultType.CreditsInsufficient;
@@ -606,13 +604,13 @@ public partial class World
 
   public int GetNumberOfPlayerTechs()
   {
-    int num = 0;
+    int count = 0;
     // Counts techs from SolettaArray up to, but not including, value 252.
-    for (TechType index = TechType.SolettaArray; (int) index < 252; ++index)
+    for (TechType index = TechType.SolettaArray; index < TechType.Length; ++index)
     {
       if (Instance.PlayerTechs[index])
-        ++num;
+        ++count;
     }
-    return num;
+    return count;
   }
 }
