@@ -7,10 +7,10 @@ public partial class RaceState
     public int GetPriorityOfBuildingOutpostType(MetaMapNodeType OutpostType)
     {
         int currentNumberOfOutpostType = GetCurrentNumberOfOutpostType(OutpostType);
-        int numberOfOutpostType = GetMaxNumberOfOutpostType(OutpostType);
+        int maxNumberOfOutpostType = GetMaxNumberOfOutpostType(OutpostType);
         // No priority is given once the cap is reached. GetMaxNumberOfOutpostType never returns
         // less than the desired count, so a race below its desired count is never cut off here.
-        if (currentNumberOfOutpostType >= numberOfOutpostType)
+        if (currentNumberOfOutpostType >= maxNumberOfOutpostType)
             return 0;
         int desiredNumberOfOutpostType = GetDesiredNumberOfOutpostType(OutpostType);
         switch (OutpostType)
@@ -19,19 +19,19 @@ public partial class RaceState
                 // This counts owned major planets whose economic compatibility is below 1. A race
                 // with fewer military outposts than such planets gets priority 100, unless the
                 // deficit times the multiplier is larger.
-                int num = World.Instance.GetCountOfNodesThatMeet(Node => Node.Owner == TypeData && Node.TypeData.IsMajorDockableNode && GetCompatibilityForEventWeightingOnly(RCIBarType.Economic, Node, RCIImpact.TooNicheToCareAboutIndividuallyReporting_CompatibilityValue) < 1.0);
-                int num1 = 1;
-                if (currentNumberOfOutpostType < num)
-                    num1 = 100;
+                int strugglingPlanetCount = World.Instance.GetCountOfNodesThatMeet(Node => Node.Owner == TypeData && Node.TypeData.IsMajorDockableNode && GetCompatibilityForEventWeightingOnly(RCIBarType.Economic, Node, RCIImpact.TooNicheToCareAboutIndividuallyReporting_CompatibilityValue) < 1.0);
+                int priority = 1;
+                if (currentNumberOfOutpostType < strugglingPlanetCount)
+                    priority = 100;
                 if (currentNumberOfOutpostType < desiredNumberOfOutpostType)
                 {
                     // Example: desired 4, current 1 and multiplier 30 gives 90. That loses to 100
                     // when the urgent rule applies.
-                    int num2 = (desiredNumberOfOutpostType - currentNumberOfOutpostType) * TypeData.DesiredMilitaryOutpostsMultiplier;
-                    if (num2 > num1)
-                        num1 = num2;
+                    int deficitPriority = (desiredNumberOfOutpostType - currentNumberOfOutpostType) * TypeData.DesiredMilitaryOutpostsMultiplier;
+                    if (deficitPriority > priority)
+                        priority = deficitPriority;
                 }
-                return num1;
+                return priority;
             case MetaMapNodeType.ScienceOutpost:
                 // A type already at or above its desired count, but still under its cap, keeps a
                 // baseline priority of 1.
@@ -50,24 +50,24 @@ public partial class RaceState
 
     public int GetDesiredNumberOfOutpostType(MetaMapNodeType OutpostType)
     {
-        int num = 0;
+        int desired = 0;
         switch (OutpostType)
         {
             case MetaMapNodeType.MilitaryOutpost:
                 // The desired military count is the number of economically struggling major
                 // planets plus a fixed per-race count.
-                num = World.Instance.GetCountOfNodesThatMeet(Node => Node.Owner == TypeData && Node.TypeData.IsMajorDockableNode && GetCompatibilityForEventWeightingOnly(RCIBarType.Economic, Node, RCIImpact.TooNicheToCareAboutIndividuallyReporting_CompatibilityValue) < 1.0) + TypeData.DesiredMilitaryOutposts;
+                desired = World.Instance.GetCountOfNodesThatMeet(Node => Node.Owner == TypeData && Node.TypeData.IsMajorDockableNode && GetCompatibilityForEventWeightingOnly(RCIBarType.Economic, Node, RCIImpact.TooNicheToCareAboutIndividuallyReporting_CompatibilityValue) < 1.0) + TypeData.DesiredMilitaryOutposts;
                 break;
             case MetaMapNodeType.ScienceOutpost:
-                num = TypeData.DesiredScienceOutposts;
+                desired = TypeData.DesiredScienceOutposts;
                 break;
             case MetaMapNodeType.ManufacturingOutpost:
-                num = TypeData.DesiredManufacturingOutposts;
+                desired = TypeData.DesiredManufacturingOutposts;
                 break;
             default:
                 throw new Exception("No GetPriorityOfBuildingOutpostType defined for " + OutpostType);
         }
-        return num;
+        return desired;
     }
 
     public int GetMaxNumberOfOutpostType(MetaMapNodeType OutpostType)
@@ -76,14 +76,14 @@ public partial class RaceState
         // The cap is twice the desired count, clamped to the range 1 to 3, then raised back to the
         // desired count if that is higher. Example: desired 5 gives 10, clamped to 3, then raised
         // to 5. Desired 0 gives 1.
-        int num = desiredNumberOfOutpostType + desiredNumberOfOutpostType;
-        if (num > 3)
-            num = 3;
-        if (num < 1)
-            num = 1;
-        if (num < desiredNumberOfOutpostType)
-            num = desiredNumberOfOutpostType;
-        return num;
+        int max = desiredNumberOfOutpostType + desiredNumberOfOutpostType;
+        if (max > 3)
+            max = 3;
+        if (max < 1)
+            max = 1;
+        if (max < desiredNumberOfOutpostType)
+            max = desiredNumberOfOutpostType;
+        return max;
     }
 
     public List<TechType> GetTechsICouldStealFrom(RaceState race)
@@ -93,17 +93,17 @@ public partial class RaceState
         tempStatic_GetTechsICouldStealFrom.Clear();
         // The tech loop starts at SolettaArray and stops before enum value 252, so values outside
         // that range are never offered.
-        for (TechType index = TechType.SolettaArray; (int)index < 252; ++index)
+        for (TechType tech = TechType.SolettaArray; (int)tech < 252; ++tech)
         {
-            if (!race.ResearchedTechs[index])
+            if (!race.ResearchedTechs[tech])
                 continue;
-            if (ResearchedTechs[index])
+            if (ResearchedTechs[tech])
                 continue;
-            if (!index.GetData().GetMayEverBeResearchedBy(this, true))
+            if (!tech.GetData().GetMayEverBeResearchedBy(this, true))
                 continue;
-            if (index.GetData().CheckForInvalidatingReasonsForDirectResearchBy(this, true, TechResearchKind.RaceAlone, true).Count > 0)
+            if (tech.GetData().CheckForInvalidatingReasonsForDirectResearchBy(this, true, TechResearchKind.RaceAlone, true).Count > 0)
                 continue;
-            tempStatic_GetTechsICouldStealFrom.Add(index);
+            tempStatic_GetTechsICouldStealFrom.Add(tech);
         }
         return tempStatic_GetTechsICouldStealFrom;
     }
@@ -111,19 +111,19 @@ public partial class RaceState
     public List<TechType> GetTechsPlayerCouldStealFromMe()
     {
         tempStatic_GetTechsICouldStealFrom.Clear();
-        for (TechType index = TechType.SolettaArray; (int)index < 252; ++index)
+        for (TechType tech = TechType.SolettaArray; (int)tech < 252; ++tech)
         {
-            if (!ResearchedTechs[index])
+            if (!ResearchedTechs[tech])
                 continue;
-            if (World.Instance.PlayerTechs[index])
+            if (World.Instance.PlayerTechs[tech])
                 continue;
-            if (!index.GetData().GetDoesPlayerHavePrerequisites())
+            if (!tech.GetData().GetDoesPlayerHavePrerequisites())
                 continue;
             // Race-special techs are never offered to the player, even when the prerequisites are
             // met.
-            if (index.GetData().ResearchCategory == TechResearchCategory.RaceSpecials)
+            if (tech.GetData().ResearchCategory == TechResearchCategory.RaceSpecials)
                 continue;
-            tempStatic_GetTechsICouldStealFrom.Add(index);
+            tempStatic_GetTechsICouldStealFrom.Add(tech);
         }
         return tempStatic_GetTechsICouldStealFrom;
     }
@@ -199,17 +199,17 @@ public partial class RaceState
     {
         if (!GetIsStillAlive(true))
             return;
-        bool flag = true;
+        bool shouldStart = true;
         if (newAction.TypeData.NeedsTargetEnemyPlanet)
         {
             List<MetaMapNode> processedTargets = new List<MetaMapNode>();
             for (int index = 0; index < World.Instance.AllPlanets.Count; ++index)
             {
-                MetaMapNode allPlanet = World.Instance.AllPlanets[index];
+                MetaMapNode planet = World.Instance.AllPlanets[index];
                 // Planets of races this race must be friendly towards are excluded. With a target
                 // race given, only that race's planets count.
-                if (allPlanet.TypeData.IsMajorDockableNode && (TargetRaceIfAny == RaceType.None || allPlanet.Owner.Type == TargetRaceIfAny) && !GetMustBeFriendlyTowards(allPlanet.Owner.Type))
-                    processedTargets.Add(allPlanet);
+                if (planet.TypeData.IsMajorDockableNode && (TargetRaceIfAny == RaceType.None || planet.Owner.Type == TargetRaceIfAny) && !GetMustBeFriendlyTowards(planet.Owner.Type))
+                    processedTargets.Add(planet);
             }
             if (processedTargets.Count > 0)
             {
@@ -221,32 +221,32 @@ public partial class RaceState
                 newAction.RelatedRaceType = newAction.TargetNode.Owner.Type;
             }
             else
-                flag = false;
+                shouldStart = false;
         }
         else
         {
             switch (newAction.TypeData.Type)
             {
                 case RaceActionType.Andor_SendInAssistance:
-                    List<MetaMapNode> eligiblePlanets1 = new List<MetaMapNode>();
+                    List<MetaMapNode> eligiblePlanets = new List<MetaMapNode>();
                     World.Instance.DoForPlanets(Node =>
                     {
                         if (Node.Owner.State.CurrentAlliance != CurrentAlliance || Node.TypeData.Type != MetaMapNodeType.MilitaryOutpost)
                             return;
-                        eligiblePlanets1.Add(Node);
+                        eligiblePlanets.Add(Node);
                     });
                     // With no allied military outpost there is no target node, which the action's
                     // validity check and monthly logic work on: the action is abandoned.
-                    if (eligiblePlanets1.Count > 0)
+                    if (eligiblePlanets.Count > 0)
                     {
-                        newAction.TargetNode = eligiblePlanets1[Configuration.PermanentRandom.Next(0, eligiblePlanets1.Count)];
+                        newAction.TargetNode = eligiblePlanets[Configuration.PermanentRandom.Next(0, eligiblePlanets.Count)];
                         newAction.RelatedRaceType = newAction.TargetNode.Owner.Type;
                     }
                     else
-                        flag = false;
+                        shouldStart = false;
                     break;
                 case RaceActionType.Andor_SpreadFederationPropaganda:
-                    List<RaceType> eligibleRaces1 = new List<RaceType>();
+                    List<RaceType> eligibleRaces = new List<RaceType>();
                     World.Instance.DoForPlanets(Node =>
                     {
                         RaceTypeData data = Node.Owner.Type.GetData();
@@ -254,11 +254,11 @@ public partial class RaceState
                         // more likely to be picked.
                         if (data.IsMajorNeutralRace || data.State.CurrentAlliance == CurrentAlliance || data.State.IsNotSpacefaring || data.State.IsObscuraInvadedRace)
                             return;
-                        eligibleRaces1.Add(Node.Owner.Type);
+                        eligibleRaces.Add(Node.Owner.Type);
                     });
-                    if (eligibleRaces1.Count > 0)
+                    if (eligibleRaces.Count > 0)
                     {
-                        newAction.RelatedRaceType = eligibleRaces1[Configuration.PermanentRandom.Next(0, eligibleRaces1.Count)];
+                        newAction.RelatedRaceType = eligibleRaces[Configuration.PermanentRandom.Next(0, eligibleRaces.Count)];
                         break;
                     }
                     break;
@@ -329,11 +329,11 @@ public partial class RaceState
                     }
                     // Unlike the other special cases, this one is abandoned when no planet needs
                     // help.
-                    flag = false;
+                    shouldStart = false;
                     break;
             }
         }
-        if (!flag)
+        if (!shouldStart)
             return;
         StartNewAction(newAction, BleatType.None);
         // The just-chosen logic runs after StartNewAction. It also runs when StartNewAction drops
@@ -455,48 +455,48 @@ public partial class RaceState
             if (nonFederationPlanets <= 4)
                 WhyMustBeFriendlyList.Add(AbilityUseResultType.CV_MustBeFriendlyTowards_FederationControlsAtLeastHalfOfSolarSystem);
         }
-        bool flag = false;
+        bool fearEmpireExists = false;
         for (int index = 0; index < World.Instance.Races.Count; ++index)
         {
             if (World.Instance.Races[index].CurrentAlliance == AllianceType.FearEmpire)
             {
-                flag = true;
+                fearEmpireExists = true;
                 break;
             }
         }
         // Once any race is in the Fear Empire, non-warlike races outside both the Federation and
         // the Fear Empire must stay at peace with each other.
-        if (flag && CurrentAlliance != AllianceType.Federation && RaceType.GetData().State.CurrentAlliance != AllianceType.Federation && CurrentAlliance != AllianceType.FearEmpire && RaceType.GetData().State.CurrentAlliance != AllianceType.FearEmpire && (!TypeData.IsWarlikeRace && !RaceType.GetData().IsWarlikeRace))
+        if (fearEmpireExists && CurrentAlliance != AllianceType.Federation && RaceType.GetData().State.CurrentAlliance != AllianceType.Federation && CurrentAlliance != AllianceType.FearEmpire && RaceType.GetData().State.CurrentAlliance != AllianceType.FearEmpire && (!TypeData.IsWarlikeRace && !RaceType.GetData().IsWarlikeRace))
             WhyMustBeFriendlyList.Add(AbilityUseResultType.CV_MustBeFriendlyTowards_FearEmpireExists);
         return WhyMustBeFriendlyList.Count > 0;
     }
 
     public bool GetIsUnderAttackFromFarSuperiorFoe()
     {
-        int totalArmadas1 = GetTotalArmadas();
-        int num1 = GetTotalEffectiveArmadaPower();
-        int num2 = 0;
-        int num3 = 0;
-        bool flag = false;
+        int myArmadas = GetTotalArmadas();
+        int myPower = GetTotalEffectiveArmadaPower();
+        int attackerArmadas = 0;
+        int attackerPower = 0;
+        bool foundFarSuperiorFoe = false;
         for (int index = 0; index < World.Instance.Races.Count; ++index)
         {
             RaceState race = World.Instance.Races[index];
             if (race != this && race.GetIsAttacking(this))
             {
-                num2 += race.GetTotalArmadas();
-                num3 += race.GetTotalEffectiveArmadaPower();
+                attackerArmadas += race.GetTotalArmadas();
+                attackerPower += race.GetTotalEffectiveArmadaPower();
                 // Counting stops as soon as the attackers together pass a threshold. The
                 // thresholds are 40 or more attacking armadas against our 5 or fewer, or against
                 // our armadas being 0 or at least 8 times theirs in integer division. Power also
                 // counts when ours is below 20 times theirs.
-                if (totalArmadas1 <= 5 && num2 >= 40 || num2 >= 40 && (totalArmadas1 <= 0 || totalArmadas1 / num2 >= 8) || num1 < num3 * 20)
+                if (myArmadas <= 5 && attackerArmadas >= 40 || attackerArmadas >= 40 && (myArmadas <= 0 || myArmadas / attackerArmadas >= 8) || myPower < attackerPower * 20)
                 {
-                    flag = true;
+                    foundFarSuperiorFoe = true;
                     break;
                 }
             }
         }
-        return flag;
+        return foundFarSuperiorFoe;
     }
 
     public bool GetIsUnderAttack()
@@ -553,84 +553,84 @@ public partial class RaceState
     /// </summary>
     public int GetCountOfWars(bool OnlyCountPlanets)
     {
-        int num = 0;
+        int warCount = 0;
         for (int index = 0; index < World.Instance.Races.Count; ++index)
         {
             RaceState race = World.Instance.Races[index];
-            bool flag = false;
+            bool atWar = false;
             for (int index2 = 0; index2 < CurrentMilitaryActions.Count; ++index2)
             {
                 RaceAction currentMilitaryAction = CurrentMilitaryActions[index2];
                 if (currentMilitaryAction.TypeData.IsAttackAction && currentMilitaryAction.TargetNode != null && currentMilitaryAction.TargetNode.Owner.Type == race.TypeData.Type && (!OnlyCountPlanets || currentMilitaryAction.TargetNode.TypeData.IsMajorDockableNode))
                 {
-                    flag = true;
+                    atWar = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!atWar)
             {
                 for (int index2 = 0; index2 < CurrentCivicActions.Count; ++index2)
                 {
                     RaceAction currentCivicAction = CurrentCivicActions[index2];
                     if (currentCivicAction.TypeData.IsAttackAction && currentCivicAction.TargetNode != null && currentCivicAction.TargetNode.Owner.Type == race.TypeData.Type && (!OnlyCountPlanets || currentCivicAction.TargetNode.TypeData.IsMajorDockableNode))
                     {
-                        flag = true;
+                        atWar = true;
                         break;
                     }
                 }
             }
-            if (!flag)
+            if (!atWar)
             {
                 for (int index2 = 0; index2 < CurrentSpecialActions.Count; ++index2)
                 {
                     RaceAction currentSpecialAction = CurrentSpecialActions[index2];
                     if (currentSpecialAction.TypeData.IsAttackAction && currentSpecialAction.TargetNode != null && currentSpecialAction.TargetNode.Owner.Type == race.TypeData.Type && (!OnlyCountPlanets || currentSpecialAction.TargetNode.TypeData.IsMajorDockableNode))
                     {
-                        flag = true;
+                        atWar = true;
                         break;
                     }
                 }
             }
-            if (!flag)
+            if (!atWar)
             {
                 for (int index2 = 0; index2 < race.CurrentMilitaryActions.Count; ++index2)
                 {
                     RaceAction currentMilitaryAction = race.CurrentMilitaryActions[index2];
                     if (currentMilitaryAction.TypeData.IsAttackAction && currentMilitaryAction.TargetNode != null && currentMilitaryAction.TargetNode.Owner.Type == TypeData.Type && (!OnlyCountPlanets || currentMilitaryAction.TargetNode.TypeData.IsMajorDockableNode))
                     {
-                        flag = true;
+                        atWar = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!atWar)
                 {
                     for (int index2 = 0; index2 < race.CurrentCivicActions.Count; ++index2)
                     {
                         RaceAction currentCivicAction = race.CurrentCivicActions[index2];
                         if (currentCivicAction.TypeData.IsAttackAction && currentCivicAction.TargetNode != null && currentCivicAction.TargetNode.Owner.Type == TypeData.Type && (!OnlyCountPlanets || currentCivicAction.TargetNode.TypeData.IsMajorDockableNode))
                         {
-                            flag = true;
+                            atWar = true;
                             break;
                         }
                     }
                 }
-                if (!flag)
+                if (!atWar)
                 {
                     for (int index2 = 0; index2 < race.CurrentSpecialActions.Count; ++index2)
                     {
                         RaceAction currentSpecialAction = race.CurrentSpecialActions[index2];
                         if (currentSpecialAction.TypeData.IsAttackAction && currentSpecialAction.TargetNode != null && currentSpecialAction.TargetNode.Owner.Type == TypeData.Type && (!OnlyCountPlanets || currentSpecialAction.TargetNode.TypeData.IsMajorDockableNode))
                         {
-                            flag = true;
+                            atWar = true;
                             break;
                         }
                     }
                 }
             }
-            if (flag)
-                ++num;
+            if (atWar)
+                ++warCount;
         }
-        return num;
+        return warCount;
     }
 
     public bool GetIsAttackingAny()
