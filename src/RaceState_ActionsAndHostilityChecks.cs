@@ -91,9 +91,9 @@ public partial class RaceState
         // Both steal lists share one static list, which is cleared on each call. The result is
         // overwritten by the next call to either method.
         tempStatic_GetTechsICouldStealFrom.Clear();
-        // The tech loop starts at SolettaArray and stops before enum value 252, so values outside
+        // The tech loop starts at SolettaArray and stops before TechType.Length, so values outside
         // that range are never offered.
-        for (TechType tech = TechType.SolettaArray; (int)tech < 252; ++tech)
+        for (TechType tech = TechType.SolettaArray; tech < TechType.Length; ++tech)
         {
             if (!race.ResearchedTechs[tech])
                 continue;
@@ -111,7 +111,7 @@ public partial class RaceState
     public List<TechType> GetTechsPlayerCouldStealFromMe()
     {
         tempStatic_GetTechsICouldStealFrom.Clear();
-        for (TechType tech = TechType.SolettaArray; (int)tech < 252; ++tech)
+        for (TechType tech = TechType.SolettaArray; tech < TechType.Length; ++tech)
         {
             if (!ResearchedTechs[tech])
                 continue;
