@@ -120,12 +120,12 @@ public partial class RaceState {
         float attitude = this.GetAttitude( OtherRace );
         if ( attitude > 0 ) {
             //surprisingly pointy, with 200 attitude yielding 100% increase (200 / 2)
-            float num = attitude / 2;
+            float percentBonus = attitude / 2;
             // The positive branch returns 1 plus the half-attitude as a percent bonus, so a small
             // positive attitude never comes out below 1. For example, 1 gives 1.005.
-            if ( num > Cap )
-                num = Cap;
-            return 1 + num / 100;
+            if ( percentBonus > Cap )
+                percentBonus = Cap;
+            return 1 + percentBonus / 100;
         } else if ( attitude < 0 ) {
             //in other words, it is increasingly hard to be populated by mad races while you're still actively mad at those races
             float ret = 1 - ( (-attitude) / 100 );
@@ -147,10 +147,10 @@ public partial class RaceState {
         float attitude = this.GetAttitude( OtherRace );
         if ( attitude < 0 ) {
             //surprisingly pointy, with -200 attitude yielding 100% increase (-200 / -2)
-            float num = -attitude / 2;
-            if (num > Cap)
-                num = Cap;
-            return 1 + num / 100;
+            float percentBonus = -attitude / 2;
+            if (percentBonus > Cap)
+                percentBonus = Cap;
+            return 1 + percentBonus / 100;
         } else if ( attitude > 0 ) {
             float ret = 1 - ( attitude / 100 );
             if ( ret < 0.01f )
@@ -278,9 +278,9 @@ public partial class RaceState {
                                 // Hostility counts as much as friendship here, because the
                                 // absolute value is used. Only the influence and attitude of
                                 // non-federation races add to the pro-war chance.
-                                float num = Math.Abs(Race.GetAttitude(this.TypeData.Type));
+                                float attitudeMagnitude = Math.Abs(Race.GetAttitude(this.TypeData.Type));
                                 int addedPoints = ZenmevelMath.ConvertZeroToOneToIntWithCap( Race.Influence / 100, 12 );
-                                addedPoints += ZenmevelMath.ConvertZeroToOneToIntWithCap( num / 200, 3 );
+                                addedPoints += ZenmevelMath.ConvertZeroToOneToIntWithCap( attitudeMagnitude / 200, 3 );
                                 result += addedPoints;
                             }
                         });
@@ -291,8 +291,8 @@ public partial class RaceState {
                         int result2 = 30;
                         World.Instance.DoForRacesMeeting(null, delegate (RaceState Race) {
                             if ( Race != this && Race.CurrentAlliance == AllianceType.Federation ) {
-                                float num = Race.GetAttitude(this.TypeData.Type);
-                                int addedPoints = ZenmevelMath.ConvertZeroToOneToIntWithCap(num / 400, 15);
+                                float attitude = Race.GetAttitude(this.TypeData.Type);
+                                int addedPoints = ZenmevelMath.ConvertZeroToOneToIntWithCap(attitude / 400, 15);
                                 result2 += addedPoints;
                             }
                         });
@@ -303,8 +303,8 @@ public partial class RaceState {
                         int result3 = 50;
                         World.Instance.DoForRacesMeeting(null, delegate (RaceState Race) {
                             if ( Race != this && Race.CurrentAlliance == AllianceType.Federation ) {
-                                float num = Race.GetAttitude(this.TypeData.Type);
-                                int addedPoints = ZenmevelMath.ConvertZeroToOneToIntWithCap(num / 200, 15);
+                                float attitude = Race.GetAttitude(this.TypeData.Type);
+                                int addedPoints = ZenmevelMath.ConvertZeroToOneToIntWithCap(attitude / 200, 15);
                                 result3 += addedPoints;
                             }
                         });
