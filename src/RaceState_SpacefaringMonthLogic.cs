@@ -851,14 +851,10 @@ public partial class RaceState {
 			ForcedIntoTruceForXMonths--;
 		}
 
-        float temp_DifferentialScriptVariable;
-
         if(stillHasPlanets){
-			temp_DifferentialScriptVariable = ProgressTowardsNextSpyProbe;
 			// Progress grows by 0.05 times the race's multiplier each month. At a multiplier of 1,
 			// it takes 480 months to reach 24.
-			temp_DifferentialScriptVariable += TypeData.SpyDroneProductionMultiplier * 0.05f;
-			ProgressTowardsNextSpyProbe = temp_DifferentialScriptVariable;
+			ProgressTowardsNextSpyProbe += TypeData.SpyDroneProductionMultiplier * 0.05f;
 			// If no probe can be sent, progress is held at 24 and retried next month rather than
 			// lost.
 			if(ProgressTowardsNextSpyProbe >= 24f){
