@@ -86,21 +86,21 @@ public partial class RaceState
                 continue;
             if ( Node.TypeData.IsDestroyedPlanet )
                 continue;
-            bool HasAnyBiggerThan1000 = false;
+            bool HasAnyBiggerThan500 = false;
             bool HasAnyLessThanMinus50 = false;
             for ( RCIBarType BarType = RCIBarType.Economic; BarType < RCIBarType.Length; BarType++ )
             {
                 float RCIValue = Node.GetRCIImpact( BarType, RCIImpact.DisplayOnly_LiteralValue );
                 // This check uses looser limits than GetIfPlanetsUtopian. It needs a bar above
-                // 500, despite the flag's name, and no bar below -50.
+                // 500 and no bar below -50.
                 if ( RCIValue > 500f )
-                    HasAnyBiggerThan1000 = true;
+                    HasAnyBiggerThan500 = true;
                 if ( RCIValue < -50f )
                     HasAnyLessThanMinus50 = true;
             }
             if ( HasAnyLessThanMinus50 )
                 continue;
-            if ( !HasAnyBiggerThan1000 )
+            if ( !HasAnyBiggerThan500 )
                 continue;
             Result++;
         }
