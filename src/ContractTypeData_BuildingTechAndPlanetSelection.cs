@@ -8,13 +8,12 @@ public partial class ContractTypeData {
 	/// <summary>
 	/// Returns the lowest bribe-discounted cost among the planet's CEOs whose industry has a
 	/// positive base cost for this contract. It returns 0 when the planet has no CEOs or none of
-	/// their industries can take the contract. Despite its name, highest_cost_found holds the
-	/// cheapest cost found so far.
+	/// their industries can take the contract.
 	/// </summary>
 	public int GetEffectiveCreditCostForAcutian( MetaMapNode Planet ) {
 
         //we want the CHEAPEST positive cost among a set of them for the given planet
-        int highest_cost_found = 0;
+        int lowest_cost_found = 0;
 
         for( int i = 0; i < Planet.AcutianCEOs.Count; i++ ) {
             Alien ceo = Planet.AcutianCEOs[i];
@@ -33,12 +32,12 @@ public partial class ContractTypeData {
             // A result of zero or less means nothing has been picked yet, so the first positive
             // cost is taken. After that, only a strictly lower cost replaces it. A bribed cost of
             // zero or less counts as unpicked too and can be overwritten by a later, higher cost.
-            if ( highest_cost_found <= 0 || highest_cost_found > cost_this_time ) {
-                highest_cost_found = cost_this_time;
+            if ( lowest_cost_found <= 0 || lowest_cost_found > cost_this_time ) {
+                lowest_cost_found = cost_this_time;
             }
         }
 
-		return highest_cost_found;
+		return lowest_cost_found;
 	}
 
 	#endregion
