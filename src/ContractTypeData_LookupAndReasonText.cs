@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 public partial class ContractTypeData {
-	public static ContractTypeData[] Lookup = new ContractTypeData[374];
+	public static ContractTypeData[] Lookup = new ContractTypeData[(int)ContractType.Length];
 	public static List<ContractTypeData> Sorted = new List<ContractTypeData>();
 	private static bool HasInitialized = false;
 
