@@ -90,12 +90,12 @@ public partial class RaceState
     #region Attitude Factors
     public bool GetIsAttitudeFactorMaxedOut( RaceType OtherType, AttitudeFactorType FactorType )
     {
-        return this.AttitudeFactors[OtherType][FactorType] >= 10000f;
+        return this.AttitudeFactors[OtherType][FactorType] >= MAX_ATTITUDE_PER_FACTOR;
     }
 
     public bool GetIsAttitudeSoLowCannotBeIncreased( RaceType OtherType )
     {
-        return this.GetAttitude( OtherType ) <= -1000f;
+        return this.GetAttitude( OtherType ) <= MIN_ATTITUDE_BELOW_WHICH_NEVER_INCREASES;
     }
 
     public float ShiftAttitude( RaceType OtherType, AttitudeFactorType FactorType, float Delta,
@@ -111,7 +111,7 @@ public partial class RaceState
             Contract.AddConsequence( ConsequenceType.UnableToImproveAttitude, DoPredictionOnly,
                                      this.TypeData.ColorHex + this.TypeData.NamePlural,
                                      OtherType.GetData().ColorHex + OtherType.GetData().NamePlural,
-                                     (-1000).ToString("#,##0") );
+                                     MIN_ATTITUDE_BELOW_WHICH_NEVER_INCREASES.ToString("#,##0") );
             return 0f;
         }
         else if ( World.Instance.GameMode == GameModeType.Betrayal_EXP1
@@ -157,8 +157,8 @@ public partial class RaceState
                 newValue = oldValue; //negative overflow
             if ( newValue < 0f )
                 newValue = 0f;
-            if ( newValue > 10000f )
-                newValue = 10000f;
+            if ( newValue > MAX_ATTITUDE_PER_FACTOR )
+                newValue = MAX_ATTITUDE_PER_FACTOR;
             float actualDelta = (newValue - oldValue);
 
             // The log call runs before the write or after it, depending on the detailed-entries
@@ -180,12 +180,12 @@ public partial class RaceState
     #region Influence Factors
     public bool GetIsInfluenceFactorMaxedOut(InfluenceFactorType Factor)
     {
-        return this.InfluenceFactors[Factor] >= 10000f;
+        return this.InfluenceFactors[Factor] >= MAX_INFLUENCE_PER_FACTOR;
     }
 
     public bool GetIsInfluenceSoLowCannotBeIncreased()
     {
-        return this.Influence <= -1000f;
+        return this.Influence <= MIN_INFLUENCE_BELOW_WHICH_NEVER_INCREASES;
     }
 
     public float ShiftInfluence( InfluenceFactorType Factor, float Amount, bool DoPredictionOnly = false )

@@ -21,7 +21,7 @@ public partial class RaceState
 		if ( !Factor.GetData().IsNegative && this.GetIsInfluenceSoLowCannotBeIncreased() )
 		{
 			// Logged even when only predicting, so a preview shows why the gain would be refused.
-			Contract.AddConsequence( ConsequenceType.UnableToImproveInfluence, DoPredictionOnly, this.TypeData.ColorHex + this.TypeData.NamePlural, ( -1000 ).ToString( "#,##0" ) );
+			Contract.AddConsequence( ConsequenceType.UnableToImproveInfluence, DoPredictionOnly, this.TypeData.ColorHex + this.TypeData.NamePlural, MIN_INFLUENCE_BELOW_WHICH_NEVER_INCREASES.ToString( "#,##0" ) );
 			return 0;
 		}
 
@@ -249,8 +249,8 @@ public partial class RaceState
 			finalAmount = 0;
 		// Each factor is held between 0 and 10000; the returned amount is the clamped difference,
 		// which can be smaller than Amount.
-		if ( finalAmount > 10000 )
-			finalAmount = 10000;
+		if ( finalAmount > MAX_INFLUENCE_PER_FACTOR )
+			finalAmount = MAX_INFLUENCE_PER_FACTOR;
 
 		float reportedAmount = finalAmount - originalInfluence;
 
