@@ -35,8 +35,8 @@ public partial class Ship {
 
 			// The accumulated time is shared by reference across every profile. Each profile may
 			// consume or reset it, so the order of the profiles matters.
-			float num = World.Instance.GetGameDeltaTime(true);
-			this.accumulatedOnMovementSeconds += num;
+			float deltaTime = World.Instance.GetGameDeltaTime(true);
+			this.accumulatedOnMovementSeconds += deltaTime;
 
 			for ( int index = 0; index < this.Design.TypeData.OnMovementNonSimEffectSpawningProfiles.Count; ++index )
 			{
@@ -46,9 +46,9 @@ public partial class Ship {
 				// point rounded to whole units. count is never incremented, so the extra x offset
 				// is always 0.
 				if ( profile.ShouldStayRelativeToEntity )
-					profile.CreateEffect( null, ZenmevelPoint.Create( count, 0 ), 0f, 0f, ref this.accumulatedOnMovementSeconds, true, this.useHSV, this.nextHueShift, num );
+					profile.CreateEffect( null, ZenmevelPoint.Create( count, 0 ), 0f, 0f, ref this.accumulatedOnMovementSeconds, true, this.useHSV, this.nextHueShift, deltaTime );
 				else
-					profile.CreateEffect( null, ZenmevelPoint.Create( Mathf.RoundToInt( this.WorldLocation.x ) + count, Mathf.RoundToInt( this.WorldLocation.y ) ), 0f, 0f, ref this.accumulatedOnMovementSeconds, false, this.useHSV, this.nextHueShift, num );
+					profile.CreateEffect( null, ZenmevelPoint.Create( Mathf.RoundToInt( this.WorldLocation.x ) + count, Mathf.RoundToInt( this.WorldLocation.y ) ), 0f, 0f, ref this.accumulatedOnMovementSeconds, false, this.useHSV, this.nextHueShift, deltaTime );
 			}
 		}
 	}
@@ -302,12 +302,12 @@ public partial class Ship {
 						{
 							//ok, we are starting to lean toward attackers, but want proper balance
 							int neededAttackSquadrons = 0;
-							Side.DoForFlocksThatAreHostileToMe( delegate( Flock flock2 )
+							Side.DoForFlocksThatAreHostileToMe( delegate( Flock hostileFlock )
 									{
-									Ship lead = flock2.GetLeadShip();
+									Ship lead = hostileFlock.GetLeadShip();
 									if ( ! lead.Design.TypeData.IsFlagshipType ) return;
 									//else, it is a flagship
-									if ( flock2.Side.SideType == CombatSideType.Player )
+									if ( hostileFlock.Side.SideType == CombatSideType.Player )
 									neededAttackSquadrons += Side.Race.GetData().DesiredAttackSquadronsAgainstPlayer;
 									else
 									neededAttackSquadrons += Side.Race.GetData().DesiredAttackSquadronsAgainstOtherEnemies;
@@ -318,13 +318,13 @@ public partial class Ship {
 							// DesiredAttackSquadronsAgainstPlayer = 3 call for 6, and once 6 are
 							// out the rest become perimeter guards.
 							int currentAttackSquadrons = 0;
-							Side.DoForFlocksThatAreFriendlyToMe( delegate( Flock flock2 )
+							Side.DoForFlocksThatAreFriendlyToMe( delegate( Flock friendlyFlock )
 									{
-									Ship lead = flock2.GetLeadShip();
+									Ship lead = friendlyFlock.GetLeadShip();
 									if ( lead.Design.TypeData.IsFlagshipType ) return;
-									if ( flock2.Side.SideType == CombatSideType.Player ) return;
+									if ( friendlyFlock.Side.SideType == CombatSideType.Player ) return;
 									//ship isn't a flagship
-									if ( flock2.Behavior != FlockBehaviorType.Attacker ) return;
+									if ( friendlyFlock.Behavior != FlockBehaviorType.Attacker ) return;
 									//else, looks like an attacker
 									currentAttackSquadrons++;
                                                                         } );
@@ -890,8 +890,8 @@ public partial class Ship {
                 //we shortcut for solo ships
                 if ( Flock.Ships.Count == 1 && !Flock.GetShouldStayInMotion() )
                 {
-                        int AX1 = Design.TypeData.CollisionRadiusPositioning;
-                        if ( !( WorldLocation.GetDistanceTo( Order.RelatedPoint, false ) > AX1 ) )
+                        int soloArrivalRadius = Design.TypeData.CollisionRadiusPositioning;
+                        if ( !( WorldLocation.GetDistanceTo( Order.RelatedPoint, false ) > soloArrivalRadius ) )
                                 return true;
                 }
 
@@ -911,8 +911,8 @@ public partial class Ship {
 
                 // For everything else there is 60 units of slack beyond the positioning radius
                 // around the offset slot.
-                int AX = Design.TypeData.CollisionRadiusPositioning + 60;
-                if ( WorldLocation.GetDistanceTo( point, false ) > AX )
+                int arrivalRadius = Design.TypeData.CollisionRadiusPositioning + 60;
+                if ( WorldLocation.GetDistanceTo( point, false ) > arrivalRadius )
                         return false;
 
                 return true;
