@@ -489,9 +489,9 @@ public partial class CombatEncounter
 
                         if ( this.Tooltip_Debris.TypeData.IsEscapePod )
                         {
-                            string buh = string.Format( Language.Current.GetValue( "DebrisTooltip_EscapePodDetails" ), this.Tooltip_Debris.TurnsRemainingBeforeDisappear );
-                            R.MeasureAndWordWrapSpriteText( ref buh, 500, font, fontSize );
-                            R.DrawSpriteText( buh, left, top, fontSize, ColorMath.White, font, DrawIn.ScreenUnits, Layer );
+                            string escapePodDetails = string.Format( Language.Current.GetValue( "DebrisTooltip_EscapePodDetails" ), this.Tooltip_Debris.TurnsRemainingBeforeDisappear );
+                            R.MeasureAndWordWrapSpriteText( ref escapePodDetails, 500, font, fontSize );
+                            R.DrawSpriteText( escapePodDetails, left, top, fontSize, ColorMath.White, font, DrawIn.ScreenUnits, Layer );
                         }
                         else
                         {

@@ -886,9 +886,9 @@ using UnityEngine;
       return Helper_GetIsPointTooCloseToOtherFlock(Point, null);
     }
     private bool Helper_GetIsPointTooCloseToOtherFlock(Vector2 Point, Flock IgnoreThisFlock) {
-      Ship aip = GetLeadShip();
-      if(aip == null) return false;
-      if(aip.Design.TypeData.IsSkippedForFlockProximityChecks) return false;
+      Ship leadShip = GetLeadShip();
+      if(leadShip == null) return false;
+      if(leadShip.Design.TypeData.IsSkippedForFlockProximityChecks) return false;
       if(CalculateFlockBehavior() == FlockBehaviorType.Buddy)
         return false; //allow buddies to cluster
 
@@ -899,22 +899,22 @@ using UnityEngine;
         if(flock == this) return;
         if(flock == IgnoreThisFlock) return;
 
-        Ship that = flock.GetLeadShip();
-        if(that == null) return;
-        if(that.Design.TypeData.NeverRenders || that.IsCompletelyHiddenAndDisabled) return;
-        if(that.Design.TypeData.IsSkippedForFlockProximityChecks) return;
+        Ship otherLeadShip = flock.GetLeadShip();
+        if(otherLeadShip == null) return;
+        if(otherLeadShip.Design.TypeData.NeverRenders || otherLeadShip.IsCompletelyHiddenAndDisabled) return;
+        if(otherLeadShip.Design.TypeData.IsSkippedForFlockProximityChecks) return;
 
-        if(that.Design.TypeData.IsFlagshipType != aip.Design.TypeData.IsFlagshipType) return;
+        if(otherLeadShip.Design.TypeData.IsFlagshipType != leadShip.Design.TypeData.IsFlagshipType) return;
 
-        if(that.Design.TypeData.IsFlagshipType) {
+        if(otherLeadShip.Design.TypeData.IsFlagshipType) {
           // Flagships keep 1200 units apart and other groups keep 900. Only groups of the same
           // flagship kind are compared.
-          if(that.WorldLocation.GetDistanceTo(Point) <= 1200) { //3 squadrons
+          if(otherLeadShip.WorldLocation.GetDistanceTo(Point) <= 1200) { //3 squadrons
             foundSomethingTooClose = true;
             return;
           }
         } else {
-          if(that.WorldLocation.GetDistanceTo(Point) <= 900) {
+          if(otherLeadShip.WorldLocation.GetDistanceTo(Point) <= 900) {
             foundSomethingTooClose = true;
             return;
           }
@@ -940,7 +940,7 @@ using UnityEngine;
         FlockOrder order = flock.GetCurrentValidOrder();
         if(order != null) {
           if(order.RelatedPoint != ZenmevelPoint.ZeroZeroPoint) {
-            if(that.Design.TypeData.IsFlagshipType) {
+            if(otherLeadShip.Design.TypeData.IsFlagshipType) {
               if(order.RelatedPoint.GetDistanceTo(Point) <= 1200) { //3 squadrons
                 foundSomethingTooClose = true;
                 return;
@@ -954,7 +954,7 @@ using UnityEngine;
           }
           if(order.RelatedShipID != -1) {
             Ship relatedShip = Combat.GetShipByID(order.RelatedShipID);
-            if(that.Design.TypeData.IsFlagshipType) {
+            if(otherLeadShip.Design.TypeData.IsFlagshipType) {
               if(relatedShip != null && relatedShip.WorldLocation.GetDistanceTo(Point) <= 1200) { //larger than the standard 102 squadron size
                 foundSomethingTooClose = true;
                 return;
