@@ -970,11 +970,11 @@ using UnityEngine;
                         case ScenarioType.RaidPirateConvoy:
                         {
                             ShipType type1 = ShipType.Freighter;
-                            int number1 = World.Instance.CombatRandom.NextInclus( 2, 4 );
+                            int number = World.Instance.CombatRandom.NextInclus( 2, 4 );
                             Flock flock = firstAISide.GetNewFlock();
                             flock.Behavior = FlockBehaviorType.None;
                             flock.Formation = FlockFormationType.Ring;
-                            for ( int i = 0; i < number1; i++ )
+                            for ( int i = 0; i < number; i++ )
                             {
                                 Ship member = Ship.CreateNewOnServerOnly( flock, type1 );
 
@@ -1891,10 +1891,10 @@ using UnityEngine;
                         if ( foundCollision ) return;
                         if ( otherShip == ship ) return;
                         if ( shipsToRemove.Contains( otherShip ) ) return;
-                        int number1 = ship.Design.TypeData.CollisionRadiusPositioning + otherShip.Design.TypeData.CollisionRadiusPositioning;
-                        int number2 = ship.GetDistanceTo( otherShip, false );
+                        int combinedRadius = ship.Design.TypeData.CollisionRadiusPositioning + otherShip.Design.TypeData.CollisionRadiusPositioning;
+                        int distance = ship.GetDistanceTo( otherShip, false );
 
-                        if ( number2 > number1 ) return;
+                        if ( distance > combinedRadius ) return;
 
                         foundCollision = true;
                     } );
