@@ -257,7 +257,7 @@ public partial class CombatEncounter
                         if ( debris.TurnsRemainingBeforeDisappear <= 0 )
                         {
                             Game.Instance.DoStandardDebrisDrop( ZenmevelPoint.FromUnityVector2( debris.WorldLocation ),
-                                debris.TypeData.Image, false, true, false, (float)Mat.RadiansToDegrees( (float)debris.CurrentAngleRadians ) );
+                                debris.TypeData.Image, false, true, false, Mat.RadiansToDegrees( (float)debris.CurrentAngleRadians ) );
 
                             debris.DoOnRemovalLogic();
                             // The drop effect and removal logic run before the entry leaves the
@@ -317,7 +317,7 @@ public partial class CombatEncounter
                 {
                     Debris existing = DebrisObjects[i];
                     Game.Instance.DoStandardDebrisDrop( ZenmevelPoint.FromUnityVector2( existing.WorldLocation ),
-                        existing.TypeData.Image, false, true, false, (float)Mat.RadiansToDegrees( (float)existing.CurrentAngleRadians ) );
+                        existing.TypeData.Image, false, true, false, Mat.RadiansToDegrees( (float)existing.CurrentAngleRadians ) );
                     existing.DoOnRemovalLogic();
                     DebrisObjects.RemoveAt( i-- );
                 }

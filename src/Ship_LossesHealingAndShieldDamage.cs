@@ -135,7 +135,7 @@ public partial class Ship
                     // Each whole squadron is worth 1/5 of a unit of power. For example, with 4
                     // ships per squadron each loss adds 0.05, so losing the full squadron adds
                     // 0.2.
-                    ArmadaToRecordAgainst.LostInThisCombat_NonFlagshipPower += 1.0f / 5 * ((float)1 / Design.TypeData.BaseShipsPerSquadron);
+                    ArmadaToRecordAgainst.LostInThisCombat_NonFlagshipPower += 1.0f / 5 * (1f / Design.TypeData.BaseShipsPerSquadron);
                 }
             }
         }

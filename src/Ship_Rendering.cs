@@ -119,7 +119,7 @@ shotPoint = Mat.GetPointFromCircleCenterD(ZenmevelPoint.FromUnityVector2(this.Wo
 // The blast is drawn only during action playback and only while it still has radius and alpha.
 // This guard is also what stops drawing once the alpha below has decayed to zero or past it.
 if (World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn > 0f && World.Instance.CurrentCombat.AbilityExplosion_Radius > 0f && World.Instance.CurrentCombat.AbilityExplosion_Alpha > 0f) {
-float explosionScale = (float)World.Instance.CurrentCombat.AbilityExplosion_Radius / 300f / 4f;
+float explosionScale = World.Instance.CurrentCombat.AbilityExplosion_Radius / 300f / 4f;
 explosionScale *= 1.5f;
 ZenmevelPoint explosionPoint = ZenmevelPoint.FromUnityVector2(this.WorldLocation);
 //outer

@@ -19,8 +19,7 @@ public partial class Ship {
 		if ( Design.TypeData.ShootableOffsets.Count <= 0 ) return ZenmevelPoint.ZeroZeroPoint;
 		List<ZenmevelPoint> source = this.Design.TypeData.ShootableOffsets[ 0 ];
 		if ( source.Count <= 0 ) return ZenmevelPoint.ZeroZeroPoint;
-		ZenmevelPoint ret = source[ World.Instance.CombatRandom.Next( 0, source.Count ) ];
-		return ret;
+		return source[ World.Instance.CombatRandom.Next( 0, source.Count ) ];
 	}
 
         private void EmitOnMovementParticleEffects()
@@ -218,8 +217,7 @@ public partial class Ship {
 	{
 		// The circle image is 150 units across, so a radius of 300 is drawn at scale 2 before
 		// zoom. The image's size is read as a diameter, not a radius.
-		float num1 = (float) Radius / 150f;
-		float scale = num1 * Game.Instance.Zoom;
+		float scale = Radius / 150f * Game.Instance.Zoom;
 
 		ZenmevelPoint point = Game.Instance.PointToCursor (this.WorldLocation.ToZenmevelPoint() );
 

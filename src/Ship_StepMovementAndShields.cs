@@ -917,8 +917,7 @@ public partial class Ship
     #endregion
     public bool GetIsImmuneToDebris()
     {
-        bool IsImmune = false;
-        return IsImmune;
+        return false;
     }
 
     /// <summary>
