@@ -1,24 +1,23 @@
-using UnityEngine;
-#pragma warning disable 1591
-
 /// <summary>
-/// The different races in the game
+/// None is 0 and Length is 9, so the eight races take values 1 through 8. Length equals the member
+/// count, so it can size arrays indexed by race.
 /// </summary>
-public enum RaceType : int
+public enum RaceType
 {
     None,
-
-    Unity,
-    Solari,
-    Archaic,
-    Tricephalian,
-    Yanjita,
-    Zeth,
-    Jyrocat,
-    Belithian,
-    Godmind,
-
-    Max
+    Acutian,
+    Andor,
+    Boarine,
+    Burlust,
+    Evuck,
+    Peltian,
+    Skylaxian,
+    Thoraxian,
+    /// <summary>
+    /// Length must stay last. Any race added before it raises Length, and everything sized by it
+    /// grows with it.
+    /// </summary>
+    Length
 }
 
 /// <summary>
@@ -44,7 +43,7 @@ public class ZenmevelEnumIndexedArray_RaceType<T>
     private readonly T[] internalArray = null;
 
     /// <summary>
-    /// Pass RaceType.Max to get one slot for every race, including None. A smaller value makes the
+    /// Pass RaceType.Length to get one slot for every race, including None. A smaller value makes the
     /// indexer throw for later races.
     /// </summary>
     public ZenmevelEnumIndexedArray_RaceType( RaceType Length )

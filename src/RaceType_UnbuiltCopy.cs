@@ -1,23 +1,24 @@
+using UnityEngine;
+#pragma warning disable 1591
+
 /// <summary>
-/// None is 0 and Length is 9, so the eight races take values 1 through 8. Length equals the member
-/// count, so it can size arrays indexed by race.
+/// The different races in the game
 /// </summary>
-public enum RaceType
+public enum RaceType : int
 {
     None,
-    Acutian,
-    Andor,
-    Boarine,
-    Burlust,
-    Evuck,
-    Peltian,
-    Skylaxian,
-    Thoraxian,
-    /// <summary>
-    /// Length must stay last. Any race added before it raises Length, and everything sized by it
-    /// grows with it.
-    /// </summary>
-    Length
+
+    Unity,
+    Solari,
+    Archaic,
+    Tricephalian,
+    Yanjita,
+    Zeth,
+    Jyrocat,
+    Belithian,
+    Godmind,
+
+    Max
 }
 
 /// <summary>
@@ -43,7 +44,7 @@ public class ZenmevelEnumIndexedArray_RaceType<T>
     private readonly T[] internalArray = null;
 
     /// <summary>
-    /// Pass RaceType.Length to get one slot for every race, including None. A smaller value makes the
+    /// Pass RaceType.Max to get one slot for every race, including None. A smaller value makes the
     /// indexer throw for later races.
     /// </summary>
     public ZenmevelEnumIndexedArray_RaceType( RaceType Length )

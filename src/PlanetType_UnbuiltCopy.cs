@@ -1,22 +1,37 @@
-/// <summary>
-/// The names match the NodeImageType image families, but the numbering is different.
-/// </summary>
-public enum PlanetType
+using System;
+using UnityEngine;
+
+public enum PlanetType : int
 {
+    #region Universal Single Digit Variants
+    /// <summary>
+    /// no value
+    /// </summary>
     None = 0,
-    Terrestrial = 1,
-    OverIndustrialized = 2,
-    TransitionDesert = 3,
-    IceDwarf = 4,
-    DenseTurbulent = 5,
-    HeliosalDesert = 6,
-    IronSilicate = 7,
-    Molten = 8,
-    HypertonicGasGiant = 9,
-    GaussGasGiant = 10,
-    EquatorialRing = 11,
-    RingWorld = 12,
-    Length = 13
+    #endregion
+
+    #region All Other Variants
+    Terrestrial,
+    HeliosalDesert,//formerly Sonoran
+    Molten,
+    IronSilicate,
+    GaussGasGiant,
+    DenseTurbulent,
+    HypertonicGasGiant,
+    TransitionDesert,//formerly Desolation
+    OverIndustrialized,
+    IceDwarf,
+    RingWorld,
+    EquatorialRing,
+    ExoticHabitable,
+    #endregion
+
+    #region Universal Tail Sentinel
+    /// <summary>
+    /// Hidden value that keeps track of the highest actual entry in the enum
+    /// </summary>
+    Length
+    #endregion
 }
 
 #region Extension Methods and Helper Classes
