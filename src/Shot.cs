@@ -706,9 +706,9 @@ public class Shot
                 // load.
                 double Angle = Mat.AngleBetweenPointsDegreesDouble(Sine_OriginPoint, Sine_TargetPoint);
 
-                double AmountOfThingThing = TimeAlive * Origin.GetShotSpeed();
-                double NormalXDelta = System.Math.Cos(Mat.DegreesToRadiansD(Angle)) * AmountOfThingThing;
-                double NormalYDelta = System.Math.Sin(Mat.DegreesToRadiansD(Angle)) * AmountOfThingThing;
+                double DistanceAlongLine = TimeAlive * Origin.GetShotSpeed();
+                double NormalXDelta = System.Math.Cos(Mat.DegreesToRadiansD(Angle)) * DistanceAlongLine;
+                double NormalYDelta = System.Math.Sin(Mat.DegreesToRadiansD(Angle)) * DistanceAlongLine;
 
                 double PerpendicularAngle = Mat.SafeAngleAddDegrees(Angle, 90);
                 double PerpendicularXDelta = System.Math.Cos(Mat.DegreesToRadiansD(PerpendicularAngle)) * System.Math.Sin(TimeAlive * 2) * SineMagnitude;
@@ -735,9 +735,9 @@ public class Shot
                 // that angle at SpecialBulletLogicSpeed. RangeToLive is not reduced here.
                 SpecialBulletLogic.DoShotStep(this, EffectiveDeltaTime, out mustExpire);
                 double AngleTheta = CurrentAngleRadians;
-                double AmountOfThingThing = EffectiveDeltaTime * SpecialBulletLogicSpeed;
-                double NormalXDelta = System.Math.Cos(AngleTheta) * AmountOfThingThing;
-                double NormalYDelta = System.Math.Sin(AngleTheta) * AmountOfThingThing;
+                double DistanceThisStep = EffectiveDeltaTime * SpecialBulletLogicSpeed;
+                double NormalXDelta = System.Math.Cos(AngleTheta) * DistanceThisStep;
+                double NormalYDelta = System.Math.Sin(AngleTheta) * DistanceThisStep;
 
                 SetWorldLocation((float)(WorldLocation.x + NormalXDelta),
                     (float)(WorldLocation.y + NormalYDelta));
@@ -745,7 +745,7 @@ public class Shot
                 CurrentVector.x = (float)(System.Math.Cos(AngleTheta) * SpecialBulletLogicSpeed);
                 CurrentVector.y = (float)(System.Math.Sin(AngleTheta) * SpecialBulletLogicSpeed);
                 
-                RangeToNotCollideWithDebris -= (float)AmountOfThingThing;
+                RangeToNotCollideWithDebris -= (float)DistanceThisStep;
                 if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:SpecialBulletLogic");
 
                 if (mustExpire)
@@ -785,13 +785,13 @@ public class Shot
                 }
 
                 Vector2 ourTargetWorldLocation, ourTargetsCurrentVector, ourLeadTargetWorldLocation;
-                double AmountOfThingThing;
+                double ShotSpeed;
                 bool IsClearNonSimCourse;
                 if (this.Origin.TypeData.InterceptsOtherShots)
                 {
                     if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:InterceptsOtherShots seeking");
-                    Shot newCombat = null;
-                    int newCombatRange = 0;
+                    Shot ShotToIntercept = null;
+                    int ShotToInterceptRange = 0;
                     //look for the closest hostile shot to intercept
                     for (int Index = 0; Index < Combat.Shots.Count; Index++)
                     {
@@ -799,18 +799,18 @@ public class Shot
                         if (!OtherShot.Origin.ParentShip.Side.GetIsHostileTowards(Origin.ParentShip.Side))
                             continue; // do not try to intertcept anything from our own side, dummy
                         int Dist = OtherShot.GetDistanceTo(WorldLocation, false);
-                        if (newCombat != null && newCombatRange <= Dist)
+                        if (ShotToIntercept != null && ShotToInterceptRange <= Dist)
                             continue;
-                        newCombat = OtherShot;
-                        newCombatRange = Dist;
+                        ShotToIntercept = OtherShot;
+                        ShotToInterceptRange = Dist;
                     }
 
                     
                     if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShotStep:InterceptsOtherShots seeking");
-                    if (newCombat != null)
+                    if (ShotToIntercept != null)
                     {
-                        ourTargetWorldLocation = newCombat.WorldLocation;
-                        ourTargetsCurrentVector = newCombat.CurrentVector;
+                        ourTargetWorldLocation = ShotToIntercept.WorldLocation;
+                        ourTargetsCurrentVector = ShotToIntercept.CurrentVector;
                     }
                     else
                     {
@@ -836,7 +836,7 @@ public class Shot
                 ourLeadTargetWorldLocation = ourTargetWorldLocation;
                 ourLeadTargetWorldLocation.x += this.TargetOffsetFromCenter.X;
                 ourLeadTargetWorldLocation.y += this.TargetOffsetFromCenter.Y;
-                AmountOfThingThing = Origin.GetShotSpeed();
+                ShotSpeed = Origin.GetShotSpeed();
 
                 IsClearNonSimCourse = true;
 				// When this step's movement would reach the target, the shot snaps onto the offset
@@ -846,7 +846,7 @@ public class Shot
 				{
 					if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:Check For Collision with target");
 					int Distance = GetDistanceTo(Target.WorldLocation, false);
-					double MovementForThisTime = AmountOfThingThing * EffectiveDeltaTime;
+					double MovementForThisTime = ShotSpeed * EffectiveDeltaTime;
 					double DistanceAsDouble = Distance;
 					if (MovementForThisTime >= DistanceAsDouble)
 					{
@@ -859,7 +859,7 @@ public class Shot
                 {
                     if ((int)World.DoProfilingLevel >= (int)ProfilingLevel.AdvancedPerNodeOrPerShipStuff) World.ProfilingStopwatchSet.StartRecordingAgainstSample("ShotStep:If No Collision, try to make progress towards it");
                     double ourNextAngleRadians, NormalXDelta, NormalYDelta;
-                    double MovementForThisTime = AmountOfThingThing * EffectiveDeltaTime;
+                    double MovementForThisTime = ShotSpeed * EffectiveDeltaTime;
 
                     // A shot that cannot home, and already has an angle, keeps its heading; -1
                     // means no heading yet, so it aims once.
@@ -873,7 +873,7 @@ public class Shot
                         // With a possible intercept, the aim point becomes our location plus the
                         // intercept velocity, which points at where the target will be. Otherwise
                         // the current lead point is aimed at directly.
-                        Vector2 InterceptCourse = CalculateInterceptCourse(ourLeadTargetWorldLocation, ourTargetsCurrentVector, WorldLocation, (float)AmountOfThingThing, out NoCourseWasPossible);
+                        Vector2 InterceptCourse = CalculateInterceptCourse(ourLeadTargetWorldLocation, ourTargetsCurrentVector, WorldLocation, (float)ShotSpeed, out NoCourseWasPossible);
                         if (!NoCourseWasPossible)
                         {
                             ourLeadTargetWorldLocation = WorldLocation;
