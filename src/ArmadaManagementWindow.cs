@@ -79,15 +79,15 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             if (this.SelectedArmada == armada)
                 R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width;
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Name"), (object) armada.PlayerOnly_Name, (object) str1);
+            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Name"), armada.PlayerOnly_Name, str1);
             R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             // Each column advances by at least a fixed minimum width, so short text still keeps
             // the columns lined up from row to row.
             point.X += Math.Max(110, R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_BasePower"), (object) armada.BasePowerLevel.ToString("#,##0"), (object) str1);
+            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_BasePower"), armada.BasePowerLevel.ToString("#,##0"), str1);
             R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += Math.Max(90, 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_EffectivePower"), (object) armada.GetCurrentStrengthForAutoresolve().ToString("#,##0"), (object) str1);
+            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_EffectivePower"), armada.GetCurrentStrengthForAutoresolve().ToString("#,##0"), str1);
             R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += Math.Max(140, 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
             MetaMapNode metaMapNode1;
@@ -103,14 +103,14 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             // percentage, for example 0.25 remaining shows 75.
             if (armada.PlayerOnly_PortionConstructionRemaining > 0.0)
             {
-                drawMe1 = string.Format(Language.Current.GetValue("BetrayalArmadaMission_UnderConstruction"), (object) ((1.0 - armada.PlayerOnly_PortionConstructionRemaining) * 100.0).ToString("#,##0.##"));
+                drawMe1 = string.Format(Language.Current.GetValue("BetrayalArmadaMission_UnderConstruction"), ((1.0 - armada.PlayerOnly_PortionConstructionRemaining) * 100.0).ToString("#,##0.##"));
                 drawMe2 = "";
             }
             else if (armada.PlayerOnly_QueuedUpgrades > 0)
             {
                 // "{0}" is passed as an argument so that the placeholder survives this format and
                 // is filled with the location name by the shared format below.
-                drawMe1 = string.Format(Language.Current.GetValue("BetrayalArmadaMission_Upgrading"), (object) armada.PlayerOnly_QueuedUpgrades.ToString("#,##0"), (object) "{0}");
+                drawMe1 = string.Format(Language.Current.GetValue("BetrayalArmadaMission_Upgrading"), armada.PlayerOnly_QueuedUpgrades.ToString("#,##0"), "{0}");
                 if (metaMapNode2 == null)
                 {
                     if (metaMapNode1 == null)
@@ -152,8 +152,8 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             }
             // Every branch leaves a format string with a {0} slot for the location name. An empty
             // name fills it when there is no location.
-            drawMe1 = string.Format(drawMe1, (object) drawMe2);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Mission"), (object) drawMe1, (object) str1);
+            drawMe1 = string.Format(drawMe1, drawMe2);
+            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Mission"), drawMe1, str1);
             R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += Math.Max(380, R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
             // Only the selected row gets the closing marker. Other rows stop after the mission
@@ -171,7 +171,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         this.AddLabel(450, 40, Language.Current.GetValue("ArmadaManagement_GeneralControls"), BitmapFontType.EarthADGradient, 16f);
         // The resource creation cost of 1,500 of each resource is only displayed here. Changing
         // the real cost requires changing this text as well.
-        this.CreateArmadaByResourcesButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithResources"), (object) 1500.ToString("#,##0"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, (object) 1500.ToString("#,##0"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name), (ZenmevelButtonClickDelegate) (a =>
+        this.CreateArmadaByResourcesButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithResources"), 1500.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, 1500.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name), (ZenmevelButtonClickDelegate) (a =>
         {
             QueuedAbilityUse Ability = QueuedAbilityUse.Create(AbilityType.Betrayal_CreateArmadaViaResources);
             Game.Instance.QueueAbilityUse(Ability);
@@ -188,7 +188,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         }));
         // The 10,000 shown here must match the first argument passed to the error strings in
         // GetErrorString.
-        this.CreateArmadaByCreditButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithCredit"), (object) 10000.ToString("#,##0")), (ZenmevelButtonClickDelegate) (a =>
+        this.CreateArmadaByCreditButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithCredit"), 10000.ToString("#,##0")), (ZenmevelButtonClickDelegate) (a =>
         {
             QueuedAbilityUse Ability = QueuedAbilityUse.Create(AbilityType.Betrayal_CreateArmadaViaCredit);
             Game.Instance.QueueAbilityUse(Ability);
@@ -238,7 +238,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 drawMe = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
             else
                 drawMe = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
-            return string.Format(drawMe, (object) name);
+            return string.Format(drawMe, name);
         }));
         this.AddLabel(20, 10, "");
         this.ImproveByResourcesLabel = this.AddLabel(102, 26, "");
@@ -325,7 +325,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, (AbilityUseResult) null);
         // The cost is 150 per upgrade, for example 3 upgrades show "+3 (450)". This 150 must match
         // the resource cost in the upgrade label and in the error strings.
-        string str = "+" + (object) Quantity + " (" + (object) (150 * Quantity).ToString("#,##0") + ")";
+        string str = "+" + Quantity + " (" + (150 * Quantity).ToString("#,##0") + ")";
         if (availableForImprovement != AbilityUseResultType.Success)
             return ColorMath.LightRedString + str;
         return str;
@@ -358,7 +358,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, (AbilityUseResult) null);
         // The cost is 300 credit per upgrade, for example 5 upgrades show "+5 (1,500)". This 300
         // must match the credit upgrade label and the error strings.
-        string str = "+" + (object) Quantity + " (" + (object) (300 * Quantity).ToString("#,##0") + ")";
+        string str = "+" + Quantity + " (" + (300 * Quantity).ToString("#,##0") + ")";
         if (availableForImprovement != AbilityUseResultType.Success)
             return ColorMath.LightRedString + str;
         return str;
@@ -376,7 +376,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         if (metaMapNode == null)
             return;
         int startingArmadaPower = RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBasePowerOfNewRaceArmada();
-        string str = string.Format(Language.Current.GetValue("ArmadaCreationPrediction"), (object) startingArmadaPower.ToString("#,##0"), (object) metaMapNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, startingArmadaPower, ShipGroup.Normal).ToString("#,##0"), (object) MetaMapNodeTypeData.GetName(metaMapNode, true, true));
+        string str = string.Format(Language.Current.GetValue("ArmadaCreationPrediction"), startingArmadaPower.ToString("#,##0"), metaMapNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, startingArmadaPower, ShipGroup.Normal).ToString("#,##0"), MetaMapNodeTypeData.GetName(metaMapNode, true, true));
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(str, TooltipLinePriorityType.Normal);
     }
 
@@ -392,7 +392,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // a hypothetical value for this node and does not use the armada's live strength.
         float strengthBefore = this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore, this.SelectedArmada.IsConsideredShipGroup);
         int ImprovementSize = Quantity;
-        string str = string.Format(Language.Current.GetValue("ArmadaImprovementPrediction"), (object) ImprovementSize.ToString("#,##0"), (object) armadaPowerBefore.ToString("#,##0"), (object) (armadaPowerBefore + ImprovementSize).ToString("#,##0"), (object) strengthBefore.ToString("#,##0"), (object) this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore + ImprovementSize, this.SelectedArmada.IsConsideredShipGroup).ToString("#,##0"), (object) this.SelectedArmada.PlayerOnly_Name);
+        string str = string.Format(Language.Current.GetValue("ArmadaImprovementPrediction"), ImprovementSize.ToString("#,##0"), armadaPowerBefore.ToString("#,##0"), (armadaPowerBefore + ImprovementSize).ToString("#,##0"), strengthBefore.ToString("#,##0"), this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore + ImprovementSize, this.SelectedArmada.IsConsideredShipGroup).ToString("#,##0"), this.SelectedArmada.PlayerOnly_Name);
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(str, TooltipLinePriorityType.Normal);
     }
 
@@ -477,7 +477,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // The item list was just rebuilt, so the selection must be set again from the armada's
         // current Destination.
         this.UpdateDestinationDropdownFromSelectionChange();
-        this.CurrentCreditLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentCredit"), (object) World.Instance.Credit.ToString("#,##0")));
+        this.CurrentCreditLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentCredit"), World.Instance.Credit.ToString("#,##0")));
 
         int x = 0;
         int y = 0;
@@ -487,8 +487,8 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         y = World.Instance.PlayerResourceCargo[PlanetRawResourceType.Terbium];
         z = World.Instance.PlayerResourceCargo[PlanetRawResourceType.Uranium];
 
-        this.CurrentResource1Label.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentResource1"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Xenotime).Name, (object) x.ToString("#,##0")));
-        this.CurrentResource2and3Label.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentResource2and3"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, (object) y.ToString("#,##0"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name, (object) z.ToString("#,##0")));
+        this.CurrentResource1Label.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentResource1"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Xenotime).Name, x.ToString("#,##0")));
+        this.CurrentResource2and3Label.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentResource2and3"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, y.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name, z.ToString("#,##0")));
     }
 
     private void UpdateDestinationDropdownFromSelectionChange()
@@ -573,10 +573,10 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // availability follow the current stocks.
         if (this.SelectedArmada != null)
         {
-            this.ImproveByResourcesLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_UpgradeWithResources"), (object) 150.ToString("#,##0"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Xenotime).Name, (object) this.SelectedArmada.PlayerOnly_Name));
-            this.ImproveByCreditLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_UpgradeWithCredit"), (object) 300.ToString("#,##0"), (object) this.SelectedArmada.PlayerOnly_Name));
-            this.ChangeMissionLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_ChangeMission"), (object) this.SelectedArmada.PlayerOnly_Name));
-            this.ControlsForSelectedArmadaLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_ControlsForSelectedArmada"), (object) this.SelectedArmada.PlayerOnly_Name));
+            this.ImproveByResourcesLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_UpgradeWithResources"), 150.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Xenotime).Name, this.SelectedArmada.PlayerOnly_Name));
+            this.ImproveByCreditLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_UpgradeWithCredit"), 300.ToString("#,##0"), this.SelectedArmada.PlayerOnly_Name));
+            this.ChangeMissionLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_ChangeMission"), this.SelectedArmada.PlayerOnly_Name));
+            this.ControlsForSelectedArmadaLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_ControlsForSelectedArmada"), this.SelectedArmada.PlayerOnly_Name));
             this.ImproveByResourcesButton_x1.SetText(this.ImproveByResourcesButton_GetQuantityText(1));
             this.ImproveByResourcesButton_x3.SetText(this.ImproveByResourcesButton_GetQuantityText(3));
             this.ImproveByResourcesButton_x5.SetText(this.ImproveByResourcesButton_GetQuantityText(5));
@@ -668,10 +668,10 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // The message key is built from the enum names, for example
         // "ArmadaManagementErrorMessage_<ability>_<result>". A missing key falls back to the
         // generic unexpected-error text.
-        string str1 = "ArmadaManagementErrorMessage_" + (object) Ability + "_" + (object) Result;
+        string str1 = "ArmadaManagementErrorMessage_" + Ability + "_" + Result;
         // Every message gets the same argument list, the costs and the cap, so a localized string
         // can use any of them. Changing an order or cost here means updating all of these strings.
-        string str2 = !Language.Current.Contains(str1) ? string.Format(Language.Current.GetValue("ArmadaManagementError_Unexpected"), (object) Ability.ToString(), (object) Result.ToString()) : string.Format(Language.Current.GetValue(str1), (object) 10000.ToString("#,##0"), (object) 300.ToString("#,##0"), (object) 150.ToString("#,##0"), (object) PlanetRawResourceType.Xenotime.ToString(), (object) 100.ToString("#,##0"), (object) RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBetrayalControlledRaceArmadaCap().ToString("#,##0"));
+        string str2 = !Language.Current.Contains(str1) ? string.Format(Language.Current.GetValue("ArmadaManagementError_Unexpected"), Ability.ToString(), Result.ToString()) : string.Format(Language.Current.GetValue(str1), 10000.ToString("#,##0"), 300.ToString("#,##0"), 150.ToString("#,##0"), PlanetRawResourceType.Xenotime.ToString(), 100.ToString("#,##0"), RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBetrayalControlledRaceArmadaCap().ToString("#,##0"));
         return str2;
     }
 }

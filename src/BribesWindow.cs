@@ -102,7 +102,7 @@ public class BribesWindow : AbstractZenmevelWindow
     if (dockedNode == null)
       return;
     RaceState state = dockedNode.Owner.State;
-    this.TargetNameLabel.SetText(string.Format(Language.Current.GetValue("BribesWindow_Target"), (object) this.RelatedAlien.Name));
+    this.TargetNameLabel.SetText(string.Format(Language.Current.GetValue("BribesWindow_Target"), this.RelatedAlien.Name));
     this.UsableBribeItems.ClearItems();
     List<BribeType> bribeTypeList = new List<BribeType>();
     // Walks the enum range from RoboticPersonalAssistant up to but not including Length; a type
@@ -123,7 +123,7 @@ public class BribesWindow : AbstractZenmevelWindow
       return Left.GetData().Name.CompareTo(Right.GetData().Name);
     }));
     for (int index = 0; index < bribeTypeList.Count; ++index)
-      this.UsableBribeItems.AddItem(new TextLine(string.Format(Language.Current.GetValue("BribeLineItem"), (object) bribeTypeList[index].GetData().Name, (object) bribeTypeList[index].GetData().Effectiveness[this.RelatedAlien.Race], (object) World.Instance.PlayerBribeItems[bribeTypeList[index]]), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, (object) bribeTypeList[index]));
+      this.UsableBribeItems.AddItem(new TextLine(string.Format(Language.Current.GetValue("BribeLineItem"), bribeTypeList[index].GetData().Name, bribeTypeList[index].GetData().Effectiveness[this.RelatedAlien.Race], World.Instance.PlayerBribeItems[bribeTypeList[index]]), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, bribeTypeList[index]));
   }
 
   /// <summary>

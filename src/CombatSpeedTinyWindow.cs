@@ -38,7 +38,7 @@ public class CombatSpeedTinyWindow : AbstractZenmevelWindow
     {
       if (World.Instance.CurrentCombat == null)
         return;
-      Game.Instance.GUIStringHeaderToDrawForTooltip = string.Format(Language.Current.GetValue("CombatSpeedHeader"), (object) World.Instance.CombatSpeedRequestedByPlayer.ToString("0.#"));
+      Game.Instance.GUIStringHeaderToDrawForTooltip = string.Format(Language.Current.GetValue("CombatSpeedHeader"), World.Instance.CombatSpeedRequestedByPlayer.ToString("0.#"));
       Game.Instance.GUIStringToDrawForTooltip = Language.Current.GetValue("CombatSpeedText");
     }));
     this.SetFromControls();
@@ -76,7 +76,7 @@ public class CombatSpeedTinyWindow : AbstractZenmevelWindow
       return;
     if (World.Instance.QueuedNarrativePages.Count > 0)
       return;
-    R.DrawSpriteText(string.Format(Language.Current.GetValue("CombatSpeed"), (object) World.Instance.CombatSpeedRequestedByPlayer.ToString("0.#")), 870, Game.Instance.ActualHeight - 25, 10f, this.fontColor, BitmapFontType.UnispaceShadow, DrawIn.ScreenUnits, global::DrawLayer.GUI_LowestFreestandingStuff);
+    R.DrawSpriteText(string.Format(Language.Current.GetValue("CombatSpeed"), World.Instance.CombatSpeedRequestedByPlayer.ToString("0.#")), 870, Game.Instance.ActualHeight - 25, 10f, this.fontColor, BitmapFontType.UnispaceShadow, DrawIn.ScreenUnits, global::DrawLayer.GUI_LowestFreestandingStuff);
     R.DrawImage((IGameImage) Game.imgSpeedControlOverlay, 818, Game.Instance.ActualHeight - 64, DrawFrom.UpperLeftScreen, global::DrawLayer.GUI_LowestFreestandingStuff);
   }
 }

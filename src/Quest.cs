@@ -429,7 +429,7 @@ public class Quest
 
     public string GetQuestName()
     {
-        this._calcedName = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseName, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+        this._calcedName = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseName, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         return this._calcedName;
     }
 
@@ -443,8 +443,8 @@ public class Quest
         // A missing entry shows an error marker instead of throwing.
         string str = QuestTypeExtensionMethods.GetData(this.Type).BaseDescriptions[(int)this.ClientRace];
         if (str == null)
-            str = "???ERROR" + (object)this.ClientRace + " " + (object)this.Type;
-        this._calcedDesc = string.Format(str, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+            str = "???ERROR" + this.ClientRace + " " + this.Type;
+        this._calcedDesc = string.Format(str, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         this._calcedDesc += "\n";
         // The consequence list is a shared static buffer, so it is cleared before each prediction.
         // Otherwise entries from an earlier call would be listed under this outcome.
@@ -456,7 +456,7 @@ public class Quest
         this._calcedDesc += Language.Current.GetValue("QuestDesc_IfWon");
         Contract.FinalizeEntries();
         for (int index = 0; index < Contract.LastCompletionLogicCall_Consequences.Count; ++index)
-            this._calcedDesc = this._calcedDesc + "\n[#999999]" + (object)(index + 1) + ".[#ffffff] " + Contract.LastCompletionLogicCall_Consequences[index].GetPredictionString();
+            this._calcedDesc = this._calcedDesc + "\n[#999999]" + (index + 1) + ".[#ffffff] " + Contract.LastCompletionLogicCall_Consequences[index].GetPredictionString();
         // Keeps a numbered line under each heading even when the prediction produced no
         // consequences.
         if (Contract.LastCompletionLogicCall_Consequences.Count <= 0)
@@ -469,7 +469,7 @@ public class Quest
         this._calcedDesc += Language.Current.GetValue("QuestDesc_IfLostOrIgnored");
         Contract.FinalizeEntries();
         for (int index = 0; index < Contract.LastCompletionLogicCall_Consequences.Count; ++index)
-            this._calcedDesc = this._calcedDesc + "\n[#999999]" + (object)(index + 1) + ".[#ffffff] " + Contract.LastCompletionLogicCall_Consequences[index].GetPredictionString();
+            this._calcedDesc = this._calcedDesc + "\n[#999999]" + (index + 1) + ".[#ffffff] " + Contract.LastCompletionLogicCall_Consequences[index].GetPredictionString();
         if (Contract.LastCompletionLogicCall_Consequences.Count <= 0)
             this._calcedDesc = this._calcedDesc + "\n[#999999]1.[#ffffff] " + Language.Current.GetValue("QuestDesc_NothingHappens");
         // Cleared again so that no prediction entries stay in the shared buffer for the next
@@ -484,7 +484,7 @@ public class Quest
         // string is rebuilt on every call.
         if (this._calcedExpiredText != "")
             return this._calcedExpiredText;
-        this._calcedExpiredText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseExpiredText, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+        this._calcedExpiredText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseExpiredText, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         return this._calcedExpiredText;
     }
 
@@ -492,7 +492,7 @@ public class Quest
     {
         if (this._calcedOptionNotChosenText != "")
             return this._calcedOptionNotChosenText;
-        this._calcedOptionNotChosenText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseOptionNotChosenText, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+        this._calcedOptionNotChosenText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseOptionNotChosenText, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         return this._calcedOptionNotChosenText;
     }
 
@@ -500,7 +500,7 @@ public class Quest
     {
         if (this._calcedFailedText != "")
             return this._calcedFailedText;
-        this._calcedFailedText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseFailedText, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+        this._calcedFailedText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseFailedText, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         return this._calcedFailedText;
     }
 
@@ -1368,7 +1368,7 @@ public class Quest
 
     public void DoCanceledLogic()
     {
-        RaceTypeExtensionMethods.GetData(this.ClientRace).State.PassiveLogAction(RaceActionType.QuestCanceled, this.GetQuestName(), string.Format(Language.Current.GetValue("QuestCanceled"), (object)this.invalidString));
+        RaceTypeExtensionMethods.GetData(this.ClientRace).State.PassiveLogAction(RaceActionType.QuestCanceled, this.GetQuestName(), string.Format(Language.Current.GetValue("QuestCanceled"), this.invalidString));
         // Cancelling shortens the quest type's global cooldown to a 25th. For example, 50 months
         // becomes 2.
         World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_AtAll[(int)this.Type] /= 25f;
