@@ -34,63 +34,63 @@ public class NotificationTypeData
         switch ( World.Instance.GameMode )
         {
             case GameModeType.Standard:
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/Hydral", Language.Current.GetValue( "Story_Intro_A" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_Intro_B" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_Intro_C" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "PlanetPortraits/IceDwarfCity", Language.Current.GetValue( "Story_Intro_D" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/Hydral", Language.Current.GetValue( "Story_Intro_A" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_Intro_B" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_Intro_C" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "PlanetPortraits/IceDwarfCity", Language.Current.GetValue( "Story_Intro_D" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
                 // The localized string takes {0} as the solar month text, {1} as the player race's
                 // plural name and {2} as the flagship design name, so translations must keep those
                 // slots.
                 string text = string.Format( Language.Current.GetValue( "Story_Intro" ), Configuration.GetStringForSolarMonths( World.Instance.SolarMonths, false ), RaceTypeExtensionMethods.GetData( World.Instance.PlayerRace ).NamePlural, World.Instance.HomeFleet.Design.TypeData.Name );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", text, NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", text, NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
 
                 // The image path and text key both come from the race enum's name, so every
                 // playable race needs an "Aliens/Backgrounds/<Race>" asset and a
                 // "Story_Intro_<Race>" string.
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/" + World.Instance.PlayerRace, Language.Current.GetValue( "Story_Intro_" + World.Instance.PlayerRace ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/" + World.Instance.PlayerRace, Language.Current.GetValue( "Story_Intro_" + World.Instance.PlayerRace ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
                 // Fallback background used when the home fleet is not docked or the docked node
                 // has no planet type.
                 string bloop = "BattleBackgrounds/Light/Omega";
                 MetaMapNode node = World.Instance.GetHomeFleetDockedNode( false, false );
                 if ( node != null && node.PlanetTypeData != null )
                     bloop = "PlanetPortraits/" + node.PlanetTypeData.Type.ToString() + "Orbit";
-                World.Instance.QueueNarrativePage( NarrativePage.Create( bloop, Language.Current.GetValue( "Story_Intro3" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( bloop, Language.Current.GetValue( "Story_Intro3" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
                 break;
             case GameModeType.Betrayal_EXP1:
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/Hydral", Language.Current.GetValue( "Story_BetrayalIntro_A" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PlanetcrackerStrikes", Language.Current.GetValue( "Story_BetrayalIntro_B" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_BetrayalIntro_C" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/Hydral", Language.Current.GetValue( "Story_BetrayalIntro_A" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PlanetcrackerStrikes", Language.Current.GetValue( "Story_BetrayalIntro_B" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_BetrayalIntro_C" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
                 // Betrayal and Invasion name the StartingRace argument through BaseNamePlural,
                 // while Standard and TechRace use World.PlayerRace through NamePlural.
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", string.Format( Language.Current.GetValue( "Story_BetrayalIntro_4" ), RaceTypeExtensionMethods.GetData( StartingRace ).BaseNamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_BetrayalIntro_D" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_BetrayalIntro_E" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", string.Format( Language.Current.GetValue( "Story_BetrayalIntro_4" ), RaceTypeExtensionMethods.GetData( StartingRace ).BaseNamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_BetrayalIntro_D" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_BetrayalIntro_E" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
                 break;
             case GameModeType.Invasion_EXP1:
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/Hydral", Language.Current.GetValue( "Story_InvasionIntro_1" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_InvasionIntro_2" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_InvasionIntro_3" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_InvasionIntro_4" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", string.Format( Language.Current.GetValue( "Story_InvasionIntro_5" ), RaceTypeExtensionMethods.GetData( StartingRace ).BaseNamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_InvasionIntro_6" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", string.Format( Language.Current.GetValue( "Story_InvasionIntro_7" ), RaceTypeExtensionMethods.GetData( StartingRace ).BaseNamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", string.Format( Language.Current.GetValue( "Story_InvasionIntro_8" ), RaceTypeExtensionMethods.GetData( StartingRace ).BaseNamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/Hydral", Language.Current.GetValue( "Story_InvasionIntro_1" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_InvasionIntro_2" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_InvasionIntro_3" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_InvasionIntro_4" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", string.Format( Language.Current.GetValue( "Story_InvasionIntro_5" ), RaceTypeExtensionMethods.GetData( StartingRace ).BaseNamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_InvasionIntro_6" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", string.Format( Language.Current.GetValue( "Story_InvasionIntro_7" ), RaceTypeExtensionMethods.GetData( StartingRace ).BaseNamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", string.Format( Language.Current.GetValue( "Story_InvasionIntro_8" ), RaceTypeExtensionMethods.GetData( StartingRace ).BaseNamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
                 break;
             case GameModeType.TechRace_EXP2:
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/Hydral", Language.Current.GetValue( "Story_Intro_A" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_Intro_B_TechRace" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_Intro_C_TechRace" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "PlanetPortraits/IceDwarfCity", Language.Current.GetValue( "Story_Intro_D_TechRace" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/Hydral", Language.Current.GetValue( "Story_Intro_A" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_Intro_B_TechRace" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_Intro_C_TechRace" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "PlanetPortraits/IceDwarfCity", Language.Current.GetValue( "Story_Intro_D_TechRace" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
 
                 string techText = string.Format( Language.Current.GetValue( "Story_Intro_TechRace" ), Configuration.GetStringForSolarMonths( World.Instance.SolarMonths, false ), RaceTypeExtensionMethods.GetData( World.Instance.PlayerRace ).NamePlural, World.Instance.HomeFleet.Design.TypeData.Name );
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", techText, NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", techText, NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
 
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/" + World.Instance.PlayerRace, Language.Current.GetValue( "Story_Intro_" + World.Instance.PlayerRace ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Aliens/Backgrounds/" + World.Instance.PlayerRace, Language.Current.GetValue( "Story_Intro_" + World.Instance.PlayerRace ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
                 string bloop1 = "BattleBackgrounds/Light/Omega";
                 MetaMapNode nodeTech = World.Instance.GetHomeFleetDockedNode( false, false );
                 if ( nodeTech != null && nodeTech.PlanetTypeData != null )
                     bloop1 = "PlanetPortraits/" + nodeTech.PlanetTypeData.Type.ToString() + "Orbit";
-                World.Instance.QueueNarrativePage( NarrativePage.Create( bloop1, Language.Current.GetValue( "Story_Intro3" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.IntroStory ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( bloop1, Language.Current.GetValue( "Story_Intro3" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.TitleTheme], "", NarrativePageGroup.IntroStory ), true );
                 break;
 
         }
@@ -125,49 +125,49 @@ public class NotificationTypeData
             subtext = Language.Current.GetValue( "Story_LostFlagship" );
 
         List<NarrativePage> toReturn = new List<NarrativePage>();
-        toReturn.Add( NarrativePage.Create( "Scenes/FlagshipDestroyed", subtext, STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[14], "", NarrativePageGroup.GameOverLoss ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/FlagshipDestroyed", subtext, STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.DefeatEntireGame], "", NarrativePageGroup.GameOverLoss ) );
         return toReturn;
     }
 
     public static void Hook_GameLostViaChosenRaceDestroyed_BetrayalMode()
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FederationHasFallen", Language.Current.GetValue( "LostViaChosenRaceDestroyed_BetrayalMode" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[14], "", NarrativePageGroup.GameOverLoss ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FederationHasFallen", Language.Current.GetValue( "LostViaChosenRaceDestroyed_BetrayalMode" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.DefeatEntireGame], "", NarrativePageGroup.GameOverLoss ), true );
         Game.Instance.PlayRandomVoiceTrack( true, true, "106there", "107 plan", "108whoa" ); //loss
     }
 
     public static void Hook_GameLostViaOneRaceTookAllPlanets_TechRaceMode( RaceType RaceType )
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BadAllianceHasFormed", string.Format( Language.Current.GetValue( "Story_LostViaOneRaceTookAllPlanets" ), RaceTypeExtensionMethods.GetData( RaceType ).NamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[14], "", NarrativePageGroup.GameOverLoss ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BadAllianceHasFormed", string.Format( Language.Current.GetValue( "Story_LostViaOneRaceTookAllPlanets" ), RaceTypeExtensionMethods.GetData( RaceType ).NamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.DefeatEntireGame], "", NarrativePageGroup.GameOverLoss ), true );
         Game.Instance.PlayRandomVoiceTrack( true, true, "106there", "107 plan", "108whoa" ); //loss
     }
 
     public static void Hook_GameLostViaAnotherRaceWinningTechRace_TechRaceMode( RaceType RaceType )
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BadAllianceHasFormed", string.Format( Language.Current.GetValue( "Story_LostViaAnotherRaceWinningTechRace" ), RaceTypeExtensionMethods.GetData( RaceType ).NamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[14], "", NarrativePageGroup.GameOverLoss ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BadAllianceHasFormed", string.Format( Language.Current.GetValue( "Story_LostViaAnotherRaceWinningTechRace" ), RaceTypeExtensionMethods.GetData( RaceType ).NamePlural ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.DefeatEntireGame], "", NarrativePageGroup.GameOverLoss ), true );
         Game.Instance.PlayRandomVoiceTrack( true, true, "106there", "107 plan", "108whoa" ); //loss
     }
 
     public static void Hook_GameLostViaObscuraTookAllPlanets_InvasionMode()
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_LostViaObscuraTookAllPlanets" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[14], "", NarrativePageGroup.GameOverLoss ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_LostViaObscuraTookAllPlanets" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.DefeatEntireGame], "", NarrativePageGroup.GameOverLoss ), true );
         Game.Instance.PlayRandomVoiceTrack( true, true, "106there", "107 plan", "108whoa" ); //loss
     }
 
     public static void Hook_GameLostViaFederationFall()
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FederationHasFallen", Language.Current.GetValue( "Story_LostFederation" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[14], "", NarrativePageGroup.GameOverLoss ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FederationHasFallen", Language.Current.GetValue( "Story_LostFederation" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.DefeatEntireGame], "", NarrativePageGroup.GameOverLoss ), true );
         Game.Instance.PlayRandomVoiceTrack( true, true, "106there", "107 plan", "108whoa" ); //loss
     }
 
     public static void Hook_GameLostViaAllRacesInNonFederationAlliances()
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", Language.Current.GetValue( "Story_LostViaAllRacesInNonFederationAlliances" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[14], "", NarrativePageGroup.GameOverLoss ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", Language.Current.GetValue( "Story_LostViaAllRacesInNonFederationAlliances" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.DefeatEntireGame], "", NarrativePageGroup.GameOverLoss ), true );
         Game.Instance.PlayRandomVoiceTrack( true, true, "106there", "107 plan", "108whoa" ); //loss
     }
 
     public static void Hook_GameLostViaAllPlanetsHeldBySingleNonFederationRace()
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", Language.Current.GetValue( "Story_LostViaAllPlanetsHeldBySingleNonFederationRace" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[14], "", NarrativePageGroup.GameOverLoss ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", Language.Current.GetValue( "Story_LostViaAllPlanetsHeldBySingleNonFederationRace" ), NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.DefeatEntireGame], "", NarrativePageGroup.GameOverLoss ), true );
         Game.Instance.PlayRandomVoiceTrack( true, true, "106there", "107 plan", "108whoa" ); //loss
     }
 
@@ -504,10 +504,10 @@ public class NotificationTypeData
         switch ( NewAction.TypeData.Type )
         {
             case RaceActionType.EvuckGasGiantIgnition:
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", Language.Current.GetValue( "Story_EvuckGasGiantIgnition_Start" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[6], "", NarrativePageGroup.EvuckGasGiantIgnitionStart ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", Language.Current.GetValue( "Story_EvuckGasGiantIgnition_Start" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.Evucks], "", NarrativePageGroup.EvuckGasGiantIgnitionStart ), true );
                 break;
             case RaceActionType.BuildAcutianPlanetCracker:
-                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PlanetcrackerStrikes", Language.Current.GetValue( "Story_BuildAcutianPlanetCracker_Start" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[2], "", NarrativePageGroup.BuildAcutianPlanetCrackerStart ), true );
+                World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PlanetcrackerStrikes", Language.Current.GetValue( "Story_BuildAcutianPlanetCracker_Start" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.Acutians], "", NarrativePageGroup.BuildAcutianPlanetCrackerStart ), true );
                 break;
         }
 
@@ -548,12 +548,12 @@ public class NotificationTypeData
 
     public static void Hook_GasGiantBoom( MetaMapNode GasGiant )
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", Language.Current.GetValue( "Story_EvuckGasGiantIgnition_End" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[6], "", NarrativePageGroup.EvuckGasGiantIgnitionFinish ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", Language.Current.GetValue( "Story_EvuckGasGiantIgnition_End" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.Evucks], "", NarrativePageGroup.EvuckGasGiantIgnitionFinish ), true );
     }
 
     public static void Hook_PlanetCrackerBoom( MetaMapNode CrackedPlanet )
     {
-        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PlanetcrackerStrikes", Language.Current.GetValue( "Story_BuildAcutianPlanetCracker_End" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[2], "", NarrativePageGroup.BuildAcutianPlanetCrackerFinish ), true );
+        World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PlanetcrackerStrikes", Language.Current.GetValue( "Story_BuildAcutianPlanetCracker_End" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.Acutians], "", NarrativePageGroup.BuildAcutianPlanetCrackerFinish ), true );
     }
 
     public static void Hook_EventStarted( NodeEvent NewEvent, MetaMapNode EventLocation )
@@ -570,15 +570,15 @@ public class NotificationTypeData
     {
         List<NarrativePage> toReturn = new List<NarrativePage>();
 
-        toReturn.Add( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_GameWon_Betrayal_1" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_GameWon_Betrayal_2" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_GameWon_Betrayal_3" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_GameWon_Betrayal_5" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_6" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_6a" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_7" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_8" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_9" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_GameWon_Betrayal_1" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_GameWon_Betrayal_2" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/BetrayalMode", Language.Current.GetValue( "Story_GameWon_Betrayal_3" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_GameWon_Betrayal_5" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_6" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_6a" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_7" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_8" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/BadAllianceHasFormed", Language.Current.GetValue( "Story_GameWon_Betrayal_9" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         
         return toReturn;
     }
@@ -587,9 +587,9 @@ public class NotificationTypeData
     {
         List<NarrativePage> toReturn = new List<NarrativePage>();
 
-        toReturn.Add( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_GameWon_Invasion_1" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_GameWon_Invasion_2" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_3" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_GameWon_Invasion_1" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/PersonnelPodLands", Language.Current.GetValue( "Story_GameWon_Invasion_2" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_3" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         // Counts races still alive, excluding Obscura-invaded ones. Bands are at most 1, 2, 3 to
         // 4, 5 to 6, and 7 or more, so 3 races pick "FourOrFewer" and 0 picks "OneRace". Exactly
         // one fourth page is always added.
@@ -603,29 +603,29 @@ public class NotificationTypeData
         }
         if ( remainingRaces <= 1 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_OneRace" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_OneRace" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
         else if ( remainingRaces <= 2 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_TwoRaces" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_TwoRaces" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
         else if ( remainingRaces <= 4 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_FourOrFewer" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_FourOrFewer" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
         else if ( remainingRaces <= 6 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_LessThanSeven" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_LessThanSeven" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
         else if ( remainingRaces >= 7 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_SevenRaces" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_4_SevenRaces" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
-        toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_5" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_Invasion_6" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_Invasion_7" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_Invasion_8" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_Invasion_9" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/FederationHasFormed", Language.Current.GetValue( "Story_GameWon_Invasion_5" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_Invasion_6" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_Invasion_7" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_Invasion_8" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_Invasion_9" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         return toReturn;
     }
 
@@ -635,16 +635,16 @@ public class NotificationTypeData
         // The keys "Story_GameWon_TechRace_1" through "_8" are fixed. The count is not read from
         // the language table.
         for ( int i = 1; i <= 8; i++ )
-            toReturn.Add( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", Language.Current.GetValue( "Story_GameWon_TechRace_" + i ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/RaceBecomesSpacefaring", Language.Current.GetValue( "Story_GameWon_TechRace_" + i ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         return toReturn;
     }
     public static List<NarrativePage> Hook_GameWon()
     {
         List<NarrativePage> toReturn = new List<NarrativePage>();
 
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_1" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_2" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_3" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_1" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_2" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_3" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         // Counts current Federation members with no alive check. Bands are at most 1, 2, 3 to 4, 5
         // to 7, and 8 or more, so 6 members pick "LessThanEight".
         int remainingMembers = 0;
@@ -657,29 +657,29 @@ public class NotificationTypeData
         }
         if ( remainingMembers <= 1 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_OneRace" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_OneRace" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
         else if ( remainingMembers <= 2 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_TwoRaces" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_TwoRaces" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
         else if ( remainingMembers <= 4 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_FourOrFewer" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_FourOrFewer" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
         else if ( remainingMembers <= 7 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_LessThanEight" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_LessThanEight" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
         else if ( remainingMembers >= 8 )
         {
-            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_EightRaces" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+            toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_4_EightRaces" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
         }
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_5" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_6" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_7" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_8" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
-        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_9" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[13], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_5" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_6" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_7" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_8" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
+        toReturn.Add( NarrativePage.Create( "Scenes/VictoryFederationIsUniversal", Language.Current.GetValue( "Story_GameWon_9" ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.VictoryEntireGame], "", NarrativePageGroup.GameOverWin ) );
 
         return toReturn;
     }
