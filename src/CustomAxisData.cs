@@ -12,7 +12,7 @@ public class CustomAxisData {
 	public CustomAxisInternalData InternalAxisData = null;
 	public bool AxisGreaterThan0 = false;
 	private bool ShouldBeCompletelyIgnoredIfMouseCursorIsOutsideGameWindow = false;
-	public static CustomAxisData[] Lookup = new CustomAxisData[19];
+	public static CustomAxisData[] Lookup = new CustomAxisData[(int)CustomAxis.Length];
 	
 	public CustomAxisData ( CustomAxis Type ) {
 		this.Type = Type;

@@ -16,7 +16,7 @@ public class DelayedRenderer : ISpriteDrawer {
     private const int PREFER_NEITHER_DR = 0;
 
     #region Statics
-    public static DrawLayerData[] listsByDrawLayer = new DrawLayerData[88];
+    public static DrawLayerData[] listsByDrawLayer = new DrawLayerData[(int)DrawLayer.Length];
 	public static int CurrentMatNormalVectorsIndex = -1;
     public static List<Material> matNormalVectors = new List<Material>();
     public static int CurrentMatNormalImmediateIndex = -1;

@@ -682,11 +682,11 @@ public partial class Game
 	public bool CanDoFullInputCheck = true;
 
 	/// <summary>
-	/// The three key bind arrays have 71 slots each and are expected to be indexed the same way.
+	/// The three key bind arrays have one slot per KeyBind and are expected to be indexed the same way.
 	/// </summary>
-	public InputSource[] ActiveKeyBinds = new InputSource[71];
-	public InputSource[] KeyBindsActiveLastStep = new InputSource[71];
-	public InputSource[] DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress = new InputSource[71];
+	public InputSource[] ActiveKeyBinds = new InputSource[(int)KeyBind.Length];
+	public InputSource[] KeyBindsActiveLastStep = new InputSource[(int)KeyBind.Length];
+	public InputSource[] DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress = new InputSource[(int)KeyBind.Length];
 	public List<KeyBind> KeyBindsActivatedByGUIAliasLastFrame = new List<KeyBind>();
 	/// <summary>
 	/// Sized one past KeyCode_MAX_VALUE, so every key code from 0 through 409 can be used as an

@@ -74,7 +74,7 @@ public class MusicTypeData
     /// <summary>
     /// Sized to match MusicType; Initialize fills one entry per enum value from None up to Length.
     /// </summary>
-    public static MusicTypeData[] Lookup = new MusicTypeData[ 17 ];
+    public static MusicTypeData[] Lookup = new MusicTypeData[ (int)MusicType.Length ];
     private static bool HasInitialized = false;
     public static void Initialize()
     {

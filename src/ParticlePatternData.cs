@@ -16,7 +16,7 @@ public class ParticlePatternData
     /// Sized for pattern values 0 to 15; Initialize fills every slot, so a ParticlePattern value of
     /// 16 or more would index past the end.
     /// </summary>
-    public static readonly ParticlePatternData[] Lookup = new ParticlePatternData[16];
+    public static readonly ParticlePatternData[] Lookup = new ParticlePatternData[(int)ParticlePattern.Length];
     private static bool HasInitialized = false;
     /// <summary>
     /// These two record the pattern and effect being parsed, so ParseInt and ParseFloat can say

@@ -15,7 +15,7 @@ public class PoliticalIssueTypeData
 	static PoliticalIssueTypeData()
 	{
 		// One slot per PoliticalIssueType value below Length; must grow with the enum.
-		PoliticalIssueTypeData.Lookup = new PoliticalIssueTypeData[10];
+		PoliticalIssueTypeData.Lookup = new PoliticalIssueTypeData[(int)PoliticalIssueType.Length];
 		PoliticalIssueTypeData.HasInitialized = false;
 	}
 

@@ -15,7 +15,7 @@ public class ProfessionTypeData
 	static ProfessionTypeData()
 	{
 		// One slot per ProfessionType below Length; must grow with the enum.
-		ProfessionTypeData.Lookup = new ProfessionTypeData[12];
+		ProfessionTypeData.Lookup = new ProfessionTypeData[(int)ProfessionType.Length];
 		ProfessionTypeData.HasInitialized = false;
 	}
 
