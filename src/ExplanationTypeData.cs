@@ -103,8 +103,8 @@ public class ExplanationTypeData
         if ( HasInitialized )
             return;
         HasInitialized = true;
-        ExplanationType eType = (ExplanationType)0;
-        for ( eType = (ExplanationType)0; eType < ExplanationType.Length; eType++ )
+        ExplanationType eType = ExplanationType.None;
+        for ( eType = ExplanationType.None; eType < ExplanationType.Length; eType++ )
         {
             ExplanationTypeData element = new ExplanationTypeData( eType );
 

@@ -426,11 +426,11 @@ public class GameMechanicTypeData
         HasInitialized = true;
 
         //First we go through every single game mechanic type and setup all our initial data about it
-        GameMechanicType eType = (GameMechanicType)0;
+        GameMechanicType eType = GameMechanicType.None;
         GameMechanicTypeData element;
         // Every entry is built before any closure is taken, because the closure reads other
         // entries through GetData.
-        for ( eType = (GameMechanicType)0; eType < GameMechanicType.Length; eType++ )
+        for ( eType = GameMechanicType.None; eType < GameMechanicType.Length; eType++ )
         {
             element = new GameMechanicTypeData( eType );
 

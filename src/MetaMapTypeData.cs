@@ -248,9 +248,8 @@ public class MetaMapTypeData
             }
 
             MetaMapNode chosen = weightedCandidates[Configuration.PermanentRandom.Next(0, weightedCandidates.Count)];
-            // Lookup slot 2 is set as a temporary type; every homeworld gets RacialHomeworld
-            // further down.
-            chosen.TypeData = MetaMapNodeTypeData.Lookup[2];
+            // Set to RacialHomeworld here already; every homeworld gets it again further down.
+            chosen.TypeData = MetaMapNodeTypeData.Lookup[(int)MetaMapNodeType.RacialHomeworld];
             homeworlds.Add(chosen);
             World.Instance.AddNode(chosen);
             namedNodes.Remove(chosen);
