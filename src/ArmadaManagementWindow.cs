@@ -69,27 +69,27 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             point.Y = ScreenDrawRect.Y;
             // The colour tag is passed into every column's format string, so the selected row is
             // highlighted across its whole width.
-            string str1 = "[#ffffff]";
+            string colorTag = "[#ffffff]";
             if (this.SelectedArmada == armada)
-                str1 = "[#fbff8b]";
-            string drawMe1;
+                colorTag = "[#fbff8b]";
+            string columnText;
             // The leading marker is measured on every row but drawn only on the selected one, so
             // all rows keep the same column alignment.
-            drawMe1 = str1 + "****";
+            columnText = colorTag + "****";
             if (this.SelectedArmada == armada)
-                R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width;
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Name"), armada.PlayerOnly_Name, str1);
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+                R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width;
+            columnText = string.Format(Language.Current.GetValue("ArmadaManagement_Name"), armada.PlayerOnly_Name, colorTag);
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             // Each column advances by at least a fixed minimum width, so short text still keeps
             // the columns lined up from row to row.
-            point.X += Math.Max(110, R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_BasePower"), armada.BasePowerLevel.ToString("#,##0"), str1);
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += Math.Max(90, 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_EffectivePower"), armada.GetCurrentStrengthForAutoresolve().ToString("#,##0"), str1);
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += Math.Max(140, 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
+            point.X += Math.Max(110, R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width);
+            columnText = string.Format(Language.Current.GetValue("ArmadaManagement_BasePower"), armada.BasePowerLevel.ToString("#,##0"), colorTag);
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += Math.Max(90, 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width);
+            columnText = string.Format(Language.Current.GetValue("ArmadaManagement_EffectivePower"), armada.GetCurrentStrengthForAutoresolve().ToString("#,##0"), colorTag);
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += Math.Max(140, 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width);
             MetaMapNode metaMapNode1;
             // For an armada in a fleet node, its location is the node the fleet is docked at.
             // Otherwise the armada's own parent node is its location.
@@ -98,28 +98,28 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             else
                 metaMapNode1 = armada.ParentNode;
             MetaMapNode metaMapNode2 = armada.ParentNode.Destination;
-            string drawMe2;
+            string destinationName;
             // Construction takes priority over upgrades and missions. Progress is shown as a
             // percentage, for example 0.25 remaining shows 75.
             if (armada.PlayerOnly_PortionConstructionRemaining > 0.0)
             {
-                drawMe1 = string.Format(Language.Current.GetValue("BetrayalArmadaMission_UnderConstruction"), ((1.0 - armada.PlayerOnly_PortionConstructionRemaining) * 100.0).ToString("#,##0.##"));
-                drawMe2 = "";
+                columnText = string.Format(Language.Current.GetValue("BetrayalArmadaMission_UnderConstruction"), ((1.0 - armada.PlayerOnly_PortionConstructionRemaining) * 100.0).ToString("#,##0.##"));
+                destinationName = "";
             }
             else if (armada.PlayerOnly_QueuedUpgrades > 0)
             {
                 // "{0}" is passed as an argument so that the placeholder survives this format and
                 // is filled with the location name by the shared format below.
-                drawMe1 = string.Format(Language.Current.GetValue("BetrayalArmadaMission_Upgrading"), armada.PlayerOnly_QueuedUpgrades.ToString("#,##0"), "{0}");
+                columnText = string.Format(Language.Current.GetValue("BetrayalArmadaMission_Upgrading"), armada.PlayerOnly_QueuedUpgrades.ToString("#,##0"), "{0}");
                 if (metaMapNode2 == null)
                 {
                     if (metaMapNode1 == null)
-                        drawMe2 = "";
+                        destinationName = "";
                     else
-                        drawMe2 = MetaMapNodeTypeData.GetName(metaMapNode1, true, str1);
+                        destinationName = MetaMapNodeTypeData.GetName(metaMapNode1, true, colorTag);
                 }
                 else
-                    drawMe2 = MetaMapNodeTypeData.GetName(metaMapNode2, true, str1);
+                    destinationName = MetaMapNodeTypeData.GetName(metaMapNode2, true, colorTag);
             }
             else
             {
@@ -127,43 +127,43 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 {
                     if (metaMapNode1 == null)
                     {
-                        drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_None");
-                        drawMe2 = "";
+                        columnText = Language.Current.GetValue("BetrayalArmadaMission_None");
+                        destinationName = "";
                     }
                     else
                     {
                         // Whether the mission reads as defend or attack depends on whether the
                         // parent node must be friendly towards the target.
                         if (armada.ParentNode.GetMustBeFriendlyTowards(metaMapNode1))
-                            drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
+                            columnText = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
                         else
-                            drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
-                        drawMe2 = MetaMapNodeTypeData.GetName(metaMapNode1, true, str1);
+                            columnText = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
+                        destinationName = MetaMapNodeTypeData.GetName(metaMapNode1, true, colorTag);
                     }
                 }
                 else
                 {
-                    drawMe2 = MetaMapNodeTypeData.GetName(metaMapNode2, true, str1);
+                    destinationName = MetaMapNodeTypeData.GetName(metaMapNode2, true, colorTag);
                     if (armada.ParentNode.GetMustBeFriendlyTowards(metaMapNode2))
-                        drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
+                        columnText = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
                     else
-                        drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
+                        columnText = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
                 }
             }
             // Every branch leaves a format string with a {0} slot for the location name. An empty
             // name fills it when there is no location.
-            drawMe1 = string.Format(drawMe1, drawMe2);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Mission"), drawMe1, str1);
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += Math.Max(380, R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
+            columnText = string.Format(columnText, destinationName);
+            columnText = string.Format(Language.Current.GetValue("ArmadaManagement_Mission"), columnText, colorTag);
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += Math.Max(380, R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width);
             // Only the selected row gets the closing marker. Other rows stop after the mission
             // column.
             if (this.SelectedArmada != armada)
                 return;
-            drawMe1 = str1 + "****";
+            columnText = colorTag + "****";
             point.X += 20;
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width;
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width;
         }));
         this.AddLabel(20, 10, "");
         this.BeginRow();
@@ -631,14 +631,14 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 // A click more than 512 pixels from the centre horizontally, or more than 360
                 // vertically, falls outside the window and closes it. Every click returns true, so
                 // clicks never pass through to what lies behind.
-                int num1 = Math.Abs(Game.Instance.ActualWidth / 2 - input.ScreenPoint.X);
-                if (num1 > 512)
+                int horizontalDistance = Math.Abs(Game.Instance.ActualWidth / 2 - input.ScreenPoint.X);
+                if (horizontalDistance > 512)
                 {
                     this.Close();
                     return true;
                 }
-                int num2 = Math.Abs(Game.Instance.ActualHeight / 2 - input.ScreenPoint.Y);
-                if (num2 > 360)
+                int verticalDistance = Math.Abs(Game.Instance.ActualHeight / 2 - input.ScreenPoint.Y);
+                if (verticalDistance > 360)
                 {
                     this.Close();
                     return true;
@@ -668,10 +668,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // The message key is built from the enum names, for example
         // "ArmadaManagementErrorMessage_<ability>_<result>". A missing key falls back to the
         // generic unexpected-error text.
-        string str1 = "ArmadaManagementErrorMessage_" + Ability + "_" + Result;
+        string messageKey = "ArmadaManagementErrorMessage_" + Ability + "_" + Result;
         // Every message gets the same argument list, the costs and the cap, so a localized string
         // can use any of them. Changing an order or cost here means updating all of these strings.
-        string str2 = !Language.Current.Contains(str1) ? string.Format(Language.Current.GetValue("ArmadaManagementError_Unexpected"), Ability.ToString(), Result.ToString()) : string.Format(Language.Current.GetValue(str1), 10000.ToString("#,##0"), 300.ToString("#,##0"), 150.ToString("#,##0"), PlanetRawResourceType.Xenotime.ToString(), 100.ToString("#,##0"), RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBetrayalControlledRaceArmadaCap().ToString("#,##0"));
-        return str2;
+        return !Language.Current.Contains(messageKey) ? string.Format(Language.Current.GetValue("ArmadaManagementError_Unexpected"), Ability.ToString(), Result.ToString()) : string.Format(Language.Current.GetValue(messageKey), 10000.ToString("#,##0"), 300.ToString("#,##0"), 150.ToString("#,##0"), PlanetRawResourceType.Xenotime.ToString(), 100.ToString("#,##0"), RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBetrayalControlledRaceArmadaCap().ToString("#,##0"));
     }
 }

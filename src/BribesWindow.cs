@@ -168,14 +168,14 @@ public class BribesWindow : AbstractZenmevelWindow
         // A left click farther than 512 pixels horizontally or 360 vertically from screen centre,
         // outside the 1024x720 panel, closes the window; every click is reported as handled either
         // way.
-        int num1 = Math.Abs(Game.Instance.ActualWidth / 2 - input.ScreenPoint.X);
-        if (num1 > 512)
+        int horizontalDistance = Math.Abs(Game.Instance.ActualWidth / 2 - input.ScreenPoint.X);
+        if (horizontalDistance > 512)
         {
           this.Close();
           return true;
         }
-        int num2 = Math.Abs(Game.Instance.ActualHeight / 2 - input.ScreenPoint.Y);
-        if (num2 > 360)
+        int verticalDistance = Math.Abs(Game.Instance.ActualHeight / 2 - input.ScreenPoint.Y);
+        if (verticalDistance > 360)
         {
           this.Close();
           return true;

@@ -433,32 +433,32 @@ public sealed class NetworkServerWrapper
 			// number is the first '|'-separated field.
 			if (pMessage.Type == NetworkMessageType.C_LobbyPlayerNumberAssigned)
 			{
-				string[] array = pMessage.Message.Split('|');
-				int playerNumber = Convert.ToInt32(array[0]);
+				string[] fields = pMessage.Message.Split('|');
+				int playerNumber = Convert.ToInt32(fields[0]);
 				Connection.PlayerNumber = playerNumber;
 			}
 			else if (pMessage.Type == NetworkMessageType.C_ReconnectPlayer)
 			{
-				string[] array2 = pMessage.Message.Split('|');
-				int num = Convert.ToInt32(array2[0]);
-				bool flag = false;
+				string[] fields = pMessage.Message.Split('|');
+				int playerNumber = Convert.ToInt32(fields[0]);
+				bool numberAlreadyTaken = false;
 				// If another live connection already holds that player number, the reconnect is
 				// refused and a game-full message is sent instead.
 				foreach (NetConnectionData connection in connections)
 				{
-					if (connection.PlayerNumber == num)
+					if (connection.PlayerNumber == playerNumber)
 					{
-						flag = true;
+						numberAlreadyTaken = true;
 						break;
 					}
 				}
-				if (flag)
+				if (numberAlreadyTaken)
 				{
 					pMessage = PlayerMessage.Create(NetworkMessageType.C_LobbyGameIsFull, Compressor.CompressStringGZip(Language.Current.GetValue("InProgress"), true));
 				}
 				else
 				{
-					Connection.PlayerNumber = num;
+					Connection.PlayerNumber = playerNumber;
 				}
 			}
 			// Once anything is cached, new messages queue behind it so the client sees them in

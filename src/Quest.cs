@@ -594,22 +594,22 @@ public class Quest
         switch (this.Type)
         {
             case QuestType.FreighterDistressCall:
-                UnityEngine.Vector2 vector2 = World.Instance.PotentialPirateSpawnPoints[Configuration.PermanentRandom.Next(0, World.Instance.PotentialPirateSpawnPoints.Count)].ToVector2();
-                MetaMapNode spawnPoint1 = MetaMapNode.CreateNewOnServerOnly(MetaMapNodeType.PirateBaseFleet, vector2, RaceTypeExtensionMethods.GetData(this.ClientRace));
+                UnityEngine.Vector2 spawnLocation = World.Instance.PotentialPirateSpawnPoints[Configuration.PermanentRandom.Next(0, World.Instance.PotentialPirateSpawnPoints.Count)].ToVector2();
+                MetaMapNode clientFleet = MetaMapNode.CreateNewOnServerOnly(MetaMapNodeType.PirateBaseFleet, spawnLocation, RaceTypeExtensionMethods.GetData(this.ClientRace));
                 // Both fleets are created at the same random pirate spawn point, and the
                 // antagonist's fleet is set to fight the client's fleet.
-                MetaMapNode node = MetaMapNode.CreateNewOnServerOnly(MetaMapNodeType.PirateBaseFleet, vector2, RaceTypeExtensionMethods.GetData(this.AntagonistRaces[0]));
-                node.ScheduleAutoResolveCombatAgainst(spawnPoint1);
-                World.Instance.MoveHomeFleet(spawnPoint1, false, false, true);
+                MetaMapNode antagonistFleet = MetaMapNode.CreateNewOnServerOnly(MetaMapNodeType.PirateBaseFleet, spawnLocation, RaceTypeExtensionMethods.GetData(this.AntagonistRaces[0]));
+                antagonistFleet.ScheduleAutoResolveCombatAgainst(clientFleet);
+                World.Instance.MoveHomeFleet(clientFleet, false, false, true);
                 int amount;
                 World.Instance.GetStandardPirateArmadaPower(out amount, World.Instance.GetGameSecond() + 10800);
                 // Each of the two pirate armadas gets at least 30 power.
                 if (amount < 30)
                     amount = 30;
-                node.AddDefenseArmada(World.Instance.CreateNewPirateArmada(amount));
-                spawnPoint1.AddDefenseArmada(World.Instance.CreateNewPirateArmada(amount));
+                antagonistFleet.AddDefenseArmada(World.Instance.CreateNewPirateArmada(amount));
+                clientFleet.AddDefenseArmada(World.Instance.CreateNewPirateArmada(amount));
                 ContractType Type1 = ContractType.Quest_FreighterDistressCall;
-                Contract contract1 = Contract.CreateNewOnServerOnly(spawnPoint1, Type1, null);
+                Contract contract1 = Contract.CreateNewOnServerOnly(clientFleet, Type1, null);
                 contract1.ClientRace = this.ClientRace;
                 contract1.RelatedQuest = this;
                 // Every successful branch removes the quest from the world list and sets the
@@ -617,8 +617,8 @@ public class Quest
                 World.Instance.CurrentQuests.Remove(this);
                 // Both fleet nodes are tied to the contract's ID, so they are removed along with
                 // the contract.
-                node.ShouldBeRemovedWhenContractIDNoLongerPresent = contract1.PrimaryKeyID;
-                spawnPoint1.ShouldBeRemovedWhenContractIDNoLongerPresent = contract1.PrimaryKeyID;
+                antagonistFleet.ShouldBeRemovedWhenContractIDNoLongerPresent = contract1.PrimaryKeyID;
+                clientFleet.ShouldBeRemovedWhenContractIDNoLongerPresent = contract1.PrimaryKeyID;
                 World.Instance.PlayerMustFight_Contract = contract1;
                 break;
             case QuestType.ExamineHydralTechToGainNewTech:
@@ -836,14 +836,14 @@ public class Quest
             switch (this.Type)
             {
                 case QuestType.FreighterDistressCall:
-                    int num1 = 250;
-                    int num2 = 375;
+                    int minGiftPerFreighter = 250;
+                    int maxGiftPerFreighter = 375;
                     // A prediction shows the reward range of 250 to 375 per freighter. The real
                     // run makes one random gift per freighter in the combat, so the total depends
                     // on how many freighters there are.
                     if (DoPredictionOnly)
                     {
-                        Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, num1.ToString("#,##0"), num2.ToString("#,##0"));
+                        Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, minGiftPerFreighter.ToString("#,##0"), maxGiftPerFreighter.ToString("#,##0"));
                         break;
                     }
                     int countOfShipsOfTypes = Combat.GetCountOfShipsOfTypes(ShipType.Freighter);
@@ -854,10 +854,10 @@ public class Quest
                         PlanetRawResourceType key = (PlanetRawResourceType)Configuration.PermanentRandom.Next(1, 7);
                         // NextInclus is used so that 375 itself can be rolled. For example, 3
                         // freighters give between 750 and 1,125 resources in total.
-                        int num3 = Configuration.PermanentRandom.NextInclus(num1, num2);
-                        Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, num3.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(key).Name);
+                        int gift = Configuration.PermanentRandom.NextInclus(minGiftPerFreighter, maxGiftPerFreighter);
+                        Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, gift.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(key).Name);
                         if (!DoPredictionOnly)
-                            World.Instance.PlayerResourceCargo[key] += num3;
+                            World.Instance.PlayerResourceCargo[key] += gift;
                     }
                     break;
                 case QuestType.ExamineHydralTechToGainNewTech:
@@ -933,13 +933,13 @@ public class Quest
                     // 200. For example, a bar of 300 moves 150, and a bar of 600 moves 200.
                     if (thatCanBeReduced != null && (double)thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) > 10.0 && increased != null)
                     {
-                        float num4 = thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) / 2f;
-                        if ((double)num4 > 200.0)
-                            num4 = 200f;
+                        float transferAmount = thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) / 2f;
+                        if ((double)transferAmount > 200.0)
+                            transferAmount = 200f;
                         // The client planet is raised and the antagonist planet lowered by the
                         // same amount, so the total stays the same.
-                        increased.ShiftRCIValue(rciBarType1, num4, DoPredictionOnly);
-                        thatCanBeReduced.ShiftRCIValue(rciBarType1, -num4, DoPredictionOnly);
+                        increased.ShiftRCIValue(rciBarType1, transferAmount, DoPredictionOnly);
+                        thatCanBeReduced.ShiftRCIValue(rciBarType1, -transferAmount, DoPredictionOnly);
                         thatCanBeReduced.Owner.State.ShiftAttitude(increased.Owner.Type, attitudeFactorType, 24f, DoPredictionOnly);
                         thatCanBeReduced.Owner.State.ShiftInfluence(influenceFactorType, 24f, DoPredictionOnly);
                         // A Federation member also treats the transfer as betrayal from within, on
@@ -1121,20 +1121,20 @@ public class Quest
                     break;
                 case QuestType.ScientistDefection:
                     System.Collections.Generic.List<TechType> techsPlayerCouldStealFromMe = RaceTypeExtensionMethods.GetData(this.ClientRace).State.GetTechsPlayerCouldStealFromMe();
-                    int num5 = 2;
+                    int techsToTake = 2;
                     // Takes at most 2 techs, limited by how many can be stolen. The influence
                     // penalty is 15 per tech, so taking 2 costs 30.
-                    if (num5 > techsPlayerCouldStealFromMe.Count)
-                        num5 = techsPlayerCouldStealFromMe.Count;
-                    RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(InfluenceFactorType.StoleOurTechnology, (float)(15 * num5), DoPredictionOnly);
+                    if (techsToTake > techsPlayerCouldStealFromMe.Count)
+                        techsToTake = techsPlayerCouldStealFromMe.Count;
+                    RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(InfluenceFactorType.StoleOurTechnology, (float)(15 * techsToTake), DoPredictionOnly);
                     Contract.AddConsequence(ConsequenceType.HireScientists, DoPredictionOnly, "1", TechTypeData.GetMonthsSavedPerScientist().ToString("0.#"));
                     if (DoPredictionOnly)
                     {
-                        Contract.AddConsequence(ConsequenceType.ScientistDefectsWithTechnology, DoPredictionOnly, RaceTypeExtensionMethods.GetData(this.ClientRace).Name, num5.ToString(), techsPlayerCouldStealFromMe.Count.ToString());
+                        Contract.AddConsequence(ConsequenceType.ScientistDefectsWithTechnology, DoPredictionOnly, RaceTypeExtensionMethods.GetData(this.ClientRace).Name, techsToTake.ToString(), techsPlayerCouldStealFromMe.Count.ToString());
                         break;
                     }
                     ++World.Instance.PlayerContractedScientists;
-                    for (int index = 0; index < num5; ++index)
+                    for (int index = 0; index < techsToTake; ++index)
                     {
                         // Techs are removed as they are taken, so the same tech is never chosen
                         // twice.
@@ -1210,17 +1210,17 @@ public class Quest
                                     MetaMapNode lowest = RaceTypeExtensionMethods.GetData(this.ClientRace).State.GetPlanetWithLowest(rciBarType2, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
                                     if (lowest != null)
                                     {
-                                        float num6 = lowest.GetRCIImpact(rciBarType2, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
-                                        float num7 = 1000f;
+                                        float currentValue = lowest.GetRCIImpact(rciBarType2, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
+                                        float raise = 1000f;
                                         // Aims to bring the bar up to exactly -500, starting from
                                         // a step of 1000. The raise is at least 50. For example,
                                         // -800 is raised by 300 to reach -500, and -200 is raised
                                         // by the minimum of 50.
-                                        if ((double)num6 + (double)num7 > -500.0)
-                                            num7 = -500f - num6;
-                                        if ((double)num7 < 50.0)
-                                            num7 = 50f;
-                                        lowest.ShiftRCIValue(rciBarType2, num7, DoPredictionOnly);
+                                        if ((double)currentValue + (double)raise > -500.0)
+                                            raise = -500f - currentValue;
+                                        if ((double)raise < 50.0)
+                                            raise = 50f;
+                                        lowest.ShiftRCIValue(rciBarType2, raise, DoPredictionOnly);
                                         break;
                                     }
                                     break;
@@ -1229,13 +1229,13 @@ public class Quest
                             }
                             break;
                     }
-                    int num8 = 15;
+                    int chancePercent = 15;
                     if (!DoPredictionOnly)
                     {
                         // Rolls a 15% chance, since Next(0, 100) returns a value from 0 to 99 and
                         // values below 15 succeed. The prediction reports the percentage, while
                         // the real run reports the ability it unlocked.
-                        if (Configuration.PermanentRandom.Next(0, 100) < num8)
+                        if (Configuration.PermanentRandom.Next(0, 100) < chancePercent)
                         {
                             ShipSystemType AbilityTypeToAvoidDupe = World.Instance.UnlockRandomSpecialAbility(PlayerFlagshipAbilityType.None, false);
                             if (AbilityTypeToAvoidDupe != ShipSystemType.None)
@@ -1244,7 +1244,7 @@ public class Quest
                         }
                         break;
                     }
-                    Contract.AddConsequence(ConsequenceType.ChanceToAcquireHydralTechnology, DoPredictionOnly, num8.ToString());
+                    Contract.AddConsequence(ConsequenceType.ChanceToAcquireHydralTechnology, DoPredictionOnly, chancePercent.ToString());
                     break;
                 default:
                     ZenmevelDebugging.ZenmevelDebugLogSingleLine("QuestType.FinishCombatFromQuest: no switch case defined for '" + this.Type.ToString() + "'!", Verbosity.Displayed);
@@ -1275,13 +1275,13 @@ public class Quest
     {
         // Stays at -1 unless the quest was not chosen, so the NothingHappens check at the end can
         // only match for that end type.
-        int num1 = -1;
+        int consequenceCountAfterHeader = -1;
         if (EndType == QuestEndType.OptionNotChosen)
         {
             Contract.AddConsequence(ConsequenceType.QuestNotChosen, DoPredictionOnly, this.GetQuestName());
             // Records the list size after the header entry. If the count has not grown by the end,
             // no consequence followed the header.
-            num1 = Contract.LastCompletionLogicCall_Consequences.Count;
+            consequenceCountAfterHeader = Contract.LastCompletionLogicCall_Consequences.Count;
         }
         float yearsForSolarMonths = Configuration.GetYearsForSolarMonths(World.Instance.SolarMonths);
         QuestTypeData data = QuestTypeExtensionMethods.GetData(this.Type);
@@ -1361,7 +1361,7 @@ public class Quest
                     break;
             }
         }
-        if (EndType != QuestEndType.OptionNotChosen || num1 != Contract.LastCompletionLogicCall_Consequences.Count)
+        if (EndType != QuestEndType.OptionNotChosen || consequenceCountAfterHeader != Contract.LastCompletionLogicCall_Consequences.Count)
             return;
         Contract.AddConsequence(ConsequenceType.NothingHappens, DoPredictionOnly);
     }
