@@ -81,8 +81,8 @@ public class ZenmevelEnumIndexedArray_RCIRangeType<T>
 public class RCIRangeTypeData
 {
     public readonly RCIRangeType Type;
-    public readonly int MinimumValue = (int)0;
-    public readonly int MaximumValue = (int)0;
+    public readonly int MinimumValue = 0;
+    public readonly int MaximumValue = 0;
     public readonly string Name = "";
     public readonly float EffectivenessMultiplier_Pos_Weak = 1f;
     public readonly float EffectivenessMultiplier_Pos_Strong = 1f;

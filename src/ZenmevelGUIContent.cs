@@ -34,12 +34,12 @@ public struct ZenmevelGUIContent
     ContentToUse.Text = "";
     ContentToUse.TextColor = ColorMath.White;
     ContentToUse.TextFont = BitmapFontType.ZektonWhiteBold;
-    ContentToUse.TextSize = (float)14;
+    ContentToUse.TextSize = 14f;
     ContentToUse.TextOffset = ZenmevelPoint.ZeroZeroPoint;
     ContentToUse.SecondaryText = null;
     ContentToUse.SecondaryTextColor = ColorMath.AlmostWhite;
     ContentToUse.SecondaryTextFont = BitmapFontType.ZektonWhiteSmall;
-    ContentToUse.SecondaryTextSize = (float)12;
+    ContentToUse.SecondaryTextSize = 12f;
     ContentToUse.SecondaryTextOffset = ZenmevelPoint.ZeroZeroPoint;
     ContentToUse.BottomImage = null;
     ContentToUse.BottomImageDiffuseColor = ColorMath.White;

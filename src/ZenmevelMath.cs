@@ -446,8 +446,8 @@ public static class Mat {
     public static FInt PI = FInt.Create( 12868, false ); //had to change this to false to preserve the legacy PI=3.1415927 value
     public static FInt TwoPIF = PI * 2;
     public static FInt PIOver180F = PI / (FInt)180;
-    public static double PIOver180D = (double)Math.PI / (double)180;
-    public static double PID = (double)Math.PI;
+    public static double PIOver180D = Math.PI / 180;
+    public static double PID = Math.PI;
     public static float TwoPID = PI.ToFloatNonSim() * 2;
     public static FInt HalfPIF = PI / 2;
     public static FInt ThreeHalfPIF = PI + PI / 2;

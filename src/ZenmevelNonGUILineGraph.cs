@@ -205,9 +205,9 @@ public class ZenmevelNonGUILineGraph
     public Color YAxisNameColor = ColorMath.White;
 
     public BitmapFontType AxisFont = BitmapFontType.UnispaceWhite;
-    public float AxisFontSize = (float)14.0;
+    public float AxisFontSize = 14f;
     public BitmapFontType AxisLabelFont = BitmapFontType.UnispaceWhite;
-    public float AxisLabelFontSize = (float)12.0;
+    public float AxisLabelFontSize = 12f;
     public BitmapFontType LegendFont = BitmapFontType.UnispaceWhite;
     public float LegendFontSize = 13f;
 
