@@ -47,19 +47,19 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         if (this.DestinationDropdown != null)
         {
             this.DestinationDropdown.ClearSelectedItem();
-            this.DestinationDropdown.SetItems((IEnumerable<MetaMapNode>) null);
+            this.DestinationDropdown.SetItems(null);
         }
-        this.SelectedArmada = (Armada) null;
+        this.SelectedArmada = null;
     }
 
     protected override void SubclassInit()
     {
         this.AddLabel(450, 40, Language.Current.GetValue("ArmadaManagement_ListOfArmadas"), BitmapFontType.EarthADGradient, 16f);
-        this.ArmadaGrid = this.AddCustomDrawButtons<Armada>(900, 400, 900, 26, (string) null, (ZenmevelCustomDrawItemClicked<Armada>) ((Armada armada, ZenmevelRectangle ScreenDrawRect, ZenmevelPoint ClickPoint, bool IsDoubleClick, bool IsRightClick) =>
+        this.ArmadaGrid = this.AddCustomDrawButtons<Armada>(900, 400, 900, 26, null, (Armada armada, ZenmevelRectangle ScreenDrawRect, ZenmevelPoint ClickPoint, bool IsDoubleClick, bool IsRightClick) =>
         {
             this.SelectedArmada = armada;
             this.UpdateDestinationDropdownFromSelectionChange();
-        }), null, (ZenmevelCustomDrawItemDelegate<Armada>) ((Armada armada, UnityRenderer R, DrawLayer DrawLayer, ZenmevelRectangle ScreenDrawRect, float Alpha) =>
+        }, null, (Armada armada, UnityRenderer R, DrawLayer DrawLayer, ZenmevelRectangle ScreenDrawRect, float Alpha) =>
         {
             Color color = ColorMath.FromAlphaAndColor(ColorMath.White, Alpha);
             BitmapFontType bitmapFontType = BitmapFontType.ZektonWhiteBold;
@@ -164,19 +164,19 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             point.X += 20;
             R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             point.X += 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width;
-        }));
+        });
         this.AddLabel(20, 10, "");
         this.BeginRow();
         this.BeginVerticalGroupWithinRow();
         this.AddLabel(450, 40, Language.Current.GetValue("ArmadaManagement_GeneralControls"), BitmapFontType.EarthADGradient, 16f);
         // The resource creation cost of 1,500 of each resource is only displayed here. Changing
         // the real cost requires changing this text as well.
-        this.CreateArmadaByResourcesButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithResources"), 1500.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, 1500.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name), (ZenmevelButtonClickDelegate) (a =>
+        this.CreateArmadaByResourcesButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithResources"), 1500.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, 1500.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name), a =>
         {
             QueuedAbilityUse Ability = QueuedAbilityUse.Create(AbilityType.Betrayal_CreateArmadaViaResources);
             Game.Instance.QueueAbilityUse(Ability);
-        }));
-        this.CreateArmadaByResourcesButton.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() =>
+        });
+        this.CreateArmadaByResourcesButton.SetMouseoverDelegate(() =>
         {
             // The tooltip shows either why creation would fail or a prediction of the new armada's
             // power.
@@ -185,22 +185,22 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(ArmadaManagementWindow.GetErrorString(AbilityType.Betrayal_CreateArmadaViaResources, result), TooltipLinePriorityType.Normal);
             else
                 this.DoArmadaCreationTooltip();
-        }));
+        });
         // The 10,000 shown here must match the first argument passed to the error strings in
         // GetErrorString.
-        this.CreateArmadaByCreditButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithCredit"), 10000.ToString("#,##0")), (ZenmevelButtonClickDelegate) (a =>
+        this.CreateArmadaByCreditButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithCredit"), 10000.ToString("#,##0")), a =>
         {
             QueuedAbilityUse Ability = QueuedAbilityUse.Create(AbilityType.Betrayal_CreateArmadaViaCredit);
             Game.Instance.QueueAbilityUse(Ability);
-        }));
-        this.CreateArmadaByCreditButton.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() =>
+        });
+        this.CreateArmadaByCreditButton.SetMouseoverDelegate(() =>
         {
             AbilityUseResultType result = World.Instance.GetCanPlayerCreateNewArmada(AbilityType.Betrayal_CreateArmadaViaCredit);
             if (result != AbilityUseResultType.Success)
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(ArmadaManagementWindow.GetErrorString(AbilityType.Betrayal_CreateArmadaViaCredit, result), TooltipLinePriorityType.Normal);
             else
                 this.DoArmadaCreationTooltip();
-        }));
+        });
         this.AddLabel(20, 10, "");
         this.AddLabel(450, 30, Language.Current.GetValue("ArmadaManagement_Resources"), BitmapFontType.EarthADGradient, 16f);
         this.CurrentCreditLabel = this.AddLabel(450, 20, "");
@@ -211,7 +211,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         this.BeginVerticalGroupWithinRow();
         this.ControlsForSelectedArmadaLabel = this.AddLabel(102, 40, "", BitmapFontType.EarthADGradient, 16f);
         this.ChangeMissionLabel = this.AddLabel(102, 26, "");
-        this.DestinationDropdown = this.AddSingleSelect<MetaMapNode>(102, 26, (IEnumerable<MetaMapNode>) null, (ZenmevelSingleSelectSelectionChangedDelegate<MetaMapNode>) (NewSelection =>
+        this.DestinationDropdown = this.AddSingleSelect<MetaMapNode>(102, 26, null, NewSelection =>
         {
             // Selection changes made while no armada is selected send no request.
             if (this.SelectedArmada == null)
@@ -226,7 +226,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             // mission is sent.
             Ability.TargetPoint.X = NewSelection == null ? -1 : NewSelection.PrimaryKeyID;
             Game.Instance.QueueAbilityUse(Ability);
-        }), (ZenmevelSingleSelectItemDelegate<MetaMapNode>) (Item =>
+        }, Item =>
         {
             if (this.SelectedArmada == null)
                 return "";
@@ -239,14 +239,14 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             else
                 drawMe = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
             return string.Format(drawMe, name);
-        }));
+        });
         this.AddLabel(20, 10, "");
         this.ImproveByResourcesLabel = this.AddLabel(102, 26, "");
-        this.ImproveByResourcesButton_x1 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByResourcesButton_DoImprovement(1)));
-        this.ImproveByResourcesButton_x1.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByResourcesButton_Tooltip(1)));
+        this.ImproveByResourcesButton_x1 = this.AddButton(102, 26, "", a => this.ImproveByResourcesButton_DoImprovement(1));
+        this.ImproveByResourcesButton_x1.SetMouseoverDelegate(() => this.ImproveByResourcesButton_Tooltip(1));
         this.ImproveByCreditLabel = this.AddLabel(102, 26, "");
-        this.ImproveByCreditButton_x1 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByCreditButton_DoImprovement(1)));
-        this.ImproveByCreditButton_x1.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByCreditButton_Tooltip(1)));
+        this.ImproveByCreditButton_x1 = this.AddButton(102, 26, "", a => this.ImproveByCreditButton_DoImprovement(1));
+        this.ImproveByCreditButton_x1.SetMouseoverDelegate(() => this.ImproveByCreditButton_Tooltip(1));
         this.EndVerticalGroupWithinRow();
         this.AddLabel(5, 5, "");
         this.BeginVerticalGroupWithinRow();
@@ -254,31 +254,31 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // spacer in the first column, so these buttons line up with the x1 row.
         this.AddLabel(102, 108, "");
         this.AddLabel(102, 26, "");
-        this.ImproveByResourcesButton_x3 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByResourcesButton_DoImprovement(3)));
-        this.ImproveByResourcesButton_x3.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByResourcesButton_Tooltip(3)));
+        this.ImproveByResourcesButton_x3 = this.AddButton(102, 26, "", a => this.ImproveByResourcesButton_DoImprovement(3));
+        this.ImproveByResourcesButton_x3.SetMouseoverDelegate(() => this.ImproveByResourcesButton_Tooltip(3));
         this.AddLabel(102, 26, "");
-        this.ImproveByCreditButton_x3 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByCreditButton_DoImprovement(3)));
-        this.ImproveByCreditButton_x3.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByCreditButton_Tooltip(3)));
+        this.ImproveByCreditButton_x3 = this.AddButton(102, 26, "", a => this.ImproveByCreditButton_DoImprovement(3));
+        this.ImproveByCreditButton_x3.SetMouseoverDelegate(() => this.ImproveByCreditButton_Tooltip(3));
         this.EndVerticalGroupWithinRow();
         this.AddLabel(5, 5, "");
         this.BeginVerticalGroupWithinRow();
         this.AddLabel(102, 108, "");
         this.AddLabel(102, 26, "");
-        this.ImproveByResourcesButton_x5 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByResourcesButton_DoImprovement(5)));
-        this.ImproveByResourcesButton_x5.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByResourcesButton_Tooltip(5)));
+        this.ImproveByResourcesButton_x5 = this.AddButton(102, 26, "", a => this.ImproveByResourcesButton_DoImprovement(5));
+        this.ImproveByResourcesButton_x5.SetMouseoverDelegate(() => this.ImproveByResourcesButton_Tooltip(5));
         this.AddLabel(102, 26, "");
-        this.ImproveByCreditButton_x5 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByCreditButton_DoImprovement(5)));
-        this.ImproveByCreditButton_x5.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByCreditButton_Tooltip(5)));
+        this.ImproveByCreditButton_x5 = this.AddButton(102, 26, "", a => this.ImproveByCreditButton_DoImprovement(5));
+        this.ImproveByCreditButton_x5.SetMouseoverDelegate(() => this.ImproveByCreditButton_Tooltip(5));
         this.EndVerticalGroupWithinRow();
         this.AddLabel(5, 5, "");
         this.BeginVerticalGroupWithinRow();
         this.AddLabel(102, 108, "");
         this.AddLabel(102, 26, "");
-        this.ImproveByResourcesButton_x10 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByResourcesButton_DoImprovement(10)));
-        this.ImproveByResourcesButton_x10.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByResourcesButton_Tooltip(10)));
+        this.ImproveByResourcesButton_x10 = this.AddButton(102, 26, "", a => this.ImproveByResourcesButton_DoImprovement(10));
+        this.ImproveByResourcesButton_x10.SetMouseoverDelegate(() => this.ImproveByResourcesButton_Tooltip(10));
         this.AddLabel(102, 26, "");
-        this.ImproveByCreditButton_x10 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByCreditButton_DoImprovement(10)));
-        this.ImproveByCreditButton_x10.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByCreditButton_Tooltip(10)));
+        this.ImproveByCreditButton_x10 = this.AddButton(102, 26, "", a => this.ImproveByCreditButton_DoImprovement(10));
+        this.ImproveByCreditButton_x10.SetMouseoverDelegate(() => this.ImproveByCreditButton_Tooltip(10));
         this.EndVerticalGroupWithinRow();
         this.EndRow();
         // These widths are widened after the row is built. The row layout was done at quarter
@@ -311,7 +311,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             return;
         // Quantity is passed by ref, so the check can change it. The tooltip then shows the
         // quantity that comes back, not the one on the button.
-        AbilityUseResultType result = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, (AbilityUseResult) null);
+        AbilityUseResultType result = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, null);
         if (result != AbilityUseResultType.Success)
             ZenmevelGUIManager.Instance.AddLineToNextTooltip(ArmadaManagementWindow.GetErrorString(AbilityType.Betrayal_ImproveArmadaViaResources, result), TooltipLinePriorityType.Normal);
         else
@@ -322,7 +322,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
     {
         // The check can change Quantity through ref. The label and its cost use the returned
         // value, so a button marked x10 may show a smaller number.
-        AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, (AbilityUseResult) null);
+        AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, null);
         // The cost is 150 per upgrade, for example 3 upgrades show "+3 (450)". This 150 must match
         // the resource cost in the upgrade label and in the error strings.
         string str = "+" + Quantity + " (" + (150 * Quantity).ToString("#,##0") + ")";
@@ -346,7 +346,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
     {
         if (Quantity < 1)
             return;
-        AbilityUseResultType result = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, (AbilityUseResult) null);
+        AbilityUseResultType result = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, null);
         if (result != AbilityUseResultType.Success)
             ZenmevelGUIManager.Instance.AddLineToNextTooltip(ArmadaManagementWindow.GetErrorString(AbilityType.Betrayal_ImproveArmadaViaCredit, result), TooltipLinePriorityType.Normal);
         else
@@ -355,7 +355,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
 
     private string ImproveByCreditButton_GetQuantityText(int Quantity)
     {
-        AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, (AbilityUseResult) null);
+        AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, null);
         // The cost is 300 credit per upgrade, for example 5 upgrades show "+5 (1,500)". This 300
         // must match the credit upgrade label and the error strings.
         string str = "+" + Quantity + " (" + (300 * Quantity).ToString("#,##0") + ")";
@@ -370,13 +370,13 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // The result is ignored. Only the out node is used, as the place where a new armada would
         // appear. The credit variant is used even when the tooltip belongs to the resources
         // button.
-        World.Instance.GetCanPlayerCreateNewArmada(AbilityType.Betrayal_CreateArmadaViaCredit, out metaMapNode, (AbilityUseResult) null);
+        World.Instance.GetCanPlayerCreateNewArmada(AbilityType.Betrayal_CreateArmadaViaCredit, out metaMapNode, null);
         // With no node to place the armada at, no prediction can be made, so no tooltip line is
         // added.
         if (metaMapNode == null)
             return;
         int startingArmadaPower = RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBasePowerOfNewRaceArmada();
-        string str = string.Format(Language.Current.GetValue("ArmadaCreationPrediction"), startingArmadaPower.ToString("#,##0"), metaMapNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, startingArmadaPower, ShipGroup.Normal).ToString("#,##0"), MetaMapNodeTypeData.GetName(metaMapNode, true, true));
+        string str = string.Format(Language.Current.GetValue("ArmadaCreationPrediction"), startingArmadaPower.ToString("#,##0"), metaMapNode.GetAutoresolveStrengthForBasePowerStationedHere(null, startingArmadaPower, ShipGroup.Normal).ToString("#,##0"), MetaMapNodeTypeData.GetName(metaMapNode, true, true));
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(str, TooltipLinePriorityType.Normal);
     }
 
@@ -390,9 +390,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         int armadaPowerBefore = this.SelectedArmada.BasePowerLevel + this.SelectedArmada.PlayerOnly_QueuedUpgrades;
         // The strength is computed with a null armada and a given base power, so the prediction is
         // a hypothetical value for this node and does not use the armada's live strength.
-        float strengthBefore = this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore, this.SelectedArmada.IsConsideredShipGroup);
+        float strengthBefore = this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere(null, armadaPowerBefore, this.SelectedArmada.IsConsideredShipGroup);
         int ImprovementSize = Quantity;
-        string str = string.Format(Language.Current.GetValue("ArmadaImprovementPrediction"), ImprovementSize.ToString("#,##0"), armadaPowerBefore.ToString("#,##0"), (armadaPowerBefore + ImprovementSize).ToString("#,##0"), strengthBefore.ToString("#,##0"), this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore + ImprovementSize, this.SelectedArmada.IsConsideredShipGroup).ToString("#,##0"), this.SelectedArmada.PlayerOnly_Name);
+        string str = string.Format(Language.Current.GetValue("ArmadaImprovementPrediction"), ImprovementSize.ToString("#,##0"), armadaPowerBefore.ToString("#,##0"), (armadaPowerBefore + ImprovementSize).ToString("#,##0"), strengthBefore.ToString("#,##0"), this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere(null, armadaPowerBefore + ImprovementSize, this.SelectedArmada.IsConsideredShipGroup).ToString("#,##0"), this.SelectedArmada.PlayerOnly_Name);
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(str, TooltipLinePriorityType.Normal);
     }
 
@@ -402,7 +402,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
 
         // Build list of player's armadas
         List<Armada> armadaList = new List<Armada>();
-        RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.DoForArmadas((Armada.ProcessorDelegate)((Armada armada) =>
+        RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.DoForArmadas((Armada armada) =>
         {
             if (armada.ParentNode == null)
                 return;
@@ -411,7 +411,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             if (armada.ParentNode.TypeData.IsFleetNode && !(armada.ParentNode.TypeData.Type == MetaMapNodeType.AttackFleet))
                 return;
             armadaList.Add(armada);
-        }));
+        });
         armadaList.Sort(((Left, Right) =>
         {
             MetaMapNode leftNode = Left.ParentNode.GetNodeIsDockedAt(false, false);
@@ -442,13 +442,13 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 this.SelectedArmada = armadaList[0];
 
         this.DestinationDropdown.ClearSelectedItem();
-        this.DestinationDropdown.SetItems((IEnumerable<MetaMapNode>)null);
+        this.DestinationDropdown.SetItems(null);
         // The leading null entry stands for "no mission". The dropdown label delegate shows it as
         // the None text.
-        this.DestinationDropdown.AddItem((MetaMapNode)null);
+        this.DestinationDropdown.AddItem(null);
 
         List<MetaMapNode> nodeList = new List<MetaMapNode>();
-        World.Instance.DoForPlanetsAndOutposts((MetaMapNode.ProcessorDelegate)(node =>
+        World.Instance.DoForPlanetsAndOutposts(node =>
         {
             // Market-dockable nodes and nodes whose owner is not spacefaring cannot be chosen as
             // destinations.
@@ -457,7 +457,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             if (!node.Owner.State.IsSpacefaring)
                 return;
             nodeList.Add(node);
-        }));
+        });
         nodeList.Sort(((Left, Right) =>
         {
             // Nodes owned by the player's race come first, then major dockable nodes, then
@@ -613,9 +613,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
     public override void DoNonGUIRenderStuff(UnityRenderer R)
     {
         ZenmevelPoint centerPoint = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("ArmadaManagementWindow_Header"), centerPoint.X, centerPoint.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition) null, global::DrawLayer.GUI_LowestFreestandingStuff);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("ArmadaManagementWindow_Header"), centerPoint.X, centerPoint.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, global::DrawLayer.GUI_LowestFreestandingStuff);
         ZenmevelPoint offsetBasedOn1024X720Display = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
-        Game.Instance.EnableStandardCloseButton(R, offsetBasedOn1024X720Display.X, offsetBasedOn1024X720Display.Y, (RawGUIMouseEventHandler) (input =>
+        Game.Instance.EnableStandardCloseButton(R, offsetBasedOn1024X720Display.X, offsetBasedOn1024X720Display.Y, input =>
         {
             Game.Instance.ButtonImageToDrawTwice = Game.imgCloseButton;
             if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -624,7 +624,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 return true;
             }
             return true;
-        }), (RawGUIMouseEventHandler) (input =>
+        }, input =>
         {
             if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
             {
@@ -645,7 +645,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 }
             }
             return true;
-        }));
+        });
     }
 
     public void ReceiveNotificationThatRequestHasBeenProcessed(AbilityType Ability, AbilityUseResultType Result)

@@ -23,13 +23,13 @@ public class BribesWindow : AbstractZenmevelWindow
 
   protected override void SubclassReinitializeForNewGame()
   {
-    this.RelatedAlien = (Alien) null;
+    this.RelatedAlien = null;
   }
 
   protected override void SubclassInit()
   {
     this.TargetNameLabel = this.AddLabel(300, 20, "", BitmapFontType.EarthADGradientColored, 17f);
-    this.UsableBribeItems = this.AddButtonTextlineSet(700, 460, (ZenmevelButtonSetItemDelegate<TextLine>) null, (ZenmevelButtonSetItemClicked<TextLine>) ((Item, Dummy1, Dummy2) =>
+    this.UsableBribeItems = this.AddButtonTextlineSet(700, 460, null, (Item, Dummy1, Dummy2) =>
     {
       // Items without a BribeType tag are ignored, so only rows added by PopulateData can trigger
       // a bribe.
@@ -44,8 +44,8 @@ public class BribesWindow : AbstractZenmevelWindow
       queuedAbilityUse.OriginPoint.X = (int) tag;
       queuedAbilityUse.TargetPoint.X = this.RelatedAlien.PrimaryKeyID;
       Game.Instance.QueueAbilityUse(queuedAbilityUse);
-    }));
-    this.UsableBribeItems.SetItemMouseoverDelegate((ZenmevelButtonSetItemMouseoverDelegate<TextLine>) (Item =>
+    });
+    this.UsableBribeItems.SetItemMouseoverDelegate(Item =>
     {
       if (Item.Tag == null || !(Item.Tag is BribeType))
         return;
@@ -53,7 +53,7 @@ public class BribesWindow : AbstractZenmevelWindow
       // The tooltip previews the concrete effects against the current docked node; the final true
       // argument is passed to DoBribeEffects for this preview.
       ZenmevelGUIManager.Instance.AddLineToNextTooltip(tag.GetData().GeneralizedDescription + "\n\n" + Language.Current.GetValue("BribeConcreteEffects") + "\n" + tag.GetData().DoBribeEffects(this.RelatedAlien, World.Instance.GetHomeFleetDockedNode(true, false), true), TooltipLinePriorityType.Normal);
-    }));
+    });
     this.UsableBribeItems.CenterTextHorizontally = false;
     this.UsableBribeItems.SpacingBetweenItems = 5;
     this.SetFromControls();
@@ -115,13 +115,13 @@ public class BribesWindow : AbstractZenmevelWindow
     }
     // Sorts by effectiveness descending, then by name ascending, e.g. effectiveness 5 before 3,
     // and two items at 3 in alphabetical order.
-    bribeTypeList.Sort((Comparison<BribeType>) ((Left, Right) =>
+    bribeTypeList.Sort((Left, Right) =>
     {
       int num = Right.GetData().Effectiveness[this.RelatedAlien.Race].CompareTo(Left.GetData().Effectiveness[this.RelatedAlien.Race]);
       if (num != 0)
         return num;
       return Left.GetData().Name.CompareTo(Right.GetData().Name);
-    }));
+    });
     for (int index = 0; index < bribeTypeList.Count; ++index)
       this.UsableBribeItems.AddItem(new TextLine(string.Format(Language.Current.GetValue("BribeLineItem"), bribeTypeList[index].GetData().Name, bribeTypeList[index].GetData().Effectiveness[this.RelatedAlien.Race], World.Instance.PlayerBribeItems[bribeTypeList[index]]), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, bribeTypeList[index]));
   }
@@ -150,18 +150,18 @@ public class BribesWindow : AbstractZenmevelWindow
   public override void DoNonGUIRenderStuff(UnityRenderer R)
   {
     ZenmevelPoint basedOn1920x1080DisplayOuter1 = Game.Instance.GetOffsetBasedOn1920x1080Display_Outer(0, 0);
-    R.DrawImage((IGameImage) Game.imgBoundingBox, basedOn1920x1080DisplayOuter1.X, basedOn1920x1080DisplayOuter1.Y, ColorMath.FromAlphaAndColor(ColorMath.White, 0.5f + Game.BackgroundAlpha / 2f), ShaderType.Normal, 0.0f, 0.0f, DrawFrom.UpperLeftScreen, global::DrawLayer.PreGUI_FreestandingStuffBySeries);
+    R.DrawImage(Game.imgBoundingBox, basedOn1920x1080DisplayOuter1.X, basedOn1920x1080DisplayOuter1.Y, ColorMath.FromAlphaAndColor(ColorMath.White, 0.5f + Game.BackgroundAlpha / 2f), ShaderType.Normal, 0.0f, 0.0f, DrawFrom.UpperLeftScreen, global::DrawLayer.PreGUI_FreestandingStuffBySeries);
     ZenmevelPoint basedOn1024x720DisplayInner1 = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 15);
-    R.DrawSpriteTextAutosized(Language.Current.GetValue("BribesWindow_Header"), basedOn1024x720DisplayInner1.X, basedOn1024x720DisplayInner1.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradient, 20f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition) null, global::DrawLayer.GUI_LowestFreestandingStuff);
+    R.DrawSpriteTextAutosized(Language.Current.GetValue("BribesWindow_Header"), basedOn1024x720DisplayInner1.X, basedOn1024x720DisplayInner1.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradient, 20f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, global::DrawLayer.GUI_LowestFreestandingStuff);
     ZenmevelPoint basedOn1024x720DisplayInner2 = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
-    Game.Instance.EnableStandardCloseButton(R, basedOn1024x720DisplayInner2.X, basedOn1024x720DisplayInner2.Y, (RawGUIMouseEventHandler) (input =>
+    Game.Instance.EnableStandardCloseButton(R, basedOn1024x720DisplayInner2.X, basedOn1024x720DisplayInner2.Y, input =>
     {
       Game.Instance.ButtonImageToDrawTwice = Game.imgCloseButton;
       if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
         return true;
       this.Close();
       return true;
-    }), (RawGUIMouseEventHandler) (input =>
+    }, input =>
     {
       if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
       {
@@ -182,8 +182,8 @@ public class BribesWindow : AbstractZenmevelWindow
         }
       }
       return true;
-    }));
+    });
     ZenmevelPoint basedOn1024x720DisplayInner3 = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 690);
-    R.DrawSpriteTextAutosized(Language.Current.GetValue("BribesWindow_Note"), basedOn1024x720DisplayInner3.X, basedOn1024x720DisplayInner3.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition) null, global::DrawLayer.GUI_LowestFreestandingStuff);
+    R.DrawSpriteTextAutosized(Language.Current.GetValue("BribesWindow_Note"), basedOn1024x720DisplayInner3.X, basedOn1024x720DisplayInner3.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, global::DrawLayer.GUI_LowestFreestandingStuff);
   }
 }

@@ -40,10 +40,10 @@ public class CombatPracticeWindow : AbstractZenmevelWindow
       ShipTypeData data = shipType.GetData();
       // A ship type is offered only if it can move, is allowed in practice, is not player-only or
       // a powerup, has a non-empty name, and belongs to no expansion or an enabled one.
-      if ((double) data.MinSpeedMultiplier > 0.0 && !data.IsInvalidForCombatPractice && (!data.CanOnlyBePlayerShip && !data.IsPowerup) && (!(data.Name == "") && data.Name != null) && (data.RelatedExpansion == Expansion.None || World.Instance.GetIsExpansionEnabled(data.RelatedExpansion)))
+      if (data.MinSpeedMultiplier > 0.0 && !data.IsInvalidForCombatPractice && (!data.CanOnlyBePlayerShip && !data.IsPowerup) && (!(data.Name == "") && data.Name != null) && (data.RelatedExpansion == Expansion.None || World.Instance.GetIsExpansionEnabled(data.RelatedExpansion)))
         shipTypeList.Add(shipType);
     }
-    shipTypeList.Sort((Comparison<ShipType>) ((Left, Right) => Left.GetData().Name.CompareTo(Right.GetData().Name)));
+    shipTypeList.Sort((Left, Right) => Left.GetData().Name.CompareTo(Right.GetData().Name));
     // None is inserted after sorting so it always stays the first entry.
     shipTypeList.Insert(0, ShipType.None);
     for (int index = 0; index < 10; ++index)
@@ -51,9 +51,9 @@ public class CombatPracticeWindow : AbstractZenmevelWindow
       this.BeginRow();
       // Rows are appended in order, so index equals the position in both dropdown lists.
       int row = index;
-      this.QuantityDropdowns.Add(this.AddSingleSelect<int>(70, 26, (IEnumerable<int>) intList, (ZenmevelSingleSelectSelectionChangedDelegate<int>) null, (ZenmevelSingleSelectItemDelegate<int>) (Item => Item.ToString())));
+      this.QuantityDropdowns.Add(this.AddSingleSelect<int>(70, 26, intList, null, Item => Item.ToString()));
       this.QuantityDropdowns[row].SetSelectedItem(0);
-      this.ShipTypeDropdowns.Add(this.AddSingleSelect<ShipType>(300, 26, (IEnumerable<ShipType>) shipTypeList, (ZenmevelSingleSelectSelectionChangedDelegate<ShipType>) null, (ZenmevelSingleSelectItemDelegate<ShipType>) (Item => Item == ShipType.None ? Language.Current.GetValue("None") : Item.GetData().Name)));
+      this.ShipTypeDropdowns.Add(this.AddSingleSelect<ShipType>(300, 26, shipTypeList, null, Item => Item == ShipType.None ? Language.Current.GetValue("None") : Item.GetData().Name));
       this.ShipTypeDropdowns[row].SetSelectedItem(ShipType.None);
       this.EndRow();
     }
@@ -112,7 +112,7 @@ public class CombatPracticeWindow : AbstractZenmevelWindow
     if (dockedNodeLogged.PlanetTypeData != null && dockedNodeLogged.PlanetTypeData.CombatLocationType != CombatLocationType.None)
       Type = dockedNodeLogged.PlanetTypeData.CombatLocationType;
     int FromThisIndexAfterTheRadars = 0;
-    List<MetaMapNode> FriendliesToConvoyWithPlayer = (List<MetaMapNode>) null;
+    List<MetaMapNode> FriendliesToConvoyWithPlayer = null;
     CombatEncounter.Create(World.Instance.GetRandomCombatBackgroundName(Type.GetData().GravWellIntensity), newOnServerOnly, combatPractice, combatPractice.GetData().FirstAISideType, FriendliesToConvoyWithPlayer, Type, FromThisIndexAfterTheRadars);
     this.Close();
   }
@@ -138,7 +138,7 @@ public class CombatPracticeWindow : AbstractZenmevelWindow
   public GameImage GetImageForCustomizationWindow()
   {
     MetaMapNode dockedNodeLogged = World.Instance.GetHomeFleetDockedNode(false, false);
-    GameImage gameImage = (GameImage) null;
+    GameImage gameImage = null;
     if (dockedNodeLogged != null)
     {
       if (dockedNodeLogged.PlanetTypeData != null)
@@ -154,7 +154,7 @@ public class CombatPracticeWindow : AbstractZenmevelWindow
 
   public override bool DoBlockingWindowNonGUIRenderLogic(UnityRenderer R)
   {
-    Game.Instance.DrawSingleWholeScreenBackgroundImage(R, (IGameImage) this.GetImageForCustomizationWindow(), global::DrawLayer.PreGUI_FreestandingStuffBySeries);
+    Game.Instance.DrawSingleWholeScreenBackgroundImage(R, this.GetImageForCustomizationWindow(), global::DrawLayer.PreGUI_FreestandingStuffBySeries);
     return true;
   }
 

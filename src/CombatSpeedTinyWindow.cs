@@ -8,7 +8,7 @@ public class CombatSpeedTinyWindow : AbstractZenmevelWindow
 {
   public static CombatSpeedTinyWindow Instance = new CombatSpeedTinyWindow();
   private ZenmevelHorizontalSlider<float> SpeedControl;
-  private Color fontColor = ColorMath.FromARGB((byte) 255, (byte) 90, (byte) 251, (byte) 197);
+  private Color fontColor = ColorMath.FromARGB(255, 90, 251, 197);
 
   private CombatSpeedTinyWindow()
   {
@@ -33,14 +33,14 @@ public class CombatSpeedTinyWindow : AbstractZenmevelWindow
       QueuedAbilityUse queuedAbilityUse = QueuedAbilityUse.Create(AbilityType.ChangeCombatSimulationSpeed);
       queuedAbilityUse.FloatMagnitude = Item;
       Game.Instance.QueueAbilityUse(queuedAbilityUse);
-    })), (ZenmevelHorizontalSliderItemDelegate<float>) (a => ""));
-    this.SpeedControl.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() =>
+    })), a => "");
+    this.SpeedControl.SetMouseoverDelegate(() =>
     {
       if (World.Instance.CurrentCombat == null)
         return;
       Game.Instance.GUIStringHeaderToDrawForTooltip = string.Format(Language.Current.GetValue("CombatSpeedHeader"), World.Instance.CombatSpeedRequestedByPlayer.ToString("0.#"));
       Game.Instance.GUIStringToDrawForTooltip = Language.Current.GetValue("CombatSpeedText");
-    }));
+    });
     this.SetFromControls();
   }
 
@@ -77,6 +77,6 @@ public class CombatSpeedTinyWindow : AbstractZenmevelWindow
     if (World.Instance.QueuedNarrativePages.Count > 0)
       return;
     R.DrawSpriteText(string.Format(Language.Current.GetValue("CombatSpeed"), World.Instance.CombatSpeedRequestedByPlayer.ToString("0.#")), 870, Game.Instance.ActualHeight - 25, 10f, this.fontColor, BitmapFontType.UnispaceShadow, DrawIn.ScreenUnits, global::DrawLayer.GUI_LowestFreestandingStuff);
-    R.DrawImage((IGameImage) Game.imgSpeedControlOverlay, 818, Game.Instance.ActualHeight - 64, DrawFrom.UpperLeftScreen, global::DrawLayer.GUI_LowestFreestandingStuff);
+    R.DrawImage(Game.imgSpeedControlOverlay, 818, Game.Instance.ActualHeight - 64, DrawFrom.UpperLeftScreen, global::DrawLayer.GUI_LowestFreestandingStuff);
   }
 }

@@ -64,7 +64,7 @@ public class Quest
         quest.Type = Type;
         // Fails unless a client race was actually chosen. Every later step depends on ClientRace.
         if (!quest.SetRandomClientRace() || quest.ClientRace == RaceType.None)
-            return (Quest)null;
+            return null;
         QuestTypeData data = QuestTypeExtensionMethods.GetData(Type);
         // Test flag for this quest type. When it is set, antagonist searches use looser thresholds
         // and the client-race checks are skipped.
@@ -75,13 +75,13 @@ public class Quest
                 RaceType randomPirateBaseRace = World.Instance.GetRandomPirateBaseRace(quest.ClientRace);
                 // The pirate base must belong to some race other than the client.
                 if (randomPirateBaseRace == RaceType.None || randomPirateBaseRace == quest.ClientRace)
-                    return (Quest)null;
+                    return null;
                 quest.AntagonistRaces.Add(randomPirateBaseRace);
                 break;
             case QuestType.ExamineHydralTechToGainNewTech:
                 RaceType randomAntagonistRace1 = World.Instance.GetRandomAntagonistRace(quest.ClientRace, filesTestisAllowed ? 1000 : -50, filesTestisAllowed ? 1 : 10, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonFederationRaceTarget, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonObscuraRaceTarget);
                 if (randomAntagonistRace1 == RaceType.None || randomAntagonistRace1 == quest.ClientRace || !RaceTypeExtensionMethods.GetData(randomAntagonistRace1).State.GetHasAnyArmadasThatCanBeYoinkedOrSplitForQuest())
-                    return (Quest)null;
+                    return null;
                 quest.AntagonistRaces.Add(randomAntagonistRace1);
                 break;
             case QuestType.TransferRCI_Economic:
@@ -110,14 +110,14 @@ public class Quest
                 if (AntagonistRace == RaceType.None || AntagonistRace == quest.ClientRace || !RaceTypeExtensionMethods.GetData(AntagonistRace).State.GetHasAnyArmadasThatCanBeYoinkedOrSplitForQuest())
                     AntagonistRace = World.Instance.GetRandomAntagonistRaceWithRCIAtLeastThatCanBeReduced(quest.ClientRace, filesTestisAllowed ? 1000 : 0, filesTestisAllowed ? 1 : 10, rciBarType, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue, filesTestisAllowed ? 10 : 200, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonFederationRaceTarget, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonObscuraRaceTarget);
                 if (AntagonistRace == RaceType.None || AntagonistRace == quest.ClientRace || !RaceTypeExtensionMethods.GetData(AntagonistRace).State.GetHasAnyArmadasThatCanBeYoinkedOrSplitForQuest())
-                    return (Quest)null;
+                    return null;
                 quest.AntagonistRaces.Add(AntagonistRace);
                 break;
             case QuestType.JointBombingRun:
             case QuestType.JointGroundInvasion:
                 RaceType randomAntagonistRace2 = World.Instance.GetRandomAntagonistRace(quest.ClientRace, filesTestisAllowed ? 1000 : -200, 1, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonFederationRaceTarget, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonObscuraRaceTarget);
                 if (randomAntagonistRace2 == RaceType.None || randomAntagonistRace2 == quest.ClientRace || !RaceTypeExtensionMethods.GetData(randomAntagonistRace2).State.GetHasAnyArmadasThatCanBeYoinkedOrSplitForQuest())
-                    return (Quest)null;
+                    return null;
                 quest.AntagonistRaces.Add(randomAntagonistRace2);
                 break;
             case QuestType.SpacefaringThroughDestruction:
@@ -146,12 +146,12 @@ public class Quest
                 break;
             default:
                 ZenmevelDebugging.ZenmevelDebugLogSingleLine("QuestType.TryToBlindlyCreate: no switch case defined for '" + Type.ToString() + "'!", Verbosity.Displayed);
-                return (Quest)null;
+                return null;
         }
         // Runs the same validity check that is used during play, so a quest never starts out
         // invalid.
         if (!quest.GetIsStillValid(false))
-            return (Quest)null;
+            return null;
         // The duration and name are rolled only after validation, so the random stream is not used
         // up on quests that get rejected.
         quest.SolarMonthsRemainingForQuest = Configuration.PermanentRandom.NextFloat(data.MinSolarMonthsForQuestToLast, data.MaxSolarMonthsForQuestToLast);
@@ -178,7 +178,7 @@ public class Quest
             // Skips races that are invaded, dead, have the wrong spacefaring state, are too close
             // to spacefaring, are outside the Federation or hostile when required, or are still on
             // cooldown. The test flag bypasses only the alliance conditions.
-            if (!state.IsObscuraInvadedRace && state.GetIsStillAlive(true) && (state.IsSpacefaring || !data.ClientRaceMustBeSpacefaring) && (!state.IsSpacefaring || !data.ClientRaceMustBeNonSpacefaringToStart && !data.ClientRaceMustBeNonSpacefaringEntireTime) && (data.ClientRaceMustHaveAtLeastXMonthsUntilSpacefaring <= 0 || state.GetSecondsRemainingUntilSpacefaringDisplayOnly() >= data.ClientRaceMustHaveAtLeastXMonthsUntilSpacefaring) && ((data.DEBUG_FORCETESTIS_ALLOWED || !data.ClientMustBeInFederation || state.CurrentAlliance == AllianceType.Federation) && ((data.DEBUG_FORCETESTIS_ALLOWED || !data.RequiresNonHostileAllianceRaceClient || state.CurrentAlliance == AllianceType.None || !AllianceTypeExtensionMethods.GetData(state.CurrentAlliance).IsHostileToPlayer) && (this.GetIsClientRaceStillValid(state.TypeData.Type, true, false) && (World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)data.Type] == null || (double)World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)data.Type][(int)state.TypeData.Type] <= 0.0)))))
+            if (!state.IsObscuraInvadedRace && state.GetIsStillAlive(true) && (state.IsSpacefaring || !data.ClientRaceMustBeSpacefaring) && (!state.IsSpacefaring || !data.ClientRaceMustBeNonSpacefaringToStart && !data.ClientRaceMustBeNonSpacefaringEntireTime) && (data.ClientRaceMustHaveAtLeastXMonthsUntilSpacefaring <= 0 || state.GetSecondsRemainingUntilSpacefaringDisplayOnly() >= data.ClientRaceMustHaveAtLeastXMonthsUntilSpacefaring) && ((data.DEBUG_FORCETESTIS_ALLOWED || !data.ClientMustBeInFederation || state.CurrentAlliance == AllianceType.Federation) && ((data.DEBUG_FORCETESTIS_ALLOWED || !data.RequiresNonHostileAllianceRaceClient || state.CurrentAlliance == AllianceType.None || !AllianceTypeExtensionMethods.GetData(state.CurrentAlliance).IsHostileToPlayer) && (this.GetIsClientRaceStillValid(state.TypeData.Type, true, false) && (World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)data.Type] == null || World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)data.Type][(int)state.TypeData.Type] <= 0.0)))))
             {
                 // A race with a player diplomat is added 10 times, so it is ten times more likely
                 // to be picked at random.
@@ -357,7 +357,7 @@ public class Quest
                 MetaMapNode thatCanBeReduced = RaceTypeExtensionMethods.GetData(this.AntagonistRaces[0]).State.GetPlanetWithHighestThatCanBeReduced(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
                 // Needs at least 50 on the source planet to steal from, or 4 in test mode.
                 // Finishing only transfers when the value is above 10.
-                if (thatCanBeReduced == null || (double)thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) < (double)(filesTestisAllowed ? 4 : 50))
+                if (thatCanBeReduced == null || (double)thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) < (filesTestisAllowed ? 4 : 50))
                 {
                     if (WriteInvalidString)
                         this.invalidString = Language.Current.GetValue("QuestCanceled_NoTargetPlanetToStealRCIFrom");
@@ -452,7 +452,7 @@ public class Quest
         // Runs the win outcome as a prediction only, so the consequences it records describe the
         // win without changing the world. Passing null combat and contract is allowed only because
         // DoPredictionOnly is true.
-        this.FinishCombatFromQuest((CombatEncounter)null, (Contract)null, ContractConclusionType.Won, QuestEndType.Failed, true, false);
+        this.FinishCombatFromQuest(null, null, ContractConclusionType.Won, QuestEndType.Failed, true, false);
         this._calcedDesc += Language.Current.GetValue("QuestDesc_IfWon");
         Contract.FinalizeEntries();
         for (int index = 0; index < Contract.LastCompletionLogicCall_Consequences.Count; ++index)
@@ -465,7 +465,7 @@ public class Quest
         Contract.LastCompletionLogicCall_Consequences.Clear();
         // Predicts the loss-or-ignore outcome. Because the conclusion is Lost,
         // FinishCombatFromQuest runs DoExpiredOrFailedLogic, which adds the failure consequences.
-        this.FinishCombatFromQuest((CombatEncounter)null, (Contract)null, ContractConclusionType.Lost, QuestEndType.OptionNotChosen, true, false);
+        this.FinishCombatFromQuest(null, null, ContractConclusionType.Lost, QuestEndType.OptionNotChosen, true, false);
         this._calcedDesc += Language.Current.GetValue("QuestDesc_IfLostOrIgnored");
         Contract.FinalizeEntries();
         for (int index = 0; index < Contract.LastCompletionLogicCall_Consequences.Count; ++index)
@@ -826,7 +826,7 @@ public class Quest
                 this.SetMonthsUntilCanBeTakenAgainForClientRace(1);
             }
             if (QuestTypeExtensionMethods.GetData(this.Type).InfluenceToGainWithClientRaceOnWin > 0)
-                RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(QuestTypeExtensionMethods.GetData(this.Type).InfluenceTypeToGainWithClientRaceOnWin, (float)QuestTypeExtensionMethods.GetData(this.Type).InfluenceToGainWithClientRaceOnWin, DoPredictionOnly);
+                RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(QuestTypeExtensionMethods.GetData(this.Type).InfluenceTypeToGainWithClientRaceOnWin, QuestTypeExtensionMethods.GetData(this.Type).InfluenceToGainWithClientRaceOnWin, DoPredictionOnly);
             if (QuestTypeExtensionMethods.GetData(this.Type).CreditToGainOnWin > 0)
             {
                 Contract.AddConsequence(ConsequenceType.CreditReward, DoPredictionOnly, QuestTypeExtensionMethods.GetData(this.Type).CreditToGainOnWin.ToString());
@@ -946,7 +946,7 @@ public class Quest
                         // top of the normal anger.
                         if (thatCanBeReduced.Owner.State.CurrentAlliance == AllianceType.Federation)
                         {
-                            thatCanBeReduced.Owner.State.ShiftInfluence(InfluenceFactorType.BetrayalFromWithinFederation_HostileActsAgainstUs, (float)thatCanBeReduced.Owner.BetrayalFromWithinAmount, DoPredictionOnly);
+                            thatCanBeReduced.Owner.State.ShiftInfluence(InfluenceFactorType.BetrayalFromWithinFederation_HostileActsAgainstUs, thatCanBeReduced.Owner.BetrayalFromWithinAmount, DoPredictionOnly);
                             break;
                         }
                         break;
@@ -1062,7 +1062,7 @@ public class Quest
                         break;
                     // The betrayal penalty is multiplied by the number of participants. For
                     // example, 3 races means three times the owner's BetrayalFromWithinAmount.
-                    lowestPopulation.Owner.State.ShiftInfluence(InfluenceFactorType.BetrayalFromWithinFederation_HostileActsAgainstUs, (float)(lowestPopulation.Owner.BetrayalFromWithinAmount * Quest.workingRaces.Count), DoPredictionOnly);
+                    lowestPopulation.Owner.State.ShiftInfluence(InfluenceFactorType.BetrayalFromWithinFederation_HostileActsAgainstUs, lowestPopulation.Owner.BetrayalFromWithinAmount * Quest.workingRaces.Count, DoPredictionOnly);
                     break;
                 case QuestType.SpacefaringThroughDestruction:
                     if (DoPredictionOnly)
@@ -1126,7 +1126,7 @@ public class Quest
                     // penalty is 15 per tech, so taking 2 costs 30.
                     if (techsToTake > techsPlayerCouldStealFromMe.Count)
                         techsToTake = techsPlayerCouldStealFromMe.Count;
-                    RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(InfluenceFactorType.StoleOurTechnology, (float)(15 * techsToTake), DoPredictionOnly);
+                    RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(InfluenceFactorType.StoleOurTechnology, 15 * techsToTake, DoPredictionOnly);
                     Contract.AddConsequence(ConsequenceType.HireScientists, DoPredictionOnly, "1", TechTypeData.GetMonthsSavedPerScientist().ToString("0.#"));
                     if (DoPredictionOnly)
                     {
@@ -1162,7 +1162,7 @@ public class Quest
                             // run go through the same planets and record the same consequences.
                             if (RaceTypeExtensionMethods.GetData(this.ClientRace).State != null)
                             {
-                                RaceTypeExtensionMethods.GetData(this.ClientRace).State.DoForPlanets((MetaMapNode.ProcessorDelegate)(planet =>
+                                RaceTypeExtensionMethods.GetData(this.ClientRace).State.DoForPlanets(planet =>
                                 {
                                     if (planet.CurrentDisease == DiseaseType.None)
                                         return;
@@ -1176,7 +1176,7 @@ public class Quest
                                         RaceTypeExtensionMethods.GetData(this.ClientRace).State.TemporaryCures[planet.CurrentDisease] = amountOfTimesToCure;
                                     }
                                     Contract.AddConsequence(ConsequenceType.TemporaryCureAdded, DoPredictionOnly, RaceTypeExtensionMethods.GetData(this.ClientRace).Name, DiseaseTypeExtensionMethods.GetData(planet.CurrentDisease).Name, amountOfTimesToCure.ToString());
-                                }));
+                                });
                                 break;
                             }
                             break;
@@ -1293,11 +1293,11 @@ public class Quest
                 int amountToChange = data.RCIChangeOnAllRacePlanetsIfFailed[i];
                 // Copies the loop values into locals so that each lambda captures its own bar and
                 // amount, not the shared loop variable.
-                RaceTypeExtensionMethods.GetData(this.ClientRace).State.DoForPlanets((MetaMapNode.ProcessorDelegate)(planet => planet.ShiftRCIValue(barType, amountToChange, DoPredictionOnly)));
+                RaceTypeExtensionMethods.GetData(this.ClientRace).State.DoForPlanets(planet => planet.ShiftRCIValue(barType, amountToChange, DoPredictionOnly));
             }
         }
         if (QuestTypeExtensionMethods.GetData(this.Type).InfluenceToLoseWithClientRaceOnLoss > 0)
-            RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(QuestTypeExtensionMethods.GetData(this.Type).InfluenceTypeToLoseWithClientRaceOnLoss, (float)QuestTypeExtensionMethods.GetData(this.Type).InfluenceToLoseWithClientRaceOnLoss, DoPredictionOnly);
+            RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(QuestTypeExtensionMethods.GetData(this.Type).InfluenceTypeToLoseWithClientRaceOnLoss, QuestTypeExtensionMethods.GetData(this.Type).InfluenceToLoseWithClientRaceOnLoss, DoPredictionOnly);
         switch (this.Type)
         {
             case QuestType.FreighterDistressCall:
@@ -1383,6 +1383,6 @@ public class Quest
             World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type] = new float[9];
         // The cooldown is a random value between the type's minimum and maximum, times the
         // multiplier. For example, a roll of 3 months times 5 gives 15 months.
-        World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type][(int)this.ClientRace] = Configuration.PermanentRandom.NextFloat(QuestTypeExtensionMethods.GetData(this.Type).MinSolarMonthsBetweenCanHappenAgain, QuestTypeExtensionMethods.GetData(this.Type).MaxSolarMonthsBetweenCanHappenAgain) * (float)Multiplier;
+        World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type][(int)this.ClientRace] = Configuration.PermanentRandom.NextFloat(QuestTypeExtensionMethods.GetData(this.Type).MinSolarMonthsBetweenCanHappenAgain, QuestTypeExtensionMethods.GetData(this.Type).MaxSolarMonthsBetweenCanHappenAgain) * Multiplier;
     }
 }
