@@ -833,7 +833,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
         ZenmevelGridCell cellForTooltip = cell;
         ZenmevelControlMouseoverDelegate mouseover = null;
         if (TooltipText != null && TooltipText.Length > 0)
-            mouseover = (ZenmevelControlMouseoverDelegate)delegate()
+            mouseover = delegate()
             {
                 // The tooltip is anchored to the cell's last drawn rectangle, moved 15 px left and
                 // 20 px up, and aligned top-right. It reads the rectangle when the mouse is over
@@ -864,7 +864,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
         ZenmevelGridCell cellForTooltip = cell;
         ZenmevelControlMouseoverDelegate mouseover = null;
         if (TooltipText != null && TooltipText.Length > 0)
-            mouseover = (ZenmevelControlMouseoverDelegate)delegate()
+            mouseover = delegate()
             {
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(TooltipText, TooltipLinePriorityType.Normal, Mathf.RoundToInt(cellForTooltip.LastAdjustedRect.x) - 15, Mathf.RoundToInt(cellForTooltip.LastAdjustedRect.y) - 20, TooltipAnchoringType.TopRightAlign);
             };
@@ -880,7 +880,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
         cellForTooltip = cell;
         mouseover = null;
         if (TooltipText != null && TooltipText.Length > 0)
-            mouseover = (ZenmevelControlMouseoverDelegate)delegate()
+            mouseover = delegate()
             {
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(TooltipText, TooltipLinePriorityType.Normal, Mathf.RoundToInt(cellForTooltip.LastAdjustedRect.x) - 15, Mathf.RoundToInt(cellForTooltip.LastAdjustedRect.y) - 20, TooltipAnchoringType.TopRightAlign);
             };
@@ -913,7 +913,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
         ZenmevelGridCell cellForTooltip = cell;
         ZenmevelControlMouseoverDelegate mouseover = null;
         if (TooltipText != null && TooltipText.Length > 0)
-            mouseover = (ZenmevelControlMouseoverDelegate)delegate()
+            mouseover = delegate()
             {
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(TooltipText, TooltipLinePriorityType.Normal, Mathf.RoundToInt(cellForTooltip.LastAdjustedRect.x) - 15, Mathf.RoundToInt(cellForTooltip.LastAdjustedRect.y) - 20, TooltipAnchoringType.TopRightAlign);
             };
@@ -930,7 +930,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
         cellForTooltip = cell;
         mouseover = null;
         if (TooltipText != null && TooltipText.Length > 0)
-            mouseover = (ZenmevelControlMouseoverDelegate)delegate()
+            mouseover = delegate()
             {
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(TooltipText, TooltipLinePriorityType.Normal, Mathf.RoundToInt(cellForTooltip.LastAdjustedRect.x) - 15, Mathf.RoundToInt(cellForTooltip.LastAdjustedRect.y) - 20, TooltipAnchoringType.TopRightAlign);
             };

@@ -93,7 +93,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         this.AddLabel(30, 30, "");
 
         #region Dropdowns
-        Dropdowns.Add(FirstRaceDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<RaceTypeData>)null, delegate(RaceTypeData a)
+        Dropdowns.Add(FirstRaceDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(RaceTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -129,7 +129,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip( buffer.ToString(), ( ZenmevelGUIManager.Instance.ExpandedDropdown == FirstRaceDropdown ) ? TooltipLinePriorityType.DropdownItem : TooltipLinePriorityType.Normal );
             }
         });
-        Dropdowns.Add(SecondRaceDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<RaceTypeData>)null, delegate(RaceTypeData a)
+        Dropdowns.Add(SecondRaceDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(RaceTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -139,7 +139,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
         {
             return Item.Name;
         }));
-        Dropdowns.Add(TechDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<TechTypeData>)null, delegate(TechTypeData a)
+        Dropdowns.Add(TechDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(TechTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -196,7 +196,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             PopulateContractDropdownRelatedFields(false);
             ZenmevelGUIManager.Instance.AddLineToNextTooltip( workingBuffer.ToString(), ( ZenmevelGUIManager.Instance.ExpandedDropdown == TechDropdown ) ? TooltipLinePriorityType.DropdownItem : TooltipLinePriorityType.Normal );
         });
-        Dropdowns.Add(NodeTypeDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<MetaMapNodeTypeData>)null, delegate(MetaMapNodeTypeData a)
+        Dropdowns.Add(NodeTypeDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(MetaMapNodeTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -239,7 +239,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             PopulateContractDropdownRelatedFields(false);
             ZenmevelGUIManager.Instance.AddLineToNextTooltip( workingBuffer.ToString(), ( ZenmevelGUIManager.Instance.ExpandedDropdown == NodeTypeDropdown ) ? TooltipLinePriorityType.DropdownItem : TooltipLinePriorityType.Normal );
         });
-        Dropdowns.Add(BuildingDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<NodeBuildingTypeData>)null, delegate(NodeBuildingTypeData a)
+        Dropdowns.Add(BuildingDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(NodeBuildingTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -282,7 +282,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             PopulateContractDropdownRelatedFields(false);
             ZenmevelGUIManager.Instance.AddLineToNextTooltip( workingBuffer.ToString(), ( ZenmevelGUIManager.Instance.ExpandedDropdown == BuildingDropdown ) ? TooltipLinePriorityType.DropdownItem : TooltipLinePriorityType.Normal );
         });
-        Dropdowns.Add(ResourceDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<PlanetRawResourceTypeData>)null, delegate(PlanetRawResourceTypeData a)
+        Dropdowns.Add(ResourceDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(PlanetRawResourceTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -299,7 +299,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             
             ZenmevelGUIManager.Instance.AddLineToNextTooltip( Item.Name + "\n" + Item.Description, TooltipLinePriorityType.DropdownItem );
         });
-        Dropdowns.Add(PlanetDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<int>)null, delegate(int a)
+        Dropdowns.Add(PlanetDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(int a)
         {
             if ( SelectedContract == null )
                 return;
@@ -339,7 +339,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip( buffer.ToString(), ( ZenmevelGUIManager.Instance.ExpandedDropdown == PlanetDropdown ) ? TooltipLinePriorityType.DropdownItem : TooltipLinePriorityType.Normal );
             }
         });
-        Dropdowns.Add(AcutianIndustryDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<AcutianIndustryType>)null, delegate(AcutianIndustryType a)
+        Dropdowns.Add(AcutianIndustryDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(AcutianIndustryType a)
         {
             if ( SelectedContract == null )
                 return;
@@ -351,7 +351,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             
             return Language.Current.GetValue("AcutianIndustryType_" + Item);
         }));
-        Dropdowns.Add(AndorPartyDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<AndorPartyType>)null, delegate(AndorPartyType a)
+        Dropdowns.Add(AndorPartyDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(AndorPartyType a)
         {
             if ( SelectedContract == null )
                 return;
@@ -371,7 +371,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             
             ZenmevelGUIManager.Instance.AddLineToNextTooltip( Language.Current.GetValue("AndorPartyType_" + Item) + "\n" + Language.Current.GetValue("AndorPartyType_" + Item + "_Desc" ), TooltipLinePriorityType.DropdownItem );
         });
-        Dropdowns.Add(DiseaseDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<DiseaseTypeData>)null, delegate(DiseaseTypeData a)
+        Dropdowns.Add(DiseaseDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(DiseaseTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -384,7 +384,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             
             return Item.Name;
         }));
-        Dropdowns.Add(EvidenceDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<EvidenceTypeData>)null, delegate(EvidenceTypeData a)
+        Dropdowns.Add(EvidenceDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(EvidenceTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -404,7 +404,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             
             ZenmevelGUIManager.Instance.AddLineToNextTooltip( Item.Name + "\n" + Item.Description, TooltipLinePriorityType.DropdownItem );
         });
-        Dropdowns.Add(BribeItemDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<BribeTypeData>)null, delegate(BribeTypeData a)
+        Dropdowns.Add(BribeItemDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(BribeTypeData a)
         {
             if ( SelectedContract == null )
                 return;
@@ -472,7 +472,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow
             
             ZenmevelGUIManager.Instance.AddLineToNextTooltip( Item.Name + "\n" + Item.GeneralizedDescription, TooltipLinePriorityType.DropdownItem );
         });
-        Dropdowns.Add(NumberDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, (IEnumerable<int>)null, delegate(int a)
+        Dropdowns.Add(NumberDropdown = this.AddSingleSelect(contractButtonDistanceX, 26, null, delegate(int a)
         {
             if ( SelectedContract == null )
                 return;

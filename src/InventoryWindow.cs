@@ -124,7 +124,7 @@ public class InventoryWindow : AbstractZenmevelWindow
             thisRow = Grid.AddRow();
             thisCell = thisRow.AddCell(Language.Current.GetValue("InventoryGrid_Credit"), BitmapFontType.ZektonWhiteBoldForParagraphs, 12);
             // The empty middle cell keeps the credit value in the third column.
-            thisCell = thisRow.AddCell((IGameImage)null);
+            thisCell = thisRow.AddCell(null);
             thisCell = thisRow.AddCell(World.Instance.Credit.ToString(), BitmapFontType.ZektonWhiteBoldForParagraphs, 12);
             thisRow.SetMouseoverDelegateForAllExistingCells(
                 delegate () {
@@ -284,7 +284,7 @@ public class InventoryWindow : AbstractZenmevelWindow
             thisCell = thisRow.AddCell(MetaMapNodeTypeData.GetName(node, true, true), BitmapFontType.ZektonWhiteBoldForParagraphs, 12);
             // The empty third cell keeps the column count consistent, since outposts have no
             // quantity.
-            thisCell = thisRow.AddCell((IGameImage)null);
+            thisCell = thisRow.AddCell(null);
             thisRow.SetMouseoverDelegateForAllExistingCells(
                     delegate ()
                     {

@@ -527,11 +527,11 @@ public class PoliticsWindow : AbstractZenmevelWindow
                             pretty = 100;
                         // The Tag is the council member's index. The layout width is 20 pixels
                         // narrower than the set's bounds to leave room at the edge.
-                        IssueStances.AddItem(new TextLine((IGameImage)null, String.Format(Language.Current.GetValue("EvuckCouncilMember_Bribed"), evuck.Name, Language.Current.GetValue("EvuckDisposition_" + evuck.EvuckDisposition), pretty.ToString("0.#")), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
+                        IssueStances.AddItem(new TextLine(null, String.Format(Language.Current.GetValue("EvuckCouncilMember_Bribed"), evuck.Name, Language.Current.GetValue("EvuckDisposition_" + evuck.EvuckDisposition), pretty.ToString("0.#")), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
                     }
                     else
                     {
-                        IssueStances.AddItem(new TextLine((IGameImage)null, String.Format(Language.Current.GetValue("EvuckCouncilMember"), evuck.Name, Language.Current.GetValue("EvuckDisposition_" + evuck.EvuckDisposition)), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
+                        IssueStances.AddItem(new TextLine(null, String.Format(Language.Current.GetValue("EvuckCouncilMember"), evuck.Name, Language.Current.GetValue("EvuckDisposition_" + evuck.EvuckDisposition)), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
                     }
                 }
                 #endregion
@@ -549,11 +549,11 @@ public class PoliticsWindow : AbstractZenmevelWindow
                         float pretty = acutian.BribePoints / 10f;
                         if (pretty > 100)
                             pretty = 100;
-                        IssueStances.AddItem(new TextLine((IGameImage)null, String.Format(Language.Current.GetValue("AcutianCEO_Bribed"), acutian.Name, Language.Current.GetValue("AcutianIndustryType_" + acutian.AcutianCEOIndustry), pretty.ToString("0.#")), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
+                        IssueStances.AddItem(new TextLine(null, String.Format(Language.Current.GetValue("AcutianCEO_Bribed"), acutian.Name, Language.Current.GetValue("AcutianIndustryType_" + acutian.AcutianCEOIndustry), pretty.ToString("0.#")), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
                     }
                     else
                     {
-                        IssueStances.AddItem(new TextLine((IGameImage)null, String.Format(Language.Current.GetValue("AcutianCEO"), acutian.Name, Language.Current.GetValue("AcutianIndustryType_" + acutian.AcutianCEOIndustry)), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
+                        IssueStances.AddItem(new TextLine(null, String.Format(Language.Current.GetValue("AcutianCEO"), acutian.Name, Language.Current.GetValue("AcutianIndustryType_" + acutian.AcutianCEOIndustry)), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
                     }
                 }
                 // The spacer line and the header line carry no Tag. The mouseover delegate ignores
@@ -586,7 +586,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                     // unless the value changes between the two reads.
                     if (tempVal <= 0)
                         continue;
-                    IssueStances.AddItem(new TextLine((IGameImage)null, Language.Current.GetValue("AcutianIndustryType_" + type) + " (" + tempVal + ")", BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), type));
+                    IssueStances.AddItem(new TextLine(null, Language.Current.GetValue("AcutianIndustryType_" + type) + " (" + tempVal + ")", BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), type));
                 }
                 
                 #endregion
@@ -597,7 +597,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 for (int i = 0; i < dockedNode.BurlustWarlords.Count; i++)
                 {
                     Alien burlust = dockedNode.BurlustWarlords[i];
-                    IssueStances.AddItem(new TextLine((IGameImage)null, String.Format(burlust.BurlustIsPrimeWarlord ? Language.Current.GetValue("BurlustPrimeWarlord") : Language.Current.GetValue("BurlustWarlord"), burlust.Name, burlust.Leverage), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
+                    IssueStances.AddItem(new TextLine(null, String.Format(burlust.BurlustIsPrimeWarlord ? Language.Current.GetValue("BurlustPrimeWarlord") : Language.Current.GetValue("BurlustWarlord"), burlust.Name, burlust.Leverage), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), i));
                 }
                 #endregion
                 break;
@@ -606,7 +606,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 IssueStancesLabel.SetText(Language.Current.GetValue("PoliticsWindow_IssueStances_Boarines"));
                 if (dockedNode.BoarineRegent != null)
                 {
-                    IssueStances.AddItem(new TextLine((IGameImage)null, dockedNode.BoarineRegent.Name, BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), 0));
+                    IssueStances.AddItem(new TextLine(null, dockedNode.BoarineRegent.Name, BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), 0));
                 }
                 #endregion
                 break;
@@ -615,7 +615,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 IssueStancesLabel.SetText(Language.Current.GetValue("PoliticsWindow_IssueStances_Peltians"));
                 if (dockedNode.Spokespeltian != null)
                 {
-                    IssueStances.AddItem(new TextLine((IGameImage)null, String.Format(Language.Current.GetValue("PoliticsWindow_IssueStances_PeltianName"), dockedNode.Spokespeltian.Name), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), 0));
+                    IssueStances.AddItem(new TextLine(null, String.Format(Language.Current.GetValue("PoliticsWindow_IssueStances_PeltianName"), dockedNode.Spokespeltian.Name), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), 0));
                 }
                 #endregion
                 break;
@@ -624,10 +624,10 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 IssueStancesLabel.SetText(Language.Current.GetValue("PoliticsWindow_IssueStances_Thoraxians"));
                 if (dockedNode.HiveQueen != null)
                 {
-                    IssueStances.AddItem(new TextLine((IGameImage)null, Language.Current.GetValue("PoliticsWindow_Thoraxians_QueenPresent"), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), 0));
+                    IssueStances.AddItem(new TextLine(null, Language.Current.GetValue("PoliticsWindow_Thoraxians_QueenPresent"), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), 0));
                 }
                 else
-                    IssueStances.AddItem(new TextLine((IGameImage)null, Language.Current.GetValue("PoliticsWindow_Thoraxians_QueenMissing"), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), 0));
+                    IssueStances.AddItem(new TextLine(null, Language.Current.GetValue("PoliticsWindow_Thoraxians_QueenMissing"), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), 0));
                 #endregion
                 break;
             case RaceType.Andor:
@@ -654,7 +654,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                     Alien andor = andorSpeakers[i];
                     // The Tag is the party enum. This is what lets the IssueStances mouseover show
                     // a party description for these rows only.
-                    IssueStances.AddItem(new TextLine((IGameImage)null, String.Format(Language.Current.GetValue("AndorPartySpeaker"), andor.Name, Language.Current.GetValue("AndorPartyType_" + andor.AndorIsSpeakerFor), World.Instance.AndorParliament[andor.AndorIsSpeakerFor]), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), andor.AndorIsSpeakerFor));
+                    IssueStances.AddItem(new TextLine(null, String.Format(Language.Current.GetValue("AndorPartySpeaker"), andor.Name, Language.Current.GetValue("AndorPartyType_" + andor.AndorIsSpeakerFor), World.Instance.AndorParliament[andor.AndorIsSpeakerFor]), BitmapFontType.ZektonWhiteBoldForParagraphs, 13f, ColorMath.White, Mathf.RoundToInt(IssueStances.childBounds.width - 20), andor.AndorIsSpeakerFor));
                 }
                 #endregion
                 break;

@@ -500,7 +500,7 @@ public class TechTypeData
 
     public float GetExpectedTechDispatchDurationWithScientists( RaceType Race, MetaMapNodeType NodeType )
     {
-        return GetExpectedTechDispatchDurationWithScientists( Race, NodeType, (ZenmevelCharacterBuffer)null );
+        return GetExpectedTechDispatchDurationWithScientists( Race, NodeType, null );
     }
     public float GetExpectedTechDispatchDurationWithScientists( RaceType Race, MetaMapNodeType NodeType, ZenmevelCharacterBuffer LogTarget )
     {

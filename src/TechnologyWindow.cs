@@ -95,7 +95,7 @@ public class TechnologyWindow : AbstractZenmevelWindow
             ZenmevelGridColumnDefinition column;
 
             //first we need to fill the first cell
-            cell = row.AddCell((IGameImage)null);
+            cell = row.AddCell(null);
             column = this.Grid.AddColumn();
             column.Alignment = TextAlign.Left;
             column.MinimumWidth = widthFirst;
@@ -108,7 +108,7 @@ public class TechnologyWindow : AbstractZenmevelWindow
             };
 
             //then: the player
-            cell = row.AddCell((IGameImage)null);
+            cell = row.AddCell(null);
             column = this.Grid.AddColumn();
             column.MinimumWidth = widthPlayer;
             column.MaximumWidth = widthPlayer;
@@ -130,7 +130,7 @@ public class TechnologyWindow : AbstractZenmevelWindow
             //then: all the races
             for (int i = 0; i < this.raceList.Count; i++)
             {
-                cell = row.AddCell((IGameImage)null);
+                cell = row.AddCell(null);
 
                 column = this.Grid.AddColumn();
                 column.MinimumWidth = widthRace;
