@@ -1048,7 +1048,7 @@ public partial class ContractTypeData {
                 this.NumberSelectionMaximum = PlainCountMaximum;
                 break;
             case ContractType.Skylaxian_PressureToJoinFederationDueToOverwhelmingAttacks:
-                this.RequiresRequiresOverwhelmingAttackAnywhere = true;
+                this.RequiresOverwhelmingAttackAnywhere = true;
                 break;
             case ContractType.Skylaxian_JoinFederationDueToDesperatePublicOrder:
                 this.RequiresPlanetWithAtMost_RCI_PublicOrder = PlainDesperateRCI;

@@ -161,7 +161,7 @@ public partial class ContractTypeData
             WhyThisIsInvalidList.Add(AbilityUseResultType.CV_RequiresLocalOverwhelmingAttack);
 
         // This scans every planet of the owning race, not just this node.
-        if (RequiresRequiresOverwhelmingAttackAnywhere)
+        if (RequiresOverwhelmingAttackAnywhere)
         {
             bool foundOverwhelmingAttack = false;
             // DoForPlanets offers no early exit, so the lambda runs for every planet. The !found

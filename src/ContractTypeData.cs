@@ -79,7 +79,7 @@ public partial class ContractTypeData {
     public readonly bool ChecksForIntimidation;
     public readonly bool EnemyUsesMeteorsInsteadOfSquadrons;
     public readonly bool RequiresLocalOverwhelmingAttack;
-    public readonly bool RequiresRequiresOverwhelmingAttackAnywhere;
+    public readonly bool RequiresOverwhelmingAttackAnywhere;
     public readonly bool RequiresLocalInformant;
     public readonly bool BlockedByThoraxianHivemindsAndAndorUtopias;
     public readonly bool IsClearedWithAllStandardCombatContracts;
