@@ -22,7 +22,7 @@ public partial class CombatEncounter
     /// <summary>
     /// Sized 9 by hand rather than from an enum length; the index range must stay within 0 to 8.
     /// </summary>
-    public readonly int[] RaceAlertedCounts = new int[9];
+    public readonly int[] RaceAlertedCounts = new int[(int)RaceType.Length];
     public bool EnemyShipHasDirectlyFiredOnPlayerShip;
     public int TotalFullSecondsElapsedSinceLastSquadronDeployment;
     public int EMPTurnsRemaining;

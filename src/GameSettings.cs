@@ -123,7 +123,7 @@ public class GameSettings {
 	/// Stored as a comma list of exactly this many entries. Loading fills only the first five and
 	/// leaves any missing ones false.
 	/// </summary>
-	public bool[] OptOutStatuses = new bool[5];
+	public bool[] OptOutStatuses = new bool[(int)OptOutType.Length];
 
 
 	#endregion

@@ -1377,10 +1377,9 @@ public class Quest
 
     public void SetMonthsUntilCanBeTakenAgainForClientRace(int Multiplier)
     {
-        // The per-type array is created lazily with 9 slots and indexed by RaceType. Every
-        // RaceType value used as a client must be below 9.
+        // The per-type array is created lazily with one slot per RaceType and indexed by it.
         if (World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type] == null)
-            World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type] = new float[9];
+            World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type] = new float[(int)RaceType.Length];
         // The cooldown is a random value between the type's minimum and maximum, times the
         // multiplier. For example, a roll of 3 months times 5 gives 15 months.
         World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type][(int)this.ClientRace] = Configuration.PermanentRandom.NextFloat(QuestTypeExtensionMethods.GetData(this.Type).MinSolarMonthsBetweenCanHappenAgain, QuestTypeExtensionMethods.GetData(this.Type).MaxSolarMonthsBetweenCanHappenAgain) * Multiplier;
