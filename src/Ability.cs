@@ -1392,7 +1392,6 @@ public static class Ability
     }
     public static AbilityTypeData GetTypeData(AbilityType AbilityType)
     {
-        AbilityTypeData item = AbilityType.GetData();
-        return item;
+        return AbilityType.GetData();
     }
 }

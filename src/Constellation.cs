@@ -21,8 +21,7 @@ public class Constellation
 
   public static Constellation Create()
   {
-    Constellation result = new Constellation();
-    return result;
+    return new Constellation();
   }
 
 

@@ -18,7 +18,6 @@ public class ConstellationNode
   }
   public static ConstellationNode Create( ConstellationNodeType Type )
   {
-    ConstellationNode result = new ConstellationNode( Type );
-    return result;
+    return new ConstellationNode( Type );
   }
 }

@@ -13,8 +13,7 @@ public class ConstellationTemplate
   }
   public static ConstellationTemplate Create( ConstellationStyle Style )
   {
-    ConstellationTemplate result = new ConstellationTemplate( Style );
-    return result;
+    return new ConstellationTemplate( Style );
   }
   /// <summary>
   /// Shared scratch bags, cleared before and after each use; not reentrant.

@@ -109,8 +109,7 @@ public partial class Contract
         // Fresh keys come only from the server, so a client creating one would clash with keys the
         // server hands out.
         if ( Game.Instance.ProcessMode == ProcessMode.MultiplayerClient ) throw new Exception( "CreateNewOnServerOnly called on client!" );
-        Contract result = CreateNewWithExistingID( ParentNode, World.Instance.GetNextContractPrimaryKeyID(), Type, EnemyShip );
-        return result;
+        return CreateNewWithExistingID( ParentNode, World.Instance.GetNextContractPrimaryKeyID(), Type, EnemyShip );
     }
     /// <summary>
     /// you basically don't want to call this method; it is used by the deserialization method and the networking method when receiving packets

@@ -27,14 +27,12 @@ public class FlockOrder
 
 	public static FlockOrder Create_Move( FlockOrderType Type, ZenmevelPoint RelatedPoint )
 	{
-		FlockOrder toReturn = new FlockOrder( Type, RelatedPoint, 0 );
-		return toReturn;
+		return new FlockOrder( Type, RelatedPoint, 0 );
 	}
 
 	public static FlockOrder Create_Attack( FlockOrderType Type, int RelatedShipID )
 	{
-		FlockOrder toReturn = new FlockOrder( Type, ZenmevelPoint.ZeroZeroPoint, RelatedShipID );
-		return toReturn;
+		return new FlockOrder( Type, ZenmevelPoint.ZeroZeroPoint, RelatedShipID );
 	}
 	#endregion
 	#region Serialization
@@ -56,8 +54,7 @@ public class FlockOrder
 		relatedPoint.Y = InputBuffer.ReadInt32();
 
 		int relatedShipID = InputBuffer.ReadInt32();
-		FlockOrder toReturn = new FlockOrder( type, relatedPoint, relatedShipID );
-		return toReturn;
+		return new FlockOrder( type, relatedPoint, relatedShipID );
 	}
 	#endregion
 

@@ -274,8 +274,7 @@ public class GameTheme {
 	}
 	
 	public static Color GetBackgroundDiffuse() {
-		Color BackgroundDiffuse = Color.white;
-		return BackgroundDiffuse;
+		return Color.white;
 	}
 
 	/// <summary>

@@ -279,8 +279,7 @@ public partial class MetaMapNode {
     public static MetaMapNode CreateNewOnServerOnly( MetaMapNodeType Type, Vector2 Location, RaceTypeData Owner ) {
         if ( Game.Instance.ProcessMode == ProcessMode.MultiplayerClient ) throw new Exception( "CreateNewOnServerOnly called on client!" );
         // The ID comes from the world's counter, so each call consumes one key.
-        MetaMapNode Node = CreateNewWithExistingID( World.Instance.GetNextMetaMapNodePrimaryKeyID(), Type, Location, Owner );
-        return Node;
+        return CreateNewWithExistingID( World.Instance.GetNextMetaMapNodePrimaryKeyID(), Type, Location, Owner );
     }
 
     /// <summary>

@@ -142,8 +142,7 @@ public class MetaMapTypeData
 
     public static MetaMapNode PlaceNode(Vector2 Location, MetaMapNodeType NodeType, RaceTypeData Owner)
     {
-        MetaMapNode node = MetaMapNode.CreateNewOnServerOnly(NodeType, Location, Owner);
-        return node;
+        return MetaMapNode.CreateNewOnServerOnly(NodeType, Location, Owner);
     }
 
     public void PreloadAllImages()

@@ -7,8 +7,7 @@ public class NPCCombatRecord {
     public readonly List<NPCCombatRecordLineItem> LineItems = new List<NPCCombatRecordLineItem>();
     private NPCCombatRecord() { }
     public static NPCCombatRecord Create() {
-        NPCCombatRecord result = new NPCCombatRecord();
-        return result;
+        return new NPCCombatRecord();
     }
     public void SerializeTo( ZenmevelSerializationBuffer Buffer, bool IsForSendingOverNetwork ) {
         // The count is written first, and DeserializeFrom reads it back as the loop bound.

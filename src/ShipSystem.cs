@@ -73,8 +73,7 @@ public class ShipSystem
     }
     public static ShipSystem Create(Ship ParentShip, ShipSystemType Type)
     {
-        ShipSystem SourceShipSystem = new ShipSystem(ParentShip, Type);
-        return SourceShipSystem;
+        return new ShipSystem(ParentShip, Type);
     }
 
     /// <summary>

@@ -360,15 +360,13 @@ public class Compressor {
         if ( text == "" )
             return "";
         byte[] toEncodeAsBytes = Encoding.UTF8.GetBytes( text );
-        string returnValue = System.Convert.ToBase64String( toEncodeAsBytes );
-        return returnValue;
+        return System.Convert.ToBase64String( toEncodeAsBytes );
     }
     public static string DecodeFrom64( string encodedText ) {
         if ( encodedText == "" )
             return "";
         byte[] encodedDataAsBytes = System.Convert.FromBase64String( encodedText );
-        string returnValue = Encoding.UTF8.GetString( encodedDataAsBytes );
-        return returnValue;
+        return Encoding.UTF8.GetString( encodedDataAsBytes );
     }
 
     public Compressor() { }

@@ -15,8 +15,7 @@ public class ZenmevelDeserializationBuffer {
 		/// Create an instance of ZenmevelDeserializationBuffer
 		/// </summary>
 		public static ZenmevelDeserializationBuffer Create( string Input ) {
-			ZenmevelDeserializationBuffer Result = new ZenmevelDeserializationBuffer( Input );
-			return Result;
+			return new ZenmevelDeserializationBuffer( Input );
 		}
 
 		/// <summary>
