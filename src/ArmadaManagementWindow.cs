@@ -419,9 +419,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             // Docked-at nodes sort before undocked ones: comparing (right is null) to (left is
             // null) puts a non-null left first. Two undocked armadas compare equal, and docked
             // pairs order by the node's PrimaryKeyID.
-            int num = (rightNode == null).CompareTo(leftNode == null);
-            if (num != 0)
-                return num;
+            int comparison = (rightNode == null).CompareTo(leftNode == null);
+            if (comparison != 0)
+                return comparison;
             // Both nodes are null here, so stop before dereferencing either one for PrimaryKeyID.
             if (rightNode == null && leftNode == null)
                 return 0;
@@ -463,12 +463,12 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             // Nodes owned by the player's race come first, then major dockable nodes, then
             // ascending PrimaryKeyID. The operands are reversed (Right compared to Left) so that
             // true sorts ahead of false.
-            int num = (Right.Owner.Type == World.Instance.PlayerRace).CompareTo(Left.Owner.Type == World.Instance.PlayerRace);
-            if (num != 0)
-                return num;
-            num = Right.TypeData.IsMajorDockableNode.CompareTo(Left.TypeData.IsMajorDockableNode);
-            if (num != 0)
-                return num;
+            int comparison = (Right.Owner.Type == World.Instance.PlayerRace).CompareTo(Left.Owner.Type == World.Instance.PlayerRace);
+            if (comparison != 0)
+                return comparison;
+            comparison = Right.TypeData.IsMajorDockableNode.CompareTo(Left.TypeData.IsMajorDockableNode);
+            if (comparison != 0)
+                return comparison;
             return Left.PrimaryKeyID.CompareTo(Right.PrimaryKeyID);
         }));
 

@@ -117,9 +117,9 @@ public class BribesWindow : AbstractZenmevelWindow
     // and two items at 3 in alphabetical order.
     bribeTypeList.Sort((Left, Right) =>
     {
-      int num = Right.GetData().Effectiveness[this.RelatedAlien.Race].CompareTo(Left.GetData().Effectiveness[this.RelatedAlien.Race]);
-      if (num != 0)
-        return num;
+      int comparison = Right.GetData().Effectiveness[this.RelatedAlien.Race].CompareTo(Left.GetData().Effectiveness[this.RelatedAlien.Race]);
+      if (comparison != 0)
+        return comparison;
       return Left.GetData().Name.CompareTo(Right.GetData().Name);
     });
     for (int index = 0; index < bribeTypeList.Count; ++index)

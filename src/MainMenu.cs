@@ -110,17 +110,17 @@ public class MainMenu : AbstractZenmevelWindow
                 // Ironman_1.save and Ironman_2.save exist, the name is Ironman_3.
                 string folder = Configuration.CurrentDirectory + "Save/";
                 string startingName = "Ironman_";
-                int num = 1;
+                int ironmanNumber = 1;
                 while (true)
                 {
-                    string name = startingName + num;
+                    string name = startingName + ironmanNumber;
                     string path = folder + name + ".save";
                     if (!System.IO.File.Exists(path))
                     {
                         World.Instance.AutosaveIronmanName = name;
                         break;
                     }
-                    num++;
+                    ironmanNumber++;
                 }
             }
             catch

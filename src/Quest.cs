@@ -48,8 +48,8 @@ public class Quest
         quest.ClientAlienName = InputBuffer.ReadString();
         quest.SolarMonthsRemainingForQuest = InputBuffer.ReadFloat();
         quest.RelatedMetaMapNodeID = InputBuffer.ReadString();
-        int num = InputBuffer.ReadInt32();
-        for (int index = 0; index < num; ++index)
+        int antagonistCount = InputBuffer.ReadInt32();
+        for (int index = 0; index < antagonistCount; ++index)
             quest.AntagonistRaces.Add((RaceType)InputBuffer.ReadInt32());
         return quest;
     }
@@ -778,10 +778,10 @@ public class Quest
                 if (contractType != ContractType.None)
                 {
                     // The hideout armada has 30 power, or 40 on a coin flip.
-                    int num = 30;
+                    int armadaPower = 30;
                     if (Configuration.PermanentRandom.NextBool())
-                        num += 10;
-                    Contract contract9 = Contract.CreateNewOnServerOnly(spawnPoint2, contractType, World.Instance.CreateNewPirateArmada(num));
+                        armadaPower += 10;
+                    Contract contract9 = Contract.CreateNewOnServerOnly(spawnPoint2, contractType, World.Instance.CreateNewPirateArmada(armadaPower));
                     contract9.ClientRace = this.ClientRace;
                     contract9.RelatedQuest = this;
                     World.Instance.CurrentQuests.Remove(this);
