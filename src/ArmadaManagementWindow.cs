@@ -47,19 +47,19 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         if (this.DestinationDropdown != null)
         {
             this.DestinationDropdown.ClearSelectedItem();
-            this.DestinationDropdown.SetItems((IEnumerable<MetaMapNode>) null);
+            this.DestinationDropdown.SetItems(null);
         }
-        this.SelectedArmada = (Armada) null;
+        this.SelectedArmada = null;
     }
 
     protected override void SubclassInit()
     {
         this.AddLabel(450, 40, Language.Current.GetValue("ArmadaManagement_ListOfArmadas"), BitmapFontType.EarthADGradient, 16f);
-        this.ArmadaGrid = this.AddCustomDrawButtons<Armada>(900, 400, 900, 26, (string) null, (ZenmevelCustomDrawItemClicked<Armada>) ((Armada armada, ZenmevelRectangle ScreenDrawRect, ZenmevelPoint ClickPoint, bool IsDoubleClick, bool IsRightClick) =>
+        this.ArmadaGrid = this.AddCustomDrawButtons<Armada>(900, 400, 900, 26, null, (Armada armada, ZenmevelRectangle ScreenDrawRect, ZenmevelPoint ClickPoint, bool IsDoubleClick, bool IsRightClick) =>
         {
             this.SelectedArmada = armada;
             this.UpdateDestinationDropdownFromSelectionChange();
-        }), null, (ZenmevelCustomDrawItemDelegate<Armada>) ((Armada armada, UnityRenderer R, DrawLayer DrawLayer, ZenmevelRectangle ScreenDrawRect, float Alpha) =>
+        }, null, (Armada armada, UnityRenderer R, DrawLayer DrawLayer, ZenmevelRectangle ScreenDrawRect, float Alpha) =>
         {
             Color color = ColorMath.FromAlphaAndColor(ColorMath.White, Alpha);
             BitmapFontType bitmapFontType = BitmapFontType.ZektonWhiteBold;
@@ -69,27 +69,27 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             point.Y = ScreenDrawRect.Y;
             // The colour tag is passed into every column's format string, so the selected row is
             // highlighted across its whole width.
-            string str1 = "[#ffffff]";
+            string colorTag = "[#ffffff]";
             if (this.SelectedArmada == armada)
-                str1 = "[#fbff8b]";
-            string drawMe1;
+                colorTag = "[#fbff8b]";
+            string columnText;
             // The leading marker is measured on every row but drawn only on the selected one, so
             // all rows keep the same column alignment.
-            drawMe1 = str1 + "****";
+            columnText = colorTag + "****";
             if (this.SelectedArmada == armada)
-                R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width;
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Name"), (object) armada.PlayerOnly_Name, (object) str1);
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+                R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width;
+            columnText = string.Format(Language.Current.GetValue("ArmadaManagement_Name"), armada.PlayerOnly_Name, colorTag);
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
             // Each column advances by at least a fixed minimum width, so short text still keeps
             // the columns lined up from row to row.
-            point.X += Math.Max(110, R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_BasePower"), (object) armada.BasePowerLevel.ToString("#,##0"), (object) str1);
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += Math.Max(90, 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_EffectivePower"), (object) armada.GetCurrentStrengthForAutoresolve().ToString("#,##0"), (object) str1);
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += Math.Max(140, 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
+            point.X += Math.Max(110, R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width);
+            columnText = string.Format(Language.Current.GetValue("ArmadaManagement_BasePower"), armada.BasePowerLevel.ToString("#,##0"), colorTag);
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += Math.Max(90, 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width);
+            columnText = string.Format(Language.Current.GetValue("ArmadaManagement_EffectivePower"), armada.GetCurrentStrengthForAutoresolve().ToString("#,##0"), colorTag);
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += Math.Max(140, 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width);
             MetaMapNode metaMapNode1;
             // For an armada in a fleet node, its location is the node the fleet is docked at.
             // Otherwise the armada's own parent node is its location.
@@ -98,28 +98,28 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             else
                 metaMapNode1 = armada.ParentNode;
             MetaMapNode metaMapNode2 = armada.ParentNode.Destination;
-            string drawMe2;
+            string destinationName;
             // Construction takes priority over upgrades and missions. Progress is shown as a
             // percentage, for example 0.25 remaining shows 75.
             if (armada.PlayerOnly_PortionConstructionRemaining > 0.0)
             {
-                drawMe1 = string.Format(Language.Current.GetValue("BetrayalArmadaMission_UnderConstruction"), (object) ((1.0 - armada.PlayerOnly_PortionConstructionRemaining) * 100.0).ToString("#,##0.##"));
-                drawMe2 = "";
+                columnText = string.Format(Language.Current.GetValue("BetrayalArmadaMission_UnderConstruction"), ((1.0 - armada.PlayerOnly_PortionConstructionRemaining) * 100.0).ToString("#,##0.##"));
+                destinationName = "";
             }
             else if (armada.PlayerOnly_QueuedUpgrades > 0)
             {
                 // "{0}" is passed as an argument so that the placeholder survives this format and
                 // is filled with the location name by the shared format below.
-                drawMe1 = string.Format(Language.Current.GetValue("BetrayalArmadaMission_Upgrading"), (object) armada.PlayerOnly_QueuedUpgrades.ToString("#,##0"), (object) "{0}");
+                columnText = string.Format(Language.Current.GetValue("BetrayalArmadaMission_Upgrading"), armada.PlayerOnly_QueuedUpgrades.ToString("#,##0"), "{0}");
                 if (metaMapNode2 == null)
                 {
                     if (metaMapNode1 == null)
-                        drawMe2 = "";
+                        destinationName = "";
                     else
-                        drawMe2 = MetaMapNodeTypeData.GetName(metaMapNode1, true, str1);
+                        destinationName = MetaMapNodeTypeData.GetName(metaMapNode1, true, colorTag);
                 }
                 else
-                    drawMe2 = MetaMapNodeTypeData.GetName(metaMapNode2, true, str1);
+                    destinationName = MetaMapNodeTypeData.GetName(metaMapNode2, true, colorTag);
             }
             else
             {
@@ -127,56 +127,56 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 {
                     if (metaMapNode1 == null)
                     {
-                        drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_None");
-                        drawMe2 = "";
+                        columnText = Language.Current.GetValue("BetrayalArmadaMission_None");
+                        destinationName = "";
                     }
                     else
                     {
                         // Whether the mission reads as defend or attack depends on whether the
                         // parent node must be friendly towards the target.
                         if (armada.ParentNode.GetMustBeFriendlyTowards(metaMapNode1))
-                            drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
+                            columnText = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
                         else
-                            drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
-                        drawMe2 = MetaMapNodeTypeData.GetName(metaMapNode1, true, str1);
+                            columnText = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
+                        destinationName = MetaMapNodeTypeData.GetName(metaMapNode1, true, colorTag);
                     }
                 }
                 else
                 {
-                    drawMe2 = MetaMapNodeTypeData.GetName(metaMapNode2, true, str1);
+                    destinationName = MetaMapNodeTypeData.GetName(metaMapNode2, true, colorTag);
                     if (armada.ParentNode.GetMustBeFriendlyTowards(metaMapNode2))
-                        drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
+                        columnText = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
                     else
-                        drawMe1 = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
+                        columnText = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
                 }
             }
             // Every branch leaves a format string with a {0} slot for the location name. An empty
             // name fills it when there is no location.
-            drawMe1 = string.Format(drawMe1, (object) drawMe2);
-            drawMe1 = string.Format(Language.Current.GetValue("ArmadaManagement_Mission"), (object) drawMe1, (object) str1);
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += Math.Max(380, R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width);
+            columnText = string.Format(columnText, destinationName);
+            columnText = string.Format(Language.Current.GetValue("ArmadaManagement_Mission"), columnText, colorTag);
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += Math.Max(380, R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width);
             // Only the selected row gets the closing marker. Other rows stop after the mission
             // column.
             if (this.SelectedArmada != armada)
                 return;
-            drawMe1 = str1 + "****";
+            columnText = colorTag + "****";
             point.X += 20;
-            R.DrawSpriteText(drawMe1, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
-            point.X += 20 + R.MeasureSpriteText(drawMe1, bitmapFontType, fontSize).Width;
-        }));
+            R.DrawSpriteText(columnText, point.X, point.Y, fontSize, color, bitmapFontType, DrawIn.ScreenUnits, DrawLayer);
+            point.X += 20 + R.MeasureSpriteText(columnText, bitmapFontType, fontSize).Width;
+        });
         this.AddLabel(20, 10, "");
         this.BeginRow();
         this.BeginVerticalGroupWithinRow();
         this.AddLabel(450, 40, Language.Current.GetValue("ArmadaManagement_GeneralControls"), BitmapFontType.EarthADGradient, 16f);
         // The resource creation cost of 1,500 of each resource is only displayed here. Changing
         // the real cost requires changing this text as well.
-        this.CreateArmadaByResourcesButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithResources"), (object) 1500.ToString("#,##0"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, (object) 1500.ToString("#,##0"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name), (ZenmevelButtonClickDelegate) (a =>
+        this.CreateArmadaByResourcesButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithResources"), 1500.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, 1500.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name), a =>
         {
             QueuedAbilityUse Ability = QueuedAbilityUse.Create(AbilityType.Betrayal_CreateArmadaViaResources);
             Game.Instance.QueueAbilityUse(Ability);
-        }));
-        this.CreateArmadaByResourcesButton.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() =>
+        });
+        this.CreateArmadaByResourcesButton.SetMouseoverDelegate(() =>
         {
             // The tooltip shows either why creation would fail or a prediction of the new armada's
             // power.
@@ -185,22 +185,22 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(ArmadaManagementWindow.GetErrorString(AbilityType.Betrayal_CreateArmadaViaResources, result), TooltipLinePriorityType.Normal);
             else
                 this.DoArmadaCreationTooltip();
-        }));
+        });
         // The 10,000 shown here must match the first argument passed to the error strings in
         // GetErrorString.
-        this.CreateArmadaByCreditButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithCredit"), (object) 10000.ToString("#,##0")), (ZenmevelButtonClickDelegate) (a =>
+        this.CreateArmadaByCreditButton = this.AddButton(450, 26, string.Format(Language.Current.GetValue("ArmadaManagement_CreateWithCredit"), 10000.ToString("#,##0")), a =>
         {
             QueuedAbilityUse Ability = QueuedAbilityUse.Create(AbilityType.Betrayal_CreateArmadaViaCredit);
             Game.Instance.QueueAbilityUse(Ability);
-        }));
-        this.CreateArmadaByCreditButton.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() =>
+        });
+        this.CreateArmadaByCreditButton.SetMouseoverDelegate(() =>
         {
             AbilityUseResultType result = World.Instance.GetCanPlayerCreateNewArmada(AbilityType.Betrayal_CreateArmadaViaCredit);
             if (result != AbilityUseResultType.Success)
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(ArmadaManagementWindow.GetErrorString(AbilityType.Betrayal_CreateArmadaViaCredit, result), TooltipLinePriorityType.Normal);
             else
                 this.DoArmadaCreationTooltip();
-        }));
+        });
         this.AddLabel(20, 10, "");
         this.AddLabel(450, 30, Language.Current.GetValue("ArmadaManagement_Resources"), BitmapFontType.EarthADGradient, 16f);
         this.CurrentCreditLabel = this.AddLabel(450, 20, "");
@@ -211,7 +211,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         this.BeginVerticalGroupWithinRow();
         this.ControlsForSelectedArmadaLabel = this.AddLabel(102, 40, "", BitmapFontType.EarthADGradient, 16f);
         this.ChangeMissionLabel = this.AddLabel(102, 26, "");
-        this.DestinationDropdown = this.AddSingleSelect<MetaMapNode>(102, 26, (IEnumerable<MetaMapNode>) null, (ZenmevelSingleSelectSelectionChangedDelegate<MetaMapNode>) (NewSelection =>
+        this.DestinationDropdown = this.AddSingleSelect<MetaMapNode>(102, 26, null, NewSelection =>
         {
             // Selection changes made while no armada is selected send no request.
             if (this.SelectedArmada == null)
@@ -226,7 +226,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             // mission is sent.
             Ability.TargetPoint.X = NewSelection == null ? -1 : NewSelection.PrimaryKeyID;
             Game.Instance.QueueAbilityUse(Ability);
-        }), (ZenmevelSingleSelectItemDelegate<MetaMapNode>) (Item =>
+        }, Item =>
         {
             if (this.SelectedArmada == null)
                 return "";
@@ -238,15 +238,15 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 drawMe = Language.Current.GetValue("BetrayalArmadaMission_DefendDestination");
             else
                 drawMe = Language.Current.GetValue("BetrayalArmadaMission_AttackDestination");
-            return string.Format(drawMe, (object) name);
-        }));
+            return string.Format(drawMe, name);
+        });
         this.AddLabel(20, 10, "");
         this.ImproveByResourcesLabel = this.AddLabel(102, 26, "");
-        this.ImproveByResourcesButton_x1 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByResourcesButton_DoImprovement(1)));
-        this.ImproveByResourcesButton_x1.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByResourcesButton_Tooltip(1)));
+        this.ImproveByResourcesButton_x1 = this.AddButton(102, 26, "", a => this.ImproveByResourcesButton_DoImprovement(1));
+        this.ImproveByResourcesButton_x1.SetMouseoverDelegate(() => this.ImproveByResourcesButton_Tooltip(1));
         this.ImproveByCreditLabel = this.AddLabel(102, 26, "");
-        this.ImproveByCreditButton_x1 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByCreditButton_DoImprovement(1)));
-        this.ImproveByCreditButton_x1.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByCreditButton_Tooltip(1)));
+        this.ImproveByCreditButton_x1 = this.AddButton(102, 26, "", a => this.ImproveByCreditButton_DoImprovement(1));
+        this.ImproveByCreditButton_x1.SetMouseoverDelegate(() => this.ImproveByCreditButton_Tooltip(1));
         this.EndVerticalGroupWithinRow();
         this.AddLabel(5, 5, "");
         this.BeginVerticalGroupWithinRow();
@@ -254,31 +254,31 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // spacer in the first column, so these buttons line up with the x1 row.
         this.AddLabel(102, 108, "");
         this.AddLabel(102, 26, "");
-        this.ImproveByResourcesButton_x3 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByResourcesButton_DoImprovement(3)));
-        this.ImproveByResourcesButton_x3.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByResourcesButton_Tooltip(3)));
+        this.ImproveByResourcesButton_x3 = this.AddButton(102, 26, "", a => this.ImproveByResourcesButton_DoImprovement(3));
+        this.ImproveByResourcesButton_x3.SetMouseoverDelegate(() => this.ImproveByResourcesButton_Tooltip(3));
         this.AddLabel(102, 26, "");
-        this.ImproveByCreditButton_x3 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByCreditButton_DoImprovement(3)));
-        this.ImproveByCreditButton_x3.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByCreditButton_Tooltip(3)));
+        this.ImproveByCreditButton_x3 = this.AddButton(102, 26, "", a => this.ImproveByCreditButton_DoImprovement(3));
+        this.ImproveByCreditButton_x3.SetMouseoverDelegate(() => this.ImproveByCreditButton_Tooltip(3));
         this.EndVerticalGroupWithinRow();
         this.AddLabel(5, 5, "");
         this.BeginVerticalGroupWithinRow();
         this.AddLabel(102, 108, "");
         this.AddLabel(102, 26, "");
-        this.ImproveByResourcesButton_x5 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByResourcesButton_DoImprovement(5)));
-        this.ImproveByResourcesButton_x5.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByResourcesButton_Tooltip(5)));
+        this.ImproveByResourcesButton_x5 = this.AddButton(102, 26, "", a => this.ImproveByResourcesButton_DoImprovement(5));
+        this.ImproveByResourcesButton_x5.SetMouseoverDelegate(() => this.ImproveByResourcesButton_Tooltip(5));
         this.AddLabel(102, 26, "");
-        this.ImproveByCreditButton_x5 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByCreditButton_DoImprovement(5)));
-        this.ImproveByCreditButton_x5.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByCreditButton_Tooltip(5)));
+        this.ImproveByCreditButton_x5 = this.AddButton(102, 26, "", a => this.ImproveByCreditButton_DoImprovement(5));
+        this.ImproveByCreditButton_x5.SetMouseoverDelegate(() => this.ImproveByCreditButton_Tooltip(5));
         this.EndVerticalGroupWithinRow();
         this.AddLabel(5, 5, "");
         this.BeginVerticalGroupWithinRow();
         this.AddLabel(102, 108, "");
         this.AddLabel(102, 26, "");
-        this.ImproveByResourcesButton_x10 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByResourcesButton_DoImprovement(10)));
-        this.ImproveByResourcesButton_x10.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByResourcesButton_Tooltip(10)));
+        this.ImproveByResourcesButton_x10 = this.AddButton(102, 26, "", a => this.ImproveByResourcesButton_DoImprovement(10));
+        this.ImproveByResourcesButton_x10.SetMouseoverDelegate(() => this.ImproveByResourcesButton_Tooltip(10));
         this.AddLabel(102, 26, "");
-        this.ImproveByCreditButton_x10 = this.AddButton(102, 26, "", (ZenmevelButtonClickDelegate) (a => this.ImproveByCreditButton_DoImprovement(10)));
-        this.ImproveByCreditButton_x10.SetMouseoverDelegate((ZenmevelControlMouseoverDelegate) (() => this.ImproveByCreditButton_Tooltip(10)));
+        this.ImproveByCreditButton_x10 = this.AddButton(102, 26, "", a => this.ImproveByCreditButton_DoImprovement(10));
+        this.ImproveByCreditButton_x10.SetMouseoverDelegate(() => this.ImproveByCreditButton_Tooltip(10));
         this.EndVerticalGroupWithinRow();
         this.EndRow();
         // These widths are widened after the row is built. The row layout was done at quarter
@@ -311,7 +311,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             return;
         // Quantity is passed by ref, so the check can change it. The tooltip then shows the
         // quantity that comes back, not the one on the button.
-        AbilityUseResultType result = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, (AbilityUseResult) null);
+        AbilityUseResultType result = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, null);
         if (result != AbilityUseResultType.Success)
             ZenmevelGUIManager.Instance.AddLineToNextTooltip(ArmadaManagementWindow.GetErrorString(AbilityType.Betrayal_ImproveArmadaViaResources, result), TooltipLinePriorityType.Normal);
         else
@@ -322,10 +322,10 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
     {
         // The check can change Quantity through ref. The label and its cost use the returned
         // value, so a button marked x10 may show a smaller number.
-        AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, (AbilityUseResult) null);
+        AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaResources, this.SelectedArmada, null);
         // The cost is 150 per upgrade, for example 3 upgrades show "+3 (450)". This 150 must match
         // the resource cost in the upgrade label and in the error strings.
-        string str = "+" + (object) Quantity + " (" + (object) (150 * Quantity).ToString("#,##0") + ")";
+        string str = "+" + Quantity + " (" + (150 * Quantity).ToString("#,##0") + ")";
         if (availableForImprovement != AbilityUseResultType.Success)
             return ColorMath.LightRedString + str;
         return str;
@@ -346,7 +346,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
     {
         if (Quantity < 1)
             return;
-        AbilityUseResultType result = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, (AbilityUseResult) null);
+        AbilityUseResultType result = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, null);
         if (result != AbilityUseResultType.Success)
             ZenmevelGUIManager.Instance.AddLineToNextTooltip(ArmadaManagementWindow.GetErrorString(AbilityType.Betrayal_ImproveArmadaViaCredit, result), TooltipLinePriorityType.Normal);
         else
@@ -355,10 +355,10 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
 
     private string ImproveByCreditButton_GetQuantityText(int Quantity)
     {
-        AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, (AbilityUseResult) null);
+        AbilityUseResultType availableForImprovement = World.Instance.GetCanPlayerImproveArmadaBy(ref Quantity, AbilityType.Betrayal_ImproveArmadaViaCredit, this.SelectedArmada, null);
         // The cost is 300 credit per upgrade, for example 5 upgrades show "+5 (1,500)". This 300
         // must match the credit upgrade label and the error strings.
-        string str = "+" + (object) Quantity + " (" + (object) (300 * Quantity).ToString("#,##0") + ")";
+        string str = "+" + Quantity + " (" + (300 * Quantity).ToString("#,##0") + ")";
         if (availableForImprovement != AbilityUseResultType.Success)
             return ColorMath.LightRedString + str;
         return str;
@@ -370,13 +370,13 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // The result is ignored. Only the out node is used, as the place where a new armada would
         // appear. The credit variant is used even when the tooltip belongs to the resources
         // button.
-        World.Instance.GetCanPlayerCreateNewArmada(AbilityType.Betrayal_CreateArmadaViaCredit, out metaMapNode, (AbilityUseResult) null);
+        World.Instance.GetCanPlayerCreateNewArmada(AbilityType.Betrayal_CreateArmadaViaCredit, out metaMapNode, null);
         // With no node to place the armada at, no prediction can be made, so no tooltip line is
         // added.
         if (metaMapNode == null)
             return;
         int startingArmadaPower = RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBasePowerOfNewRaceArmada();
-        string str = string.Format(Language.Current.GetValue("ArmadaCreationPrediction"), (object) startingArmadaPower.ToString("#,##0"), (object) metaMapNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, startingArmadaPower, ShipGroup.Normal).ToString("#,##0"), (object) MetaMapNodeTypeData.GetName(metaMapNode, true, true));
+        string str = string.Format(Language.Current.GetValue("ArmadaCreationPrediction"), startingArmadaPower.ToString("#,##0"), metaMapNode.GetAutoresolveStrengthForBasePowerStationedHere(null, startingArmadaPower, ShipGroup.Normal).ToString("#,##0"), MetaMapNodeTypeData.GetName(metaMapNode, true, true));
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(str, TooltipLinePriorityType.Normal);
     }
 
@@ -390,9 +390,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         int armadaPowerBefore = this.SelectedArmada.BasePowerLevel + this.SelectedArmada.PlayerOnly_QueuedUpgrades;
         // The strength is computed with a null armada and a given base power, so the prediction is
         // a hypothetical value for this node and does not use the armada's live strength.
-        float strengthBefore = this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore, this.SelectedArmada.IsConsideredShipGroup);
+        float strengthBefore = this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere(null, armadaPowerBefore, this.SelectedArmada.IsConsideredShipGroup);
         int ImprovementSize = Quantity;
-        string str = string.Format(Language.Current.GetValue("ArmadaImprovementPrediction"), (object) ImprovementSize.ToString("#,##0"), (object) armadaPowerBefore.ToString("#,##0"), (object) (armadaPowerBefore + ImprovementSize).ToString("#,##0"), (object) strengthBefore.ToString("#,##0"), (object) this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere((ZenmevelCharacterBuffer) null, armadaPowerBefore + ImprovementSize, this.SelectedArmada.IsConsideredShipGroup).ToString("#,##0"), (object) this.SelectedArmada.PlayerOnly_Name);
+        string str = string.Format(Language.Current.GetValue("ArmadaImprovementPrediction"), ImprovementSize.ToString("#,##0"), armadaPowerBefore.ToString("#,##0"), (armadaPowerBefore + ImprovementSize).ToString("#,##0"), strengthBefore.ToString("#,##0"), this.SelectedArmada.ParentNode.GetAutoresolveStrengthForBasePowerStationedHere(null, armadaPowerBefore + ImprovementSize, this.SelectedArmada.IsConsideredShipGroup).ToString("#,##0"), this.SelectedArmada.PlayerOnly_Name);
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(str, TooltipLinePriorityType.Normal);
     }
 
@@ -402,7 +402,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
 
         // Build list of player's armadas
         List<Armada> armadaList = new List<Armada>();
-        RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.DoForArmadas((Armada.ProcessorDelegate)((Armada armada) =>
+        RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.DoForArmadas((Armada armada) =>
         {
             if (armada.ParentNode == null)
                 return;
@@ -411,7 +411,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             if (armada.ParentNode.TypeData.IsFleetNode && !(armada.ParentNode.TypeData.Type == MetaMapNodeType.AttackFleet))
                 return;
             armadaList.Add(armada);
-        }));
+        });
         armadaList.Sort(((Left, Right) =>
         {
             MetaMapNode leftNode = Left.ParentNode.GetNodeIsDockedAt(false, false);
@@ -419,9 +419,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             // Docked-at nodes sort before undocked ones: comparing (right is null) to (left is
             // null) puts a non-null left first. Two undocked armadas compare equal, and docked
             // pairs order by the node's PrimaryKeyID.
-            int num = (rightNode == null).CompareTo(leftNode == null);
-            if (num != 0)
-                return num;
+            int comparison = (rightNode == null).CompareTo(leftNode == null);
+            if (comparison != 0)
+                return comparison;
             // Both nodes are null here, so stop before dereferencing either one for PrimaryKeyID.
             if (rightNode == null && leftNode == null)
                 return 0;
@@ -442,13 +442,13 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 this.SelectedArmada = armadaList[0];
 
         this.DestinationDropdown.ClearSelectedItem();
-        this.DestinationDropdown.SetItems((IEnumerable<MetaMapNode>)null);
+        this.DestinationDropdown.SetItems(null);
         // The leading null entry stands for "no mission". The dropdown label delegate shows it as
         // the None text.
-        this.DestinationDropdown.AddItem((MetaMapNode)null);
+        this.DestinationDropdown.AddItem(null);
 
         List<MetaMapNode> nodeList = new List<MetaMapNode>();
-        World.Instance.DoForPlanetsAndOutposts((MetaMapNode.ProcessorDelegate)(node =>
+        World.Instance.DoForPlanetsAndOutposts(node =>
         {
             // Market-dockable nodes and nodes whose owner is not spacefaring cannot be chosen as
             // destinations.
@@ -457,18 +457,18 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
             if (!node.Owner.State.IsSpacefaring)
                 return;
             nodeList.Add(node);
-        }));
+        });
         nodeList.Sort(((Left, Right) =>
         {
             // Nodes owned by the player's race come first, then major dockable nodes, then
             // ascending PrimaryKeyID. The operands are reversed (Right compared to Left) so that
             // true sorts ahead of false.
-            int num = (Right.Owner.Type == World.Instance.PlayerRace).CompareTo(Left.Owner.Type == World.Instance.PlayerRace);
-            if (num != 0)
-                return num;
-            num = Right.TypeData.IsMajorDockableNode.CompareTo(Left.TypeData.IsMajorDockableNode);
-            if (num != 0)
-                return num;
+            int comparison = (Right.Owner.Type == World.Instance.PlayerRace).CompareTo(Left.Owner.Type == World.Instance.PlayerRace);
+            if (comparison != 0)
+                return comparison;
+            comparison = Right.TypeData.IsMajorDockableNode.CompareTo(Left.TypeData.IsMajorDockableNode);
+            if (comparison != 0)
+                return comparison;
             return Left.PrimaryKeyID.CompareTo(Right.PrimaryKeyID);
         }));
 
@@ -477,7 +477,7 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // The item list was just rebuilt, so the selection must be set again from the armada's
         // current Destination.
         this.UpdateDestinationDropdownFromSelectionChange();
-        this.CurrentCreditLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentCredit"), (object) World.Instance.Credit.ToString("#,##0")));
+        this.CurrentCreditLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentCredit"), World.Instance.Credit.ToString("#,##0")));
 
         int x = 0;
         int y = 0;
@@ -487,8 +487,8 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         y = World.Instance.PlayerResourceCargo[PlanetRawResourceType.Terbium];
         z = World.Instance.PlayerResourceCargo[PlanetRawResourceType.Uranium];
 
-        this.CurrentResource1Label.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentResource1"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Xenotime).Name, (object) x.ToString("#,##0")));
-        this.CurrentResource2and3Label.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentResource2and3"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, (object) y.ToString("#,##0"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name, (object) z.ToString("#,##0")));
+        this.CurrentResource1Label.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentResource1"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Xenotime).Name, x.ToString("#,##0")));
+        this.CurrentResource2and3Label.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_CurrentResource2and3"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Terbium).Name, y.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Uranium).Name, z.ToString("#,##0")));
     }
 
     private void UpdateDestinationDropdownFromSelectionChange()
@@ -573,10 +573,10 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // availability follow the current stocks.
         if (this.SelectedArmada != null)
         {
-            this.ImproveByResourcesLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_UpgradeWithResources"), (object) 150.ToString("#,##0"), (object) PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Xenotime).Name, (object) this.SelectedArmada.PlayerOnly_Name));
-            this.ImproveByCreditLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_UpgradeWithCredit"), (object) 300.ToString("#,##0"), (object) this.SelectedArmada.PlayerOnly_Name));
-            this.ChangeMissionLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_ChangeMission"), (object) this.SelectedArmada.PlayerOnly_Name));
-            this.ControlsForSelectedArmadaLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_ControlsForSelectedArmada"), (object) this.SelectedArmada.PlayerOnly_Name));
+            this.ImproveByResourcesLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_UpgradeWithResources"), 150.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(PlanetRawResourceType.Xenotime).Name, this.SelectedArmada.PlayerOnly_Name));
+            this.ImproveByCreditLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_UpgradeWithCredit"), 300.ToString("#,##0"), this.SelectedArmada.PlayerOnly_Name));
+            this.ChangeMissionLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_ChangeMission"), this.SelectedArmada.PlayerOnly_Name));
+            this.ControlsForSelectedArmadaLabel.SetText(string.Format(Language.Current.GetValue("ArmadaManagement_ControlsForSelectedArmada"), this.SelectedArmada.PlayerOnly_Name));
             this.ImproveByResourcesButton_x1.SetText(this.ImproveByResourcesButton_GetQuantityText(1));
             this.ImproveByResourcesButton_x3.SetText(this.ImproveByResourcesButton_GetQuantityText(3));
             this.ImproveByResourcesButton_x5.SetText(this.ImproveByResourcesButton_GetQuantityText(5));
@@ -613,9 +613,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
     public override void DoNonGUIRenderStuff(UnityRenderer R)
     {
         ZenmevelPoint centerPoint = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("ArmadaManagementWindow_Header"), centerPoint.X, centerPoint.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition) null, global::DrawLayer.GUI_LowestFreestandingStuff);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("ArmadaManagementWindow_Header"), centerPoint.X, centerPoint.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, global::DrawLayer.GUI_LowestFreestandingStuff);
         ZenmevelPoint offsetBasedOn1024X720Display = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
-        Game.Instance.EnableStandardCloseButton(R, offsetBasedOn1024X720Display.X, offsetBasedOn1024X720Display.Y, (RawGUIMouseEventHandler) (input =>
+        Game.Instance.EnableStandardCloseButton(R, offsetBasedOn1024X720Display.X, offsetBasedOn1024X720Display.Y, input =>
         {
             Game.Instance.ButtonImageToDrawTwice = Game.imgCloseButton;
             if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -624,28 +624,28 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
                 return true;
             }
             return true;
-        }), (RawGUIMouseEventHandler) (input =>
+        }, input =>
         {
             if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
             {
                 // A click more than 512 pixels from the centre horizontally, or more than 360
                 // vertically, falls outside the window and closes it. Every click returns true, so
                 // clicks never pass through to what lies behind.
-                int num1 = Math.Abs(Game.Instance.ActualWidth / 2 - input.ScreenPoint.X);
-                if (num1 > 512)
+                int horizontalDistance = Math.Abs(Game.Instance.ActualWidth / 2 - input.ScreenPoint.X);
+                if (horizontalDistance > 512)
                 {
                     this.Close();
                     return true;
                 }
-                int num2 = Math.Abs(Game.Instance.ActualHeight / 2 - input.ScreenPoint.Y);
-                if (num2 > 360)
+                int verticalDistance = Math.Abs(Game.Instance.ActualHeight / 2 - input.ScreenPoint.Y);
+                if (verticalDistance > 360)
                 {
                     this.Close();
                     return true;
                 }
             }
             return true;
-        }));
+        });
     }
 
     public void ReceiveNotificationThatRequestHasBeenProcessed(AbilityType Ability, AbilityUseResultType Result)
@@ -668,10 +668,9 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow
         // The message key is built from the enum names, for example
         // "ArmadaManagementErrorMessage_<ability>_<result>". A missing key falls back to the
         // generic unexpected-error text.
-        string str1 = "ArmadaManagementErrorMessage_" + (object) Ability + "_" + (object) Result;
+        string messageKey = "ArmadaManagementErrorMessage_" + Ability + "_" + Result;
         // Every message gets the same argument list, the costs and the cap, so a localized string
         // can use any of them. Changing an order or cost here means updating all of these strings.
-        string str2 = !Language.Current.Contains(str1) ? string.Format(Language.Current.GetValue("ArmadaManagementError_Unexpected"), (object) Ability.ToString(), (object) Result.ToString()) : string.Format(Language.Current.GetValue(str1), (object) 10000.ToString("#,##0"), (object) 300.ToString("#,##0"), (object) 150.ToString("#,##0"), (object) PlanetRawResourceType.Xenotime.ToString(), (object) 100.ToString("#,##0"), (object) RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBetrayalControlledRaceArmadaCap().ToString("#,##0"));
-        return str2;
+        return !Language.Current.Contains(messageKey) ? string.Format(Language.Current.GetValue("ArmadaManagementError_Unexpected"), Ability.ToString(), Result.ToString()) : string.Format(Language.Current.GetValue(messageKey), 10000.ToString("#,##0"), 300.ToString("#,##0"), 150.ToString("#,##0"), PlanetRawResourceType.Xenotime.ToString(), 100.ToString("#,##0"), RaceTypeExtensionMethods.GetData(World.Instance.PlayerRace).State.GetBetrayalControlledRaceArmadaCap().ToString("#,##0"));
     }
 }

@@ -142,8 +142,7 @@ public class MetaMapTypeData
 
     public static MetaMapNode PlaceNode(Vector2 Location, MetaMapNodeType NodeType, RaceTypeData Owner)
     {
-        MetaMapNode node = MetaMapNode.CreateNewOnServerOnly(NodeType, Location, Owner);
-        return node;
+        return MetaMapNode.CreateNewOnServerOnly(NodeType, Location, Owner);
     }
 
     public void PreloadAllImages()
@@ -248,9 +247,8 @@ public class MetaMapTypeData
             }
 
             MetaMapNode chosen = weightedCandidates[Configuration.PermanentRandom.Next(0, weightedCandidates.Count)];
-            // Lookup slot 2 is set as a temporary type; every homeworld gets RacialHomeworld
-            // further down.
-            chosen.TypeData = MetaMapNodeTypeData.Lookup[2];
+            // Set to RacialHomeworld here already; every homeworld gets it again further down.
+            chosen.TypeData = MetaMapNodeTypeData.Lookup[(int)MetaMapNodeType.RacialHomeworld];
             homeworlds.Add(chosen);
             World.Instance.AddNode(chosen);
             namedNodes.Remove(chosen);

@@ -48,8 +48,8 @@ public class Quest
         quest.ClientAlienName = InputBuffer.ReadString();
         quest.SolarMonthsRemainingForQuest = InputBuffer.ReadFloat();
         quest.RelatedMetaMapNodeID = InputBuffer.ReadString();
-        int num = InputBuffer.ReadInt32();
-        for (int index = 0; index < num; ++index)
+        int antagonistCount = InputBuffer.ReadInt32();
+        for (int index = 0; index < antagonistCount; ++index)
             quest.AntagonistRaces.Add((RaceType)InputBuffer.ReadInt32());
         return quest;
     }
@@ -64,7 +64,7 @@ public class Quest
         quest.Type = Type;
         // Fails unless a client race was actually chosen. Every later step depends on ClientRace.
         if (!quest.SetRandomClientRace() || quest.ClientRace == RaceType.None)
-            return (Quest)null;
+            return null;
         QuestTypeData data = QuestTypeExtensionMethods.GetData(Type);
         // Test flag for this quest type. When it is set, antagonist searches use looser thresholds
         // and the client-race checks are skipped.
@@ -75,13 +75,13 @@ public class Quest
                 RaceType randomPirateBaseRace = World.Instance.GetRandomPirateBaseRace(quest.ClientRace);
                 // The pirate base must belong to some race other than the client.
                 if (randomPirateBaseRace == RaceType.None || randomPirateBaseRace == quest.ClientRace)
-                    return (Quest)null;
+                    return null;
                 quest.AntagonistRaces.Add(randomPirateBaseRace);
                 break;
             case QuestType.ExamineHydralTechToGainNewTech:
                 RaceType randomAntagonistRace1 = World.Instance.GetRandomAntagonistRace(quest.ClientRace, filesTestisAllowed ? 1000 : -50, filesTestisAllowed ? 1 : 10, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonFederationRaceTarget, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonObscuraRaceTarget);
                 if (randomAntagonistRace1 == RaceType.None || randomAntagonistRace1 == quest.ClientRace || !RaceTypeExtensionMethods.GetData(randomAntagonistRace1).State.GetHasAnyArmadasThatCanBeYoinkedOrSplitForQuest())
-                    return (Quest)null;
+                    return null;
                 quest.AntagonistRaces.Add(randomAntagonistRace1);
                 break;
             case QuestType.TransferRCI_Economic:
@@ -110,14 +110,14 @@ public class Quest
                 if (AntagonistRace == RaceType.None || AntagonistRace == quest.ClientRace || !RaceTypeExtensionMethods.GetData(AntagonistRace).State.GetHasAnyArmadasThatCanBeYoinkedOrSplitForQuest())
                     AntagonistRace = World.Instance.GetRandomAntagonistRaceWithRCIAtLeastThatCanBeReduced(quest.ClientRace, filesTestisAllowed ? 1000 : 0, filesTestisAllowed ? 1 : 10, rciBarType, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue, filesTestisAllowed ? 10 : 200, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonFederationRaceTarget, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonObscuraRaceTarget);
                 if (AntagonistRace == RaceType.None || AntagonistRace == quest.ClientRace || !RaceTypeExtensionMethods.GetData(AntagonistRace).State.GetHasAnyArmadasThatCanBeYoinkedOrSplitForQuest())
-                    return (Quest)null;
+                    return null;
                 quest.AntagonistRaces.Add(AntagonistRace);
                 break;
             case QuestType.JointBombingRun:
             case QuestType.JointGroundInvasion:
                 RaceType randomAntagonistRace2 = World.Instance.GetRandomAntagonistRace(quest.ClientRace, filesTestisAllowed ? 1000 : -200, 1, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonFederationRaceTarget, QuestTypeExtensionMethods.GetData(quest.Type).RequiresNonObscuraRaceTarget);
                 if (randomAntagonistRace2 == RaceType.None || randomAntagonistRace2 == quest.ClientRace || !RaceTypeExtensionMethods.GetData(randomAntagonistRace2).State.GetHasAnyArmadasThatCanBeYoinkedOrSplitForQuest())
-                    return (Quest)null;
+                    return null;
                 quest.AntagonistRaces.Add(randomAntagonistRace2);
                 break;
             case QuestType.SpacefaringThroughDestruction:
@@ -146,12 +146,12 @@ public class Quest
                 break;
             default:
                 ZenmevelDebugging.ZenmevelDebugLogSingleLine("QuestType.TryToBlindlyCreate: no switch case defined for '" + Type.ToString() + "'!", Verbosity.Displayed);
-                return (Quest)null;
+                return null;
         }
         // Runs the same validity check that is used during play, so a quest never starts out
         // invalid.
         if (!quest.GetIsStillValid(false))
-            return (Quest)null;
+            return null;
         // The duration and name are rolled only after validation, so the random stream is not used
         // up on quests that get rejected.
         quest.SolarMonthsRemainingForQuest = Configuration.PermanentRandom.NextFloat(data.MinSolarMonthsForQuestToLast, data.MaxSolarMonthsForQuestToLast);
@@ -178,7 +178,7 @@ public class Quest
             // Skips races that are invaded, dead, have the wrong spacefaring state, are too close
             // to spacefaring, are outside the Federation or hostile when required, or are still on
             // cooldown. The test flag bypasses only the alliance conditions.
-            if (!state.IsObscuraInvadedRace && state.GetIsStillAlive(true) && (state.IsSpacefaring || !data.ClientRaceMustBeSpacefaring) && (!state.IsSpacefaring || !data.ClientRaceMustBeNonSpacefaringToStart && !data.ClientRaceMustBeNonSpacefaringEntireTime) && (data.ClientRaceMustHaveAtLeastXMonthsUntilSpacefaring <= 0 || state.GetSecondsRemainingUntilSpacefaringDisplayOnly() >= data.ClientRaceMustHaveAtLeastXMonthsUntilSpacefaring) && ((data.DEBUG_FORCETESTIS_ALLOWED || !data.ClientMustBeInFederation || state.CurrentAlliance == AllianceType.Federation) && ((data.DEBUG_FORCETESTIS_ALLOWED || !data.RequiresNonHostileAllianceRaceClient || state.CurrentAlliance == AllianceType.None || !AllianceTypeExtensionMethods.GetData(state.CurrentAlliance).IsHostileToPlayer) && (this.GetIsClientRaceStillValid(state.TypeData.Type, true, false) && (World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)data.Type] == null || (double)World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)data.Type][(int)state.TypeData.Type] <= 0.0)))))
+            if (!state.IsObscuraInvadedRace && state.GetIsStillAlive(true) && (state.IsSpacefaring || !data.ClientRaceMustBeSpacefaring) && (!state.IsSpacefaring || !data.ClientRaceMustBeNonSpacefaringToStart && !data.ClientRaceMustBeNonSpacefaringEntireTime) && (data.ClientRaceMustHaveAtLeastXMonthsUntilSpacefaring <= 0 || state.GetSecondsRemainingUntilSpacefaringDisplayOnly() >= data.ClientRaceMustHaveAtLeastXMonthsUntilSpacefaring) && ((data.DEBUG_FORCETESTIS_ALLOWED || !data.ClientMustBeInFederation || state.CurrentAlliance == AllianceType.Federation) && ((data.DEBUG_FORCETESTIS_ALLOWED || !data.RequiresNonHostileAllianceRaceClient || state.CurrentAlliance == AllianceType.None || !AllianceTypeExtensionMethods.GetData(state.CurrentAlliance).IsHostileToPlayer) && (this.GetIsClientRaceStillValid(state.TypeData.Type, true, false) && (World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)data.Type] == null || World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)data.Type][(int)state.TypeData.Type] <= 0.0)))))
             {
                 // A race with a player diplomat is added 10 times, so it is ten times more likely
                 // to be picked at random.
@@ -357,7 +357,7 @@ public class Quest
                 MetaMapNode thatCanBeReduced = RaceTypeExtensionMethods.GetData(this.AntagonistRaces[0]).State.GetPlanetWithHighestThatCanBeReduced(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
                 // Needs at least 50 on the source planet to steal from, or 4 in test mode.
                 // Finishing only transfers when the value is above 10.
-                if (thatCanBeReduced == null || (double)thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) < (double)(filesTestisAllowed ? 4 : 50))
+                if (thatCanBeReduced == null || (double)thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) < (filesTestisAllowed ? 4 : 50))
                 {
                     if (WriteInvalidString)
                         this.invalidString = Language.Current.GetValue("QuestCanceled_NoTargetPlanetToStealRCIFrom");
@@ -429,7 +429,7 @@ public class Quest
 
     public string GetQuestName()
     {
-        this._calcedName = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseName, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+        this._calcedName = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseName, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         return this._calcedName;
     }
 
@@ -443,8 +443,8 @@ public class Quest
         // A missing entry shows an error marker instead of throwing.
         string str = QuestTypeExtensionMethods.GetData(this.Type).BaseDescriptions[(int)this.ClientRace];
         if (str == null)
-            str = "???ERROR" + (object)this.ClientRace + " " + (object)this.Type;
-        this._calcedDesc = string.Format(str, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+            str = "???ERROR" + this.ClientRace + " " + this.Type;
+        this._calcedDesc = string.Format(str, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         this._calcedDesc += "\n";
         // The consequence list is a shared static buffer, so it is cleared before each prediction.
         // Otherwise entries from an earlier call would be listed under this outcome.
@@ -452,11 +452,11 @@ public class Quest
         // Runs the win outcome as a prediction only, so the consequences it records describe the
         // win without changing the world. Passing null combat and contract is allowed only because
         // DoPredictionOnly is true.
-        this.FinishCombatFromQuest((CombatEncounter)null, (Contract)null, ContractConclusionType.Won, QuestEndType.Failed, true, false);
+        this.FinishCombatFromQuest(null, null, ContractConclusionType.Won, QuestEndType.Failed, true, false);
         this._calcedDesc += Language.Current.GetValue("QuestDesc_IfWon");
         Contract.FinalizeEntries();
         for (int index = 0; index < Contract.LastCompletionLogicCall_Consequences.Count; ++index)
-            this._calcedDesc = this._calcedDesc + "\n[#999999]" + (object)(index + 1) + ".[#ffffff] " + Contract.LastCompletionLogicCall_Consequences[index].GetPredictionString();
+            this._calcedDesc = this._calcedDesc + "\n[#999999]" + (index + 1) + ".[#ffffff] " + Contract.LastCompletionLogicCall_Consequences[index].GetPredictionString();
         // Keeps a numbered line under each heading even when the prediction produced no
         // consequences.
         if (Contract.LastCompletionLogicCall_Consequences.Count <= 0)
@@ -465,11 +465,11 @@ public class Quest
         Contract.LastCompletionLogicCall_Consequences.Clear();
         // Predicts the loss-or-ignore outcome. Because the conclusion is Lost,
         // FinishCombatFromQuest runs DoExpiredOrFailedLogic, which adds the failure consequences.
-        this.FinishCombatFromQuest((CombatEncounter)null, (Contract)null, ContractConclusionType.Lost, QuestEndType.OptionNotChosen, true, false);
+        this.FinishCombatFromQuest(null, null, ContractConclusionType.Lost, QuestEndType.OptionNotChosen, true, false);
         this._calcedDesc += Language.Current.GetValue("QuestDesc_IfLostOrIgnored");
         Contract.FinalizeEntries();
         for (int index = 0; index < Contract.LastCompletionLogicCall_Consequences.Count; ++index)
-            this._calcedDesc = this._calcedDesc + "\n[#999999]" + (object)(index + 1) + ".[#ffffff] " + Contract.LastCompletionLogicCall_Consequences[index].GetPredictionString();
+            this._calcedDesc = this._calcedDesc + "\n[#999999]" + (index + 1) + ".[#ffffff] " + Contract.LastCompletionLogicCall_Consequences[index].GetPredictionString();
         if (Contract.LastCompletionLogicCall_Consequences.Count <= 0)
             this._calcedDesc = this._calcedDesc + "\n[#999999]1.[#ffffff] " + Language.Current.GetValue("QuestDesc_NothingHappens");
         // Cleared again so that no prediction entries stay in the shared buffer for the next
@@ -484,7 +484,7 @@ public class Quest
         // string is rebuilt on every call.
         if (this._calcedExpiredText != "")
             return this._calcedExpiredText;
-        this._calcedExpiredText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseExpiredText, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+        this._calcedExpiredText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseExpiredText, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         return this._calcedExpiredText;
     }
 
@@ -492,7 +492,7 @@ public class Quest
     {
         if (this._calcedOptionNotChosenText != "")
             return this._calcedOptionNotChosenText;
-        this._calcedOptionNotChosenText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseOptionNotChosenText, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+        this._calcedOptionNotChosenText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseOptionNotChosenText, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         return this._calcedOptionNotChosenText;
     }
 
@@ -500,7 +500,7 @@ public class Quest
     {
         if (this._calcedFailedText != "")
             return this._calcedFailedText;
-        this._calcedFailedText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseFailedText, (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (object)(RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), (object)this.CalcAntagonistList(), (object)this.CalcRelatedNodeName());
+        this._calcedFailedText = string.Format(QuestTypeExtensionMethods.GetData(this.Type).BaseFailedText, (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + this.ClientAlienName + "[#ffffff]"), (RaceTypeExtensionMethods.GetData(this.ClientRace).ColorHex + RaceTypeExtensionMethods.GetData(this.ClientRace).Name + "[#ffffff]"), this.CalcAntagonistList(), this.CalcRelatedNodeName());
         return this._calcedFailedText;
     }
 
@@ -594,22 +594,22 @@ public class Quest
         switch (this.Type)
         {
             case QuestType.FreighterDistressCall:
-                UnityEngine.Vector2 vector2 = World.Instance.PotentialPirateSpawnPoints[Configuration.PermanentRandom.Next(0, World.Instance.PotentialPirateSpawnPoints.Count)].ToVector2();
-                MetaMapNode spawnPoint1 = MetaMapNode.CreateNewOnServerOnly(MetaMapNodeType.PirateBaseFleet, vector2, RaceTypeExtensionMethods.GetData(this.ClientRace));
+                UnityEngine.Vector2 spawnLocation = World.Instance.PotentialPirateSpawnPoints[Configuration.PermanentRandom.Next(0, World.Instance.PotentialPirateSpawnPoints.Count)].ToVector2();
+                MetaMapNode clientFleet = MetaMapNode.CreateNewOnServerOnly(MetaMapNodeType.PirateBaseFleet, spawnLocation, RaceTypeExtensionMethods.GetData(this.ClientRace));
                 // Both fleets are created at the same random pirate spawn point, and the
                 // antagonist's fleet is set to fight the client's fleet.
-                MetaMapNode node = MetaMapNode.CreateNewOnServerOnly(MetaMapNodeType.PirateBaseFleet, vector2, RaceTypeExtensionMethods.GetData(this.AntagonistRaces[0]));
-                node.ScheduleAutoResolveCombatAgainst(spawnPoint1);
-                World.Instance.MoveHomeFleet(spawnPoint1, false, false, true);
+                MetaMapNode antagonistFleet = MetaMapNode.CreateNewOnServerOnly(MetaMapNodeType.PirateBaseFleet, spawnLocation, RaceTypeExtensionMethods.GetData(this.AntagonistRaces[0]));
+                antagonistFleet.ScheduleAutoResolveCombatAgainst(clientFleet);
+                World.Instance.MoveHomeFleet(clientFleet, false, false, true);
                 int amount;
                 World.Instance.GetStandardPirateArmadaPower(out amount, World.Instance.GetGameSecond() + 10800);
                 // Each of the two pirate armadas gets at least 30 power.
                 if (amount < 30)
                     amount = 30;
-                node.AddDefenseArmada(World.Instance.CreateNewPirateArmada(amount));
-                spawnPoint1.AddDefenseArmada(World.Instance.CreateNewPirateArmada(amount));
+                antagonistFleet.AddDefenseArmada(World.Instance.CreateNewPirateArmada(amount));
+                clientFleet.AddDefenseArmada(World.Instance.CreateNewPirateArmada(amount));
                 ContractType Type1 = ContractType.Quest_FreighterDistressCall;
-                Contract contract1 = Contract.CreateNewOnServerOnly(spawnPoint1, Type1, null);
+                Contract contract1 = Contract.CreateNewOnServerOnly(clientFleet, Type1, null);
                 contract1.ClientRace = this.ClientRace;
                 contract1.RelatedQuest = this;
                 // Every successful branch removes the quest from the world list and sets the
@@ -617,8 +617,8 @@ public class Quest
                 World.Instance.CurrentQuests.Remove(this);
                 // Both fleet nodes are tied to the contract's ID, so they are removed along with
                 // the contract.
-                node.ShouldBeRemovedWhenContractIDNoLongerPresent = contract1.PrimaryKeyID;
-                spawnPoint1.ShouldBeRemovedWhenContractIDNoLongerPresent = contract1.PrimaryKeyID;
+                antagonistFleet.ShouldBeRemovedWhenContractIDNoLongerPresent = contract1.PrimaryKeyID;
+                clientFleet.ShouldBeRemovedWhenContractIDNoLongerPresent = contract1.PrimaryKeyID;
                 World.Instance.PlayerMustFight_Contract = contract1;
                 break;
             case QuestType.ExamineHydralTechToGainNewTech:
@@ -778,10 +778,10 @@ public class Quest
                 if (contractType != ContractType.None)
                 {
                     // The hideout armada has 30 power, or 40 on a coin flip.
-                    int num = 30;
+                    int armadaPower = 30;
                     if (Configuration.PermanentRandom.NextBool())
-                        num += 10;
-                    Contract contract9 = Contract.CreateNewOnServerOnly(spawnPoint2, contractType, World.Instance.CreateNewPirateArmada(num));
+                        armadaPower += 10;
+                    Contract contract9 = Contract.CreateNewOnServerOnly(spawnPoint2, contractType, World.Instance.CreateNewPirateArmada(armadaPower));
                     contract9.ClientRace = this.ClientRace;
                     contract9.RelatedQuest = this;
                     World.Instance.CurrentQuests.Remove(this);
@@ -826,7 +826,7 @@ public class Quest
                 this.SetMonthsUntilCanBeTakenAgainForClientRace(1);
             }
             if (QuestTypeExtensionMethods.GetData(this.Type).InfluenceToGainWithClientRaceOnWin > 0)
-                RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(QuestTypeExtensionMethods.GetData(this.Type).InfluenceTypeToGainWithClientRaceOnWin, (float)QuestTypeExtensionMethods.GetData(this.Type).InfluenceToGainWithClientRaceOnWin, DoPredictionOnly);
+                RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(QuestTypeExtensionMethods.GetData(this.Type).InfluenceTypeToGainWithClientRaceOnWin, QuestTypeExtensionMethods.GetData(this.Type).InfluenceToGainWithClientRaceOnWin, DoPredictionOnly);
             if (QuestTypeExtensionMethods.GetData(this.Type).CreditToGainOnWin > 0)
             {
                 Contract.AddConsequence(ConsequenceType.CreditReward, DoPredictionOnly, QuestTypeExtensionMethods.GetData(this.Type).CreditToGainOnWin.ToString());
@@ -836,14 +836,14 @@ public class Quest
             switch (this.Type)
             {
                 case QuestType.FreighterDistressCall:
-                    int num1 = 250;
-                    int num2 = 375;
+                    int minGiftPerFreighter = 250;
+                    int maxGiftPerFreighter = 375;
                     // A prediction shows the reward range of 250 to 375 per freighter. The real
                     // run makes one random gift per freighter in the combat, so the total depends
                     // on how many freighters there are.
                     if (DoPredictionOnly)
                     {
-                        Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, num1.ToString("#,##0"), num2.ToString("#,##0"));
+                        Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, minGiftPerFreighter.ToString("#,##0"), maxGiftPerFreighter.ToString("#,##0"));
                         break;
                     }
                     int countOfShipsOfTypes = Combat.GetCountOfShipsOfTypes(ShipType.Freighter);
@@ -854,10 +854,10 @@ public class Quest
                         PlanetRawResourceType key = (PlanetRawResourceType)Configuration.PermanentRandom.Next(1, 7);
                         // NextInclus is used so that 375 itself can be rolled. For example, 3
                         // freighters give between 750 and 1,125 resources in total.
-                        int num3 = Configuration.PermanentRandom.NextInclus(num1, num2);
-                        Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, num3.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(key).Name);
+                        int gift = Configuration.PermanentRandom.NextInclus(minGiftPerFreighter, maxGiftPerFreighter);
+                        Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, gift.ToString("#,##0"), PlanetRawResourceTypeExtensionMethods.GetData(key).Name);
                         if (!DoPredictionOnly)
-                            World.Instance.PlayerResourceCargo[key] += num3;
+                            World.Instance.PlayerResourceCargo[key] += gift;
                     }
                     break;
                 case QuestType.ExamineHydralTechToGainNewTech:
@@ -933,20 +933,20 @@ public class Quest
                     // 200. For example, a bar of 300 moves 150, and a bar of 600 moves 200.
                     if (thatCanBeReduced != null && (double)thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) > 10.0 && increased != null)
                     {
-                        float num4 = thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) / 2f;
-                        if ((double)num4 > 200.0)
-                            num4 = 200f;
+                        float transferAmount = thatCanBeReduced.GetRCIImpact(rciBarType1, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) / 2f;
+                        if ((double)transferAmount > 200.0)
+                            transferAmount = 200f;
                         // The client planet is raised and the antagonist planet lowered by the
                         // same amount, so the total stays the same.
-                        increased.ShiftRCIValue(rciBarType1, num4, DoPredictionOnly);
-                        thatCanBeReduced.ShiftRCIValue(rciBarType1, -num4, DoPredictionOnly);
+                        increased.ShiftRCIValue(rciBarType1, transferAmount, DoPredictionOnly);
+                        thatCanBeReduced.ShiftRCIValue(rciBarType1, -transferAmount, DoPredictionOnly);
                         thatCanBeReduced.Owner.State.ShiftAttitude(increased.Owner.Type, attitudeFactorType, 24f, DoPredictionOnly);
                         thatCanBeReduced.Owner.State.ShiftInfluence(influenceFactorType, 24f, DoPredictionOnly);
                         // A Federation member also treats the transfer as betrayal from within, on
                         // top of the normal anger.
                         if (thatCanBeReduced.Owner.State.CurrentAlliance == AllianceType.Federation)
                         {
-                            thatCanBeReduced.Owner.State.ShiftInfluence(InfluenceFactorType.BetrayalFromWithinFederation_HostileActsAgainstUs, (float)thatCanBeReduced.Owner.BetrayalFromWithinAmount, DoPredictionOnly);
+                            thatCanBeReduced.Owner.State.ShiftInfluence(InfluenceFactorType.BetrayalFromWithinFederation_HostileActsAgainstUs, thatCanBeReduced.Owner.BetrayalFromWithinAmount, DoPredictionOnly);
                             break;
                         }
                         break;
@@ -1062,7 +1062,7 @@ public class Quest
                         break;
                     // The betrayal penalty is multiplied by the number of participants. For
                     // example, 3 races means three times the owner's BetrayalFromWithinAmount.
-                    lowestPopulation.Owner.State.ShiftInfluence(InfluenceFactorType.BetrayalFromWithinFederation_HostileActsAgainstUs, (float)(lowestPopulation.Owner.BetrayalFromWithinAmount * Quest.workingRaces.Count), DoPredictionOnly);
+                    lowestPopulation.Owner.State.ShiftInfluence(InfluenceFactorType.BetrayalFromWithinFederation_HostileActsAgainstUs, lowestPopulation.Owner.BetrayalFromWithinAmount * Quest.workingRaces.Count, DoPredictionOnly);
                     break;
                 case QuestType.SpacefaringThroughDestruction:
                     if (DoPredictionOnly)
@@ -1121,20 +1121,20 @@ public class Quest
                     break;
                 case QuestType.ScientistDefection:
                     System.Collections.Generic.List<TechType> techsPlayerCouldStealFromMe = RaceTypeExtensionMethods.GetData(this.ClientRace).State.GetTechsPlayerCouldStealFromMe();
-                    int num5 = 2;
+                    int techsToTake = 2;
                     // Takes at most 2 techs, limited by how many can be stolen. The influence
                     // penalty is 15 per tech, so taking 2 costs 30.
-                    if (num5 > techsPlayerCouldStealFromMe.Count)
-                        num5 = techsPlayerCouldStealFromMe.Count;
-                    RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(InfluenceFactorType.StoleOurTechnology, (float)(15 * num5), DoPredictionOnly);
+                    if (techsToTake > techsPlayerCouldStealFromMe.Count)
+                        techsToTake = techsPlayerCouldStealFromMe.Count;
+                    RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(InfluenceFactorType.StoleOurTechnology, 15 * techsToTake, DoPredictionOnly);
                     Contract.AddConsequence(ConsequenceType.HireScientists, DoPredictionOnly, "1", TechTypeData.GetMonthsSavedPerScientist().ToString("0.#"));
                     if (DoPredictionOnly)
                     {
-                        Contract.AddConsequence(ConsequenceType.ScientistDefectsWithTechnology, DoPredictionOnly, RaceTypeExtensionMethods.GetData(this.ClientRace).Name, num5.ToString(), techsPlayerCouldStealFromMe.Count.ToString());
+                        Contract.AddConsequence(ConsequenceType.ScientistDefectsWithTechnology, DoPredictionOnly, RaceTypeExtensionMethods.GetData(this.ClientRace).Name, techsToTake.ToString(), techsPlayerCouldStealFromMe.Count.ToString());
                         break;
                     }
                     ++World.Instance.PlayerContractedScientists;
-                    for (int index = 0; index < num5; ++index)
+                    for (int index = 0; index < techsToTake; ++index)
                     {
                         // Techs are removed as they are taken, so the same tech is never chosen
                         // twice.
@@ -1162,7 +1162,7 @@ public class Quest
                             // run go through the same planets and record the same consequences.
                             if (RaceTypeExtensionMethods.GetData(this.ClientRace).State != null)
                             {
-                                RaceTypeExtensionMethods.GetData(this.ClientRace).State.DoForPlanets((MetaMapNode.ProcessorDelegate)(planet =>
+                                RaceTypeExtensionMethods.GetData(this.ClientRace).State.DoForPlanets(planet =>
                                 {
                                     if (planet.CurrentDisease == DiseaseType.None)
                                         return;
@@ -1176,7 +1176,7 @@ public class Quest
                                         RaceTypeExtensionMethods.GetData(this.ClientRace).State.TemporaryCures[planet.CurrentDisease] = amountOfTimesToCure;
                                     }
                                     Contract.AddConsequence(ConsequenceType.TemporaryCureAdded, DoPredictionOnly, RaceTypeExtensionMethods.GetData(this.ClientRace).Name, DiseaseTypeExtensionMethods.GetData(planet.CurrentDisease).Name, amountOfTimesToCure.ToString());
-                                }));
+                                });
                                 break;
                             }
                             break;
@@ -1210,17 +1210,17 @@ public class Quest
                                     MetaMapNode lowest = RaceTypeExtensionMethods.GetData(this.ClientRace).State.GetPlanetWithLowest(rciBarType2, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
                                     if (lowest != null)
                                     {
-                                        float num6 = lowest.GetRCIImpact(rciBarType2, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
-                                        float num7 = 1000f;
+                                        float currentValue = lowest.GetRCIImpact(rciBarType2, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue);
+                                        float raise = 1000f;
                                         // Aims to bring the bar up to exactly -500, starting from
                                         // a step of 1000. The raise is at least 50. For example,
                                         // -800 is raised by 300 to reach -500, and -200 is raised
                                         // by the minimum of 50.
-                                        if ((double)num6 + (double)num7 > -500.0)
-                                            num7 = -500f - num6;
-                                        if ((double)num7 < 50.0)
-                                            num7 = 50f;
-                                        lowest.ShiftRCIValue(rciBarType2, num7, DoPredictionOnly);
+                                        if ((double)currentValue + (double)raise > -500.0)
+                                            raise = -500f - currentValue;
+                                        if ((double)raise < 50.0)
+                                            raise = 50f;
+                                        lowest.ShiftRCIValue(rciBarType2, raise, DoPredictionOnly);
                                         break;
                                     }
                                     break;
@@ -1229,13 +1229,13 @@ public class Quest
                             }
                             break;
                     }
-                    int num8 = 15;
+                    int chancePercent = 15;
                     if (!DoPredictionOnly)
                     {
                         // Rolls a 15% chance, since Next(0, 100) returns a value from 0 to 99 and
                         // values below 15 succeed. The prediction reports the percentage, while
                         // the real run reports the ability it unlocked.
-                        if (Configuration.PermanentRandom.Next(0, 100) < num8)
+                        if (Configuration.PermanentRandom.Next(0, 100) < chancePercent)
                         {
                             ShipSystemType AbilityTypeToAvoidDupe = World.Instance.UnlockRandomSpecialAbility(PlayerFlagshipAbilityType.None, false);
                             if (AbilityTypeToAvoidDupe != ShipSystemType.None)
@@ -1244,7 +1244,7 @@ public class Quest
                         }
                         break;
                     }
-                    Contract.AddConsequence(ConsequenceType.ChanceToAcquireHydralTechnology, DoPredictionOnly, num8.ToString());
+                    Contract.AddConsequence(ConsequenceType.ChanceToAcquireHydralTechnology, DoPredictionOnly, chancePercent.ToString());
                     break;
                 default:
                     ZenmevelDebugging.ZenmevelDebugLogSingleLine("QuestType.FinishCombatFromQuest: no switch case defined for '" + this.Type.ToString() + "'!", Verbosity.Displayed);
@@ -1275,13 +1275,13 @@ public class Quest
     {
         // Stays at -1 unless the quest was not chosen, so the NothingHappens check at the end can
         // only match for that end type.
-        int num1 = -1;
+        int consequenceCountAfterHeader = -1;
         if (EndType == QuestEndType.OptionNotChosen)
         {
             Contract.AddConsequence(ConsequenceType.QuestNotChosen, DoPredictionOnly, this.GetQuestName());
             // Records the list size after the header entry. If the count has not grown by the end,
             // no consequence followed the header.
-            num1 = Contract.LastCompletionLogicCall_Consequences.Count;
+            consequenceCountAfterHeader = Contract.LastCompletionLogicCall_Consequences.Count;
         }
         float yearsForSolarMonths = Configuration.GetYearsForSolarMonths(World.Instance.SolarMonths);
         QuestTypeData data = QuestTypeExtensionMethods.GetData(this.Type);
@@ -1293,11 +1293,11 @@ public class Quest
                 int amountToChange = data.RCIChangeOnAllRacePlanetsIfFailed[i];
                 // Copies the loop values into locals so that each lambda captures its own bar and
                 // amount, not the shared loop variable.
-                RaceTypeExtensionMethods.GetData(this.ClientRace).State.DoForPlanets((MetaMapNode.ProcessorDelegate)(planet => planet.ShiftRCIValue(barType, amountToChange, DoPredictionOnly)));
+                RaceTypeExtensionMethods.GetData(this.ClientRace).State.DoForPlanets(planet => planet.ShiftRCIValue(barType, amountToChange, DoPredictionOnly));
             }
         }
         if (QuestTypeExtensionMethods.GetData(this.Type).InfluenceToLoseWithClientRaceOnLoss > 0)
-            RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(QuestTypeExtensionMethods.GetData(this.Type).InfluenceTypeToLoseWithClientRaceOnLoss, (float)QuestTypeExtensionMethods.GetData(this.Type).InfluenceToLoseWithClientRaceOnLoss, DoPredictionOnly);
+            RaceTypeExtensionMethods.GetData(this.ClientRace).State.ShiftInfluence(QuestTypeExtensionMethods.GetData(this.Type).InfluenceTypeToLoseWithClientRaceOnLoss, QuestTypeExtensionMethods.GetData(this.Type).InfluenceToLoseWithClientRaceOnLoss, DoPredictionOnly);
         switch (this.Type)
         {
             case QuestType.FreighterDistressCall:
@@ -1361,14 +1361,14 @@ public class Quest
                     break;
             }
         }
-        if (EndType != QuestEndType.OptionNotChosen || num1 != Contract.LastCompletionLogicCall_Consequences.Count)
+        if (EndType != QuestEndType.OptionNotChosen || consequenceCountAfterHeader != Contract.LastCompletionLogicCall_Consequences.Count)
             return;
         Contract.AddConsequence(ConsequenceType.NothingHappens, DoPredictionOnly);
     }
 
     public void DoCanceledLogic()
     {
-        RaceTypeExtensionMethods.GetData(this.ClientRace).State.PassiveLogAction(RaceActionType.QuestCanceled, this.GetQuestName(), string.Format(Language.Current.GetValue("QuestCanceled"), (object)this.invalidString));
+        RaceTypeExtensionMethods.GetData(this.ClientRace).State.PassiveLogAction(RaceActionType.QuestCanceled, this.GetQuestName(), string.Format(Language.Current.GetValue("QuestCanceled"), this.invalidString));
         // Cancelling shortens the quest type's global cooldown to a 25th. For example, 50 months
         // becomes 2.
         World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_AtAll[(int)this.Type] /= 25f;
@@ -1377,12 +1377,11 @@ public class Quest
 
     public void SetMonthsUntilCanBeTakenAgainForClientRace(int Multiplier)
     {
-        // The per-type array is created lazily with 9 slots and indexed by RaceType. Every
-        // RaceType value used as a client must be below 9.
+        // The per-type array is created lazily with one slot per RaceType and indexed by it.
         if (World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type] == null)
-            World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type] = new float[9];
+            World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type] = new float[(int)RaceType.Length];
         // The cooldown is a random value between the type's minimum and maximum, times the
         // multiplier. For example, a roll of 3 months times 5 gives 15 months.
-        World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type][(int)this.ClientRace] = Configuration.PermanentRandom.NextFloat(QuestTypeExtensionMethods.GetData(this.Type).MinSolarMonthsBetweenCanHappenAgain, QuestTypeExtensionMethods.GetData(this.Type).MaxSolarMonthsBetweenCanHappenAgain) * (float)Multiplier;
+        World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)this.Type][(int)this.ClientRace] = Configuration.PermanentRandom.NextFloat(QuestTypeExtensionMethods.GetData(this.Type).MinSolarMonthsBetweenCanHappenAgain, QuestTypeExtensionMethods.GetData(this.Type).MaxSolarMonthsBetweenCanHappenAgain) * Multiplier;
     }
 }
