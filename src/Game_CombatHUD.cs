@@ -60,9 +60,9 @@ public partial class Game {
           // set up and display the possible outcomes
           if ( canBeDone ) {
             ConfirmPopup.Instance.Show( Language.Current.GetValue( "AutoResolve_Header" ), results,
-                  delegate ( bool doRealThing ) {
-                    // Second call with false applies the result; it runs whichever popup button is
-                    // chosen, as doRealThing is not checked.
+                  delegate ( bool wasRightClick ) {
+                    // Second call with false applies the result; the popup runs this only for its
+                    // confirm button.
                     World.Instance.CurrentCombat.CalculateAutoResolveResultsNonSim( false, out canBeDone );
                   }, null,
                   Language.Current.GetValue( "AutoResolve_Yes" ),
