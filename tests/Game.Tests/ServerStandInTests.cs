@@ -17,10 +17,7 @@ public class ServerStandInTests : IDisposable
 
     public ServerStandInTests()
     {
-        TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
-        probe.Start();
-        int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
-        probe.Stop();
+        int port = FreePort();
         server = ServerStandIn.Start( port, Path.Combine( examples, "HostAdvertisements.txt" ), Path.Combine( examples, "Updates" ) );
         Program.UpdateCheckURLBase = "http://127.0.0.1:" + port + "/";
         Program.WebServiceTarget = "http://127.0.0.1:" + port + "/MainTarget.aspx";
@@ -61,10 +58,7 @@ public class ServerStandInTests : IDisposable
     {
         string ads = Path.GetTempFileName();
         File.WriteAllText( ads, "-939523969|144|1|4|12|30|High byte host|8888|0|0|0\n" );
-        TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
-        probe.Start();
-        int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
-        probe.Stop();
+        int port = FreePort();
         using ( HttpListener other = ServerStandIn.Start( port, ads, Path.Combine( examples, "Updates" ) ) )
         {
             Program.WebServiceTarget = "http://127.0.0.1:" + port + "/MainTarget.aspx";
@@ -106,6 +100,15 @@ public class ServerStandInTests : IDisposable
         GameSession.ClickButton( UpdaterLaunchWindow.Instance, "Cancel" );
         Assert.False( GameSession.IsDrawn( UpdaterLaunchWindow.Instance ) );
         Assert.True( GameSession.IsDrawn( MainMenu.Instance ) );
+    }
+
+    private static int FreePort()
+    {
+        TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
+        probe.Start();
+        int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
+        probe.Stop();
+        return port;
     }
 
     private static List<string> ListedGames()
