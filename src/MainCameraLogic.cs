@@ -538,8 +538,8 @@ public class AlphanumComparator : IComparer<string>
             return 0;
         }
 
-        int thisMarker = 0, thisNumericChunk = 0;
-        int thatMarker = 0, thatNumericChunk = 0;
+        int thisMarker = 0;
+        int thatMarker = 0;
 
         while ((thisMarker < s1.Length) || (thatMarker < s2.Length))
         {
@@ -591,18 +591,7 @@ public class AlphanumComparator : IComparer<string>
                 // length are handled. Leading zeros are dropped here, so "a01" and "a1" compare equal.
                 string thisDigits = thisChunk.ToString().TrimStart('0');
                 string thatDigits = thatChunk.ToString().TrimStart('0');
-                thisNumericChunk = thisDigits.Length != thatDigits.Length ? thisDigits.Length - thatDigits.Length : string.CompareOrdinal(thisDigits, thatDigits);
-                thatNumericChunk = 0;
-
-                if (thisNumericChunk < thatNumericChunk)
-                {
-                    result = -1;
-                }
-
-                if (thisNumericChunk > thatNumericChunk)
-                {
-                    result = 1;
-                }
+                result = Math.Sign(thisDigits.Length != thatDigits.Length ? thisDigits.Length - thatDigits.Length : string.CompareOrdinal(thisDigits, thatDigits));
             }
             else
             {
