@@ -640,7 +640,7 @@ public partial class Game {
                     NonSimEffect effect = NonSimEffectsBackground[i];
                     // With no current combat, all three effect lists are drawn in the same map
                     // layer.
-                    effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapParticlesBySeries : DrawLayer.MetaMap_WhiteOut);
+                    effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapParticlesBySeries : DrawLayer.NonSimEffects_BackgroundBySeries);
                 }
 
                 for (int i = 0; i < NonSimEffectsPreCentral.Count; i++)
