@@ -1646,10 +1646,10 @@ using UnityEngine;
                     // Every 10 failed attempts the search ring widens by 500 units. The search
                     // gives up after 10000 attempts and leaves the ship where it is.
                     int totalAttempts = 10000;
+                    Vector2 originalPoint = ship.WorldLocation;
+                    Vector2 seedPoint = ship.WorldLocation;
                     while ( totalAttempts > 0 )
                     {
-                        Vector2 originalPoint = ship.WorldLocation;
-                        Vector2 seedPoint = ship.WorldLocation;
                         bool hasHadCollision = false;
                         result.DoForShips( delegate(Ship otherShip)
                         {

@@ -105,6 +105,32 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
     }
 
     [Fact]
+    public void ShipsThatKeepOthersAtADistanceStartApartFromEachOther()
+    {
+        ReachTheSolarMap();
+        // Practice ships are seeded at random 1000 to 2000 units out: some of twenty troop ships
+        // land within the 300 units each keeps every other ship at, and are moved apart. Those
+        // then within their weapon range of the flagship are pushed out to it, which may bring
+        // them together again: only the others are compared, where the first turn began.
+        CombatEncounter combat = StartPractice( ( ShipType.TroopShip, 20 ) );
+        List<Ship> troopShips = new List<Ship>();
+        combat.DoForShips( ship => { if ( ship.Design.TypeData.Type == ShipType.TroopShip ) troopShips.Add( ship ); } );
+        Assert.Equal( 20, troopShips.Count );
+        List<Ship> notPushed = troopShips.FindAll( ship => ship.OriginalLocationThisTurn.GetDistanceTo( combat.PlayerShip.OriginalLocationThisTurn, true ) > ship.GetLargestWeaponAttackRange() + 101 );
+        Assert.True( notPushed.Count > 5 );
+        int keepAway = ShipType.TroopShip.GetData().AllOtherShipsMustStartAtLeastThisFarFromHere;
+        for ( int i = 0; i < notPushed.Count; i++ )
+            for ( int j = i + 1; j < notPushed.Count; j++ )
+                Assert.True( Mat.ApproxDistanceBetweenPointsFast( notPushed[i].OriginalLocationThisTurn, notPushed[j].OriginalLocationThisTurn, keepAway ) >= keepAway, "ship " + notPushed[i].PrimaryKeyID + " starts on ship " + notPushed[j].PrimaryKeyID );
+
+        troopShips.ForEach( ship => ship.TakeDamage( ship.GetCurrentHullStrength(), null, null, true, false ) );
+        FightUntil( () => combat.GetCombatConclusion() != ContractConclusionType.NotConcluded );
+        PressEscape();
+        GameSession.RunFrames( 30 );
+        Assert.Null( World.Instance.CurrentCombat );
+    }
+
+    [Fact]
     public void BattleSavedWithAShotOfADestroyedShipInFlightLoadsAndIsFoughtOn()
     {
         ReachTheSolarMap();
