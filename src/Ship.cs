@@ -275,6 +275,7 @@ public partial class Ship
             Buffer.AddItem(this.ReclamationDamageTakenBySideIndex.GetPairByIndex(i).Key);
             Buffer.AddItem(this.ReclamationDamageTakenBySideIndex.GetPairByIndex(i).Value);
         }
+        Buffer.AddItem(this.PlayerMayBoardToStealBribeItem);
     }
 
     /// <summary>
@@ -396,6 +397,8 @@ public partial class Ship
                 ToReturn.ReclamationDamageTakenBySideIndex[InputBuffer.ReadInt32()] = InputBuffer.ReadInt32();
             }
         }
+        if (DeserializingWorldVersion >= WorldSerializationVersion._164_BribeItemBoarding)
+            ToReturn.PlayerMayBoardToStealBribeItem = InputBuffer.ReadBool();
 
         // Keeps the global key counter at or above every loaded ID, so GetNextShipPrimaryKeyID
         // does not hand out a key already in use.

@@ -146,5 +146,6 @@ public enum WorldSerializationVersion
     _139_NewSOGPLogic,
     _140,
     _141_Utopia,
-    _163_ObscuraParticleCache
+    _163_ObscuraParticleCache,
+    _164_BribeItemBoarding
 }

@@ -79,6 +79,25 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
     }
 
     [Fact]
+    public void ShipThatMayBeBoardedForABribeItemIsStillSoAfterTheBattleIsSavedAndLoaded()
+    {
+        ReachTheSolarMap();
+        CombatEncounter combat = StartPractice( ( ShipType.Claymore, 2 ) );
+        // One is marked as a pirate convoy's freighters are when their fight is set up.
+        Ship marked = combat.GetFirstShipMatching( ship => ship.Design.TypeData.Type == ShipType.Claymore );
+        marked.PlayerMayBoardToStealBribeItem = true;
+
+        CombatEncounter loaded = Deserialize( Serialize( combat ) );
+        Assert.True( loaded.GetShipByID( marked.PrimaryKeyID ).PlayerMayBoardToStealBribeItem );
+        Assert.Equal( 1, loaded.GetCountOfShipsMatching( ship => ship.PlayerMayBoardToStealBribeItem ) );
+
+        FightUntil( () => loaded.GetCombatConclusion() != ContractConclusionType.NotConcluded );
+        PressEscape();
+        GameSession.RunFrames( 30 );
+        Assert.Null( World.Instance.CurrentCombat );
+    }
+
+    [Fact]
     public void PracticeOffersEveryShipThatCanFightAndNoPlayerOnlyOrPowerupShip()
     {
         ReachTheSolarMap();
@@ -464,7 +483,7 @@ public class CombatTests : IClassFixture<CombatTests.BackToMainMenu>
 
     private static CombatEncounter Deserialize( string Saved )
     {
-        return CombatEncounter.DeserializeFrom( ZenmevelDeserializationBuffer.Create( Saved ), false, WorldSerializationVersion._163_ObscuraParticleCache );
+        return CombatEncounter.DeserializeFrom( ZenmevelDeserializationBuffer.Create( Saved ), false, Configuration.GetCurrentWorldVersion() );
     }
 
     /// <summary>The exceptions logged so far in the game's error files (not its notes of missing art).</summary>
