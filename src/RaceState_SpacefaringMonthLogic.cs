@@ -790,7 +790,7 @@ public partial class RaceState {
 		if(CurrentAlliance != AllianceType.None){
 			if(CurrentAlliance.GetData().ForceMutualWar){
 				if(World.Instance.GetDoesAnyRaceMeet(delegate(RaceState rs){
-					return rs.CurrentAlliance.GetData().ForceMutualWar;
+					return rs.CurrentAlliance != CurrentAlliance && rs.CurrentAlliance.GetData().ForceMutualWar;
 				}) == true){
 					stateForced = true;
 					CurrentState = RaceStatus.Warlike;

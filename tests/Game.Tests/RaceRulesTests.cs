@@ -182,4 +182,36 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
         Assert.Equal( acutianUranium + 250, acutian.GetStoredResourceAmount( PlanetRawResourceType.Uranium ) );
         Assert.Equal( partnerCesium + 200, partner.GetStoredResourceAmount( PlanetRawResourceType.Cesium ) );
     }
+
+    /// <summary>
+    /// A race alone in an alliance that forces mutual war is not sent to war by its own alliance; a
+    /// month after another such alliance forms, it is.
+    /// </summary>
+    [Fact]
+    public void AMutualWarAllianceGoesToWarOnlyWhenAnotherSuchAllianceExists()
+    {
+        NewGame.InARunningGame();
+        Assert.DoesNotContain( World.Instance.Races, r => r.CurrentAlliance.GetData().ForceMutualWar );
+        RaceState[] races = World.Instance.Races.Where( r => r.CurrentState == RaceStatus.Normal && r.CurrentAlliance == AllianceType.None &&
+            r.GetNumberOfOwnedPlanets( true ) > 0 && r.GetSystemWideTotalPopulation( true ) < r.GetSystemWideEquilibriumPopulation() ).Take( 2 ).ToArray();
+        if ( !races[0].IsSpacefaring )
+            races[0].DoGainedSpacefaringLogic( false, false, true );
+        try
+        {
+            races[0].CurrentAlliance = AllianceType.SocietyOfGentlepersons;
+            races[0].DoRaceMonthLogic( (int)World.Instance.SolarMonths );
+            Assert.NotEqual( RaceStatus.Warlike, races[0].CurrentState );
+            races[1].CurrentAlliance = AllianceType.PerfectUtopia;
+            races[0].DoRaceMonthLogic( (int)World.Instance.SolarMonths );
+            Assert.Equal( RaceStatus.Warlike, races[0].CurrentState );
+        }
+        finally
+        {
+            foreach ( RaceState race in races )
+            {
+                race.CurrentAlliance = AllianceType.None;
+                race.CurrentState = RaceStatus.Normal;
+            }
+        }
+    }
 }
