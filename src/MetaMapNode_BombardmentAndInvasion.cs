@@ -322,7 +322,7 @@ public partial class MetaMapNode
                 double divisor = World.Instance.DifficultyStrategic.AutoresolveRateOfChangeDivisor_Bombing;
                 // Scales by the difficulty divisor and the race's bombing speed, then by the
                 // target's anti-bombing resistance.
-                double orbitalBombardmentStrength = rawStrength / (divisor * this.Owner.BombingSpeedMultiplier);
+                double orbitalBombardmentStrength = rawStrength * this.Owner.BombingSpeedMultiplier / divisor;
                 if (Logging)
                 {
                     loggingBuffer.Add(Environment.NewLine).Add("Doing Orbital Bombardment Check")
