@@ -39,6 +39,13 @@ public partial class World
             }
             if( WriteString )
                 this.ScienceMultiplierParts += "\n" + string.Format( Language.Current.GetValue( "ConstructionMultiplier_OwnerTechnicalProwess" ), opponentProwess.ToString( "#,##0.##" ) );
+            if ( Race.GetData().State.HasBoostedScienceRateForXMonthsOutOfFearOfHydral > 0 && !Race.GetData().State.IsBetrayalControlledRace )
+            {
+                workingResult = Instance.DifficultyStrategic.TemporaryScienceBoostBetrayalAfterScienceCapture * opponentProwess;
+                finalResult += workingResult;
+                if ( WriteString )
+                    this.ScienceMultiplierParts += "\n" + string.Format( Language.Current.GetValue( "ConstructionMultiplier_AdditionForMonthsOutOfFearOfGrowingHydralEmpire" ), workingResult.ToString( "#,##0.##" ), Race.GetData().State.HasBoostedScienceRateForXMonthsOutOfFearOfHydral );
+            }
         }
         else
         {
@@ -52,13 +59,6 @@ public partial class World
             opponentProwess = 0.2f;
             if ( WriteString )
                 this.ScienceMultiplierParts += "\n" + string.Format( Language.Current.GetValue( "ConstructionMultiplier_OwnerTechnicalProwess" ), opponentProwess.ToString( "#,##0.##" ) );
-            if ( Race.GetData().State.HasBoostedScienceRateForXMonthsOutOfFearOfHydral > 0 && !Race.GetData().State.IsBetrayalControlledRace )
-            {
-                workingResult = Instance.DifficultyStrategic.TemporaryScienceBoostBetrayalAfterScienceCapture * opponentProwess;
-                finalResult += workingResult;
-                if ( WriteString )
-                    this.ScienceMultiplierParts += "\n" + string.Format( Language.Current.GetValue( "ConstructionMultiplier_AdditionForMonthsOutOfFearOfGrowingHydralEmpire" ), workingResult.ToString( "#,##0.##" ), Race.GetData().State.HasBoostedScienceRateForXMonthsOutOfFearOfHydral );
-            }
         }
 
         if( LogTarget != null )

@@ -214,4 +214,24 @@ public class RaceRulesTests : IClassFixture<PoliticsTests.BackToMainMenu>
             }
         }
     }
+
+    /// <summary>
+    /// While a race's science is boosted out of fear of the Hydral, it researches faster.
+    /// </summary>
+    [Fact]
+    public void ARaceBoostedOutOfFearOfTheHydralResearchesFaster()
+    {
+        NewGame.InARunningGame();
+        RaceState race = World.Instance.Races.First( r => !r.IsBetrayalControlledRace );
+        float plain = World.Instance.GetScienceMultiplier( race.ResearchedTechs, race.TypeData.Type );
+        try
+        {
+            race.HasBoostedScienceRateForXMonthsOutOfFearOfHydral = 3;
+            Assert.True( World.Instance.GetScienceMultiplier( race.ResearchedTechs, race.TypeData.Type ) > plain );
+        }
+        finally
+        {
+            race.HasBoostedScienceRateForXMonthsOutOfFearOfHydral = 0;
+        }
+    }
 }
