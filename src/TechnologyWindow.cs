@@ -210,8 +210,9 @@ public class TechnologyWindow : AbstractZenmevelWindow
     private void PopulateData()
     {
         // Row 0's contents are cleared and rebuilt along with the data rows, so header and data
-        // are rebuilt together.
+        // are rebuilt together. The columns go too, as the header row adds them anew.
         this.Grid.ClearRowCellContents(0, true);
+        this.Grid.ColumnDefinitions.Clear();
         this.PopulateHeaderRow();
 
         // The counters are reset because every repopulate recounts them from scratch for the note

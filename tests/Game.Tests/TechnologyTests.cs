@@ -76,4 +76,28 @@ public class TechnologyTests : IClassFixture<PoliticsTests.BackToMainMenu>
         NewGame.RunMonths( 2 );
         Assert.True( race.ResearchedTechs[tech], race.TypeData.Name + " did not finish " + tech );
     }
+
+    /// <summary>
+    /// The technology window rebuilds its grid on every show and on every sort-header click, and its
+    /// columns are rebuilt with it: one for each cell of the header row (name, player, each race).
+    /// </summary>
+    [Fact]
+    public void TheTechnologyWindowKeepsOneColumnPerHeaderCellWhenShownAndSorted()
+    {
+        NewGame.InARunningGame();
+        NewGame.DismissWindows();
+        TechnologyWindow.Instance.Show();
+        GameSession.RunFrames( 2 );
+        ZenmevelGrid grid = GameSession.Field<ZenmevelGrid>( TechnologyWindow.Instance, "Grid" );
+        Assert.Equal( grid.Rows[0].Cells.Count, grid.ColumnDefinitions.Count );
+
+        ZenmevelGridCell header = grid.Rows[0].Cells.Skip( 2 ).First( c => c.ClickDelegate != null && c.LastDidRender );
+        Rect r = header.LastAdjustedRect;
+        Program.Click( GameSession.Logic, new Vector2( r.x + r.width / 2, r.y + r.height / 2 ) );
+        GameSession.RunFrames( 2 );
+        Assert.NotEqual( RaceType.Length, GameSession.Field<RaceType>( TechnologyWindow.Instance, "SortByRace" ) );
+        Assert.Equal( grid.Rows[0].Cells.Count, grid.ColumnDefinitions.Count );
+        TechnologyWindow.Instance.Close();
+        GameSession.RunFrames( 2 );
+    }
 }
