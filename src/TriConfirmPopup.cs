@@ -163,11 +163,11 @@ public class TriConfirmPopup : AbstractZenmevelWindow
     if ( !this.ShouldBeDrawnNextGUIFrame )
       return;
 
-    // The callback runs before the popup hides, so it sees the popup as still open.
+    // The popup hides before the callback runs, so the callback may show it again.
+    this.ShouldBeDrawnNextGUIFrame = false;
+
     if ( this.ConfirmClickedDelegate != null )
       this.ConfirmClickedDelegate(WasRightClick);
-
-    this.ShouldBeDrawnNextGUIFrame = false;
   }
 
   public void HandleSpecialActionClick(bool WasRightClick)
@@ -175,10 +175,10 @@ public class TriConfirmPopup : AbstractZenmevelWindow
     if ( !this.ShouldBeDrawnNextGUIFrame )
       return;
 
+    this.ShouldBeDrawnNextGUIFrame = false;
+
     if (this.SpecialActionClickedDelegate != null)
       this.SpecialActionClickedDelegate(WasRightClick);
-
-    this.ShouldBeDrawnNextGUIFrame = false;
   }
 
   public void HandleCancelClick(bool WasRightClick)
@@ -186,10 +186,10 @@ public class TriConfirmPopup : AbstractZenmevelWindow
     if ( !this.ShouldBeDrawnNextGUIFrame )
       return;
 
+    this.ShouldBeDrawnNextGUIFrame = false;
+
     if (this.CancelClickedDelegate != null)
       this.CancelClickedDelegate(WasRightClick);
-
-    this.ShouldBeDrawnNextGUIFrame = false;
   }
 
   /// <summary>
