@@ -134,12 +134,10 @@ public class ZenmevelButton : AbstractZenmevelControl {
                     // this was a right-click.
                     ZenmevelGUIManager.Instance.SetClickDelegateToBeCalled(this.clickDelegate, ZenmevelMouseInput.Instance.ExtendedUseEvent.button == 1);
                 }
-                // This branch is entered only after a MouseDown test, so this MouseUp check
-                // matters only when hotInput came from elsewhere. A repeat button is otherwise
-                // released by OnPreShow.
-                if (ZenmevelMouseInput.Instance.ExtendedUseEvent.type == EventType.MouseUp) {
-                    this.IsMouseDown = false;
-                }
+            }
+            // A release lets go of the hold, so the next press counts again.
+            if (ZenmevelMouseInput.Instance.ExtendedUseEvent.type == EventType.MouseUp) {
+                this.IsMouseDown = false;
             }
         } else {
             bool hotInput = false;
