@@ -143,9 +143,9 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl {
 	public void SetSelectedItemToRandom () {
 		if ( items.Count == 0 )
 			return;
-		// The upper bound of Next is exclusive, so the last item is never picked here. A
+		// The upper bound of Next is exclusive, so Count lets every item be picked. A
 		// single-item list always gets index 0.
-		selectedIndex = Configuration.PermanentRandom.Next( 0, items.Count - 1 );
+		selectedIndex = Configuration.PermanentRandom.Next( 0, items.Count );
 		}
 	public void SetSelectionToFirstItemIfCurrentlyNull () {
 		if ( selectedIndex == -1 && items.Count > 0 )
