@@ -97,7 +97,7 @@ public class CustomAxisData {
 	
 	public static void CheckStatusForKeyBind( CustomAxis Type, KeyBind Bind, int AxisNoiseCancelingIndex ) {
         // Out-of-range values are rejected before indexing Lookup, which holds one entry per
-        // CustomAxis below MAX.
+        // CustomAxis below Length.
         if (Type <= CustomAxis.None || Type >= CustomAxis.Length) return;
         if (CustomAxisData.Lookup == null) return;
         CustomAxisData Data = CustomAxisData.Lookup[(int)Type];
