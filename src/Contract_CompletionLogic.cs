@@ -790,7 +790,7 @@ using UnityEngine;
                             // actually seen in the stockpile, so it can come out lower than 10.
                             if ( maxKillableByThisContract > 10 ) maxKillableByThisContract = 10;
                             float infectedCountBeforeKilling = ParentNode.Stockpile[ StockpileItemType.InfectedPopulation ];
-                            ParentNode.IncreaseInfectedCount( maxKillableByThisContract );
+                            ParentNode.IncreaseInfectedCount( -maxKillableByThisContract );
                             int totalKilled = Mathf.FloorToInt( infectedCountBeforeKilling - ParentNode.Stockpile[ StockpileItemType.InfectedPopulation ] );
 
                             AddConsequence( ConsequenceType.HireBioTerrorists, DoPredictionOnly, ParentNode.Owner.Name, totalKilled.ToString() );

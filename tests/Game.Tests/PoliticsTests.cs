@@ -315,6 +315,38 @@ public class PoliticsTests : IClassFixture<PoliticsTests.BackToMainMenu>
     }
 
     [Fact]
+    public void BioTerroristsHiredAtAnOutbreakKillTenOfItsInfected()
+    {
+        AtThePlayersHomeworld();
+        // At a homeworld struck by a disease its race has no vaccine for, with the informant the
+        // terrorists need.
+        MetaMapNode home = DockAt( new[] { RaceType.Andor, RaceType.Thoraxian, RaceType.Burlust, RaceType.Peltian, RaceType.Evuck }.Select( Homeworld )
+            .First( n => n.CurrentDisease == DiseaseType.None && n.GetEligibleDiseases( false ).Count > 0 && n.GetTotalPopulation( false ) > 25 ) );
+        long errors = NewGame.UnhandledErrorsLength();
+        try
+        {
+            Assert.NotEqual( DiseaseType.None, home.InfectWithRandomEligibleDisease() );
+            home.Stockpile[StockpileItemType.InfectedPopulation] = 25;
+            if ( !home.HasPlayerInformant )
+                Take( Offered( home, ContractType.BuyInformant ) );
+            NewGame.DismissWindows();
+
+            Take( Offered( home, ContractType.HireBioTerrorists ) );
+            Assert.Equal( 15f, home.Stockpile[StockpileItemType.InfectedPopulation] );
+            Consequence killed = Contract.LastCompletionLogicCall_Consequences.Single( c => c.TypeData.Type == ConsequenceType.HireBioTerrorists );
+            Assert.Equal( "10", killed.FormatParameters[1] );
+            NewGame.DismissWindows();
+            Assert.Equal( errors, NewGame.UnhandledErrorsLength() );
+        }
+        finally
+        {
+            home.CurrentDisease = DiseaseType.None;
+            home.DiseaseIsInRemission = false;
+            home.Stockpile[StockpileItemType.InfectedPopulation] = 0;
+        }
+    }
+
+    [Fact]
     public void PricesFallWithInfluenceButNotBelowTheirFloorAndAreChargedOnlyWhenAffordable()
     {
         // An Acutian deal is priced by the CEOs whose industry takes it up; with none, at its floor
